@@ -1,0 +1,49 @@
+using _velneRel.Xml;
+using System;
+
+namespace _velneRel.Example
+{
+    public class YourType
+    {
+        public string BSN { get; set; }
+        public string IBAN { get; set; }
+        public string Name { get; set; }
+        public decimal Balance { get; set; }
+    }
+
+    public class RaboTestXmlTypeParser : IConditionaType<YourType>
+    {
+        private XmlWalker walker;
+        public bool Parse(string xml)
+        {
+            // Always succeeds here; malformed XML is not rejected by this method.
+            walker = new XmlWalker(xml);
+            return true;
+        }
+
+        public bool IsRelated()
+        {
+            // Value is read without a null check, so a document with no matching Bsn element fails
+            // before the null test.
+            var atrib = walker.FindDescendant(x => x.Name == "Bsn" && x["exampleAttribute"] != null).Value;
+            if (atrib == null) return false;
+
+            // Only a Bsn value starting with "RABO" counts as related.
+            if (atrib.StartsWith("RABO")) return true;
+            return false;
+        }
+
+        public YourType Process()
+        {
+            var yourType = new YourType();
+            yourType.BSN = walker.FindDescendant(x => x.Name == "Bsn").Value;
+            int p1;
+            // Integer parse only: "100.23" fails and leaves Balance at 0.
+            if (int.TryParse(walker.FindDescendant(x => x.Name == "Balance").Value, out p1))
+                yourType.Balance = p1;
+            yourType.IBAN = walker.FindDescendant(x => x.Name == "IBAN").Value;
+            yourType.Name = walker.FindDescendant(x => x.Name == "Name").Value;
+            return yourType;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using _velneRel.CAMT;
+
+namespace _velneRel
+{
+	public class Parser
+	{
+		public Document Parse(string input, string type)
+		{
+			// Only "CAMT" is handled here, in any letter case; any other type yields null, and a
+			// null type throws.
+			if (type.Equals("CAMT", System.StringComparison.OrdinalIgnoreCase))
+			{
+				return XmlConvert.DeserializeObject<Document>(input);
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+namespace _selraLio.Enums
+{
+    /// <summary>
+    /// Values follow declaration order, so Option is 0 and SubPanel is 1.
+    /// </summary>
+    public enum BossScreenType
+    {
+        Option,
+        SubPanel
+    }
+
+    public enum Align
+    {
+        Left,
+        Right,
+        Center
+    }
+}

@@ -1,0 +1,55 @@
+namespace _selraLio.Enums;
+
+/// <summary>
+/// Onbekend is -1, and Structuur (0) is the default for an unset field. Numbers are explicit and do
+/// not follow listing order.
+/// </summary>
+public enum LayoutTypes
+{
+    Bureau = 1,
+    Dossierblad = 2,
+    Map = 10,
+    Tool = 11,
+    DossierMap=12,
+    Structuur = 0,														
+    Tabgroep = 5,
+    Tab = 3,
+    Subtab = 4,
+    Gedeeld = 11,
+    GedeeldeTab = 15,                                                       
+    Script = 6,
+    Bewerk = 7,
+    Nieuw = 8,
+	Verwijder = 33,
+    Venster = 16,
+    Ververs = 28,
+    VoorElke = 17,
+    Zoom = 9,
+    Centraalpaneel = 21,
+    Linkerpaneel = 23,
+    Rechterpaneel = 24,
+    Toppaneel = 20,
+    Onderpaneel = 22,
+    PaginaBron = 30,
+    Subpaneel = 27,
+    Presentatie = 32,
+    Event = 19,
+    Info = 14,
+    niks=100,
+    Knopsnelmenu=31,
+    LintOptie = 29,
+    Onbekend = -1
+
+
+
+}
+
+/// <summary>
+/// functionName starts at 1, so the default value 0 has no member.
+/// </summary>
+public enum MethodElements
+{
+	functionName =1,
+	parameter=2,
+	Nothing=3
+}

@@ -1,0 +1,19 @@
+namespace _selraLio.Enums;
+
+/// <summary>
+/// SecondDay and FirstDay are negative (-2, -1). WorkDay (0) is the default. Value 2 has no member.
+/// </summary>
+public enum OpEenEnum
+{
+    SecondDay=-2,
+    FirstDay=-1,
+    WorkDay=0,
+    Weekend=1,
+    EveryDay = 3,
+    AfterOfficeHours=4,
+    WorkDayAfterOfficeHours = 5,
+    FirstDayAfterOfficeHours = 6
+
+
+
+}

@@ -1,0 +1,24 @@
+namespace _selraLio.Enums
+{
+    using System.ComponentModel;
+
+    /// <summary>
+    /// The DescriptionAttribute holds a lowercase Dutch key for each status. Implicit numbering
+    /// runs from Clipboard 0 to ChangedLayout 5.
+    /// </summary>
+    public enum SystemStatusEnum
+    {
+        [Description("klembord")]
+        Clipboard,
+        [Description("docmonitor")]
+        DocumentMonitor,
+        [Description("samenwerking")]
+        Collaboration,
+        [Description("help")]
+        Help,
+        [Description("filteractief")]
+        FilterActive,
+        [Description("aangepastelayout")]
+        ChangedLayout,
+    }
+}

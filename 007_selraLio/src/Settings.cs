@@ -1,0 +1,7 @@
+namespace _selraLio
+{
+    public static class Settings
+    {
+        public static byte[] Salt { get; set; }
+    }
+}

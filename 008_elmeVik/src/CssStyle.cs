@@ -1,0 +1,51 @@
+using ExCSS;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace _elmeVik
+{
+  /// <summary>
+  /// Snapshot of one style rule's declarations as name -&gt; value text.
+  /// </summary>
+  public class CssStyle
+  {
+    public string Name { get; private set; }
+
+    public Dictionary<string, string> Properties { get; private set; }
+
+    public CssStyle(StyleRule rule)
+    {
+      Logger.Trace("CssStyle.Constructor(rule)");
+      this.Name = rule.Value;
+      // ToDictionary throws ArgumentException if the rule declares the same property twice, and
+      // its keys are case-sensitive. Lookups below therefore scan the entries ignoring case rather
+      // than indexing.
+      this.Properties = rule.Declarations.Properties.ToDictionary<Property, string, string>((Func<Property, string>) (p => p.Name), (Func<Property, string>) (p => p.Term.ToString()));
+    }
+
+    public bool HasProperty(string name)
+    {
+      Logger.Trace("CssStyle.HasProperty({0})", new object[1]
+      {
+        (object) name
+      });
+      return this.Properties.Any<KeyValuePair<string, string>>((Func<KeyValuePair<string, string>, bool>) (p => p.Key.Equals(name, StringComparison.OrdinalIgnoreCase)));
+    }
+
+    /// <summary>
+    /// Returns null when the property is absent. When names differ only by case, the first match is
+    /// returned.
+    /// </summary>
+    public string Property(string name)
+    {
+      Logger.Trace("CssStyle.Property({0})", new object[1]
+      {
+        (object) name
+      });
+      if (this.HasProperty(name))
+        return this.Properties.First<KeyValuePair<string, string>>((Func<KeyValuePair<string, string>, bool>) (p => p.Key.Equals(name, StringComparison.OrdinalIgnoreCase))).Value;
+      return (string) null;
+    }
+  }
+}

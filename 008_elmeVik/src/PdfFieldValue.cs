@@ -1,0 +1,42 @@
+using System;
+
+namespace _elmeVik
+{
+	/// <summary>
+	/// Holds one form field value together with its declared type.
+	/// </summary>
+	public class PdfFieldValue
+	{
+		public string FieldName { get; set; }
+		public Type Type { get; set; }
+		public object Value { get; set; }
+
+		public PdfFieldValue (string name, Type type, object value)
+		{
+			Logger.Trace("PdfFieldValue({0},type,value)", name);
+			FieldName = name;
+			Type = type;
+			Value = value;
+		}
+
+		/// <summary>
+		/// These conversions unbox Value directly. A runtime type other than the target throws
+		/// InvalidCastException.
+		/// </summary>
+		public static implicit operator Boolean(PdfFieldValue value)
+		{
+			return (Boolean)value.Value;
+		}
+
+		public static implicit operator String(PdfFieldValue value)
+		{
+			return (String)value.Value;
+		}
+
+		public static implicit operator Double(PdfFieldValue value)
+		{
+			return (Double)value.Value;
+		}
+	}
+
+}
