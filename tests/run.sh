@@ -1,0 +1,23 @@
+#!/usr/bin/env bash
+# Installs what is missing (Mono, Xvfb, PostgreSQL), builds the solution and runs the tests under Mono.
+# Prints the totals as "N passed, N failed"; exits non-zero on any failure.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete xvfb >/dev/null
+fi
+[ -f database/start.sh ] && bash database/start.sh
+export MONO_IOMAP=all
+dotnet build zalvitor.slnx -v q -nologo -clp:ErrorsOnly
+runner=$(find ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48 -name xunit.console.exe | head -1)
+set +e
+xvfb-run -a mono "$runner" tests/bin/Debug/zalvitor.Tests.dll -noshadow -xml tests/bin/results.xml "$@" | tee tests/bin/results.txt
+rc=${PIPESTATUS[0]}
+set -e
+python3 - <<'PY'
+import xml.etree.ElementTree as ET
+a = ET.parse("tests/bin/results.xml").getroot().find("assembly")
+print(f"{a.get('passed')} passed, {int(a.get('failed')) + int(a.get('errors'))} failed, {a.get('skipped')} skipped")
+PY
+exit $rc
