@@ -2,7 +2,6 @@ using System;
 using MsaSQLEditor;
 using ScintillaNET;
 using System.Text.RegularExpressions;
-using MsaSQLEditor.DerivedControls;
 
 namespace TabsToSpacesPlugin
 {
