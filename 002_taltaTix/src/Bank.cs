@@ -970,7 +970,7 @@ namespace _taltaTix
                             else
                             {
                                 count++;
-                                Instance.InformProgress?.Invoke(processId, _selraLio.Enums.ProgressBarType.Hoofd,
+                                Instance.InformProgress?.Invoke(processId, _selraLio.Enums.ProgressBarType.Main,
                                     Convert.ToInt32(count / prog), "");
                                 totPosts += ProcessAccount(account, verslagId, statements.Format, tempBank, processId,
                                     existingStatements, existingPosts,  bankPostBulk, bankAccountBulk);
@@ -1018,7 +1018,7 @@ where boekdatum between @firstDate and @lastDate",new List<SqlParameter> {
 
         private int ProcessAccount(BankAccount account, int verslagId, int format, string bank, int processId, List<_taltaTix.Objects.BankStatementInfo> existing, List<BankPostInfo> currentPostInfos, SqlBulkBuilder bankAccountBulk, SqlBulkBuilder bankPostBulk)
         {
-            Instance.SetProgress?.Invoke(processId, _selraLio.Enums.ProgressBarType.Sub, account.Statements.Count, "", false);
+            Instance.SetProgress?.Invoke(processId, _selraLio.Enums.ProgressBarType.Detail, account.Statements.Count, "", false);
             var returnTotalPosten = 0;
             if (account.FirstDate.Year < 1900) { account.FirstDate = new DateTime(1900, 01, 01); }
             if (account.LastDate.Year < 1900) { account.LastDate = new DateTime(1900, 01, 01); }
@@ -1040,7 +1040,7 @@ where boekdatum between @firstDate and @lastDate",new List<SqlParameter> {
                 }
 
                 totAf++;
-                Instance.InformProgress?.Invoke(processId, _selraLio.Enums.ProgressBarType.Sub, totAf, "");
+                Instance.InformProgress?.Invoke(processId, _selraLio.Enums.ProgressBarType.Detail, totAf, "");
                 try
                 {
                     var existsAlready = existing == null ? null : existing.FirstOrDefault(bp => bp.RekeningNumber == account.IBAN?.Replace(" ", "").Replace(".", "") && bp.StatementDate == statement.LastBalance?.Date);

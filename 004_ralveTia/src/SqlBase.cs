@@ -1,6 +1,7 @@
 using _elmeVik;
 using _selraLio;
 using _selraLio.Attributes;
+using _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;
 using _selraLio.Objects;
@@ -520,6 +521,7 @@ namespace _ralveTia
             {
                 Logger.Error("error occured in executeQuery with actions for " + location);
                 Logger.Error(ex, "error ExecuteQuery with Actions");
+                errorDescription = ex.Message;
                 if (DebugBreak & debugBreak)
                 {
                     Debugger.Break();
@@ -545,7 +547,7 @@ namespace _ralveTia
                 DbCommand query = DatabaseConnector.NewCommand(sqlQuery);
                 DbConnection conn = CreateConnection();
                 query.Connection = conn;
-                query.Parameters.AddRange(parameters.ToArray());
+                query.Parameters.AddRange(DatabaseConnector.NewParameters(parameters));
                 int result = query.ExecuteNonQuery();
                 errors = "";
                 return result;
@@ -687,7 +689,7 @@ namespace _ralveTia
             query.CommandTimeout = 60;
             if (parameters != null)
             {
-                query.Parameters.AddRange(parameters.ToArray());
+                query.Parameters.AddRange(DatabaseConnector.NewParameters(parameters));
             }
             return ExecuteQuery(query, out errors, location, debugBreak);
         }
@@ -903,13 +905,13 @@ namespace _ralveTia
         public List<Dictionary<string, object>> RetrieveData(string query, List<SqlParameter> parameters, [CallerMemberName] string location = "", bool debugBreak = true)
         {
             DbCommand command = DatabaseConnector.NewCommand(query);
-            command.Parameters.AddRange(parameters.ToArray());
+            command.Parameters.AddRange(DatabaseConnector.NewParameters(parameters));
             return RetrieveData(command, out _, location, debugBreak);
         }
         public List<Dictionary<string, object>> RetrieveData(string query, List<SqlParameter> parameters, out string errorDescription, [CallerMemberName] string location = "", bool debugBreak = true)
         {
             DbCommand command = DatabaseConnector.NewCommand(query);
-            command.Parameters.AddRange(parameters.ToArray());
+            command.Parameters.AddRange(DatabaseConnector.NewParameters(parameters));
             return RetrieveData(command, out errorDescription, location, debugBreak);
         }
         public List<Dictionary<string, object>> RetrieveData(DbCommand command, out string errorDescription, [CallerMemberName] string location = "", bool debugBreak = true)
@@ -1031,7 +1033,7 @@ namespace _ralveTia
                 {
                     command.Connection = conn;
                     command.Parameters.Clear();
-                    command.Parameters.AddRange(parameters.ToArray());
+                    command.Parameters.AddRange(DatabaseConnector.NewParameters(parameters));
                     dataReader = await command.ExecuteReaderAsync();
                     if (dataReader.Read())
                     {
@@ -1094,8 +1096,8 @@ namespace _ralveTia
             {
                 sqlCommand.Connection = conn;
                 sqlCommand.CommandTimeout = timeOut;
-                sqlCommand.Parameters.AddRange(parameters.ToArray());
-                DbDataAdapter sqlDataAdapter = new SqlDataAdapter((SqlCommand)sqlCommand);
+                sqlCommand.Parameters.AddRange(DatabaseConnector.NewParameters(parameters));
+                DbDataAdapter sqlDataAdapter = DatabaseConnector.NewDataAdapter(sqlCommand);
                 sqlDataAdapter.Fill(dataResult);
                 sqlDataAdapter.Dispose();
             }
@@ -1496,6 +1498,7 @@ namespace _ralveTia
         public void ExecuteStoredProcedure(string procedureName, Dictionary<string, object> parameter)
         {
             DbCommand cmd = DatabaseConnector.NewCommand(procedureName);
+            cmd.Connection = CreateConnection();
             cmd.CommandType = CommandType.StoredProcedure;
 
             // Create object array by type on Ado side

@@ -112,13 +112,13 @@ namespace _priviVel
             // The pattern captures the text before the first '(' as the function name, then each
             // argument up to a ',' or ')'. A quoted argument that itself contains a comma is split
             // here into several captures and is joined back together by the loop below.
-            var re = new Regex(string.Format(@"^\s*(?'{0}'\b[^()]+)\s*[(]((\s*(?'{1}'"".*?""|[^,]+|'.*?')\s*[),])*)", MethodElements.FunctionName, MethodElements.Parameter));
+            var re = new Regex(string.Format(@"^\s*(?'{0}'\b[^()]+)\s*[(]((\s*(?'{1}'"".*?""|[^,]+|'.*?')\s*[),])*)", MethodElements.functionName, MethodElements.parameter));
             var matches = re.Matches(commandLine);
             // Every function-name and parameter capture is flattened into one ordered list, with
             // surrounding quotes removed from each value.
-            var keyValuePairs = matches.Cast<Match>().SelectMany(x => x.Groups.Cast<Group>().Where(gr => gr.Name == MethodElements.FunctionName.ToString() || gr.Name == MethodElements.Parameter.ToString()).SelectMany(v => v.Captures.Cast<Capture>().Select(t => new KeyValuePair<MethodElements, string>((MethodElements) Enum.Parse(typeof(MethodElements), v.Name), t.Value.RemoveQuote())))).ToList();
+            var keyValuePairs = matches.Cast<Match>().SelectMany(x => x.Groups.Cast<Group>().Where(gr => gr.Name == MethodElements.functionName.ToString() || gr.Name == MethodElements.parameter.ToString()).SelectMany(v => v.Captures.Cast<Capture>().Select(t => new KeyValuePair<MethodElements, string>((MethodElements) Enum.Parse(typeof(MethodElements), v.Name), t.Value.RemoveQuote())))).ToList();
             var parameters = new List<KeyValuePair<MethodElements, string>>();
-            var setPara = MethodElements.Parameter;
+            var setPara = MethodElements.parameter;
             var vargin = "";
             var getVargin = false;
             foreach (var p in keyValuePairs)
@@ -160,8 +160,8 @@ namespace _priviVel
         public object Execute(int hWnd, string methodNameAndParameters)
         {
             var parameters = AnalyseCommand(methodNameAndParameters);
-            var methodName = parameters.FirstOrDefault(t => t.Key == MethodElements.FunctionName).Value;
-            var parms = parameters.Where(t => t.Key == MethodElements.Parameter).Select(p => p.Value).ToArray();
+            var methodName = parameters.FirstOrDefault(t => t.Key == MethodElements.functionName).Value;
+            var parms = parameters.Where(t => t.Key == MethodElements.parameter).Select(p => p.Value).ToArray();
             if (!string.IsNullOrWhiteSpace(methodName))
             {
                 return Execute(hWnd, methodName, parms);
@@ -694,10 +694,10 @@ namespace _priviVel
             else
             {
                 var parameters = AnalyseCommand(command);
-                if (parameters.Any(x => x.Key == MethodElements.FunctionName))
+                if (parameters.Any(x => x.Key == MethodElements.functionName))
                 {
-                    var methodName = parameters.First(x => x.Key == MethodElements.FunctionName).Value;
-                    var parms = parameters.Where(x => x.Key == MethodElements.Parameter).Select(x => (object)x.Value.ToString().Trim()).ToArray();
+                    var methodName = parameters.First(x => x.Key == MethodElements.functionName).Value;
+                    var parms = parameters.Where(x => x.Key == MethodElements.parameter).Select(x => (object)x.Value.ToString().Trim()).ToArray();
                     // The cast throws if the method's result is not a T, and Execute's "error..."
                     // strings only cast when T is string or object.
                     return (T)Execute(0, methodName, parms);

@@ -36,7 +36,7 @@ namespace _selraLio
             {
                 this.InitializeComponent();
 
-                this.indicator = _zalviTorResources.Resources.GetImage(imageName);
+                this.indicator = _2WorkResources.Resources.GetImage(imageName);
                 this.delayBeforeShrink = delayBeforeShrink >= 0 ? delayBeforeShrink : 500;
 
                 this.SetDesktopLocation(center.X - this.indicator.Width / 2, center.Y - this.indicator.Height / 2);

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using _selraLio.Dashboard;
-using _selraLio.DialogObjects;
 using _selraLio.General;
 using DevExpress.Data;
 using DevExpress.XtraGrid.Columns;

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.InteropServices;
-using _elmeVik.Utilities;
-using ComColumn = COMMON.ComColumn;
+using ComColumn = _selraLio.ComColumn;
 
 namespace _selraLio
 {

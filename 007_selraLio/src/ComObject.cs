@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using _selraLio.General;
 using _selraLio.Reflection;
-using _selraLio.Reflection.TypeConcretization;
 
 namespace _selraLio
 {

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using _elmeVik;
-using _elmeVik.ExtensionMethods;
 using _selraLio;
 using _selraLio.General;
 using _selraLio.Interfaces;

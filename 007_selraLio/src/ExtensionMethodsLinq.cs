@@ -1,5 +1,5 @@
 using _elmeVik;
-using _zalviTorResources;
+using _2WorkResources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -110,7 +110,7 @@ namespace _selraLio
             }
         }
 
-        public static Dictionary<string, object> ToValueDictionary(this IEnumerable<string> input, bool allowDuplicates = false, bool caseInsensitive = true)
+        public static Dictionary<string, object> ToValueDictionary(this IEnumerable<string> input, bool allowDuplicates = false, bool caseInsensitive = true, bool defaultBool = false, bool removequotation = false)
         {
             if (input == null) return new Dictionary<string, object>();
 
@@ -123,7 +123,7 @@ namespace _selraLio
                     var dictionary = input
                         .Select(s => s.SplitOnEqual())
                         .Select(X => new KeyValuePair<string, object>(
-                            X.First().ToLower(), string.Join("=", X.Skip(1))))
+                            X.First().ToLower(), PairValue(X, string.Join("=", X.Skip(1)), defaultBool, removequotation)))
                         .GroupBy(x => x.Key)
                         .ToDictionary(kv => kv.Key, kv => kv.Last().Value);
 
@@ -147,11 +147,11 @@ namespace _selraLio
                 {
                     if (!dic.ContainsKey(X.First().ToLower()))
                     {
-                        dic.Add(X.First().ToLower(), X.LastOrDefault());
+                        dic.Add(X.First().ToLower(), PairValue(X, X.LastOrDefault(), defaultBool, removequotation));
                     }else
                     {
                         // A later line with the same key overwrites the earlier value.
-                        dic[X.First().ToLower()] = X.LastOrDefault();
+                        dic[X.First().ToLower()] = PairValue(X, X.LastOrDefault(), defaultBool, removequotation);
                     }
                 }
                 return dic;
@@ -162,6 +162,16 @@ namespace _selraLio
 
 
 
+
+        /// <summary>
+        /// With defaultBool a key without "=" stands for true; removequotation strips the quotes
+        /// around the value.
+        /// </summary>
+        private static object PairValue(string[] pair, string value, bool defaultBool, bool removequotation)
+        {
+            if (defaultBool && pair.Length == 1) return true;
+            return removequotation ? value.RemoveQuote() : value;
+        }
 
         #region xor
 

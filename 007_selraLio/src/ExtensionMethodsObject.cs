@@ -1,5 +1,5 @@
 using _elmeVik;
-using _zalviTorResources;
+using _2WorkResources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -248,7 +248,7 @@ namespace _selraLio
                 {
                     if (m.Success && m.Groups != null && m.Groups.Count > 1)
                     {
-                        if (m.Value.EndsWith("id", StringComparison.OrdinalIgnoreCase))
+                        if (m.Groups[1].Value.EndsWith("id", StringComparison.OrdinalIgnoreCase))
                         {
                             input = input.Replace(m.Value, "0");
                         }
@@ -403,12 +403,20 @@ namespace _selraLio
         /// <param name="input">Input string</param>
         /// <param name="caseInsensitive">Is it case insensitive</param>
         /// <param name="allowDuplicates">Allow doubles</param>
+        /// <param name="defaultBool">A key without "=" gets the value true, so "modal&amp;id=3" gives modal = true</param>
+        /// <param name="removequotation">Quotes around the values are removed</param>
+        /// <param name="fromJson">Input that starts with "{" is read as a JSON object</param>
         /// <returns>Dictionary if string is not null, and it would contain =</returns>
-        public static Dictionary<string, object> ToValueDictionary(this string input, bool allowDuplicates = false, bool caseInsensitive = true)
+        public static Dictionary<string, object> ToValueDictionary(this string input, bool allowDuplicates = false, bool caseInsensitive = true, bool defaultBool = false, bool removequotation = false, bool fromJson = false)
         {
-            if (input?.Contains("=") ?? false)
+            if (fromJson && (input?.TrimStart().StartsWith("{") ?? false))
             {
-                return input.SplitOnAmpersant().ToValueDictionary(allowDuplicates, caseInsensitive);
+                return new Dictionary<string, object>(Json.FromJson<Dictionary<string, object>>(input), caseInsensitive ? StringComparer.OrdinalIgnoreCase : StringComparer.Ordinal);
+            }
+
+            if ((input?.Contains("=") ?? false) || (defaultBool && !string.IsNullOrEmpty(input)))
+            {
+                return input.SplitOnAmpersant().ToValueDictionary(allowDuplicates, caseInsensitive, defaultBool, removequotation);
             }
 
             return new Dictionary<string, object>(StringComparer.CurrentCultureIgnoreCase);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using _elmeVik.ExtensionMethods;
 using _selraLio.Interfaces;
 using DevExpress.Pdf;
 

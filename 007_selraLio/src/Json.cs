@@ -3,7 +3,7 @@ namespace _selraLio
 {
     public static class Json
     {
-        public static string ToJson(object obj, bool formatted = false, bool includeTypes = false, bool onlyTypesForObjects = false, bool referenceLoopHandling = false)
+        public static string ToJson(this object obj, bool formatted = false, bool includeTypes = false, bool onlyTypesForObjects = false, bool referenceLoopHandling = false)
         {
             return JsonConvert.SerializeObject(obj, new JsonSerializerSettings()
             {
@@ -22,7 +22,7 @@ namespace _selraLio
 
         }
 
-        public static T FromJson<T>(string json, bool referenceLoopHandling = false)
+        public static T FromJson<T>(this string json, bool referenceLoopHandling = false)
         {
             return JsonConvert.DeserializeObject<T>((string)json, new JsonSerializerSettings()
             {

@@ -1,4 +1,3 @@
-using _selraLio.Ribbon;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -9,7 +9,6 @@ namespace _selraLio
     using _selraLio.General;
     using _selraLio.Sql;
     using _selraLio.Types;
-    using Utilities;
 
     public class VelraVexTable : IEnumerable<Dictionary<string, object>>
     {

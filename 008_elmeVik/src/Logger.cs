@@ -24,7 +24,7 @@ namespace _elmeVik
       {
         // These setters need NLog.config to have loaded. Otherwise Configuration is null and they
         // throw.
-        LogManager.Configuration.Variables["user"] = (NLog.Layouts.Layout) value;
+        LogManager.Configuration.Variables["user"] = (NLog.Layouts.SimpleLayout) value;
       }
     }
 
@@ -32,7 +32,7 @@ namespace _elmeVik
     {
       set
       {
-        LogManager.Configuration.Variables["userid"] = (NLog.Layouts.Layout) value.ToString();
+        LogManager.Configuration.Variables["userid"] = (NLog.Layouts.SimpleLayout) value.ToString();
       }
     }
 
@@ -45,7 +45,7 @@ namespace _elmeVik
         // NLog.config is read from the application base directory. Any failure is written to the
         // console and leaves InternalLogger null.
         LogManager.Configuration = (global::NLog.Config.LoggingConfiguration) new XmlLoggingConfiguration(Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory), "NLog.config"));
-        LogManager.Configuration.Variables["basedir"] = (NLog.Layouts.Layout) Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory);
+        LogManager.Configuration.Variables["basedir"] = (NLog.Layouts.SimpleLayout) Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory);
         Logger.InternalLogger = LogManager.GetLogger("zalviTorLogger");
       }
       catch (Exception ex)

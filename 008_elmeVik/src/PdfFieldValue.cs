@@ -37,6 +37,16 @@ namespace _elmeVik
 		{
 			return (Double)value.Value;
 		}
+
+		/// <summary>
+		/// A form field's value: a checkbox gives its Checked state as a Boolean, any other field its text.
+		/// </summary>
+		public static explicit operator PdfFieldValue(EO.Pdf.PdfField field)
+		{
+			if (field is EO.Pdf.PdfCheckBoxField checkBox)
+				return new PdfFieldValue(field.FullName, typeof(Boolean), checkBox.Checked);
+			return new PdfFieldValue(field.FullName, typeof(String), field.Value);
+		}
 	}
 
 }

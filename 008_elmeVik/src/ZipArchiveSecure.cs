@@ -75,6 +75,27 @@ namespace _elmeVik
             // Unlike WriteToStream, the name is used as given and the document stream is not
             // disposed. A name such as "Attachment/x.pdf" places the entry in the attachment
             // folder.
+            if (archiveStream.Length > 0)
+            {
+                // An archive already in the stream keeps its entries: it is read from a copy and
+                // written back whole with the new entry.
+                using (var copy = new MemoryStream())
+                {
+                    archiveStream.Seek(0, SeekOrigin.Begin);
+                    archiveStream.CopyTo(copy);
+                    copy.Seek(0, SeekOrigin.Begin);
+                    using (var zip = Ionic.Zip.ZipFile.Read(copy))
+                    {
+                        if (!String.IsNullOrEmpty(password))
+                            zip.Password = password;
+                        zip.AddEntry(fileName, documentStream);
+                        archiveStream.SetLength(0);
+                        zip.Save(archiveStream);
+                        archiveStream.Seek(0, SeekOrigin.Begin);
+                    }
+                }
+                return;
+            }
             Zip.ZipStreams(new Dictionary<string, Stream>
             {
                 { fileName, documentStream }
@@ -276,9 +297,11 @@ namespace _elmeVik
             {
                 // The copy is made from the stream's current position and the stream is then
                 // rewound to 0. A stream that cannot seek will throw here, and callers read it
-                // again from the start afterwards.
+                // again from the start afterwards. The copy is rewound too, for DotNetZip to read it
+                // from its start.
                 zipStream.CopyTo(ms);
                 zipStream.Seek(0, SeekOrigin.Begin);
+                ms.Seek(0, SeekOrigin.Begin);
 
                 return Zip.ZipGetEntries(ms);
 

@@ -192,7 +192,7 @@ namespace _dalsaVio
                 {
                     // The title spans columns 0 to 9, leaving the spacer column separate.
                     table.MergeCells(table[0,0], table[0,9]);
-                    Print(doc, table.Rows[0].Cells[0].Range,  screenData.GetAs<string>("reportName") , 9.5f, bold: true, color: Color.SaddleBrown, align: Align.center);
+                    Print(doc, table.Rows[0].Cells[0].Range,  screenData.GetAs<string>("reportName") , 9.5f, bold: true, color: Color.SaddleBrown, align: Align.Center);
                 }
 
 
@@ -233,7 +233,7 @@ namespace _dalsaVio
                     {
                         if (CheckVisible(logicalRules, screenData, c))
                         {
-                            if (c.TypeId == RubriekEnum.groupheader)
+                            if (c.TypeId == RubriekEnum.GroupsHeader)
                             {
                                 if (useLabels)
                                 {
@@ -650,7 +650,7 @@ namespace _dalsaVio
                     return false;
 
             // veld is alleen te zien indien gevuld
-            if (component.FieldBehaviour == DataBehaviour.ShowOnlyWhenSet)
+            if (component.FieldBehaviour == DataBehaviour.HideIfEmpty)
             {
                 if (String.IsNullOrEmpty(screenData.GetAs<string>(component.Identification)))
                 {
@@ -729,17 +729,17 @@ namespace _dalsaVio
         /// Inserts text at the start of the range with the standard font. Alignment is set on the
         /// paragraph before inserting. Color defaults to black.
         /// </summary>
-        private void Print(Document document, DocumentRange start, string text, float size = 9, bool bold = false, Color? color = null, Align align = Align.left)
+        private void Print(Document document, DocumentRange start, string text, float size = 9, bool bold = false, Color? color = null, Align align = Align.Left)
         {
             if (color == null) color = Color.Black;
 
-            if (align == Align.center)
+            if (align == Align.Center)
             {
                 var paragraphProperties = document.BeginUpdateParagraphs(start);
                 paragraphProperties.Alignment = ParagraphAlignment.Center;
                 document.EndUpdateParagraphs(paragraphProperties);
             }
-            else if (align == Align.right)
+            else if (align == Align.Right)
             {
                 var paragraphProperties = document.BeginUpdateParagraphs(start);
                 paragraphProperties.Alignment = ParagraphAlignment.Right;
@@ -760,11 +760,11 @@ namespace _dalsaVio
         /// The header and footer variant supports right alignment only. Center falls back to the
         /// existing paragraph alignment.
         /// </summary>
-        private void Print(DevExpress.XtraRichEdit.API.Native.SubDocument document, DocumentRange start, string text, float size = 9, bool bold = false, Color? color = null, Align align = Align.left)
+        private void Print(DevExpress.XtraRichEdit.API.Native.SubDocument document, DocumentRange start, string text, float size = 9, bool bold = false, Color? color = null, Align align = Align.Left)
         {
             if (color == null) color = Color.Black;
 
-            if (align == Align.right)
+            if (align == Align.Right)
             {
                 var paragraphProperties = document.BeginUpdateParagraphs(start);
                 paragraphProperties.Alignment = ParagraphAlignment.Right;
@@ -845,7 +845,7 @@ namespace _dalsaVio
                 // A ColumnEnd before Column is treated as misconfigured, and the value is skipped.
                 if (columnEnd < column && columnEnd != 0) return merged;
 
-                Align colAlign = Align.left;
+                Align colAlign = Align.Left;
                 var settings = formatting.ToValueDictionary(false, true);
                 if (settings.TryGetAs<Align>("align", out Align align))
                 {
@@ -884,10 +884,10 @@ namespace _dalsaVio
                 var cellproperties = document.BeginUpdateParagraphs(table.LastRow.Previous.Cells[start].Range);
                 switch (colAlign)
                 {
-                    case Align.right:
+                    case Align.Right:
                         cellproperties.Alignment = ParagraphAlignment.Right;
                         break;
-                    case Align.center:
+                    case Align.Center:
                         cellproperties.Alignment = ParagraphAlignment.Center;
                         break;
                     default:
@@ -934,7 +934,7 @@ namespace _dalsaVio
         private int WriteLabel(Document document, Table table, int row, int merged, int start, int end, string label, string identification, string formatting)
         {
 
-            Align colAlign = Align.left;
+            Align colAlign = Align.Left;
             var settings = formatting.ToValueDictionary(false, true);
             if (settings.TryGetAs<Align>("align", out Align align))
             {
@@ -947,13 +947,13 @@ namespace _dalsaVio
                     switch (uitlijning.ToLower())
                     {
                         case "rechts":
-                            colAlign = Align.right;
+                            colAlign = Align.Right;
                             break;
                         case "midden":
-                            colAlign = Align.center;
+                            colAlign = Align.Center;
                             break;
                         default:
-                            colAlign = Align.left;
+                            colAlign = Align.Left;
                             break;
 
                     }
@@ -983,10 +983,10 @@ namespace _dalsaVio
                     switch (colAlign)
                     {
 
-                        case Align.right:
+                        case Align.Right:
                             cellproperties.Alignment = ParagraphAlignment.Right;
                             break;
-                        case Align.center:
+                        case Align.Center:
                             cellproperties.Alignment = ParagraphAlignment.Center;
                             break;
                         default:
@@ -995,7 +995,7 @@ namespace _dalsaVio
                     }
                     document.EndUpdateParagraphs(cellproperties);
 
-                    var range = document.InsertText(table.LastRow.Previous.Cells[start - merged].Range.Start, $"{label}" + (colAlign == Align.right ? " : " : ""));
+                    var range = document.InsertText(table.LastRow.Previous.Cells[start - merged].Range.Start, $"{label}" + (colAlign == Align.Right ? " : " : ""));
                     var chars = document.BeginUpdateCharacters(range);
 
                     chars.FontName = "Ubuntu";
@@ -1096,18 +1096,18 @@ namespace _dalsaVio
             subDoc.EndUpdateCharacters(chars);
 
 
-            Print(subDoc, table[1, 2].Range, $"Dossier : ", 8, false, Color.SaddleBrown, align: Align.right);
+            Print(subDoc, table[1, 2].Range, $"Dossier : ", 8, false, Color.SaddleBrown, align: Align.Right);
             
-            Print(subDoc, table[1, 3].Range, screenData.GetAs<string>("dossier.dossier"), 8, align: Align.left);
+            Print(subDoc, table[1, 3].Range, screenData.GetAs<string>("dossier.dossier"), 8, align: Align.Left);
 
-            Print(subDoc, table[2, 2].Range, $"Type bewind : ", 8, false, Color.SaddleBrown, align: Align.right);
-            Print(subDoc, table[2, 3].Range, screenData.GetAs<string>("dossier.onderwerp"), 8, align: Align.left);
+            Print(subDoc, table[2, 2].Range, $"Type bewind : ", 8, false, Color.SaddleBrown, align: Align.Right);
+            Print(subDoc, table[2, 3].Range, screenData.GetAs<string>("dossier.onderwerp"), 8, align: Align.Left);
 
-            Print(subDoc, table[3, 2].Range, $"Administratie : ", 8, false, Color.SaddleBrown, align: Align.right);
-            Print(subDoc, table[3, 3].Range, screenData.GetAs<string>("dossier.administratie"), 8, align: Align.left);
+            Print(subDoc, table[3, 2].Range, $"Administratie : ", 8, false, Color.SaddleBrown, align: Align.Right);
+            Print(subDoc, table[3, 3].Range, screenData.GetAs<string>("dossier.administratie"), 8, align: Align.Left);
 
-            Print(subDoc, table[4, 2].Range, $"Bewindvoerder : ", 8, false, Color.SaddleBrown, align: Align.right);
-            Print(subDoc, table[4, 3].Range, screenData.GetAs<string>("dossier.beheerder"), 8, align: Align.left);
+            Print(subDoc, table[4, 2].Range, $"Bewindvoerder : ", 8, false, Color.SaddleBrown, align: Align.Right);
+            Print(subDoc, table[4, 3].Range, screenData.GetAs<string>("dossier.beheerder"), 8, align: Align.Left);
 
 
 
@@ -1229,7 +1229,7 @@ namespace _dalsaVio
         /// </summary>
         private string FormatText(object value, RubriekEnum typeId, string source)
         {
-            if (typeId != RubriekEnum.Checkbox && value == null )
+            if (typeId != RubriekEnum.CheckBox && value == null )
                 return string.Empty;
 
             CultureInfo culture = new CultureInfo("nl-NL");
@@ -1277,8 +1277,8 @@ namespace _dalsaVio
                 case RubriekEnum.Telfilter:
                     return value.ToString().Replace(";", "\r\n");
 
-                case RubriekEnum.keuzelijst:
-                case RubriekEnum.Checkbox:
+                case RubriekEnum.OptionList:
+                case RubriekEnum.CheckBox:
                     // With a source list, an integer key is mapped to its text. A value that
                     // already equals one of the texts is returned as it is.
                     if (!string.IsNullOrEmpty(source))

@@ -449,7 +449,7 @@ namespace _dalsaVio
 				}
 				else
 				{
-					Instance.SetProgress?.Invoke(taskId, ProgressBarType.MAIN, syncDossiers.Rows.Count, "sync dossiers", true);
+					Instance.SetProgress?.Invoke(taskId, ProgressBarType.Main, syncDossiers.Rows.Count, "sync dossiers", true);
 					steps.AppendLine(syncDossiers.Rows.Count + " dossiers in loop");
 				}
 			}
@@ -518,7 +518,7 @@ namespace _dalsaVio
 						                     "mgcommunicatieid"), out error);
 				}
 				i++;
-				Instance.InformProgress?.Invoke(taskId, ProgressBarType.MAIN, Convert.ToInt32(i / (syncDossiers.Rows.Count / 100.0)), "tolook synchronisatie");
+				Instance.InformProgress?.Invoke(taskId, ProgressBarType.Main, Convert.ToInt32(i / (syncDossiers.Rows.Count / 100.0)), "tolook synchronisatie");
 			}
 			return true;
 		}

@@ -61,7 +61,7 @@ public static class Installation
                 Logger.Info($"Checking database for '{Instance.TaskName}' for environment {Instance.Environment}");
                 // The version table name depends on the destination: "a2database" for CodeXP,
                 // otherwise "a1database".
-                Instance.DBVersion = sqlBase.RetrieveScalar<string>("select databaseversie from a" + (destination == VelravexVersions.CodeXP ? "2" : "1") + "database");
+                Instance.DBVersion = sqlBase.RetrieveScalar<string>("select databaseversie from a" + (destination == VelravexVersions.XP ? "2" : "1") + "database");
                 // All registered dictionaries use case-insensitive keys, so "Server" and "server"
                 // are the same entry.
                 Instance.SetRegisteredDictionary("settings", new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase));

@@ -28,7 +28,7 @@ public class MailTaskXP: BaseTask
             // Version threshold this task requires; it is enforced by the base class.
             MinimalVersion = 22;
             var mailProcessor = new MailProcessorXP(sqlBase, instance);
-            velravexMailer = new VelravexMailer(sqlBase, VelravexVersions.CodeXP, -1, Instance, mailProcessor);
+            velravexMailer = new VelravexMailer(sqlBase, VelravexVersions.XP, -1, Instance, mailProcessor);
             taskProcessId = 101;
         }
 

@@ -243,7 +243,7 @@ namespace _synoNor
             if (aanroep.IsfunctionCall())
             {
                 var commandset = EvalManager.AnalyseCommand(aanroep);
-                var paramstring = commandset.FirstOrDefault(x => x.Key == MethodElements.Paramstring).Value;
+                var paramstring = commandset.FirstOrDefault(x => x.Key == MethodElements.parameter).Value;
                 if (paramstring is object && paramstring.ToValueDictionary().TryGetAs<string>("server", out var match)) result = match;
                 else result = string.Empty;
             }
@@ -340,7 +340,7 @@ namespace _synoNor
 
 
                     var commandset = EvalManager.AnalyseCommand(uitTeVoeren);
-                    var methode = commandset.FirstOrDefault(x => x.Key == MethodElements.Methode).Value;
+                    var methode = commandset.FirstOrDefault(x => x.Key == MethodElements.functionName).Value;
                     if (methode is object)
                     {
                         //check wel bekend zijn in de functietabel
@@ -356,7 +356,7 @@ namespace _synoNor
                         {
                             if (!Instance.PracticeDB || match.GetAs<int>("maginoefen") == 1)
                             {
-                                List<object> parameters = commandset.Where(x => x.Key != MethodElements.Methode).Select(x => x.Value).ToList<object>();
+                                List<object> parameters = commandset.Where(x => x.Key != MethodElements.functionName).Select(x => x.Value).ToList<object>();
                                 parameters.Insert(0, environment);
                                 parameters.Insert(0, queueTask.Id);
                                 result = EvalCall(methode, parameters, serverId, queueTask.Id); // background job, work at will!
@@ -411,7 +411,7 @@ namespace _synoNor
                 sqlBase.ExecuteQuery(@"with ss as (select servicelogid, rank() over (partition by functieid, aanroep, door order by op desc) as rij from udservicelog) 
                        delete from udservicelog where servicelogid in (select servicelogid from ss where rij >5)");
                 Console.WriteLine("server task, so handle it here");
-                if (queueTask.Eenheden == EenheidEnum.Geen)
+                if (queueTask.Eenheden == EenheidEnum.Unknown)
                 {
                     sqlBase.ExecuteQuery($"DELETE FROM gequeue WHERE queueid = {queueTask.Id}");
 

@@ -60,7 +60,7 @@ namespace _synoNor
                 // task's process id.
                 Instance.InformProgress = (int? processId, ProgressBarType progressBar, int progress, string caption) => {
 
-                    if (progressBar == ProgressBarType.MainProgressBar)
+                    if (progressBar == ProgressBarType.Main)
                     {
                         UpdateQueueStatus(taskProcessId, caption, progress, "toezicht");
                     }
@@ -102,7 +102,7 @@ namespace _synoNor
                                 var reportId = sqlBase.RetrieveScalar<int>("INSERT INTO geverslag (procedureid, dossierid, betreft, start, l1, l2,t3, door,l4, l5, l9, t5) OUTPUT Inserted.verslagid " +
                                         $" VALUES(201, 0, {("Toezicht voor " + wusSettings.WusEnvironmentName).Quote()},getdate(),{wusSettings.BedrijfId},0,{Environment.MachineName.Quote()}, {Instance.UserId},{wusSettings.SystemCertificateId},{wusSettings.WusEnvironment}, 0, '')", out var error);
 
-                                Instance.InformProgress?.Invoke(serverId, ProgressBarType.MainProgressBar, 0, "start");
+                                Instance.InformProgress?.Invoke(serverId, ProgressBarType.Main, 0, "start");
 
                                 var result = toezichtProcess.GetAndProcessKeiCases(serverId, this.environment, $"systeemcertificaat={toProcess.GetAs("systeemcertificaatid", 0)}&reportid={reportId}");
                                 // ReportStatus returns false whenever a step reported something,
@@ -185,7 +185,7 @@ namespace _synoNor
                             {
                                 // This runs on success and failure alike. It sends the final
                                 // progress value 1000 together with "klaar" or the error text.
-                                Instance.InformProgress?.Invoke(serverId, ProgressBarType.MainProgressBar, 1000, resultTxt);
+                                Instance.InformProgress?.Invoke(serverId, ProgressBarType.Main, 1000, resultTxt);
                             }
                         }
 

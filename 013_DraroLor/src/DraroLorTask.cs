@@ -124,7 +124,7 @@ namespace DraroLor
 
         public void ReadConfig(string environment)
         {
-            if (File.Exists(Path.Combine(Environment.CurrentDirectory, Environment.MachineName + ".Config")))
+            if (File.Exists(Path.Combine(Environment.CurrentDirectory, Environment.MachineName + ".config")))
             {
                 ExeConfigurationFileMap exeConfigurationFileMap = new ExeConfigurationFileMap();
                 exeConfigurationFileMap.ExeConfigFilename = Path.Combine(Environment.CurrentDirectory, Environment.MachineName + ".config");

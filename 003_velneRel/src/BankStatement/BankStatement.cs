@@ -170,11 +170,11 @@ namespace _velneRel.BankStatement
             }
         }
         /// <summary>
-        /// Without posts, the date falls back to the balances. LastBalance or InitialBalance must
-        /// then exist, otherwise this throws.
+        /// Without posts, the date falls back to the balances, and without such a balance (a camt.052
+        /// report carries interim balances only) to CreationDate.
         /// </summary>
-        public DateTime LastPostDate => Posts?.Count > 0 ? Posts.OrderByDescending(x => x.BookingDate).FirstOrDefault().BookingDate : LastBalance.Date;
-        public DateTime FirstPostDate => Posts?.Count > 0 ? Posts.OrderBy(x => x.BookingDate).FirstOrDefault().BookingDate : InitialBalance.Date;
+        public DateTime LastPostDate => Posts?.Count > 0 ? Posts.OrderByDescending(x => x.BookingDate).FirstOrDefault().BookingDate : LastBalance?.Date ?? CreationDate;
+        public DateTime FirstPostDate => Posts?.Count > 0 ? Posts.OrderBy(x => x.BookingDate).FirstOrDefault().BookingDate : InitialBalance?.Date ?? CreationDate;
         /// <summary>
         /// Builds an IBAN from country, bank code and account number, unless the account number
         /// already validates as an IBAN. Check digits are computed with "00" in their place,

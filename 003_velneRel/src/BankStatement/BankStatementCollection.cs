@@ -51,7 +51,7 @@ namespace _velneRel.BankStatement
             var collection = new BankStatementCollection()
             {
                 Format = 2,
-                Date = doc.Data.Header != null ? doc.Data.Header.CreationDateTime ?? DateTime.MinValue : DateTime.MinValue,
+                Date = doc.Data.Header != null ? doc.Data.Header.CreationDateTime : DateTime.MinValue,
                 ID = doc.Data.Header != null ? doc.Data.Header.MessageId : null,
                 Accounts = BankStatement.FromCAMT052(doc).GroupBy(x => x.AccountId).Select(g => new BankAccount
                 {
@@ -76,7 +76,7 @@ namespace _velneRel.BankStatement
             var collection = new BankStatementCollection()
             {
                 Format = 2,
-                Date = doc.Data.Header != null ? doc.Data.Header.CreationDateTime ?? DateTime.MinValue : DateTime.MinValue,
+                Date = doc.Data.Header != null ? doc.Data.Header.CreationDateTime : DateTime.MinValue,
                 ID = doc.Data.Header != null ? doc.Data.Header.MessageId : null,
                 Accounts = BankStatement.FromCAMT(doc).GroupBy(x => x.AccountId).Select(g => new BankAccount
                 {

@@ -11,7 +11,7 @@ namespace _velneRel.MT940
 		public string Code { get; set; }
 
 		[MTKey("65")]
-		[FormatPart(partToUse: 0, length: 1, offset: -1)]
+		[FormatPart(start: 0, length: 1, order: -1)]
 		public string Indicator { get; set; } // RC
 
 		/// <summary>

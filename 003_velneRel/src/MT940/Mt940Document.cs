@@ -60,7 +60,9 @@ namespace _velneRel.MT940
 					}
 					sb = new StringBuilder();
 				}
-				sb.AppendLine(line);
+				// Lines are joined with "\r\n" on every platform: Mt940Post looks for "\r\n" inside
+				// the :61: and :86: texts.
+				sb.Append(line).Append("\r\n");
 			}
 
 			if (sb.Length > 0)
@@ -83,7 +85,7 @@ namespace _velneRel.MT940
 		{
 			// In some cases the data sometimes already contains newlines like :333pm
 			var tags = part
-				.Split(new[] { Environment.NewLine + ":", Environment.NewLine + "-" }, StringSplitOptions.RemoveEmptyEntries)
+				.Split(new[] { "\r\n:", "\r\n-" }, StringSplitOptions.RemoveEmptyEntries)
 				.Where(x => x.Contains(":"))
 				.Select(x => x.Trim(':'))
 				.ToArray();

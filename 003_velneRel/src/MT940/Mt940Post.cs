@@ -259,14 +259,14 @@ namespace _velneRel.MT940
 
                 if (newMt86.Contains("Referentie: p"))
                 {
-                    // "Referentie: p12345" gives EREF "12345", and the phrase is removed from the
-                    // remaining text.
+                    // "Referentie: p12345" gives EREF "p12345", which the loop below reads as Eref
+                    // "12345", and the phrase is removed from the remaining text.
                     var refphrase = Regex.Matches(newMt86, "Referentie: p\\d+").OfType<Match>().FirstOrDefault()?.ToString();
                     var referencenr = refphrase == null ? null : Regex.Matches(refphrase, "\\d+").OfType<Match>().FirstOrDefault()?.ToString();
 
                     if (!string.IsNullOrEmpty(referencenr))
                     {
-                        parseDict.Add("EREF", referencenr);
+                        parseDict.Add("EREF", "p" + referencenr);
                         newMt86 = newMt86.Replace(refphrase, "");
                     }
                 }

@@ -6,6 +6,7 @@ using _selraLio;
 using _selraLio.General;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using FormulierService = _calviTra.Kei.FormulierService;
 
 namespace _calviTra.Objects
 {

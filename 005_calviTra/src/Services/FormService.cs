@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using _elmeVik;
-using _calviTra.Helpers;
 using _calviTra.Objects.Form;
 using _calviTra.Objects;
 using _calviTra.Kei;

@@ -1,7 +1,5 @@
 using System.IO;
 using _selraLio.Attributes;
-using _selraLio.DataBase;
-using _selraLio.Diensten.Wazo;
 using _selraLio.Interfaces;
 using Newtonsoft.Json;
 

@@ -8,10 +8,6 @@ using System.Text;
 
 namespace _selraLio.Editor
 {
-    /// <summary>
-    /// Raised after a field is added to a group, so the owning model can update its lookup.
-    /// </summary>
-    public delegate void OnFieldAddedDelegate(Group g, IField field);
     public class Group
     {
         public event OnFieldAddedDelegate OnFieldAdded;

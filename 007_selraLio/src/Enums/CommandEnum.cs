@@ -74,7 +74,17 @@ public enum CommandEnum
 	Choose = 104,
 
     RibbonPage = 105,
-    MenuOption = 106
+    MenuOption = 106,
+    MainMenu = 107,
+    TabMenu = 108,
+    MenuMenu = 109,
+    Dossiers = 110,
+    DesktopObject = 111,
+    FindAndGo = 112,
+    GlobalCheck = 113,
+    PlaceCursor = 114,
+    ClickCell = 115,
+    MULTISELECT = 116
 
 
 }

@@ -10,7 +10,9 @@ namespace _selraLio.Enums
         Must = 11,
         HideIfEmpty = 30,
         ShowOnOutput= 50,			
-        HideAlways = 60
+        HideAlways = 60,
+        IsEditable = 70,
+        IsReadOnly = 71
 
     }
 

@@ -23,6 +23,12 @@ public enum DesktopKinds
     PdfToFillIn = 33,
     Map=10,
     Tool=11,
+    All=60,
+    Layout=61,
+    Main=62,
+    Menu=63,
+    ObjectList=64,
+    Search=65,
     unknown=-1
 
 }

@@ -6,7 +6,9 @@ namespace _selraLio.Enums
     public enum BossScreenType
     {
         Option,
-        SubPanel
+        SubPanel,
+        NieuwDossier,
+        BekijkDossiers
     }
 
     public enum Align

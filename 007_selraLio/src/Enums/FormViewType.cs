@@ -13,5 +13,7 @@ public enum FormViewType
     Grid = 6,
     Model = 5,
     Wus = 7,
-    Panel = 9
+    Panel = 9,
+    FormView = 10,
+    NestingView = 11
 }

@@ -38,6 +38,26 @@ public enum LayoutTypes
     niks=100,
     Knopsnelmenu=31,
     LintOptie = 29,
+    Applications = 40,
+    CONTENTITEM = 41,
+    Card = 42,
+    ContextMenu = 43,
+    Datasource = 44,
+    DossierHeader = 45,
+    Execution = 46,
+    Formatting = 47,
+    Handling = 48,
+    Instruction = 49,
+    IsContextMenu = 50,
+    IsUserAction = 51,
+    Knoppen = 52,
+    MenuTab = 53,
+    Openbaar = 54,
+    PROCESSOR = 55,
+    Pagina = 56,
+    PrimaryZoomContent = 57,
+    SecundaryZoomContent = 58,
+    Standaard = 59,
     Onbekend = -1
 
 
@@ -51,5 +71,6 @@ public enum MethodElements
 {
 	functionName =1,
 	parameter=2,
-	Nothing=3
+	Nothing=3,
+	StringDoubleQuote=4
 }

@@ -1,7 +1,7 @@
 namespace _selraLio.Enums;
 
 /// <summary>
-/// SecondDay and FirstDay are negative (-2, -1). WorkDay (0) is the default. Value 2 has no member.
+/// SecondDay and FirstDay are negative (-2, -1). WorkDay (0) is the default.
 /// </summary>
 public enum OpEenEnum
 {
@@ -9,6 +9,7 @@ public enum OpEenEnum
     FirstDay=-1,
     WorkDay=0,
     Weekend=1,
+    Nachtmonitoring=2,
     EveryDay = 3,
     AfterOfficeHours=4,
     WorkDayAfterOfficeHours = 5,

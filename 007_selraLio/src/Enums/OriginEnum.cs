@@ -1,7 +1,7 @@
 namespace _selraLio.Enums
 {
     /// <summary>
-    /// The members are numbered 0 to 6 in listing order, and GridControl (0) is the default.
+    /// The members are numbered 0 to 7 in listing order, and GridControl (0) is the default.
     /// </summary>
     public enum OriginEnum
     {
@@ -11,6 +11,7 @@ namespace _selraLio.Enums
         TreeView=3,
         ContextMenu=4,
         TextAlternative=5,
-        MultiDocView=6
+        MultiDocView=6,
+        UserInterface=7
     }
 }

@@ -7,7 +7,36 @@ namespace _selraLio.Enums
     {
         Main = 0,
         Detail = 1,
-        All = 2
+        All = 2,
+        Marquee,
+        Bottom,
+        End,
+        Increment,
+        Progress,
+        Processing,
+        Data,
+        Continues,
+        Finish,
+        FormProgressBar1,
+        HILITE,
+        Message,
+        NoBar,
+        None,
+        Percentage,
+        Queue,
+        Remove,
+        Reset,
+        Show,
+        StatusStrip,
+        Toolbar,
+        TopLevel,
+        Work,
+        steps,
+        Add,
+        Bar,
+        Clear,
+        Close,
+        Default
 
     }
 }

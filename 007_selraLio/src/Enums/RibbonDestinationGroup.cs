@@ -9,6 +9,7 @@ namespace _selraLio.Enums
         /// Only the values 21 and 16 are defined. An unset field (0) matches neither member.
         /// </summary>
         Page = 21,
-        Map = 16
+        Map = 16,
+        zoomheader = 40
     }
 }

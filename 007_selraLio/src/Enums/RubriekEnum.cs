@@ -2,7 +2,7 @@ namespace _selraLio.Enums
 {
    
 /// <summary>
-/// Numbers are explicit and grouped in ranges (1-9, 80s, 100s, 300s, 700s, 800s). A new member must
+/// Numbers are explicit and grouped in ranges (1-9, 80s, 100s, 300s, 700s, 800s, 900s). A new member must
 /// take a number nobody uses yet.
 /// </summary>
 public enum RubriekEnum
@@ -85,6 +85,34 @@ public enum RubriekEnum
     LookupField = 840,
     BestandenLijst =850,
     TextKey=899,
+    Aantal = 900,
+    Aanwezigheidsmatrix = 901,
+    Bedrag = 902,
+    Blok = 903,
+    BoleSelect = 904,
+    Boole = 905,
+    CheckBox = 906,
+    ChildGrid = 907,
+    Combo = 908,
+    ComboboxNaam = 909,
+    ComboboxTabel = 910,
+    Document = 911,
+    Foto = 912,
+    ID = 913,
+    ImageUrl = 914,
+    JaNeeNvt = 915,
+    Memo = 916,
+    NestedGrid = 917,
+    Numeriek = 918,
+    Onderrubriek = 919,
+    PictureViaUrl = 920,
+    ReaderID = 921,
+    ReaderString = 922,
+    Selectielijst = 923,
+    Telfilter = 924,
+    comboID = 925,
+    field = 926,
+    x = 927,
     PostFieldLabel=999
 }
 }

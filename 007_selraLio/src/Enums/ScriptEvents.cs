@@ -34,5 +34,14 @@ public enum ScriptEvents
     MeldingNaVerwijderen = 46,
     Wisfunctie = 41,
     ExtraButton = 40,
-    DefineSource = 3
+    DefineSource = 3,
+    DataButtonNew = 60,
+    DataButtonSave = 61,
+    DataButtonEdit = 62,
+    DataButtonRetrieve = 63,
+    DataButtonModify = 64,
+    DataButtonDelete = 65,
+    RowInsert = 70,
+    RowSelect = 71,
+    RowUpdate = 72
 }

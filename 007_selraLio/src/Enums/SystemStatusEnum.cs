@@ -4,7 +4,7 @@ namespace _selraLio.Enums
 
     /// <summary>
     /// The DescriptionAttribute holds a lowercase Dutch key for each status. Implicit numbering
-    /// runs from Clipboard 0 to ChangedLayout 5.
+    /// runs from Clipboard 0 to Searching 6.
     /// </summary>
     public enum SystemStatusEnum
     {
@@ -20,5 +20,7 @@ namespace _selraLio.Enums
         FilterActive,
         [Description("aangepastelayout")]
         ChangedLayout,
+        [Description("zoeken")]
+        Searching,
     }
 }

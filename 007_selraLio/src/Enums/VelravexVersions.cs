@@ -8,6 +8,10 @@ namespace _selraLio.Enums
         /// <summary>	An enum constant representing the cEE option. </summary>
         CEE,
         /// <summary>	An enum constant representing the unknown option. </summary>
-        UnKnown
+        UnKnown,
+        Nieuw,
+        runtime,
+        VELRAVEX,
+        Velravex2
     }
 }

@@ -1,4 +1,3 @@
-using DevExpress.Utils.Extensions;
 using System;
 using System.Collections.Generic;
 

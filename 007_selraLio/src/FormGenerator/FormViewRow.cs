@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using _selraLio.Enums;
-using DevExpress.Utils.Extensions;
 
 namespace _selraLio.FormGenerator
 {

@@ -15,7 +15,7 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Speech.Synthesis;
 using System.Collections.ObjectModel;
-using _zalviTorResources;
+using _2WorkResources;
 using System.Text.RegularExpressions;
 using System.Threading;
 

@@ -3,7 +3,6 @@ using _selraLio.General;
 using _selraLio.Objects;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraPivotGrid;
 // ReSharper disable DelegateSubtraction
 
 namespace _selraLio.Interfaces

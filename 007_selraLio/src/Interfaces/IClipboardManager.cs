@@ -1,7 +1,6 @@
 using _selraLio.Enums;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraPivotGrid;
 
 namespace _selraLio.Interfaces;
 

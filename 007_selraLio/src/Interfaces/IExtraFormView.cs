@@ -2,11 +2,9 @@ using _selraLio.Enums;
 using System;
 using System.Windows.Forms;
 
-using _selraLio.Interfaces.Desktop;
 
 using _selraLio.Interfaces;
 using System.IO;
-using _selraLio.Documents;
 using _selraLio.Document;
 
 

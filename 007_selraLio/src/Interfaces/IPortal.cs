@@ -1,6 +1,4 @@
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
-using DevExpress.XtraBars.Docking2010.Views;
 
 
 using DevExpress.XtraBars.Navigation;
@@ -12,18 +10,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 
-using _elmeVik.Engine.Classes;
 
-using _selraLio.Documents;
 using _selraLio.Document;
 using _selraLio.Enums;
 using _selraLio.General;
 
 using Cursor = System.Windows.Forms.Cursor;
 
-using _selraLio.Interfaces.Desktop;
 
-using _selraLio.Enums.Option;
 
 
 namespace _selraLio.Interfaces;

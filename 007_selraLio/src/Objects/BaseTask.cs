@@ -1,5 +1,4 @@
 using _elmeVik;
-using _selraLio.AnonymousDomains.DomeinAttribute;
 using _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;

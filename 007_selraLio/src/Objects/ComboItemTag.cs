@@ -1,4 +1,3 @@
-using _selraLio.Domeinen;
 
 namespace _selraLio.Objects {
     /// <summary>

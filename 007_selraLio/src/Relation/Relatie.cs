@@ -1,8 +1,4 @@
-using _elmeVik.Localizers;
 using _selraLio.Attributes;
-using _selraLio.Extensions;
-using _selraLio.Localizers;
-using _zalviTorResources.Interfaces;
 
 namespace _selraLio.Relation {
     /// <summary>

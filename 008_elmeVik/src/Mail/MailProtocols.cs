@@ -17,7 +17,7 @@ namespace _elmeVik.Mail
         /// <summary>
         /// All diagnostics from this class go to the NLog logger named "mail.dll".
         /// </summary>
-        private static Logger logger = LogManager.GetLogger("mail.dll");
+        private static NLog.Logger logger = LogManager.GetLogger("mail.dll");
 
         public static string GetLicensePath()
         {

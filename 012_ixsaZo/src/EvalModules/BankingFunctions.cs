@@ -120,7 +120,7 @@ namespace _ixsaZo.EvalModules
                 List<int> nietbetalen = new List<int>();
 
                 Instance.IncrementProgress?.Invoke(149, Enums.ProgressBarType.Progress, "");
-                Instance.SetProgress?.Invoke(149, Enums.ProgressBarType.SubProgress, prognoses.Count, rek.bankrekeningid.ToString());
+                Instance.SetProgress?.Invoke(149, Enums.ProgressBarType.Detail, prognoses.Count, rek.bankrekeningid.ToString());
 
 
 
@@ -141,7 +141,7 @@ namespace _ixsaZo.EvalModules
                     {
                         nietbetalen.Add(bm.prognoseid);
                     }
-                    Instance.IncrementProgress?.Invoke(149, Enums.ProgressBarType.SubProgress, "");
+                    Instance.IncrementProgress?.Invoke(149, Enums.ProgressBarType.Detail, "");
                 }
 
 

@@ -70,7 +70,7 @@ namespace _ixsaZo.EvalModules
 
                 foreach (var caseId in uniqueCaseIds) {
                     caseCounter++;
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.MainProgressBar,
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.Main,
                         Convert.ToInt32(((caseCounter * 1.0 / uniqueCaseIds.Count) * 100)), "formulieren vernieuwen");
                     var avFormsList = FormService.GetService(wusSettings.ServiceId, tracePath).GetAvailableForms(caseId);
                     if (avFormsList != null && avFormsList.Count() > 0) {

@@ -51,7 +51,7 @@ namespace _ixsaZo.EvalModules
 
             // A reportid of -1 means this run creates its own report. newreport is captured before
             // reportid is overwritten, so only a self-created report is finalised at the end.
-            var eSettings = settings.ToValueDictionary(caseSensitive: false, fromJson: true);
+            var eSettings = settings.ToValueDictionary(caseInsensitive: true, fromJson: true);
             var sendAttach = eSettings.GetAs<bool>("bijlagen", false);
             var usesyscert = eSettings.GetAs<int>("systeemcertificaat", 1);
             var reportid = eSettings.GetAs<int>("reportid", -1);

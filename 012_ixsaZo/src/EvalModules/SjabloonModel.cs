@@ -175,12 +175,12 @@ namespace _ixsaZo.EvalModules
                                     ((FieldDecimal) field).Type = FieldDecimalFormatType.Decimal;
                                     break;
                                 case "euro":
-                                    ((FieldDecimal) field).Type = FieldDecimalFormatType.Euro;
-                                    field.Formatting |= FieldFormatting.BackgroundRight;
+                                    ((FieldDecimal) field).Type = FieldDecimalFormatType.Money;
+                                    field.Formatting |= FieldFormatting.AlignRight;
                                     break;
                                 case "bedrag":
-                                    ((FieldDecimal) field).Type = FieldDecimalFormatType.Number;
-                                    field.Formatting |= FieldFormatting.BackgroundRight;
+                                    ((FieldDecimal) field).Type = FieldDecimalFormatType.TwoDecimal;
+                                    field.Formatting |= FieldFormatting.AlignRight;
                                     break;
                                 default:
                                     throw new ArgumentException($"Unknown formuliergegeven.opmaak: {opmaak["opmaak"]}.");
@@ -188,8 +188,8 @@ namespace _ixsaZo.EvalModules
                         }
                         else
                         {
-                            ((FieldDecimal) field).Type = FieldDecimalFormatType.Number;
-                            field.Formatting |= FieldFormatting.BackgroundRight;
+                            ((FieldDecimal) field).Type = FieldDecimalFormatType.TwoDecimal;
+                            field.Formatting |= FieldFormatting.AlignRight;
                         }
 
                         if (conditionals.Count > 0)
@@ -240,12 +240,12 @@ namespace _ixsaZo.EvalModules
                                     ((FieldSum) field).Type = FieldDecimalFormatType.Decimal;
                                     break;
                                 case "euro":
-                                    ((FieldSum) field).Type = FieldDecimalFormatType.Euro;
-                                    field.Formatting |= FieldFormatting.BackgroundRight;
+                                    ((FieldSum) field).Type = FieldDecimalFormatType.Money;
+                                    field.Formatting |= FieldFormatting.AlignRight;
                                     break;
                                 case "bedrag":
-                                    ((FieldSum) field).Type = FieldDecimalFormatType.Number;
-                                    field.Formatting |= FieldFormatting.BackgroundRight;
+                                    ((FieldSum) field).Type = FieldDecimalFormatType.TwoDecimal;
+                                    field.Formatting |= FieldFormatting.AlignRight;
                                     break;
                                 default:
                                     throw new ArgumentException($"Unknown formuliergegeven.opmaak: {opmaak["opmaak"]}.");
@@ -265,7 +265,7 @@ namespace _ixsaZo.EvalModules
                                         sumItem.Type = SumType.Subtract;
                                         break;
                                     case "/":
-                                        sumItem.Type = SumType.Divide;
+                                        sumItem.Type = SumType.Devide;
                                         break;
                                     case "*":
                                         sumItem.Type = SumType.Multiply;
@@ -307,13 +307,13 @@ namespace _ixsaZo.EvalModules
                     switch (opmaak.GetAs<string>("uitlijning", null).ToLower())
                     {
                         case "links":
-                            field.Formatting |= FieldFormatting.Left;
+                            field.Formatting |= FieldFormatting.AlignLeft;
                             break;
                         case "rechts":
-                            field.Formatting |= FieldFormatting.BackgroundRight;
+                            field.Formatting |= FieldFormatting.AlignRight;
                             break;
                         case "midden":
-                            field.Formatting |= FieldFormatting.Center;
+                            field.Formatting |= FieldFormatting.AlignCenter;
                             break;
                         default:
                             throw new ArgumentException(
@@ -335,7 +335,7 @@ namespace _ixsaZo.EvalModules
 
                     if (opmaak.GetAs<string>("tags", null).ToLower().Contains('u'))
                     {
-                        field.Formatting |= FieldFormatting.Underlined;
+                        field.Formatting |= FieldFormatting.Underline;
                     }
                 }
 
@@ -343,12 +343,12 @@ namespace _ixsaZo.EvalModules
                 {
                     if (opmaak.GetAs<string>("streep", null).Equals("boven", StringComparison.CurrentCultureIgnoreCase))
                     {
-                        field.Formatting |= FieldFormatting.Striped;
+                        field.Formatting |= FieldFormatting.LineAbove;
                     }
 
                     if (opmaak.GetAs<string>("streep", null).Equals("onder", StringComparison.CurrentCultureIgnoreCase))
                     {
-                        field.Formatting |= FieldFormatting.Stripes;
+                        field.Formatting |= FieldFormatting.LineUnder;
                     }
                 }
 
@@ -356,7 +356,7 @@ namespace _ixsaZo.EvalModules
                 {
                     if (opmaak.GetAs<string>("eenregel", null).Equals("ja", StringComparison.CurrentCultureIgnoreCase))
                     {
-                        field.Formatting |= FieldFormatting.Overflow;
+                        field.Formatting |= FieldFormatting.KeepOnOneLine;
                     }
                 }
 
@@ -643,7 +643,7 @@ namespace _ixsaZo.EvalModules
                                 case SumType.Multiply:
                                     ((FieldSum) sum).Value *= decimal.Parse(value);
                                     break;
-                                case SumType.Divide:
+                                case SumType.Devide:
                                     ((FieldSum) sum).Value /= decimal.Parse(value);
                                     break;
                             }
@@ -681,7 +681,7 @@ namespace _ixsaZo.EvalModules
                                     ? SumType.Subtract
                                     : (match.Groups[2].Value[0] == '*')
                                         ? SumType.Multiply
-                                        : SumType.Divide));
+                                        : SumType.Devide));
                 }
             }
 

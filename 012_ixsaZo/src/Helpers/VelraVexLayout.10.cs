@@ -20,29 +20,29 @@ namespace _ixsaZo.Helpers
             var reg = Instance.GetRegisteredDictionary($"var{hWnd}");
             // The edit, create and delete screen ids are stored per panel in the window's register
             // so other code can find them; a result of 0 leaves any earlier value in place.
-            var editLayoutId = GetBewerkNewLayoutid(hWnd, LayoutTypes.Alteraction, reg.GetAs(velravexInfo.Panel + "layoutid", 0), currentLayoutId);
+            var editLayoutId = GetBewerkNewLayoutid(hWnd, LayoutTypes.Bewerk, reg.GetAs(velravexInfo.Panel + "layoutid", 0), currentLayoutId);
             
             if (editLayoutId != 0)
                 reg.Set(velravexInfo.Panel + "editlayoutid", editLayoutId);
 
-            var newLayoutId = GetBewerkNewLayoutid(hWnd, LayoutTypes.CreationAction, reg.GetAs(velravexInfo.Panel + "layoutid", 0), currentLayoutId);
+            var newLayoutId = GetBewerkNewLayoutid(hWnd, LayoutTypes.Nieuw, reg.GetAs(velravexInfo.Panel + "layoutid", 0), currentLayoutId);
             if (newLayoutId != 0)
                 reg.Set(velravexInfo.Panel + "newlayoutid", newLayoutId);
 
-            var deleteLayoutId = GetBewerkNewLayoutid(hWnd, LayoutTypes.DeleteAction, reg.GetAs(velravexInfo.Panel + "layoutid", 0), currentLayoutId);
+            var deleteLayoutId = GetBewerkNewLayoutid(hWnd, LayoutTypes.Verwijder, reg.GetAs(velravexInfo.Panel + "layoutid", 0), currentLayoutId);
             if (deleteLayoutId != 0)
                 reg.Set(velravexInfo.Panel + "verwijderlayoutid", deleteLayoutId);
 
-            var buttons = Instance.IsLayouts.Where(x => x.ParentId == currentLayoutId && x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Handling || x.GroupId == LayoutTypes.Alteraction || x.GroupId == LayoutTypes.CreationAction || x.GroupId == LayoutTypes.DeleteAction || x.GroupId == LayoutTypes.Execution || x.GroupId == LayoutTypes.Formatting) && CanShowButton(x.Settings))
+            var buttons = Instance.IsLayouts.Where(x => x.ParentId == currentLayoutId && x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Handling || x.GroupId == LayoutTypes.Bewerk || x.GroupId == LayoutTypes.Nieuw || x.GroupId == LayoutTypes.Verwijder || x.GroupId == LayoutTypes.Execution || x.GroupId == LayoutTypes.Formatting) && CanShowButton(x.Settings))
                 .OrderBy(s => s.Sequence).ToList();
             // Parent view and tab menu buttons are added only when they differ from the current
             // screen, so no screen is read twice. Each block keeps its own Sequence order and they
             // are appended in this order.
             if (velravexInfo.LayoutId != currentLayoutId)
-                buttons.AddRange(Instance.IsLayouts.Where(x => x.ParentId == velravexInfo.LayoutId && x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Handling || x.GroupId == LayoutTypes.Alteraction || x.GroupId == LayoutTypes.CreationAction || x.GroupId == LayoutTypes.DeleteAction || x.GroupId == LayoutTypes.Execution || x.GroupId == LayoutTypes.Formatting) && CanShowButton(x.Settings))
+                buttons.AddRange(Instance.IsLayouts.Where(x => x.ParentId == velravexInfo.LayoutId && x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Handling || x.GroupId == LayoutTypes.Bewerk || x.GroupId == LayoutTypes.Nieuw || x.GroupId == LayoutTypes.Verwijder || x.GroupId == LayoutTypes.Execution || x.GroupId == LayoutTypes.Formatting) && CanShowButton(x.Settings))
                     .OrderBy(s => s.Sequence).ToList());
             if (velravexInfo.TabMenuLayoutId != currentLayoutId)
-                buttons.AddRange(Instance.IsLayouts.Where(x => x.ParentId == velravexInfo.TabMenuLayoutId && x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Handling || x.GroupId == LayoutTypes.Alteraction || x.GroupId == LayoutTypes.CreationAction || x.GroupId == LayoutTypes.DeleteAction || x.GroupId == LayoutTypes.Execution || x.GroupId == LayoutTypes.Formatting) && CanShowButton(x.Settings))
+                buttons.AddRange(Instance.IsLayouts.Where(x => x.ParentId == velravexInfo.TabMenuLayoutId && x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Handling || x.GroupId == LayoutTypes.Bewerk || x.GroupId == LayoutTypes.Nieuw || x.GroupId == LayoutTypes.Verwijder || x.GroupId == LayoutTypes.Execution || x.GroupId == LayoutTypes.Formatting) && CanShowButton(x.Settings))
                     .OrderBy(s => s.Sequence).ToList());
             // Nothing to show returns an empty list, never null.
             if (!buttons.Any()) return result;
@@ -83,12 +83,12 @@ namespace _ixsaZo.Helpers
 
                 switch (itm.GroupId)
                 {
-                    case LayoutTypes.Alteraction:
-                    case LayoutTypes.CreationAction:
-                    case LayoutTypes.DeleteAction:
+                    case LayoutTypes.Bewerk:
+                    case LayoutTypes.Nieuw:
+                    case LayoutTypes.Verwijder:
                         // Edit and delete buttons need a row to act on. Without rows they are kept
                         // only when their content names an explicit id.
-                        if ((itm.GroupId == LayoutTypes.Alteraction || itm.GroupId == LayoutTypes.DeleteAction) && !DisplayAllowed("[&rowcount] > 0", hWnd) && !itm.ContentDictionary.ContainsKey("id"))
+                        if ((itm.GroupId == LayoutTypes.Bewerk || itm.GroupId == LayoutTypes.Verwijder) && !DisplayAllowed("[&rowcount] > 0", hWnd) && !itm.ContentDictionary.ContainsKey("id"))
                             continue;
                         // Missing "hidden" counts as true, so these buttons appear only when their
                         // content sets hidden to false.
@@ -96,24 +96,24 @@ namespace _ixsaZo.Helpers
 
                         var idoperation = string.Empty;
                         if (buttonIcon == "")
-                            buttonIcon = LayoutTypes.Alteraction == itm.GroupId ? "box1" + Instance.Skin :
-                                LayoutTypes.CreationAction == itm.GroupId ? "box10" : "delete";
+                            buttonIcon = LayoutTypes.Bewerk == itm.GroupId ? "box1" + Instance.Skin :
+                                LayoutTypes.Nieuw == itm.GroupId ? "box10" : "delete";
                         // Edit actions default to the row under the cursor and to operation 1
                         // unless their content already supplies id or operation; create actions
                         // get neither.
-                        if (!itm.ContentDictionary.ContainsKey("id") && LayoutTypes.Alteraction == itm.GroupId)
+                        if (!itm.ContentDictionary.ContainsKey("id") && LayoutTypes.Bewerk == itm.GroupId)
                             idoperation = "&id=[&cursorid]";
-                        if (!itm.ContentDictionary.ContainsKey("operation") && LayoutTypes.Alteraction == itm.GroupId)
+                        if (!itm.ContentDictionary.ContainsKey("operation") && LayoutTypes.Bewerk == itm.GroupId)
                             idoperation += "&operation=1";
 
                         mAction = new MenuAction
                         {
                             LayoutId = itm.LayoutId,
-                            Content = LayoutTypes.DeleteAction == itm.GroupId ? itm.Content : "SetBeheerForm(\"" + itm.Content + idoperation + "\")",
+                            Content = LayoutTypes.Verwijder == itm.GroupId ? itm.Content : "SetBeheerForm(\"" + itm.Content + idoperation + "\")",
                             Specification = itm.Specification,
                             VelravexInfo = velravexInfo,
                             Help = itm.Help,
-                            HandelingId = itm.GroupId == LayoutTypes.Alteraction ? 1 : 0
+                            HandelingId = itm.GroupId == LayoutTypes.Bewerk ? 1 : 0
                         };
                         break;
 

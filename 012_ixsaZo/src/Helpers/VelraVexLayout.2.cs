@@ -65,7 +65,7 @@ public partial class VelraVexLayout : IZWorkLayout
             openArgs = new Dictionary<string, string>();
         var screenData = new ScreenDetailsData
                              {
-                                 LayoutType = FormViewType.Tabel,
+                                 LayoutType = FormViewType.Table,
                                  LayoutId = tableId,
                                  FormComponents = new List<FormComponent>(),
                                  FormLogics = new List<FormLogic>(),
@@ -92,7 +92,7 @@ public partial class VelraVexLayout : IZWorkLayout
         var SQLTypes = recentTypes.ToDictionary(k =>
                                                 {
                                                     if (!Enum.TryParse(k["tiepeid"].ToString(), out RubriekEnum tempTypeId))
-                                                        tempTypeId = RubriekEnum.None;
+                                                        tempTypeId = RubriekEnum.Unknown;
                                                     return tempTypeId;
                                                 },
                                             v => v["sqlserver"].ToString());
@@ -123,7 +123,7 @@ public partial class VelraVexLayout : IZWorkLayout
         foreach (var field in SelectedFields)
         {
             // Type None is never shown or saved.
-            if (field.Type == RubriekEnum.None || extraSetHandled.Contains(field.Field))
+            if (field.Type == RubriekEnum.Unknown || extraSetHandled.Contains(field.Field))
                 continue;
             // Validations is a comma list of integers, e.g. "1,5" gives [1, 5]. A non-numeric
             // entry makes int.Parse throw and stops the whole load.
@@ -216,7 +216,7 @@ public partial class VelraVexLayout : IZWorkLayout
                                                       {
                                                           ComponentId = field.FieldId * -1,
                                                           Identification =(gridId != 0 ? $"{gridId}." : "") +"blok"+ field.Field,
-                                                          TypeId = RubriekEnum.blok,
+                                                          TypeId = RubriekEnum.Blok,
                                                           LabelRow = count,
                                                           Row = count++,
                                                           Label = field.Block,
@@ -251,7 +251,7 @@ public partial class VelraVexLayout : IZWorkLayout
                     // later, so it is not inserted twice.
                     extraSetHandled.Add($"{field.Field}nr");
                 }
-                else if (string.IsNullOrEmpty(source) && field.Type == RubriekEnum.combo)
+                else if (string.IsNullOrEmpty(source) && field.Type == RubriekEnum.Combo)
                 {
                     source = $"select distinct {field.Field} from {database}{field.Table} order by {field.Field}";
                 }
@@ -305,7 +305,7 @@ public partial class VelraVexLayout : IZWorkLayout
                                                       {
                                                           ComponentId = (field.FieldId * -1) - 1000,
                                                           Identification =(gridId != 0 ? $"{gridId}." : "")+ "tekstna" + field.Field,
-                                                          TypeId = RubriekEnum.postlabel,
+                                                          TypeId = RubriekEnum.Postlabel,
                                                           Row = count,
                                                           LabelRow = count,
                                                           Label = field.PostLabel,
@@ -421,7 +421,7 @@ public partial class VelraVexLayout : IZWorkLayout
         var formData = new ScreenDetailsData
                            {
                                LayoutId = screenId,
-                               LayoutType = FormViewType.Scherm,
+                               LayoutType = FormViewType.Screen,
                                FormComponents = new List<FormComponent>(),
                                FormLogics = new List<FormLogic>(),
                                ScreenData = new Dictionary<string, object>(StringComparer.CurrentCultureIgnoreCase),

@@ -182,7 +182,7 @@ sender.LayoutId, sender.OptionNumber), findString);
                             // The window's pending work is cancelled before a new command runs
                             // from the menu. The cancellation source is not replaced here.
                             Instance.CancelationTokens[hWnd].Cancel();
-                            this.ProcessCommand(hWnd, senderpanel, Instance.ReplaceVerbs(Menu.Action, hWnd, false, false), null, DesktopKinds.None, senderInfo.SenderControl);
+                            this.ProcessCommand(hWnd, senderpanel, Instance.ReplaceVerbs(Menu.Action, hWnd, false, false), null, DesktopKinds.unknown, senderInfo.SenderControl);
                         }
                         else if (Menu.Tag is MenuObject menuObject)
                         {
@@ -240,7 +240,7 @@ sender.LayoutId, sender.OptionNumber), findString);
                     break;
 
                 case CommandEnum.TabMenu: // Werkplek/standaarden
-                case CommandEnum.Tab:
+                case CommandEnum.TabPage:
                     MenuObject tabChoice;
                     if (option.StartsWith("#"))
                     {
@@ -256,7 +256,7 @@ sender.LayoutId, sender.OptionNumber), findString);
                             // found at all leaves layout null here.
                             IsLayout layout = Instance.IsLayouts.FirstOrDefault(t => t.LayoutId.ToString() == option.Substring(1));
                             int currentLayout = layout.LayoutId;
-                            while (layout.GroupId != LayoutTypes.Standaard && layout.GroupId != LayoutTypes.Desktop)
+                            while (layout.GroupId != LayoutTypes.Standaard && layout.GroupId != LayoutTypes.Bureau)
                             {
                                 IsLayout parentLayout = Instance.IsLayouts.FirstOrDefault(t => t.LayoutId == layout.ParentId);
                                 if (parentLayout == null) break;
@@ -304,7 +304,7 @@ sender.LayoutId, sender.OptionNumber), findString);
                     if (OpenDossier(objectCommand, option, separate)) return;
                     break;
                 
-                case CommandEnum.Relatie:
+                case CommandEnum.Relation:
                     if (OpenRelatie(objectCommand, option, separate)) return;
                     break;
 

@@ -202,11 +202,11 @@ namespace _ixsaZo.Helpers
             string command = Instance.ReplaceVerbs(isLayout.Content, sender.hWnd, false, false);
             List<KeyValuePair<MethodElements, string>> commands = EvalManager.AnalyseCommand(command);
             // First throws when the analysed command has no method name.
-            if (commands.First(c => c.Key == MethodElements.MethodName).Value.ToLower() == "togglecellvalue")
+            if (commands.First(c => c.Key == MethodElements.functionName).Value.ToLower() == "togglecellvalue")
             {
               if (DisplayAllowed(isLayout.DisplayIf, sender.hWnd))
               {
-                List<string> parameters = commands.Where(c => c.Key == MethodElements.Parameter).Select(c => c.Value).ToList();
+                List<string> parameters = commands.Where(c => c.Key == MethodElements.parameter).Select(c => c.Value).ToList();
                 // togglecellvalue needs at least three parameters, with the first an integer;
                 // otherwise indexing or int.Parse throws. A later match replaces the menu built so
                 // far, including items added from earlier layouts.

@@ -435,12 +435,12 @@ namespace _ixsaZo.Helpers
             {
                 command = "";
                 option = "";
-                return CommandEnum.COMMAND_NONE;
+                return CommandEnum.Unkown;
             }
             if (Instance.Command.Contains(' '))
             {
 
-                var comma = evalManager.AnalyseEnum(CommandEnum.COMMAND_NONE);
+                var comma = evalManager.AnalyseEnum(CommandEnum.Unkown);
                 string[] splittedCommand = Instance.Command.ToLower().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 int cycle = 0;
                 while (splittedCommand.Count() > 0)
@@ -483,7 +483,7 @@ namespace _ixsaZo.Helpers
                 // shorter than two characters never match a command.
                 if (splittedCommand.Count() == 0 || splittedCommand[0].Length < 2)
                 {
-                    return CommandEnum.COMMAND_NONE;
+                    return CommandEnum.Unkown;
                 }
                 if (comma.Any(c => c.Key.StartsWith(splittedCommand[0].ToLower())))
                 {
@@ -492,7 +492,7 @@ namespace _ixsaZo.Helpers
                 else
                 {
 
-                    return CommandEnum.COMMAND_NONE;
+                    return CommandEnum.Unkown;
                 }
             }
             // Text without a space is handed back whole as the command and cleared from
@@ -500,7 +500,7 @@ namespace _ixsaZo.Helpers
             command = Instance.Command;
             Instance.Command = "";
             option = "";
-            return CommandEnum.COMMAND_NONE;
+            return CommandEnum.Unkown;
         }
 
         public async Task<Control> CreateScreen(int hWnd, string panel, int layoutId, bool initial, int panelWidth, Control parentControl, CancellationToken cancellationToken)
@@ -586,80 +586,80 @@ namespace _ixsaZo.Helpers
         public FormViewType GetFormViewType(int hWnd, Dictionary<string, string> settingsDict, out object screenLayout)
         {
             int layoutId = 0;
-            FormViewType formViewType = FormViewType.NONE;
+            FormViewType formViewType = FormViewType.None;
             if (settingsDict.ContainsKey("panel"))
             {
                 screenLayout = Instance.ReplaceVerbs(settingsDict["panel"], hWnd);
-                return FormViewType.VIEWER;
+                return FormViewType.Panel;
             }
             else if (settingsDict.ContainsKey("tableid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["tableid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.TABLE;
+                    formViewType = FormViewType.Table;
                 }
             }
             else if (settingsDict.ContainsKey("tabelid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["tabelid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.TABLE;
+                    formViewType = FormViewType.Table;
                 }
             }
             else if (settingsDict.ContainsKey("schermid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["schermid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.SINGLERECORD;
+                    formViewType = FormViewType.Screen;
                 }
             }
             else if (settingsDict.ContainsKey("screenid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["screenid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.SINGLERECORD;
+                    formViewType = FormViewType.Screen;
                 }
             }
             else if (settingsDict.ContainsKey("modelid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["modelid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.MODEL;
+                    formViewType = FormViewType.Model;
                 }
             }
             else if (settingsDict.ContainsKey("gridid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["gridid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.SIMPLEGRID;
+                    formViewType = FormViewType.Grid;
                 }
             }
             else if (settingsDict.ContainsKey("keiid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["keiid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.KEI;
+                    formViewType = FormViewType.Wus;
                 }
             }
             else if (settingsDict.ContainsKey("wusid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["wusid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.KEI;
+                    formViewType = FormViewType.Wus;
                 }
             }
             else if (settingsDict.ContainsKey("toezichtid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["toezichtid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.KEI;
+                    formViewType = FormViewType.Wus;
                 }
             }
             else if (settingsDict.ContainsKey("messageid"))
             {
                 if (int.TryParse(Instance.ReplaceVerbs(settingsDict["messageid"], hWnd), out layoutId))
                 {
-                    formViewType = FormViewType.MEETING;
+                    formViewType = FormViewType.Message;
                 }
             }
             screenLayout = layoutId;

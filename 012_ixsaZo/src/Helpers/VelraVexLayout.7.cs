@@ -522,7 +522,7 @@ namespace _ixsaZo.Helpers
                 gridControl.GridView.OptionsPrint.PrintSelectedRowsOnly = true;
             }
 
-            TextFormat format = TextFormat.Excel;
+            TextFormat format = TextFormat.XlsX;
 
             if (destination == 4)
                 format = TextFormat.Pdf;

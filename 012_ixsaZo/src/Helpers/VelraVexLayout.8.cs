@@ -220,7 +220,7 @@ namespace _ixsaZo.Helpers {
                 List<KeyValuePair<MethodElements, string>> commandParts = EvalManager.AnalyseCommand(commandLine);
                 // Exactly one method name is allowed per line; zero or more than one fails without
                 // running anything.
-                if (commandParts.Count(f => f.Key == MethodElements.MethodName) != 1) {
+                if (commandParts.Count(f => f.Key == MethodElements.functionName) != 1) {
                     Logger.Warn("[VelravexLayout.ProcessCommand] " + commandLine + " bevat geen of meerdere functie aanroepen.");
                     Resources.PlaySound("error");
                     isblok = "Error";
@@ -230,13 +230,13 @@ namespace _ixsaZo.Helpers {
                 else {
                     // Surrounding double quotes are stripped from each parameter; extraParams from
                     // the caller are appended after the script's own parameters.
-                    List<object> paramList = commandParts.Where(c => c.Key == MethodElements.Parameter).Select(x => RemoveQuote(x.Value)).ToList<object>();
+                    List<object> paramList = commandParts.Where(c => c.Key == MethodElements.parameter).Select(x => RemoveQuote(x.Value)).ToList<object>();
                     if (extraParams != null && extraParams.Count() > 0) {
                         foreach (var param in extraParams) {
                             paramList.Add(param);
                         }
                     }
-                    string call = commandParts.First(c => c.Key == MethodElements.MethodName).Value.ToLower();
+                    string call = commandParts.First(c => c.Key == MethodElements.functionName).Value.ToLower();
                     return ProcessSingleCommand(hWnd, panel, call, paramList, ref isblok, ref doblok, ref ProcessMessage, menuItem, senderObject);
                 }
             }
@@ -286,7 +286,7 @@ namespace _ixsaZo.Helpers {
                     // The target is put in front of the pending command, then handled as desktop
                     // navigation.
                     Instance.Command = paramList[0]?.ToString() + " " + Instance.Command;
-                    HandleCommand(NavigationType.desktop, hWnd);
+                    HandleCommand(NavigationType.Desktop, hWnd);
                     break;
                 case "addtoclipboard":
                     if (paramList.Count > 0) {

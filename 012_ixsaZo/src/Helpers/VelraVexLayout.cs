@@ -85,7 +85,7 @@ namespace _ixsaZo.Helpers
         {
             var result = new ScreenDetailsData
             {
-                LayoutType = type == 5 ? FormViewType.NestingView : FormViewType.GridView,
+                LayoutType = type == 5 ? FormViewType.NestingView : FormViewType.Grid,
                 LayoutId = modelGridId,
                 FormComponents = new List<FormComponent>(),
                 FormLogics = new List<FormLogic>(),
@@ -395,7 +395,7 @@ namespace _ixsaZo.Helpers
                         {
                             ComponentId = modelId * -1 - 1000,
                             Identification = "tekstna" + label,
-                            TypeId = RubriekEnum.Text,
+                            TypeId = RubriekEnum.TekstVeld,
                             Row = labelRow,
                             LabelRow = labelRow,
                             Label = extraText,

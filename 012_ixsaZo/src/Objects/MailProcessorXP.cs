@@ -379,9 +379,9 @@ namespace _ixsaZo.Objects
                     sb.AppendLine("OUTPUT inserted.berichtid");
                     sb.AppendLine("VALUES (");
                     sb.AppendLine(code.Quote() + ",");
-                    sb.AppendLine($"{mailFolder switch { ImapFolderEnum.Send => 5, ImapFolderEnum.Draft => 2, _ => 1 }},");
-                    sb.AppendLine($"{(mailFolder == ImapFolderEnum.Draft ? 0 : 1)},");
-                    sb.AppendLine($"{(mailFolder == ImapFolderEnum.Send || mailFolder == ImapFolderEnum.Draft ? 2 : 1)},");
+                    sb.AppendLine($"{mailFolder switch { ImapFolderEnum.Sent => 5, ImapFolderEnum.Concept => 2, _ => 1 }},");
+                    sb.AppendLine($"{(mailFolder == ImapFolderEnum.Concept ? 0 : 1)},");
+                    sb.AppendLine($"{(mailFolder == ImapFolderEnum.Sent || mailFolder == ImapFolderEnum.Concept ? 2 : 1)},");
                     sb.AppendLine("1,");
                     sb.AppendLine($"{reactieOp},");
                     sb.AppendLine("N" + subject.Quote() + ",");
@@ -467,7 +467,7 @@ namespace _ixsaZo.Objects
             source = "analyse mail";
             AnalyseMail(mail, adresses, mailId, postbus);
             source = "check spam";
-            if (mailFolder == ImapFolderEnum.Draft || mailFolder == ImapFolderEnum.Send)
+            if (mailFolder == ImapFolderEnum.Concept || mailFolder == ImapFolderEnum.Sent)
             {
                 spamObject.IsSpam = false;
             }
@@ -768,7 +768,7 @@ namespace _ixsaZo.Objects
             }
 
             address.Clear();
-            if (mailFolder != ImapFolderEnum.Draft && mailFolder != ImapFolderEnum.Send && ((mail.To.Count == 0 || string.IsNullOrEmpty(mail.To[0].GetMailboxes().FirstOrDefault()?.Address) || (mail.To[0].GetMailboxes().FirstOrDefault()?.Address ?? "") != postbus) && mail.Cc.Count == 0 && mail.Bcc.Count == 0))
+            if (mailFolder != ImapFolderEnum.Concept && mailFolder != ImapFolderEnum.Sent && ((mail.To.Count == 0 || string.IsNullOrEmpty(mail.To[0].GetMailboxes().FirstOrDefault()?.Address) || (mail.To[0].GetMailboxes().FirstOrDefault()?.Address ?? "") != postbus) && mail.Cc.Count == 0 && mail.Bcc.Count == 0))
             {
                 address.Add(new MailBox(postbus));
             }
@@ -860,10 +860,10 @@ namespace _ixsaZo.Objects
             // Record in a1bericht onderdeel combinatiebericht plaatsen
             var sql = $@"UPDATE [dbo].[tkbericht]
                 SET [datumtijd] = {(mail.Date ?? DateTime.Now).AddDays(days).Quote(null, 1)}
-                    ,[inuit] = {mailFolder switch { ImapFolderEnum.Send => 5, ImapFolderEnum.Draft => 2, _ => 1 }}
-                    ,[inberichtid] = {((mailFolder == ImapFolderEnum.Draft || mailFolder == ImapFolderEnum.Send) ? 2 : 1)}
+                    ,[inuit] = {mailFolder switch { ImapFolderEnum.Sent => 5, ImapFolderEnum.Concept => 2, _ => 1 }}
+                    ,[inberichtid] = {((mailFolder == ImapFolderEnum.Concept || mailFolder == ImapFolderEnum.Sent) ? 2 : 1)}
                     ,[onderwerp] = {subject.Quote()}
-                    ,[toestand] = {(mailFolder == ImapFolderEnum.Draft ? 0 : 1)}
+                    ,[toestand] = {(mailFolder == ImapFolderEnum.Concept ? 0 : 1)}
                     ,[op] = {Instance.WorkDate.Werkmoment().Quote(null, 1)}
                     ,[attachments] = {formatAttachCount}
                     ,[stuurinfo] = ''

@@ -1,4 +1,3 @@
-using _velneRel.MT940.Interfaces;
 using System;
 using System.Linq;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _calviTra.KEI;
 using _calviTra.Kei.FormulierService;
-using _calviTra.Kei.FormulierService.FormulierServiceProxy;
 using _calviTra.Services;
 using Newtonsoft.Json;
 using _selraLio;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _calviTra.KEI;
 using _selraLio;
 using _elmeVik;
 using System.ServiceModel;
 using _calviTra.Services;
 using _calviTra.Kei.BerichtService;
-using _calviTra.Kei.BerichtService.BerichtServiceProxy;
 
 namespace _calviTra.Objects.Message
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _calviTra.KEI;
 using _selraLio;
 using _calviTra.Kei.NotificatieService;
-using _calviTra.Kei.NotificatieService.NotificatieServiceProxy;
 using _calviTra.Services;
 
 namespace _calviTra.Objects.Notification

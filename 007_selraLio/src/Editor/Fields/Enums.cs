@@ -27,6 +27,7 @@ namespace _selraLio.Editor.Fields
         Underline = 32,
         LineUnder = 64,
         LineAbove = 128,
-        KeepOnOneLine = 256
+        KeepOnOneLine = 256,
+        Align = AlignLeft | AlignRight | AlignCenter
     }
 }

@@ -83,14 +83,14 @@ namespace _selraLio.Editor.Fields
 
         public object GetHtmlControlValue(object clientObj)
         {
-            var client = new _2BaseTypes.ComObject(Utilities.Utility, clientObj, true);
+            var client = new _selraLio.ComObject(Utilities.Utility, clientObj, true);
             // The web view looks the value up by ID, so an empty ID cannot be resolved.
             if (string.IsNullOrEmpty(ID))
                 throw new Exception("Can only retrieve value if ID was given (before generation)");
             if (client.InstanceType.Name != "ComWebView")
                 throw new Exception("Argument should be a ComWebView");
 
-            return ((_2BaseTypes.ComObject)client.Call("ExecuteJS", "FieldsGlobal.GetValue('" + ID + "')")).Instance;
+            return ((_selraLio.ComObject)client.Call("ExecuteJS", "FieldsGlobal.GetValue('" + ID + "')")).Instance;
         }
 
         /// <summary>

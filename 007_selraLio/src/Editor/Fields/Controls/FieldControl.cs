@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace _selraLio.Editor.Fields.Controls
 {
-    public abstract class FieldControl<TControl, TField> : UserControl where TControl : Control, new() where TField : IField
+    public abstract class FieldControl<TControl, TField> : UserControl, IFieldControl where TControl : Control, new() where TField : IField
     {
         const int LINEWIDTH = 2;
         ToolTip tooltip { get; set; } = new ToolTip();
@@ -16,7 +16,9 @@ namespace _selraLio.Editor.Fields.Controls
 
         public ModelDescriptor Descriptor { get; set; }
 
-        public IField Field { get; set; }
+        public TField Field { get; set; }
+
+        IField IFieldControl.Field { get => Field; set => Field = (TField)value; }
 
         public bool CurrentRequired { get; set; }
         public bool CurrentValid { get; set; }
@@ -31,7 +33,7 @@ namespace _selraLio.Editor.Fields.Controls
             // FieldValueString overrides may only use Field and InternalControl here.
             InternalControl = new TControl();
             Descriptor = model;
-            Field = field;
+            Field = (TField)field;
 
             UseToolTip = useToolTip;
 
@@ -59,16 +61,16 @@ namespace _selraLio.Editor.Fields.Controls
             InternalControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 
             //see if the control needs a underline or overline
-            if ((field.Formatting & FieldFormatting.Underlined) > 0 || (field.Formatting & FieldFormatting.Overlined) > 0)
+            if ((field.Formatting & FieldFormatting.LineUnder) > 0 || (field.Formatting & FieldFormatting.LineAbove) > 0)
             {
                 Panel panel = new Panel { BackColor = Color.Black };
                 // The black panel is taller by two pixels per line, leaving a black strip above
                 // and/or below the control.
-                panel.Height = InternalControl.Height + ((field.Formatting & FieldFormatting.Overlined) > 0 ? LINEWIDTH : 0) + ((field.Formatting & FieldFormatting.Underlined) > 0 ? LINEWIDTH : 0);
+                panel.Height = InternalControl.Height + ((field.Formatting & FieldFormatting.LineAbove) > 0 ? LINEWIDTH : 0) + ((field.Formatting & FieldFormatting.LineUnder) > 0 ? LINEWIDTH : 0);
                 panel.Width = InternalControl.Width;
 
                 //set position of the control based on line
-                InternalControl.Location = new Point(0, (field.Formatting & FieldFormatting.Overlined) > 0 ? LINEWIDTH : 0);
+                InternalControl.Location = new Point(0, (field.Formatting & FieldFormatting.LineAbove) > 0 ? LINEWIDTH : 0);
 
                 if (field is FieldLabel)
                 { 

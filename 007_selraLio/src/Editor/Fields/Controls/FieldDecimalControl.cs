@@ -1,4 +1,4 @@
-using _2BaseTypes;
+using _selraLio;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -55,9 +55,9 @@ namespace _selraLio.Editor.Fields.Controls
                 TextFormatFlags flags = TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter;
 
                 // Right alignment takes precedence when both RightAlign and CenterAlign are set.
-                if ((this.Field.Formatting & FieldFormatting.RightAlign) > 0)
+                if ((this.Field.Formatting & FieldFormatting.AlignRight) > 0)
                     flags |= TextFormatFlags.Right;
-                else if ((this.Field.Formatting & FieldFormatting.CenterAlign) > 0)
+                else if ((this.Field.Formatting & FieldFormatting.AlignCenter) > 0)
                     flags |= TextFormatFlags.HorizontalCenter;
                 else
                     flags |= TextFormatFlags.Default;

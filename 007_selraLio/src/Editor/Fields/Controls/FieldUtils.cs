@@ -46,8 +46,8 @@ namespace _selraLio.Editor.Fields.Controls
         {
             // Right alignment wins over center when both flags are set; anything else is left
             // aligned, always vertically centered.
-            if ((formatting & FieldFormatting.RightAlign) > 0) return ContentAlignment.MiddleRight;
-            else if ((formatting & FieldFormatting.CenterAlign) > 0) return ContentAlignment.MiddleCenter;
+            if ((formatting & FieldFormatting.AlignRight) > 0) return ContentAlignment.MiddleRight;
+            else if ((formatting & FieldFormatting.AlignCenter) > 0) return ContentAlignment.MiddleCenter;
             else return ContentAlignment.MiddleLeft;
         }
 
@@ -59,8 +59,8 @@ namespace _selraLio.Editor.Fields.Controls
         public static HorizontalAlignment GetHorizontalAlignment(FieldFormatting formatting)
         {
             // Same precedence as GetContentAlignment: right, then center, then left.
-            if ((formatting & FieldFormatting.RightAlign) > 0) return HorizontalAlignment.Right;
-            else if ((formatting & FieldFormatting.CenterAlign) > 0) return HorizontalAlignment.Center;
+            if ((formatting & FieldFormatting.AlignRight) > 0) return HorizontalAlignment.Right;
+            else if ((formatting & FieldFormatting.AlignCenter) > 0) return HorizontalAlignment.Center;
             else return HorizontalAlignment.Left;
         }
 

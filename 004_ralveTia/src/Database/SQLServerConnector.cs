@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Data.SqlClient;
+
+namespace _ralveTia.Database
+{
+    /// <summary>
+    /// SQL Server through System.Data.SqlClient.
+    /// </summary>
+    public class SQLServerConnector : DatabaseConnector
+    {
+        protected override DbConnection CreateConnection(string connectionString) => new SqlConnection(connectionString);
+
+        public override DbCommand NewCommand(string query) => new SqlCommand(query);
+
+        public override DbDataAdapter NewDataAdapter(DbCommand command) => new SqlDataAdapter((SqlCommand)command);
+
+        public override Array NewParameters(List<SqlParameter> parameters) => parameters.ToArray();
+
+        // Creation: when the instance was installed (its NT AUTHORITY\SYSTEM login was made).
+        public override string GetVersionInfoQuery() =>
+            @"SELECT CAST(SERVERPROPERTY('ProductVersion') AS nvarchar(128)) AS Version,
+                     CAST(SERVERPROPERTY('ProductLevel') AS nvarchar(128)) AS Level,
+                     CAST(SERVERPROPERTY('Edition') AS nvarchar(128)) AS Edition,
+                     (SELECT CONVERT(nvarchar(30), create_date, 120) FROM sys.server_principals WHERE sid = 0x010100000000000512000000) AS Creation";
+    }
+}

@@ -1,0 +1,211 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using _elmeVik;
+using _elmeVik.Mail;
+using Xunit;
+
+namespace Tests.elmeVik
+{
+    public class MailTests
+    {
+        private const string MixedEml =
+            "From: Jan Jansen <jan@example.nl>\r\n" +
+            "To: Bewind <bewind@example.nl>, Team: piet@example.nl, kees@example.nl;\r\n" +
+            "Cc: cc@example.nl\r\n" +
+            "Subject: Afschrift maart\r\n" +
+            "Message-ID: <abc123@example.nl>\r\n" +
+            "Date: Tue, 05 Mar 2024 10:15:00 +0100\r\n" +
+            "X-Priority: 1\r\n" +
+            "MIME-Version: 1.0\r\n" +
+            "Content-Type: multipart/mixed; boundary=\"m\"\r\n" +
+            "\r\n" +
+            "--m\r\n" +
+            "Content-Type: multipart/related; boundary=\"r\"\r\n" +
+            "\r\n" +
+            "--r\r\n" +
+            "Content-Type: text/html; charset=utf-8\r\n" +
+            "\r\n" +
+            "<html><body>Zie bijlage <img src=\"cid:logo@x\"></body></html>\r\n" +
+            "--r\r\n" +
+            "Content-Type: image/png\r\n" +
+            "Content-ID: <logo@x>\r\n" +
+            "Content-Transfer-Encoding: base64\r\n" +
+            "\r\n" +
+            "iVBORw0KGgo=\r\n" +
+            "--r--\r\n" +
+            "--m\r\n" +
+            "Content-Type: application/pdf; name=\"afschrift.pdf\"\r\n" +
+            "Content-Disposition: attachment; filename=\"afschrift.pdf\"\r\n" +
+            "Content-Transfer-Encoding: base64\r\n" +
+            "\r\n" +
+            "JVBERi0xLjQ=\r\n" +
+            "--m--\r\n";
+
+        [Fact]
+        public void EmlIsParsedIntoItsParts()
+        {
+            var mail = InMail.ImportFromEml(Encoding.ASCII.GetBytes(MixedEml));
+
+            Assert.Equal("Afschrift maart", mail.Subject);
+            Assert.Equal("abc123@example.nl", mail.MessageId);
+            Assert.Equal("jan@example.nl", mail.From.Single().Mail);
+            Assert.Equal("Jan Jansen", mail.From.Single().Name);
+            // The group in To is opened up into its members.
+            Assert.Equal(new[] { "bewind@example.nl", "piet@example.nl", "kees@example.nl" }, mail.To.Select(p => p.Mail));
+            Assert.Equal("cc@example.nl", mail.CC.Single().Mail);
+            Assert.True(mail.IsHtml);
+            Assert.Contains("Zie bijlage", mail.Body);
+            Assert.Equal(1, mail.Priority);
+            Assert.Equal(new DateTime(2024, 3, 5, 9, 15, 0, DateTimeKind.Utc), mail.Date.ToUniversalTime());
+
+            var attachment = mail.NonVisuals.Single();
+            Assert.Equal("afschrift.pdf", attachment.FileName);
+            Assert.Equal("application/pdf", attachment.MimeType);
+            Assert.Equal("%PDF-1.4", Encoding.ASCII.GetString(attachment.Data));
+            var image = mail.Visuals.Single();
+            Assert.Equal("logo@x", image.ContentId);
+            Assert.Equal(2, mail.Attachments.Count);
+            Assert.Equal("afschrift maart", mail.Headers["subject"].ToLower());
+        }
+
+        [Fact]
+        public void HtmlIsDecodedWithTheCharsetItDeclares()
+        {
+            // The MIME part says windows-1252, the HTML itself iso-8859-1: the HTML's charset wins and the
+            // declaration becomes utf-8.
+            var eml =
+                "From: a@example.nl\r\nTo: b@example.nl\r\nSubject: x\r\nMIME-Version: 1.0\r\n" +
+                "Content-Type: text/html; charset=windows-1252\r\nContent-Transfer-Encoding: quoted-printable\r\n\r\n" +
+                "<html><head><meta http-equiv=3D\"Content-Type\" content=3D\"text/html; charset=3Diso-8859-1\"></head>" +
+                "<body>caf=E9</body></html>\r\n";
+
+            var mail = InMail.ImportFromEml(Encoding.ASCII.GetBytes(eml));
+
+            Assert.Contains("café", mail.Body);
+            Assert.Contains("charset=utf-8", mail.Body);
+            Assert.DoesNotContain("charset=iso-8859-1", mail.Body);
+        }
+
+        [Fact]
+        public void PlainTextMailKeepsItsText()
+        {
+            var eml = "From: a@example.nl\r\nTo: b@example.nl\r\nSubject: x\r\n\r\nregel 1\r\nregel 2\r\n";
+
+            var mail = InMail.ImportFromEml(Encoding.ASCII.GetBytes(eml));
+
+            Assert.False(mail.IsHtml);
+            Assert.Equal("regel 1\r\nregel 2\r\n", mail.Body);
+            Assert.Empty(mail.Attachments);
+        }
+
+        [Fact]
+        public void BuiltMessageIsSentOverSmtp()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var received = Task.Run(() => ReceiveOneMessage(listener));
+                var attachment = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".txt");
+                File.WriteAllText(attachment, "bijlage");
+                var mail = new OutMail { Subject = "Betaaladvies", Body = "<p>Zie bijlage</p>", IsHtml = true, RequestReadCallback = true };
+                mail.AddFromPerson("kantoor@example.nl", "Kantoor");
+                mail.AddTo("client@example.nl");
+                mail.AddCC("mentor@example.nl");
+                mail.AddAttachment(attachment);
+                mail.AddAttachment(Encoding.ASCII.GetBytes("a;b"), "lijst.csv", "text/csv");
+
+                Assert.True(mail.SendMailToSMTP(new OutMail.Settings { Server = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port }));
+
+                var sent = InMail.ImportFromEml(Encoding.UTF8.GetBytes(received.Result));
+                Assert.Equal("Betaaladvies", sent.Subject);
+                Assert.Equal(mail.MessageId, sent.MessageId);
+                Assert.Equal("Kantoor", sent.From.Single().Name);
+                Assert.Equal("client@example.nl", sent.To.Single().Mail);
+                Assert.Equal("mentor@example.nl", sent.CC.Single().Mail);
+                Assert.Contains("<p>Zie bijlage</p>", sent.Body);
+                Assert.Equal(new[] { "kantoor@example.nl" }, sent.ReadReceiptAddresses);
+                Assert.Equal(new[] { Path.GetFileName(attachment), "lijst.csv" }, sent.NonVisuals.Select(a => a.FileName));
+                Assert.Equal("text/csv", sent.NonVisuals[1].MimeType);
+                Assert.Equal("a;b", Encoding.ASCII.GetString(sent.NonVisuals[1].Data));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void MailWithoutReceiverIsNotSent()
+        {
+            var mail = new OutMail { Subject = "x", Body = "y" };
+            mail.AddFrom("kantoor@example.nl");
+
+            // Checked before any connection is made: the server named here does not exist.
+            Assert.Throws<ArgumentException>(() => mail.SendMailToSMTP(new OutMail.Settings { Server = "127.0.0.1", Port = 1 }));
+        }
+
+        [Fact]
+        public void FailedConnectionLeavesNoProvider()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            using (var connection = new InMailConnection(MailProtocol.IMAP, false, "127.0.0.1", port, "u", "p"))
+            {
+                Assert.NotNull(connection.LastError);
+                Assert.Null(connection.GetMailFolders());
+            }
+        }
+
+        /// <summary>A one-message SMTP server on 127.0.0.1: answers every command and returns the DATA it got.</summary>
+        private static string ReceiveOneMessage(TcpListener listener)
+        {
+            using (var client = listener.AcceptTcpClient())
+            using (var stream = client.GetStream())
+            using (var reader = new StreamReader(stream, Encoding.UTF8))
+            using (var writer = new StreamWriter(stream, new UTF8Encoding(false)) { NewLine = "\r\n", AutoFlush = true })
+            {
+                writer.WriteLine("220 localhost ESMTP");
+                var data = new StringBuilder();
+                var inData = false;
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    if (inData)
+                    {
+                        if (line == ".")
+                        {
+                            inData = false;
+                            writer.WriteLine("250 OK");
+                        }
+                        else
+                            data.Append(line.StartsWith("..") ? line.Substring(1) : line).Append("\r\n");
+                        continue;
+                    }
+                    var command = line.Split(' ')[0].ToUpperInvariant();
+                    if (command == "DATA")
+                    {
+                        inData = true;
+                        writer.WriteLine("354 Go ahead");
+                    }
+                    else if (command == "QUIT")
+                    {
+                        writer.WriteLine("221 Bye");
+                        break;
+                    }
+                    else
+                        writer.WriteLine("250 OK");
+                }
+                return data.ToString();
+            }
+        }
+    }
+}
