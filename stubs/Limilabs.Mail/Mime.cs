@@ -134,7 +134,7 @@ namespace Limilabs.Mail.MIME
         internal MimeDocument(MimeKit.MimeMessage message)
         {
             Headers = new HeaderCollection(message.Headers);
-            Root = message.Body == null ? (MimeBase)new MimeText() : MimeBase.FromMimeKit(message.Body);
+            Root = message.Body == null ? new MimeText { Headers = new HeaderCollection(new MimeKit.HeaderList()) } : MimeBase.FromMimeKit(message.Body);
         }
     }
 

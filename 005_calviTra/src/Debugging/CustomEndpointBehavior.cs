@@ -35,7 +35,8 @@ namespace _calviTra.Debugging
         public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
         {
             // Only client-side requests are captured; the dispatch side does nothing.
-            clientRuntime.ClientMessageInspectors.Add(messageInspector);
+            // MessageInspectors is the same collection as ClientMessageInspectors, which Mono lacks.
+            clientRuntime.MessageInspectors.Add(messageInspector);
         }
 
         public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
