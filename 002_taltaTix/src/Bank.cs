@@ -960,7 +960,7 @@ namespace _taltaTix
                     {
 
                         using (var locker = new RecordLock(sqlBase, destination).TryLock(0,
-                                   "ProcessBankStatements" + account.IBAN))
+                                   "ProcessBankStatements" + account.IBAN, 0, 0))
                         {
                             if (locker != null && locker.Failed)
                             {

@@ -481,6 +481,36 @@ namespace _ralveTia
             return error;
         }
 
+        public string PrepareCommand(string query, string catalog = "", int timeOut = 40)
+        {
+            // SchemaOnly has the server compile the query and describe its result without running it.
+            DbConnection own = null;
+            try
+            {
+                DbCommand command = DatabaseConnector.NewCommand(query);
+                command.CommandTimeout = timeOut;
+                command.Connection = CreateConnection();
+                if (!string.IsNullOrWhiteSpace(catalog) && !catalog.Equals(command.Connection.Database, StringComparison.OrdinalIgnoreCase))
+                {
+                    own = CreateConnection(null, true);
+                    own.ChangeDatabase(catalog);
+                    command.Connection = own;
+                }
+                using (DbDataReader reader = command.ExecuteReader(CommandBehavior.SchemaOnly))
+                {
+                }
+                return "";
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+            finally
+            {
+                own?.Dispose();
+            }
+        }
+
         public int ExecuteQuery(string query, Action<int> action, Action<SqlError> excep, out string errorDescription, [CallerMemberName] string location = "", bool debugBreak = true) => ExecuteQuery(DatabaseConnector.NewCommand(query), action, excep, out errorDescription, location, debugBreak);
         public int ExecuteQuery(DbCommand query, Action<int> action, Action<SqlError> excep, out string errorDescription, [CallerMemberName] string location = "", bool debugBreak = true)
         {

@@ -13,7 +13,7 @@ using _selraLio.Enums;
 using _selraLio.ExtensionMethods;
 using _selraLio.General;
 using _selraLio.Interfaces;
-using _zalviTorResources;
+using _2WorkResources;
 using _ralveTia;
 using Z.Expressions;
 using DataTable = System.Data.DataTable;
@@ -77,10 +77,7 @@ namespace _priviVel
             var methodInfo = new EvalMethodInfo() {ClassTypeInfo = analyse, MethodInfo = a};
             try
             {
-                // Cast throws if the method carries an attribute that is not an
-                // EvalMethodAttribute; the catch below then leaves Name unset, and a later lookup
-                // by name will fail on that method.
-                var attribute = a.GetCustomAttributes().Cast<EvalMethodAttribute>().FirstOrDefault(t => t.GetType().Name == "EvalMethodAttribute");
+                var attribute = a.GetCustomAttributes().OfType<EvalMethodAttribute>().FirstOrDefault(t => t.GetType().Name == "EvalMethodAttribute");
                 if (attribute != null && attribute.MethodName != null)
                 {
                     // Names are stored lowercased to match the case-insensitive lookup in Execute
@@ -682,7 +679,7 @@ namespace _priviVel
                 var sqlcomments = command.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var c in sqlcomments)
                 {
-                    sqlBase.ExecuteQuery(c, ref sqlError, "", true);
+                    sqlBase.ExecuteQuery(c, out sqlError, "", true);
                     error = error + sqlError;
                 }
                 if (!string.IsNullOrWhiteSpace(error))

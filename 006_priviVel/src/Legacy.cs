@@ -224,7 +224,7 @@ namespace _priviVel
             if (fromIndex.Contains("order by"))
                 fromIndex = fromIndex.Substring(0, fromIndex.LastIndexOf("order by", StringComparison.Ordinal));
 
-            fromIndex = Instance.ReplaceVerbs(fromIndex);
+            fromIndex = Instance.ReplaceVerbs(fromIndex, parent.hWnd);
 
             return fromIndex;
         }

@@ -30,7 +30,7 @@ using System.Collections.Concurrent;
 namespace _priviVel
 {
   [EvalClass]
-  public class SqlFunctions : EvalBaseClass
+  public partial class SqlFunctions : EvalBaseClass
   {
 
     public SqlFunctions(ISqlBase sqlBase, IZWorkLayout velravexLayout, IPortal parent, IEvalManager evalManager, IZWorkHandler velraVexHandler, VelraVexSession instance, Utilities utilities) : base(sqlBase, velravexLayout, parent, evalManager, velraVexHandler, instance, utilities)
@@ -121,17 +121,17 @@ namespace _priviVel
             }
 
           }
-          int effectedrows = sqlBase.ExecuteQuery($"UPDATE {Instance.DataDb}a8teller SET laatste={thismax}, hoogste={highestId} WHERE tabelid={velravexTable.TableId}", ref errors);
+          int effectedrows = sqlBase.ExecuteQuery($"UPDATE {Instance.DataDb}a8teller SET laatste={thismax}, hoogste={highestId} WHERE tabelid={velravexTable.TableId}", out errors);
           if (effectedrows == 0)
           {
             sqlBase.ExecuteQuery($"INSERT INTO {Instance.DataDb}a8teller (tabelid,laatste,hoogste) " +
-                                    $" values ({velravexTable.TableId},{thismax}, {highestId})", ref errors);
+                                    $" values ({velravexTable.TableId},{thismax}, {highestId})", out errors);
           }
 
           // reseed
           if (velravexTable.KeyType == 397 && reseed)
           {
-            sqlBase.ExecuteQuery($"DBCC checkident ('{lowestComp}{velravexTable.Table}', RESEED, {thismax})", ref errors);
+            sqlBase.ExecuteQuery($"DBCC checkident ('{lowestComp}{velravexTable.Table}', RESEED, {thismax})", out errors);
 
           }
           if (!string.IsNullOrWhiteSpace(errors))
@@ -207,7 +207,7 @@ namespace _priviVel
         {
           int rowsmade = sqlBase.ExecuteQuery($"UPDATE [{tableName}] SET " +
                                       $" [{velravexTable.Field}] = {nxt} " +
-                                      $" WHERE [{velravexTable.Field}] = {oldid} ", ref errors) ;
+                                      $" WHERE [{velravexTable.Field}] = {oldid} ", out errors) ;
           if (string.IsNullOrEmpty(errors))
           {
             report.Append($"<tr><td>{oldid}</td><td>{(rowsmade == 1 ? nxt.ToString() : errors)}</td></tr>");
@@ -239,7 +239,7 @@ namespace _priviVel
       });
     }
 
-    private string CheckFieldDefinion(FieldDefinition zworkfield, SqlObjects.DatabaseField sqlField)
+    private string CheckFieldDefinion(FieldDefinition zworkfield, _selraLio.SqlObjects.DatabaseField sqlField)
     {
 
       StringBuilder errors = new StringBuilder();
@@ -394,7 +394,7 @@ namespace _priviVel
       {
 
         string errorList = "";
-        if (!velravexLayout.ProcessCommand(queryResult, ref errorList, 0, ""))
+        if (!velravexLayout.ProcessCommand(queryResult, out errorList, 0, ""))
         {
           ((Form)parent.Me).BeginInvoke(new MethodInvoker(() =>
           {
@@ -458,7 +458,7 @@ namespace _priviVel
           {
             Debugger.Break();
           }
-          velravexLayout.ProcessCommand(Instance.ReplaceVerbs(action), ref errors, 0, "");
+          velravexLayout.ProcessCommand(Instance.ReplaceVerbs(action, 0), out errors, 0, "");
           if (!String.IsNullOrEmpty(errors))
           {
             notice.AppendLine(errors);
@@ -523,7 +523,7 @@ namespace _priviVel
 
           if (reset && !string.IsNullOrWhiteSpace(velravexService.ResetStatement) && velravexService.ResetStatement != "nee" && velravexService.ResetStatement != "no")
           {
-            velravexLayout.ProcessCommand(0, "cc", Instance.ReplaceVerbs(velravexService.ResetStatement), ref DotClauseData, ref execSummary, null);
+            velravexLayout.ProcessCommand(0, "cc", Instance.ReplaceVerbs(velravexService.ResetStatement, 0), ref DotClauseData, out execSummary, null);
             if (withResponse)
             {
               sbr.AppendLine($"Reset {execSummary.GetAs<int>("done")} goed, {execSummary.GetAs<int>("wrong")} fout");
@@ -544,7 +544,7 @@ namespace _priviVel
           if (velravexService.ResetStatement.NullDefaultString("") != "no")
           {
             string actionStatement = velravexService.ActionStatements;
-            velravexLayout.ProcessCommand(0, "cc", Instance.ReplaceVerbs(actionStatement.Replace("[&..]", dotClause)), ref DotClauseData, ref execSummary, null);
+            velravexLayout.ProcessCommand(0, "cc", Instance.ReplaceVerbs(actionStatement.Replace("[&..]", dotClause), 0), ref DotClauseData, out execSummary, null);
             if (withResponse)
             {
               sbr.AppendLine($"Actie {execSummary.GetAs<int>("done")} goed, {execSummary.GetAs<int>("wrong")} fout");
@@ -658,7 +658,7 @@ namespace _priviVel
       foreach (string sql in queries)
       {
         Instance.IncrementProgress?.Invoke(taskIdworks, ProgressBarType.Marquee, "");
-        sqlBase.ExecuteQuery(sql, ref errors);
+        sqlBase.ExecuteQuery(sql, out errors);
         if (!string.IsNullOrWhiteSpace(errors))
         {
           sbr.AppendLine("<tr><td>" + sql + "</td><td>" + errors + "</td></tr>");
@@ -799,7 +799,7 @@ namespace _priviVel
               saveSql = "DROP FUNCTION [" + viewName + "]";
             }
             string targetapplied = presentview.catalog == targetCatatalog ? targetDb : Instance.DesignDb;
-            sqlBase.ExecuteQuery($"declare @sql nvarchar(max);set @sql = {saveSql.Quote()}exec {targetapplied}sp_executesql @sql;", ref execresult);
+            sqlBase.ExecuteQuery($"declare @sql nvarchar(max);set @sql = {saveSql.Quote()}exec {targetapplied}sp_executesql @sql;", out execresult);
             if (!string.IsNullOrWhiteSpace(execresult))
             {
               sbr.Append("<tr><td>drop " + targetapplied + "." + viewName + "</td><td>" + execresult + "</td></tr>");
@@ -810,7 +810,7 @@ namespace _priviVel
         if (Action == "create" && !thereisanerror)
         {
           saveSql = $"declare @sql nvarchar(max);set @sql = {viewSql.Quote()}exec {viewDb}sp_executesql @sql;";
-          sqlBase.ExecuteQuery(saveSql, ref execresult);
+          sqlBase.ExecuteQuery(saveSql, out execresult);
           if (!string.IsNullOrWhiteSpace(execresult))
           {
             sbr.Append("<tr><td>" + viewCatalog + "." + viewName + ":</td><td>" + execresult + "</td></tr>");
@@ -906,7 +906,7 @@ namespace _priviVel
         {
           createfun = createfun.Replace("CREATE ", "ALTER ");
         }
-        sqlBase.ExecuteQuery(createfun, ref query);
+        sqlBase.ExecuteQuery(createfun, out query);
         if (!string.IsNullOrWhiteSpace(query))
         {
           sbr.Append(functionName + ": " + query);
@@ -930,7 +930,7 @@ namespace _priviVel
           {
             createfun = createfun.Replace("create ", "alter ");
           }
-          sqlBase.ExecuteQuery(createfun, ref query);
+          sqlBase.ExecuteQuery(createfun, out query);
           if (!string.IsNullOrWhiteSpace(query))
           {
             sbr.Append(functionName + ": " + query);
@@ -969,7 +969,7 @@ namespace _priviVel
         foreach (Company company in Instance.CompanyList)
         {
           sqlBase.ExecuteQuery($"DROP TABLE IF EXISTS tempdb.dbo.#{velravexView.Name}{company.CompanyId}", "", true);
-          sqlBase.ExecuteQuery($"select * into #{velravexView.Name}{company.CompanyId} from {velravexView.Name}({company.CompanyId})", ref query);
+          sqlBase.ExecuteQuery($"select * into #{velravexView.Name}{company.CompanyId} from {velravexView.Name}({company.CompanyId})", out query);
           if (!string.IsNullOrWhiteSpace(query))
           {
             Logger.Error(query, "error creating our tables");
@@ -978,7 +978,7 @@ namespace _priviVel
           foreach (DataRow r in indexi.WhereClause($"viewid = {velravexView.ViewId} ").Rows)
           {
             sqlBase.ExecuteQuery("CREATE " + ((int)r["uniek"] == 1 ? "UNIQUE " : "") + " " + ((int)r["geclusterd"] == 1 ? "CLUSTERED " : "") + " " +
-                          $" INDEX myi{(int)r["indexid"]} ON #{velravexView.Name}{company.CompanyId}({r["velden"]})", ref indexErrors);
+                          $" INDEX myi{(int)r["indexid"]} ON #{velravexView.Name}{company.CompanyId}({r["velden"]})", out indexErrors);
             if (!string.IsNullOrWhiteSpace(indexErrors))
             {
               Logger.Error(indexErrors, "error creating index on our tables");
@@ -1011,7 +1011,7 @@ namespace _priviVel
         sqlBase.ExecuteQuery("DROP TABLE IF EXISTS tempdb.dbo.#" + velravexView.Name, "", true);
         string errors = string.Empty;
 
-        sqlBase.ExecuteQuery($"select * into #{velravexView.Name} from {velravexView.Name}({Instance.UserId})", ref errors);
+        sqlBase.ExecuteQuery($"select * into #{velravexView.Name} from {velravexView.Name}({Instance.UserId})", out errors);
         if (!string.IsNullOrWhiteSpace(errors))
         {
           Logger.Error(errors, "error creating my tables");
@@ -1020,7 +1020,7 @@ namespace _priviVel
         foreach (DataRow r in indexi.WhereClause($"viewid = {velravexView.ViewId} ").Rows)
         {
           sqlBase.ExecuteQuery($"CREATE {((int)r["uniek"] == 1 ? "UNIQUE " : "")} {((int)r["geclusterd"] == 1 ? "CLUSTERED " : "")} " +
-                        $"INDEX myi{(int)r["indexid"]} ON #{r["naam"]} ({r["velden"]})", ref errors2);
+                        $"INDEX myi{(int)r["indexid"]} ON #{r["naam"]} ({r["velden"]})", out errors2);
           if (!string.IsNullOrWhiteSpace(errors2))
           {
             Logger.Error(errors2, "error creating index on my tables");
@@ -1109,7 +1109,7 @@ namespace _priviVel
             {
               sql = "DROP INDEX " + (string)r["indexname"] + " ON " + tableName + (string)r["tablename"];
             }
-            sqlBase.ExecuteQuery(sql, ref errors);
+            sqlBase.ExecuteQuery(sql, out errors);
             if (!string.IsNullOrWhiteSpace(errors))
             {
               sbr.AppendLine(sql + ": " + errors);
@@ -1125,7 +1125,7 @@ namespace _priviVel
             string postfix = ((int)r["indexnummer"]).ToString().PadLeft(2, '0') + "_" + ((int)r["indexid"]).ToString();
             sql = "CREATE " + ((int)r["uniek"] == 1 ? "UNIQUE " : "") + " " + ((int)r["geclusterd"] == 1 ? "CLUSTERED " : "") + " INDEX ntx" + postfix +
                                $" ON {tableName}{(string)r["tabel"]} ({r["velden"]})";
-            sqlBase.ExecuteQuery(sql, ref errors);
+            sqlBase.ExecuteQuery(sql, out errors);
             if (!string.IsNullOrWhiteSpace(errors))
             {
               sbr.AppendLine(sql + ": " + errors);
@@ -1158,7 +1158,7 @@ namespace _priviVel
             }
             errors = string.Empty;
             sql = "DROP INDEX " + (string)r["indexname"] + " ON " + tableName + (string)r["viewname"];
-            sqlBase.ExecuteQuery(sql, ref errors);
+            sqlBase.ExecuteQuery(sql, out errors);
             if (!string.IsNullOrWhiteSpace(errors))
             {
               sbr.AppendLine(sql + ": " + errors);
@@ -1174,7 +1174,7 @@ namespace _priviVel
             sql = "CREATE " + ((int)r["uniek"] == 1 ? "UNIQUE " : "") + " " + ((int)r["geclusterd"] == 1 ? "CLUSTERED " : "") +
                $" INDEX myi{(int)r["indexid"]}" +
                $" ON {tableName}{(string)r["naam"]} ({r["velden"]})";
-            sqlBase.ExecuteQuery(sql, ref errors);
+            sqlBase.ExecuteQuery(sql, out errors);
             if (!string.IsNullOrWhiteSpace(errors))
             {
               sbr.AppendLine(sql + ": " + errors);
@@ -1235,7 +1235,7 @@ namespace _priviVel
 
         if (string.IsNullOrWhiteSpace(dropsql))
         {
-          sqlBase.ExecuteQuery(createstatement, ref errormessage);
+          sqlBase.ExecuteQuery(createstatement, out errormessage);
         }
         else
         {
@@ -1245,8 +1245,8 @@ namespace _priviVel
           if (i == 0)
           {
             // geen gedoe drop maar standaard aanmk
-            sqlBase.ExecuteQuery(dropsql, ref errormessage);
-            sqlBase.ExecuteQuery(createstatement, ref errormessage);
+            sqlBase.ExecuteQuery(dropsql, out errormessage);
+            sqlBase.ExecuteQuery(createstatement, out errormessage);
           }
           else
           {// wel rows dan rebuild
@@ -1261,7 +1261,7 @@ namespace _priviVel
             }
             else
             {
-              sqlBase.ExecuteQuery(createstatement.Replace(overslaan + tabelx.Table, overslaan + "A0" + tabelx.Table), ref errormessage);
+              sqlBase.ExecuteQuery(createstatement.Replace(overslaan + tabelx.Table, overslaan + "A0" + tabelx.Table), out errormessage);
               if (!string.IsNullOrEmpty(errormessage))
               {
                 errormessage = $"Create {overslaan + "A0" + tabelx.Table} mislukt: {errormessage}";
@@ -1270,7 +1270,7 @@ namespace _priviVel
               {
                 // kopieer de regels naar een wachttabel
                 query = GetOneMaintenanceSql("insertstatement", tableId, "targetprefix=A0");
-                int cpy = sqlBase.ExecuteQuery(query, ref errormessage);
+                int cpy = sqlBase.ExecuteQuery(query, out errormessage);
 
                 // check of telling goed is
                 if (!string.IsNullOrEmpty(errormessage))
@@ -1281,7 +1281,7 @@ namespace _priviVel
                   errormessage = $"Kopieren naar {overslaan}A0{tabelx.Table} ging fout: {cpy} ipv {i} regels";
                 } else
                 {
-                  sqlBase.ExecuteQuery(result.GetAs<string>("dropstatement"), ref errormessage);
+                  sqlBase.ExecuteQuery(result.GetAs<string>("dropstatement"), out errormessage);
                   if (!string.IsNullOrEmpty(errormessage))
                   {
                     if (errormessage.Contains("being referenced by object"))
@@ -1289,18 +1289,18 @@ namespace _priviVel
                       string obj = errormessage.Split(new string[] { "by object" }, StringSplitOptions.None)[1].Replace("'", "").Replace(".", "");
                       errormessage = $"Droppen {tabelx.Table} is mislukt, wordt gebruikt in  {obj}";
                       string ignore = string.Empty;
-                      sqlBase.ExecuteQuery($"DROP TABLE {overslaan}A0{tabelx.Table}", ref ignore);
+                      sqlBase.ExecuteQuery($"DROP TABLE {overslaan}A0{tabelx.Table}", out ignore);
                     }
                     else
                     {
                       errormessage = $"Droppen {tabelx.Table} is mislukt: {errormessage}";
                       string ignore = string.Empty;
-                      sqlBase.ExecuteQuery($"DROP TABLE {overslaan}A0{tabelx.Table}", ref ignore);
+                      sqlBase.ExecuteQuery($"DROP TABLE {overslaan}A0{tabelx.Table}", out ignore);
                     }
                   }
                   else
                   {
-                    sqlBase.ExecuteQuery($"USE {tabelx.Catalog}; Exec sp_rename {("A0" + tabelx.Table).Quote()},{tabelx.Table.Quote()}", ref errormessage);
+                    sqlBase.ExecuteQuery($"USE {tabelx.Catalog}; Exec sp_rename {("A0" + tabelx.Table).Quote()},{tabelx.Table.Quote()}", out errormessage);
                     if (!string.IsNullOrEmpty(errormessage))
                     {
                       errormessage = $"Hernoemen naar {overslaan}{tabelx.Table} is mislukt: {errormessage}";
@@ -1471,7 +1471,7 @@ namespace _priviVel
       {
         case "clients":
 
-          i = sqlBase.ExecuteQuery("UPDATE " + Instance.DesignDb + "a8view SET sqlserver='alter view klantkenmerken as (" + customSql + " WHERE d.groepid = 10)' where viewid=811", ref errors);
+          i = sqlBase.ExecuteQuery("UPDATE " + Instance.DesignDb + "a8view SET sqlserver='alter view klantkenmerken as (" + customSql + " WHERE d.groepid = 10)' where viewid=811", out errors);
           if (!string.IsNullOrWhiteSpace(errors))
           {
             MaintainViews("create", "811");
@@ -1745,18 +1745,18 @@ namespace _priviVel
           {
             if (result.ContainsKey("dropsql"))
             {
-              sqlBase.ExecuteQuery(result["dropsql"], ref errors);
+              sqlBase.ExecuteQuery(result["dropsql"], out errors);
             };
-            sqlBase.ExecuteQuery(result["createstatement"], ref errors);
+            sqlBase.ExecuteQuery(result["createstatement"], out errors);
           }
           else
           {
-            sqlBase.ExecuteQuery(result["deletestatement"], ref errors);
+            sqlBase.ExecuteQuery(result["deletestatement"], out errors);
           }
 
           if (string.IsNullOrWhiteSpace(errors))
           {
-            int cnt = sqlBase.ExecuteQuery(result["insertstatement"], ref errors);
+            int cnt = sqlBase.ExecuteQuery(result["insertstatement"], out errors);
             if (!string.IsNullOrWhiteSpace(errors))
             {
               errorList.AppendLine("<tr><td>Insert " + velravexTable.Table + "</td><td>" + errors + "</td>");
@@ -1776,10 +1776,10 @@ namespace _priviVel
           string reason = string.Empty;
 
           sqlBase.ExecuteQuery($"update {prefix}a1database set aangemaakt=getdate(), versie={Instance.Version}, werkdatum={Instance.WorkDate.Quote()} " +
-                          $"where oefendatabase = {targetcatalog.Quote()}", ref errors);
-          sqlBase.ExecuteQuery($"delete {prefix}ilaangemeld", ref errors);
+                          $"where oefendatabase = {targetcatalog.Quote()}", out errors);
+          sqlBase.ExecuteQuery($"delete {prefix}ilaangemeld", out errors);
           sqlBase.ExecuteQuery($"update {Instance.DataDb}a1oefenomgeving set datum={Instance.WorkDate.Quote()}, backupbestand={reason.Quote()} " +
-                         $"where oefendatabase = {targetcatalog.Quote()}", ref errors);
+                         $"where oefendatabase = {targetcatalog.Quote()}", out errors);
         }
 
         Instance.ClearProgress?.Invoke(taskIdFill, ProgressBarType.End);
@@ -1870,7 +1870,7 @@ namespace _priviVel
                 string procesSql = sqlStart.Replace("[&database]", drd.GetAs<string>("sqlserver") + "." + drd.GetAs<string>("databasenaam") + ".dbo.").ReplaceVariables(drd.ToDictionary(""));
                 string errors = string.Empty;
 
-                int aantal = sqlBase.ExecuteQuery(procesSql, ref errors, "", false);
+                int aantal = sqlBase.ExecuteQuery(procesSql, out errors, "", false);
                 if (!string.IsNullOrEmpty(errors))
                 {
                   sqlBase.ExecuteQuery($"update {Instance.InternDb}a7analyse set signaalid = 4, foutreden= foutreden + {("database " + drd.GetAs<string>("databasenaam") + ", fout: " + errors + "<br>").Quote()} where analyseid = {analyseId} ", "", false);
@@ -2053,7 +2053,7 @@ namespace _priviVel
                             (bestandid, referentie, bron, identificatie, op, door, datum, jaar, maand, week, actueel, tijdstempel,  archief, relatie) VALUES
                             ({regelid}, {knmrk.Quote()}, 1, {(dv + bestandsnaam).Quote()}, {ExtensionMethodsLegacy.Werkmoment(Instance.WorkDate,0).Quote(null, 1)},
                             {Instance.UserId}, {createdate.Quote()},{createdate.Year},{createdate.Month}, {createdate.Date2Week()}, 1, getdate(), '', {factuurOfAan.Quote()})";
-          sqlBase.ExecuteQuery(thisSql, ref errors);
+          sqlBase.ExecuteQuery(thisSql, out errors);
 
 
           thisSql = $@"INSERT INTO {Instance.DataDb}dmdocument
@@ -2061,7 +2061,7 @@ namespace _priviVel
                             VALUES
                                 ({regelid}, {494}, 0, {verplichtingId},{44})";
           int docid = sqlBase.RetrieveScalar<int>(thisSql, out errors);
-          sqlBase.ExecuteQuery($"update adverplichting set docid={docid} where verplichtingid={verplichtingId}", ref errors);
+          sqlBase.ExecuteQuery($"update adverplichting set docid={docid} where verplichtingid={verplichtingId}", out errors);
 
         }
       }
@@ -2129,7 +2129,7 @@ namespace _priviVel
                             (bestandid, referentie, bron, identificatie, op, door, datum, jaar, maand, week, actueel, tijdstempel,  archief, relatie) VALUES
                             ({regelid}, {kenmerk.Quote()}, 1, {(bestandlocatie + veldnaam).Quote()}, {ExtensionMethodsLegacy.Werkmoment(Instance.WorkDate,0).Quote(null, 1)},
                             {Instance.UserId}, {datum.Quote()},{datum.Year},{datum.Month}, {datum.Date2Week()}, 1, getdate(), '', {factuurOfAan.Quote()})";
-            sqlBase.ExecuteQuery(sql, ref errors);
+            sqlBase.ExecuteQuery(sql, out errors);
 
 
             sql = $@"INSERT INTO {Instance.DataDb}dmdocument
@@ -2221,7 +2221,7 @@ namespace _priviVel
                                             left join {sourceDb}dodata map on map.dossierid = d.dossierid and map.regel = 1
                                             outer apply(select top 1 fs.faseringid, fs.fase from a9faseringen fs where fs.onderwerpid = {onderwerpId} and f.grafisch=fs.wasgrafisch) fas
                                             outer apply(select top 1 fs.faseringid, fs.fase from a9faseringen fs where fs.onderwerpid = {onderwerpId} order by fs.fase) fasfrst
-                                            where d.onderwerpid = {oldModelId}", ref errors);
+                                            where d.onderwerpid = {oldModelId}", out errors);
       if (!string.IsNullOrWhiteSpace(errors))
       {
         return $"error: {mainSubject} #{oldModelId}=>{onderwerpId}: {errors}";
@@ -2283,7 +2283,7 @@ namespace _priviVel
                   }
                 }
             }
-            sqlBase.ExecuteQuery($"{sqlinsert} {sqlselect} from {sourceDb}dodata where regel={ix} and dossierid in ({worksIds})", ref errors);
+            sqlBase.ExecuteQuery($"{sqlinsert} {sqlselect} from {sourceDb}dodata where regel={ix} and dossierid in ({worksIds})", out errors);
           }
         }
       }
@@ -2299,14 +2299,14 @@ namespace _priviVel
       {
         sqlBase.ExecuteQuery("INSERT INTO dobetrokken(rolid, dossierid, dosid, modelid, rolmodel, volgnummer, naam, relatieid, werkzaamid, toelichting, geldigvan, geldigtot, adresid, emailid, faxid, gebruikerid, datum, vandaag) " +
                               $" SELECT isnull(rolid,0) as rolid, isnull(dossierid,0) as dossierid, dosid, isnull(modelid,0) as modelid, isnull(rolmodel,'') as rolmodel, volgnummer, isnull(naam,'') as naam, isnull(relatieid,0) as relatieid, werkzaamid, toelichting, geldigvan, geldigtot, adresid, emailid, faxid, gebruikerid, datum, vandaag " +
-                              " FROM " + sourceDb + "dobetrokken where modelid in (" + mids.ToCsvString(",") + $") and dossierid in ({worksIds})", ref errors);
+                              " FROM " + sourceDb + "dobetrokken where modelid in (" + mids.ToCsvString(",") + $") and dossierid in ({worksIds})", out errors);
       }
 
 
       sqlBase.ExecuteQuery("INSERT INTO dobetrokken(rolid, dossierid, dosid, modelid, rolmodel, volgnummer, naam, relatieid, werkzaamid, toelichting, geldigvan, geldigtot, adresid, emailid, faxid, gebruikerid, datum, vandaag) " +
                          "SELECT isnull(rolid,0) as rolid, isnull(dossierid,0) as dossierid, dosid, 0 as modelid, isnull(inmodel.naam, rolmodel) as rolmodel, dobetrokken.volgnummer, isnull(dobetrokken.naam,'') as naam, isnull(relatieid,0) as relatieid, werkzaamid, dobetrokken.toelichting, geldigvan, geldigtot, adresid, emailid, faxid, gebruikerid, datum, vandaag " +
                          " FROM " + sourceDb + "dobetrokken left join" + sourceDb + $"inmodel on dobetrokken.modelid=inmodel.modelid " +
-                         $" where inmodel.modelid is null and dossierid in ({worksIds})", ref errors);
+                         $" where inmodel.modelid is null and dossierid in ({worksIds})", out errors);
 
       // toevoegen rollen
       mids = sqlBase.RetrieveDataTable(
@@ -2320,7 +2320,7 @@ namespace _priviVel
       {
         sqlBase.ExecuteQuery("INSERT INTO dogrid(dogid, regel, dossierid, gridid, t1, t2, t3, t4, t5, t6, t7, t8, t9, m1, m2, m3, m4, m5, l1, l2, l3, l4, l5, l6, l7, l8, l9, d1, d2, d7, d3, d4, d5, d6) " +
                               "SELECT isnull(dogid,0) as dogid, isnull(regel,0) as regel, dossierid, gridid, t1, t2, t3, t4, t5, t6, t7, t8, t9, m1, m2, m3, m4, m5, l1, l2, l3, l4, l5, l6, l7, l8, l9, d1, d2, d7, d3, d4, d5, d6 " +
-                              "FROM " + sourceDb + $"dogrid where dossierid in ({worksIds}) and gridid in (" + mids.ToCsvString(",") + ")", ref errors);
+                              "FROM " + sourceDb + $"dogrid where dossierid in ({worksIds}) and gridid in (" + mids.ToCsvString(",") + ")", out errors);
       }
 
       sqlBase.ExecuteQuery("insert into dotoewijzing(toewijsid, relatieid, dossierid, geldigvanaf, geldigtot, vandaag) " +
@@ -2329,7 +2329,7 @@ namespace _priviVel
                             " and isnull(b.geldigvan, dat.aangemaakt__kl1) <= dbo.werkdatum() then 1 else 0 end vandaag " +
                             " from " + sourceDb + "dobetrokken b inner join " + sourceDb + $@"inmodel m on m.modelid=b.modelid 
                             outer apply (select top 1 aangemaakt__kl1 from {sourceDb}dodatums d where d.dossierid=b.dossierid order by aangemaakt__kl1) dat 
-                            where m.regel = 2 and b.dossierid in ({worksIds})", ref errors);
+                            where m.regel = 2 and b.dossierid in ({worksIds})", out errors);
 
       sqlBase.ExecuteQuery("insert into dobehandelaar(behandelaarid, dossierid, gebruikerid, geldigvanaf, geldigtot, alles, financien, zorg, pgb, schulden, overige, vandaag, dossierrolid) select b.rolid, " +
                             " b.dossierid,b.gebruikerid, isnull(b.geldigvan, dat.aangemaakt__kl1) as vanaf, b.geldigtot, 1 as alles, 0 as financien, 0 as zorg, 0 as pgb, 0 as schulden, 0 as overige, " +
@@ -2337,7 +2337,7 @@ namespace _priviVel
                               " and isnull(b.geldigvan, dat.aangemaakt__kl1) <= dbo.werkdatum() then 1 else 0 end vandaag, m.regel " +
                               " from " + sourceDb + $@"dobetrokken b inner join {sourceDb}inmodel m on m.modelid=b.modelid 
                               outer apply (select top 1 aangemaakt__kl1 from {sourceDb}dodatums d where d.dossierid=b.dossierid order by aangemaakt__kl1) dat 
-                              where m.regel in (1,3,5) and b.dossierid in ({worksIds})", ref errors);
+                              where m.regel in (1,3,5) and b.dossierid in ({worksIds})", out errors);
       if (modelId == 600)
       {
         string newQuery = $@"insert into dofaselog(faseringid, dossierid, datum) select 
@@ -2346,9 +2346,9 @@ namespace _priviVel
                             d.dossierid, d.[veld] from {sourceDb}dodatums d inner join {Instance.DataDb}dossier nd on d.dossierid=nd.dossierid 
                             where d.[veld] Is Not Null and d.dossierid in ({worksIds})";
 
-        sqlBase.ExecuteQuery(newQuery.Replace("[faseid]", "2").Replace("[veld]", "aangemaakt__kl1"), ref errors);
-        sqlBase.ExecuteQuery(newQuery.Replace("[faseid]", "3").Replace("[veld]", "startnbspuitvoering__kt1"), ref errors);
-        sqlBase.ExecuteQuery(newQuery.Replace("[faseid]", "9").Replace("[veld]", "afgesloten__kl1"), ref errors);
+        sqlBase.ExecuteQuery(newQuery.Replace("[faseid]", "2").Replace("[veld]", "aangemaakt__kl1"), out errors);
+        sqlBase.ExecuteQuery(newQuery.Replace("[faseid]", "3").Replace("[veld]", "startnbspuitvoering__kt1"), out errors);
+        sqlBase.ExecuteQuery(newQuery.Replace("[faseid]", "9").Replace("[veld]", "afgesloten__kl1"), out errors);
       }
 
       return i.ToString() + $" dossiers {mainSubject} #{oldModelId}=>{onderwerpId}";
@@ -2409,10 +2409,10 @@ namespace _priviVel
             }
             sqlBase.ExecuteQuery("insert into rlatie(relatieid, relatie, officielenaam, officielenaamkort, relatiekort ,aardid) " +
 
-                         $" values ({relatieid},{memo.Quote()},{memo.Quote()},{memo.Quote()},{memo.Quote()},2)", ref notice);
+                         $" values ({relatieid},{memo.Quote()},{memo.Quote()},{memo.Quote()},{memo.Quote()},2)", out notice);
 
             sqlBase.ExecuteQuery("insert into rlorganisatie(relatieid, rechtsvormid, grootteid, keten) " +
-                       $" values ({relatieid},0,0,'')", ref notice);
+                       $" values ({relatieid},0,0,'')", out notice);
           }
           // missende bankrekeningen aanmaken
           int bankrekeningid = sqlBase.RetrieveScalar<int>("insert into rlbankrekening(rekeningnummer, subcode, bankcontractid, statusid, bankgebruikid) output Inserted.bankrekeningid" +

@@ -4,7 +4,7 @@ using _elmeVik;
 using _selraLio;
 using _selraLio.Eval;
 using _selraLio.Interfaces;
-using _selraLio.SPs.SpQueries_2W;
+using _selraLio.General;
 
 namespace _priviVel
 {

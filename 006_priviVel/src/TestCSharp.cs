@@ -4,7 +4,7 @@ using _selraLio.Interfaces;
 using _selraLio.General;
 using _selraLio.Enums;
 using _ralveTia;
-using _zalviTorResources;
+using _2WorkResources;
 using _elmeVik;
 using System.Data;
 using FluentFTP;
@@ -18,7 +18,6 @@ using System.Text;
 using System.Windows.Forms;
 using _selraLio.Eval;
 using static System.Collections.Specialized.BitVector32;
-using static _selraLio.TestObjects.TestStepLink;
 using _selraLio.TestObjects;
 using _ralveTia.Base;
 using System.Data.Common;
@@ -104,14 +103,14 @@ namespace _priviVel
             {
                 // zou zo maar eens bol gaan met optionele parameters van soorten die de client niet verstaat
                 var parameter = new List<SqlParameter>() { new SqlParameter("@methodName", item.functionName) };
-                var methodDt = sqlBase.RetrieveDataTable($@"Select * from {Instance.InternDb}a7methode where methode = @methodName", parameter, ref selectError);
+                var methodDt = sqlBase.RetrieveDataTable($@"Select * from {Instance.InternDb}a7methode where methode = @methodName", parameter, out selectError);
                 // Only methods with no catalogue row are inserted. For an existing row, the only
                 // change made is filling in a missing description below, so edited catalogue
                 // entries are otherwise kept.
                 if (methodDt.Rows.Count == 0)
                 {
                     var parameterNew = new List<SqlParameter>() { new SqlParameter("@methode", item.functionName), new SqlParameter("@definitie", $"{item.functionName}({item.parameters})"), new SqlParameter("@beschrijving", item.Description ?? ""), new SqlParameter("@eval", 1), new SqlParameter("@typeId", 99) };
-                    var methodId = sqlBase.RetrieveScalar<int>($@"insert into {Instance.InternDb}a7methode ( methode, methodesoortid, definitie, beschrijving, eval)  output inserted.methodeid  values ( @methode, @typeId, @definitie, @beschrijving, @eval)", parameterNew, ref insertError);
+                    var methodId = sqlBase.RetrieveScalar<int>($@"insert into {Instance.InternDb}a7methode ( methode, methodesoortid, definitie, beschrijving, eval)  output inserted.methodeid  values ( @methode, @typeId, @definitie, @beschrijving, @eval)", parameterNew, out insertError);
                     // An id of 0 is treated as a failed insert. No parameter rows are written
                     // then, but the method still counts toward "added".
                     if (methodId == 0)
@@ -132,7 +131,7 @@ namespace _priviVel
                                 new SqlParameter("@optioneel", param.IsOptional ? 1 : 0),
                                 new SqlParameter("@methodeid", methodId),
                             };
-                            var paramResult = sqlBase.ExecuteQuery($@"insert into {Instance.InternDb}a7parameter (naam, volgnummer, beschrijving, parametertype, optioneel, methodeid )values(@naam, @volgnummer, @beschrijving, @parametertype, @optioneel, @methodeid)", paramParameter, ref parameterError);
+                            var paramResult = sqlBase.ExecuteQuery($@"insert into {Instance.InternDb}a7parameter (naam, volgnummer, beschrijving, parametertype, optioneel, methodeid )values(@naam, @volgnummer, @beschrijving, @parametertype, @optioneel, @methodeid)", paramParameter, out parameterError);
                         }
                     }
                     inserted++;
@@ -145,7 +144,7 @@ namespace _priviVel
                         new SqlParameter("@beschrijving", item.Description),
                     };
                     string updateError = null;
-                    var paramResult = sqlBase.ExecuteQuery($@"update {Instance.InternDb}a7methode set beschrijving = @beschrijving where methodeid = @methodeid", paramUpdate, ref updateError);
+                    var paramResult = sqlBase.ExecuteQuery($@"update {Instance.InternDb}a7methode set beschrijving = @beschrijving where methodeid = @methodeid", paramUpdate, out updateError);
 
                     updated++;
                 }

@@ -406,7 +406,7 @@ namespace _selraLio
                 Top = 11.7f - (f.Top / 72f),
                 Width = f.Width / 72f,
                 Height = f.Height / 72f,
-                Value = f.Type == PdfFieldType.Checkbox ? (Tools.StringToBoolean(f.Value) ? "on" : "off") : f.Value
+                Value = f.Type == PdfFieldType.CheckBox ? (Tools.StringToBoolean(f.Value) ? "on" : "off") : f.Value
             }).ToList());
         }
 
@@ -415,7 +415,7 @@ namespace _selraLio
         /// </summary>
         public void RenderExtraFields(List<object> fieldList)
         {
-            RenderExtraFields(fieldList.Cast<ComDictionary>().Select(f => Tools.DictionaryToStruct<PdfFieldInfo>(f.ToDictionary())).ToList());
+            RenderExtraFields(fieldList.Cast<ComDictionary>().Select(f => Tools.DictionaryToStruct<PdfFieldInfo>(f.ToDictionary<string, object>())).ToList());
         }
     }
 }

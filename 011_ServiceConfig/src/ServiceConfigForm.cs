@@ -263,7 +263,7 @@ namespace ServiceConfig
 
             if (browser.ShowDialog() == DialogResult.OK)
             {
-                var iniHandler = new _ixsaZo.IniReaderWriter(browser.FileName);
+                var iniHandler = new _selraLio.IniReaderWriter(browser.FileName);
                 txtConfig.Text = browser.FileName;
                 string sqlServer = iniHandler.GetValue("omgeving", "defaults");
                 // The environment section is named by "omgeving" in the "defaults" section. Each

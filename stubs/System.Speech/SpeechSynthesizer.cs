@@ -5,6 +5,11 @@ namespace System.Speech.Synthesis
 	{
 		public void SetOutputToDefaultAudioDevice() { }
 
+		/// <summary>Speaking rate, -10 to 10.</summary>
+		public int Rate { get; set; }
+
+		public void SpeakAsync(string textToSpeak) { }
+
 		public void Dispose() { }
 	}
 }

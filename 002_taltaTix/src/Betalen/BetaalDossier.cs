@@ -10,7 +10,7 @@ using _elmeVik;
 using _selraLio;
 using _selraLio.General;
 using _selraLio.Interfaces;
-using _selraLio.Utilities;
+using static _selraLio.Utilities;
 
 #endregion
 

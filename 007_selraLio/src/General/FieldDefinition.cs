@@ -250,6 +250,12 @@ namespace _selraLio.General
         public string DatabaseName { get; set; }
 
         /// <summary>
+        /// De variabele (bijv. de teller) die bij dit veld hoort
+        /// </summary>
+        [Column("variabele")]
+        public string Variable { get; set; }
+
+        /// <summary>
         /// Informatie over de relatie van dit veld
         /// </summary>
         public FieldRelation FieldRelation { get; set; }

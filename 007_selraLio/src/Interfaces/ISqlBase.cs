@@ -64,6 +64,11 @@ public interface ISqlBase
     /// </summary>
     int ExecuteStoredProcedure(string procedureName, List<SqlParameter> parameters, out string errors, [CallerMemberName] string location = "", bool debugBreak = false);
     string ExecuteScripts(string query, string location = "", bool debugBreak = true);
+    /// <summary>
+    /// Has the database check (prepare) query in catalog without running it; returns the error
+    /// text, or "" when the query is sound.
+    /// </summary>
+    string PrepareCommand(string query, string catalog = "", int timeOut = 40);
     SqlVersionInfo GetVersionInfo();
     bool HasRecords(string query);
     bool IsAvailable();
