@@ -64,8 +64,8 @@ namespace _taltaTix
 			{
 				if (Directory.Exists(file))
 				{
-					// Only the file name is stored in the report. The folder path is not kept.
-					List<string> fs = Directory.GetFiles(file).Select(x => Path.GetFileName(x)).ToList();
+					// The full path is stored in the report, so that ImportBank can open the file.
+					List<string> fs = Directory.GetFiles(file).ToList();
 					foreach (string f in fs)
 					{
 						int report = CreateImportReport(procedureid, f);
@@ -175,8 +175,8 @@ namespace _taltaTix
 			foreach (int verslag in verslagen)
             {
                 Console.WriteLine("verslag: " + verslag.ToString());
-				// The betreft column holds the file name stored by CreateImportReport. It is the
-				// text passed on to ParseBankFile.
+				// The betreft column holds the file path stored by CreateImportReport. It is the
+				// path passed on to ParseBankFile.
 				string afschriftText = sqlBase.RetrieveScalar<string>($"select betreft from geverslag where verslagid = {verslag}");
             	
             	bank.ParseBankFile(afschriftText, taskId, verslag,args.GetAs<int>("bedrijfid",1));
@@ -604,7 +604,7 @@ namespace _taltaTix
 					{
 						foreach ( string masker in maskers)
 						{
-							List<string> fs = Directory.GetFiles(sdownload, masker).Select(x => Path.GetFileName(x)).ToList();
+							List<string> fs = Directory.GetFiles(sdownload, masker).ToList();
 							
 							foreach ( string f in fs)				
 							{

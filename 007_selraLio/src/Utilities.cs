@@ -121,6 +121,7 @@ namespace _selraLio
                 case ComString _:
                 case ComInMemoryFile _:
                 case ComStream _:
+                case ComPdf _:
                     return value;
                 case Enum e:
                     return Convert.ToInt32(e);

@@ -9,7 +9,6 @@ using _selraLio;
 using _selraLio.Attributes;
 using _selraLio.Interfaces;
 using _velneRel.BankStatement;
-using _velneRel.Extensions;
 using _ralveTia;
 using System.Text;
 using _ralveTia.Base;
