@@ -134,7 +134,7 @@ create or replace function count_step(int, anyelement) returns int
 do $$ declare t text; begin
   foreach t in array array['int2', 'int4', 'int8', 'numeric', 'float4', 'float8', 'text', 'varchar', 'bpchar',
       'name', '"char"', 'date', 'timestamp', 'timestamptz', 'time', 'bool', 'uuid', 'bytea', 'interval'] loop
-    execute format('create or replace aggregate count(%s) (sfunc = count_step, stype = int4, initcond = ''0'','
+    execute pg_catalog.format('create or replace aggregate count(%s) (sfunc = count_step, stype = int4, initcond = ''0'','
       ' combinefunc = int4pl, parallel = safe)', t);
   end loop;
 end $$;

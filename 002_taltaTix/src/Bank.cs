@@ -351,7 +351,7 @@ namespace _taltaTix
                     {
                         var stmt = new BankStatement()
                         {
-                            Balances = new List<BankBalance>() {closingBalance},
+                            Balances = closingBalance == null ? new List<BankBalance>() : new List<BankBalance>() {closingBalance},
                             AccountName = sourceStmt.AccountName,
                             Bank = sourceStmt.Bank,
                             BankName = sourceStmt.BankName,
@@ -378,7 +378,7 @@ namespace _taltaTix
                         {
                             Amount = newBalanceAmount, 
                             Date = postGroup.Key,
-                            Teken = newBalanceAmount < 0 ? "CRDT" : "DBIT",
+                            Teken = newBalanceAmount < 0 ? "DBIT" : "CRDT",
                             Balans = "CLBD"
                         });
 
@@ -388,8 +388,8 @@ namespace _taltaTix
                         {
                             Amount = newBalanceAmount,
                             Date = postGroup.Key,
-                            Teken = newBalanceAmount < 0 ? "CRDT" : "DBIT",
-                            Balans = "CLBD"
+                            Teken = newBalanceAmount < 0 ? "DBIT" : "CRDT",
+                            Balans = "OPBD"
                         };
                     }
                 }
@@ -1124,7 +1124,7 @@ where boekdatum between @firstDate and @lastDate",new List<SqlParameter> {
                 }
 
                 var toAdd = $" ({newAfschriftId}, {account.IBANOrOtherId.Replace(" ", "").Replace(".", "").Quote()}, 0, {(statement.SequenceNumber == 0 ? statement.CreationDate.DayOfYear : statement.SequenceNumber)}, " +
-                            $" {statement.CurrentBalance.Amount.InCents()}, {statement.CreationDate.Quote()}, {verslagId}, 0, 0, " +
+                            $" {statement.CurrentBalance.Amount.InCents()}, {lastBalanceDate.Value.Quote()}, {verslagId}, 0, 0, " +
                             $" 0, {beginSaldo.InCents()}, {recordNum - 1}, {totalCredit.InCents()}, {totalDebet.InCents()})";
                 bankAccountBulk.AddRecord(toAdd);
             }

@@ -5,7 +5,6 @@ using _ixsaZo.Helpers;
 using _selraLio;
 using _selraLio.Archive;
 using _selraLio.Dossiers;
-using _selraLio.Entities;
 using _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;
@@ -22,7 +21,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using _zalviTorResources;
+using _2WorkResources;
 
 namespace _ixsaZo {
 

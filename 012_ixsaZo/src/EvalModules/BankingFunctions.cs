@@ -4,8 +4,6 @@ using System.Data;
 using _priviVel;
 using _selraLio;
 using _selraLio.Bank;
-using _selraLio.Export;
-using _selraLio.Boss;
 using _selraLio.Dossiers;
 using _selraLio.Eval;
 using _selraLio.General;

@@ -1,10 +1,7 @@
 using _selraLio;
 using _selraLio.Interfaces;
 using _selraLio.Enums;
-using _selraLio.SqlServer;
 using _selraLio.General;
-using _ixsaZo.Classes;
-using _selraLio.Extra;
 using System.Security.Cryptography;
 
 namespace _ixsaZo.Helpers

@@ -4,10 +4,8 @@ using System.Linq;
 using _priviVel;
 using _selraLio;
 using _selraLio.Enums;
-using _selraLio.Functions;
 using _selraLio.General;
 using _selraLio.Interfaces;
-using _selraLio.MessageObjects;
 
 namespace _ixsaZo.Helpers
 {

@@ -6,25 +6,16 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using _zalviTorAccess;
 using _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;
-using _selraLio.Layout;
-using _selraLio.Model;
-using DevExpress.Utils.CommonDialogs;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraPdfViewer.Native;
 using HtmlAgilityPack;
-using Button = DevExpress.XtraEditors.SimpleButton;
-using CheckBox = DevExpress.XtraEditors.CheckEdit;
-using TextBox = DevExpress.XtraEditors.TextEdit;
 using _selraLio;
 using _selraLio.FormGenerator;
-using _selraLio.Helpers;
 
 namespace _ixsaZo.Helpers;
 

@@ -19,19 +19,13 @@ namespace _ixsaZo.Helpers
 
   using _priviVel;
 
-  using _zalviTorResources;
+  using _2WorkResources;
 
-  using CascadingType = _selraLio.Enums.CascadingType;
   using CommandEnum = _selraLio.Enums.CommandEnum;
-  using IfThenPartType = _selraLio.Enums.IfThenPartType;
   using LayoutTypes = _selraLio.Enums.LayoutTypes;
   using MethodElements = _selraLio.Enums.MethodElements;
   using MouseButtons = System.Windows.Forms.MouseButtons;
-  using ObjectType = _selraLio.Enums.ObjectType;
   using OriginEnum = _selraLio.Enums.OriginEnum;
-  using ServiceType = _selraLio.Enums.ServiceType;
-  using TriggerType = _selraLio.Enums.TriggerType;
-  using ScreenType = _selraLio.Enums.ScreenType;
 
 
   public partial class VelraVexLayout : IZWorkLayout

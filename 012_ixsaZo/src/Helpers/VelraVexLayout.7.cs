@@ -111,7 +111,7 @@ namespace _ixsaZo.Helpers
             {
                 if (onlySoundAsGood)
                 {
-                    _zalviTorResources.Resources.PlaySound("notify");
+                    _2WorkResources.Resources.PlaySound("notify");
                 }
                 else
                 {

@@ -1,7 +1,7 @@
 using _selraLio.General;
 using _priviVel;
 using _selraLio;
-using _zalviTorResources;
+using _2WorkResources;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using _elmeVik;
 using _selraLio.Enums;
 using _selraLio.Interfaces;
-using _zalviTorResources.Extensions;
 
 namespace _ixsaZo.Helpers {
     public partial class VelraVexLayout : IZWorkLayout {

@@ -11,13 +11,11 @@ using System.Windows.Forms;
 using _elmeVik;
 using _selraLio;
 using _selraLio.Enums;
-using _selraLio.Extensions;
 using _selraLio.General;
 using _selraLio.Interfaces;
 using _selraLio.Objects;
-using _selraLio.Settings;
+using static _selraLio.Settings;
 using DevExpress.Utils;
-using DevExpress.XtraEditors.Filtering;
 using NReco.PdfGenerator;
 using DevExpress.XtraRichEdit;
 
@@ -25,10 +23,6 @@ namespace _ixsaZo.Helpers
 {
     public partial class VelraVexLayout : IZWorkLayout
     {
-        private readonly ISqlBase sqlBase;
-        private readonly VelraVexSession Instance;
-        private readonly Utilities Utility;
-
         public bool Grid2Clipboard(int format)
         {
             switch (format)

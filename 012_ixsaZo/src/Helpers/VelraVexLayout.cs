@@ -9,14 +9,12 @@ using _zalviTorGeneral;
 using _selraLio;
 using _selraLio.Enums;
 using _selraLio.FormGenerator;
-using _zalviTorResources;
+using _2WorkResources;
 using _ralveTia;
 using HtmlAgilityPack;
 using _selraLio.General;
 using _selraLio.Interfaces;
-using _elmeVik.Forms;
 using System.ServiceProcess;
-using DevExpress.Accessibility;
 
 
 
