@@ -218,3 +218,13 @@ create table if not exists a8trigger (triggerid int primary key, tabel varchar, 
 -- basic settings (Utilities.BasisInstelling) and dossier data (significant obligation in l1)
 create table if not exists inbasisinstelling (biid int primary key, waarde int);
 create table if not exists dodata (dossierid int, regel int, l1 int);
+
+-- combo lists (VelraVexSession.ComboLists); AccountNumber checks account numbers against the
+-- character set 'bankrekening' of list 'tekenset'
+create table if not exists a4combo (comboid varchar, cid int, inhoud varchar);
+alter table a4combo add column if not exists volgnummer int;
+alter table a4combo add column if not exists specificatie varchar;
+alter table a4combo add column if not exists verderetoelichting varchar;
+insert into a4combo (comboid, cid, inhoud, specificatie)
+  select 'tekenset', 1, 'bankrekening', '0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz'
+  where not exists (select from a4combo where comboid = 'tekenset' and inhoud = 'bankrekening');

@@ -140,6 +140,19 @@ namespace _ralveTia
             return DatabaseConnector.NewConnection(connectionString ?? ConnectionString, force);
         }
 
+        public DbCommand NewCommand(string query, DbConnection connection, List<SqlParameter> parameters = null)
+        {
+            DbCommand command = DatabaseConnector.NewCommand(query);
+            command.Connection = connection;
+            if (parameters != null)
+            {
+                command.Parameters.AddRange(DatabaseConnector.NewParameters(parameters));
+            }
+            return command;
+        }
+
+        public DbDataAdapter NewDataAdapter(DbCommand command) => DatabaseConnector.NewDataAdapter(command);
+
         public DateTime LicenceDatabaseCreationDate(string storedprocedure, string licentiedatabase)
         {
             DbCommand query = DatabaseConnector.NewCommand(storedprocedure);

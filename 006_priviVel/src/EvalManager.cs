@@ -449,7 +449,8 @@ namespace _priviVel
             {
                 var loadedAssemblies = AppDomain.CurrentDomain.GetAssemblies();
                 // Assemblies already loaded are scanned first. The files loop then loads only
-                // zalvitor*.dll files whose path does not match an already loaded assembly.
+                // zalvitor*.dll files whose path does not match an already loaded assembly (a dynamic
+                // assembly has no path: asking its Location throws).
                 foreach (var evalType in GetTypesWithEvalAttribute(AppDomain.CurrentDomain.GetAssemblies()))
                 {
                     AnalyzeLibrary(evalType);
@@ -458,7 +459,7 @@ namespace _priviVel
                 var dllFiles = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "zalvitor*.dll");
                 foreach (var assembly in dllFiles)
                 {
-                    if (!loadedAssemblies.Any(a => a.Location == assembly))
+                    if (!loadedAssemblies.Any(a => !a.IsDynamic && a.Location == assembly))
                     {
                         try
                         {

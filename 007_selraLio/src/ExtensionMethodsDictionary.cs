@@ -131,6 +131,19 @@ namespace _selraLio
         }
 
         /// <summary>
+        /// Removes every entry that match accepts (like List.RemoveAll) and returns how many went.
+        /// </summary>
+        public static int RemoveAll<TKey, TValue>(this IDictionary<TKey, TValue> source, Func<KeyValuePair<TKey, TValue>, bool> match)
+        {
+            var remove = source.Where(match).Select(e => e.Key).ToList();
+            foreach (var key in remove)
+            {
+                source.Remove(key);
+            }
+            return remove.Count;
+        }
+
+        /// <summary>
         /// A copy with prefix before every key, for example "naam" becomes "kanton.naam".
         /// </summary>
         public static Dictionary<string, object> Prefix(this IDictionary<string, object> source, string prefix)

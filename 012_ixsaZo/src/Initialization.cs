@@ -209,7 +209,7 @@ namespace _ixsaZo {
             Instance.LicenceDb = licenceDatabase + ".dbo.";
             Instance.LicenceCatalog = licenceDatabase;
           }
-          Instance.DbIs2Show = String.Equals(sqlBase.RetrieveScalar<String>("SELECT top 1 bedrijf from ilbedrijf order by bedrijfid", null), "bralenex", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
+          Instance.DbIs2Show = String.Equals(sqlBase.RetrieveScalar<String>("SELECT top 1 bedrijf from ilbedrijf order by bedrijfid", (String)null), "bralenex", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
           // The "within2work" entry must be present, because .Equals is called on the result. The
           // text "missing" means it was not supplied, so the value is worked out by comparing the
           // computed system code with a fixed hash.

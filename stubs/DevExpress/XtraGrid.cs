@@ -10,7 +10,10 @@ namespace DevExpress.XtraGrid
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-	public class GridView : Component { }
+	public class GridView : Component
+	{
+		public GridOptionsPrint OptionsPrint { get; } = new GridOptionsPrint();
+	}
 }
 
 namespace DevExpress.XtraGrid.Columns

@@ -12,7 +12,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 {
 	public class CharacterStyle { }
 
-	public class Document { }
+	public partial class Document { }
 }
 
 namespace DevExpress.XtraRichEdit.UI

@@ -34,3 +34,12 @@ namespace DevExpress.XtraEditors
 	/// <summary>A bordered panel: a System.Windows.Forms.Panel.</summary>
 	public class PanelControl : System.Windows.Forms.Panel { }
 }
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
+	/// <summary>How a grid view prints and exports: kept for the export.</summary>
+	public class GridOptionsPrint
+	{
+		public bool PrintSelectedRowsOnly { get; set; }
+	}
+}

@@ -577,6 +577,7 @@ namespace _velneRel.BankStatement
                                                         DescriptionRest = x.Description,
                                                         BookingDate = x.Date.Year < 1900 ? new DateTime(1900, 1, 1) : x.Date,
                                                         ValueDate = x.Date,
+                                                        Date = x.Date,
                                                         EndToEndId = (x.Eref?.ToLower().StartsWith("p") ?? false) ? parseint(x.Eref.Substring(1)) : statement.BankName == "SNSB" && x.Eref?.All(char.IsDigit) == true ? parseint(x.Eref) : 0,
                                                         PaymentReference = x.PaymentReference
                                                     };
@@ -632,6 +633,7 @@ namespace _velneRel.BankStatement
                             Currency = "EUR",
                             BookingDate = x.Date.Year < 1900 ? new DateTime(1900, 1, 1) : x.Date,
                             ValueDate = x.Date,
+                            Date = x.Date,
                             Type = x.Code,
                             Amount = x.Mutation
                         }).ToList(),

@@ -1,10 +1,7 @@
-using DevExpress.XtraBars.Docking2010;
-using DevExpress.XtraBars.Docking2010.Views;
 using DevExpress.XtraEditors;
 using System;
 using System.Windows.Forms;
 using _elmeVik;
-using DevExpress.XtraEditors.ViewInfo;
 
 namespace _selraLio.ExtensionMethods
 {

@@ -32,6 +32,12 @@ public interface ISqlBase
     DataTable ExecuteQueryUnion(List<string> queries, int timeOut = 40, string location = "", bool debugBreak = true);
     DbConnection CreateConnection(string connectionString = null, bool force = false);
     /// <summary>
+    /// A command of this engine on the given connection, its text adapted as SqlBase's own, with
+    /// the callers' SqlParameters; for code that opens its own connection (BaseTask).
+    /// </summary>
+    DbCommand NewCommand(string query, DbConnection connection, List<SqlParameter> parameters = null);
+    DbDataAdapter NewDataAdapter(DbCommand command);
+    /// <summary>
     /// The Safely and plain ExecuteQueries families have identical signatures and differ only in
     /// name. Callers must pick by name, because overload resolution cannot tell them apart.
     /// </summary>

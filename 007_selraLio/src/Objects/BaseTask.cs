@@ -40,9 +40,9 @@ namespace _selraLio.Objects {
             // Takes the word after "Database=" in the connection string; for
             // "Server=x;Database=Sales" this gives "Sales".
             databaseName = Regex.Match(sqlBase.ConnectionString, @"Database\s*=\s*(\w+)", RegexOptions.IgnoreCase).Groups[1].Value;
-            // Every occurrence of the database name is replaced, so a name that also appears
-            // elsewhere in the string changes that part too.
-            masterDb = sqlBase.ConnectionString.Replace(databaseName, "master");
+            // Only the Database entry is replaced; a user or password equal to the database name
+            // stays as it is.
+            masterDb = Regex.Replace(sqlBase.ConnectionString, @"(Database\s*=\s*)\w+", "${1}master", RegexOptions.IgnoreCase);
         }
 
         public abstract Task Start(CancellationToken cancellationToken, int userId, VelravexVersions destination, string environment);
@@ -66,8 +66,7 @@ namespace _selraLio.Objects {
                 database = databaseName;
             // Connects to master because the target database itself may refuse connections while
             // in single-user mode.
-            using (var sqlConnection = new SqlConnection(this.masterDb)) {
-                sqlConnection.Open();
+            using (var sqlConnection = sqlBase.CreateConnection(this.masterDb, true)) {
                 try {
                     // If the query fails, GetScalar returns null and Equals throws; the catch
                     // below logs it and the method returns without waiting.
@@ -123,8 +122,8 @@ namespace _selraLio.Objects {
         /// Returns the first column of the first row; with no rows it returns default(T), not
         /// defaultValue, which only applies on an exception.
         /// </summary>
-        protected T GetScalar<T>(SqlConnection sqlConnection, string sql, T defaultValue = default, string location = "") {
-            SqlCommand sqlCommand = new SqlCommand(sql, sqlConnection);
+        protected T GetScalar<T>(DbConnection sqlConnection, string sql, T defaultValue = default, string location = "") {
+            DbCommand sqlCommand = sqlBase.NewCommand(sql, sqlConnection);
             T id = default(T);
 
             try {
@@ -147,12 +146,12 @@ namespace _selraLio.Objects {
         /// <summary>
         /// Returns null instead of throwing on any failure, so callers must check for null.
         /// </summary>
-        protected List<T> GetObjects<T>(SqlConnection conn, string sql) where T : new() {
-            SqlCommand sqlCommand = new SqlCommand(sql, conn);
+        protected List<T> GetObjects<T>(DbConnection conn, string sql) where T : new() {
+            DbCommand sqlCommand = sqlBase.NewCommand(sql, conn);
             try {
                 sqlCommand.Connection = conn;
                 DataSet dataSet = new DataSet();
-                DbDataAdapter dataAdapter = new SqlDataAdapter(sqlCommand);
+                DbDataAdapter dataAdapter = sqlBase.NewDataAdapter(sqlCommand);
                 dataAdapter.Fill(dataSet);
                 DataTable dtTable = dataSet.Tables[0];
                 List<T> objectList = sqlBase.TableToObjects<T>(dtTable).ToList();

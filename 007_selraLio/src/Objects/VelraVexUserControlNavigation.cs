@@ -1,11 +1,9 @@
 using _selraLio;
 using DevExpress.Images;
 using DevExpress.Utils;
-using DevExpress.Utils.Text;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using _selraLio.Enums;
 using _selraLio.General;
 

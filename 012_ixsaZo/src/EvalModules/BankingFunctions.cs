@@ -8,6 +8,7 @@ using _selraLio.Dossiers;
 using _selraLio.Eval;
 using _selraLio.General;
 using _selraLio.Interfaces;
+using Enums = _selraLio.Enums;
 using System.Collections.Generic;
 using System.Linq;
 

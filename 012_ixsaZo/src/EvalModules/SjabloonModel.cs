@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using _selraLio;
 using _selraLio.Editor;
+using Group = _selraLio.Editor.Group;
 using _selraLio.Editor.Components;
 using _selraLio.Editor.Components.Conditionals;
 using _selraLio.Editor.Fields;
@@ -577,7 +578,7 @@ namespace _ixsaZo.EvalModules
                     {
                         case "FieldString":
                         case "FieldText":
-                            field.Value = field.Value ?? "";
+                            field.ValueObject = field.ValueObject ?? "";
                             ((FieldString) field).Value += v.Value;
                             break;
                         default:
@@ -842,7 +843,7 @@ namespace _ixsaZo.EvalModules
             return Convert.ToInt32(column).ToString();
         }
 
-        private IField FindList(List<IField> fields, string fieldInListIdentifier)
+        private FieldList<Dictionary<string, object>> FindList(List<IField> fields, string fieldInListIdentifier)
         {
             string lowercaseIdentifier = fieldInListIdentifier.ToLower();
             return fields.Where(f => f is FieldList<Dictionary<string, object>>).Cast<FieldList<Dictionary<string, object>>>().FirstOrDefault(
@@ -1077,6 +1078,24 @@ namespace _ixsaZo.EvalModules
             }
 
             return (new[] {"ja", "waar", "1", "true"}).Contains(input.Trim().ToLower());
+        }
+
+        /// <summary>
+        /// The first conditional of type T in the validation, looking inside "and" and "or" groups; null when there is none.
+        /// </summary>
+        private T FindConditionalInTree<T>(Conditional conditional) where T : Conditional
+        {
+            switch (conditional)
+            {
+                case T found:
+                    return found;
+                case ConditionalAnd and:
+                    return and.Conditions.Select(FindConditionalInTree<T>).FirstOrDefault(c => c != null);
+                case ConditionalOr or:
+                    return or.Conditions.Select(FindConditionalInTree<T>).FirstOrDefault(c => c != null);
+                default:
+                    return null;
+            }
         }
     }
 }

@@ -176,6 +176,19 @@ namespace _ixsaZo.Helpers
             return result;
         }
 
+        /// <summary>
+        /// The edit, new or delete screen (groupId Bewerk, Nieuw or Verwijder) for a panel: the
+        /// first such layout, in Sequence order, under the panel's own layout or else under the
+        /// current layout whose DisplayIf allows it; 0 when there is none.
+        /// </summary>
+        private int GetBewerkNewLayoutid(int hWnd, LayoutTypes groupId, int panelLayoutId, int currentLayoutId)
+        {
+            var layout = Instance.IsLayouts.Where(l => l.GroupId == groupId && ((panelLayoutId != 0 && l.ParentId == panelLayoutId) || l.ParentId == currentLayoutId))
+                .OrderBy(l => l.ParentId == panelLayoutId ? 0 : 1).ThenBy(l => l.Sequence)
+                .FirstOrDefault(l => DisplayAllowed(l.DisplayIf, hWnd));
+            return layout?.LayoutId ?? 0;
+        }
+
         private bool CanShowButton(string settings)
         {
             // Missing settings or a missing "type" count as "button"; only "button" and "both" are

@@ -7,6 +7,7 @@ using _selraLio.Dossiers;
 using _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;
+using _selraLio.Objects;
 
 
 namespace _ixsaZo.Helpers
@@ -50,7 +51,7 @@ namespace _ixsaZo.Helpers
                 {
                     // Navigation is handed to the stored zoom bookmark and no variables are set
                     // here.
-                    Instance.Parents[hwnd].GotoMainMenu(Instance.BookMarks[item].ZoomBookMark);
+                    Instance.Parents[hwnd].GotoMainMenu(Instance.BookMarks[item].ZoomBookMark, false);
                     return "-1";
                 }
                 else
@@ -258,6 +259,29 @@ namespace _ixsaZo.Helpers
             varDict.Set("focus.userids", Instance.CurrentCollaboration.ContainsKey(hwnd) ? Instance.CurrentCollaboration[hwnd].FocusIds : Instance.CurrentCollaboration[0].FocusIds);
             varDict.Set("focus.mailids", Instance.CurrentCollaboration.ContainsKey(hwnd) ? Instance.CurrentCollaboration[hwnd].MailAccountIds : Instance.CurrentCollaboration[0].MailAccountIds);
             return retStr;
+        }
+
+        /// <summary>
+        /// Runs the Source query of layout layoutId for window hwnd and keeps its result among the
+        /// session's registered queries, under the layout's Specification (or its id when that is
+        /// empty), owned by destination, for the ribbon part that SetRibbon then fills. A layout
+        /// without a Source registers nothing; a failing query is reported.
+        /// </summary>
+        private void LoadPageSource(int hwnd, int layoutId, RibbonDestinationGroup destination)
+        {
+            var layout = Instance.IsLayouts.FirstOrDefault(l => l.LayoutId == layoutId);
+            if (string.IsNullOrWhiteSpace(layout?.Source))
+            {
+                return;
+            }
+            var query = Instance.ReplaceVerbs(layout.Source, hwnd);
+            var table = sqlBase.RetrieveDataTable(query, out string error);
+            if (!string.IsNullOrEmpty(error))
+            {
+                Utility.AlertShow($"Paneel {layout.Text} #{layoutId} is fout gedefinieerd", "LoadPageSource", string.Empty, "error");
+                return;
+            }
+            Instance.RegisteredQueries[string.IsNullOrWhiteSpace(layout.Specification) ? layoutId.ToString() : layout.Specification] = new SqlQueryResult { ComTable = new VelraVexTable(table), Query = query, Owner = destination };
         }
     }
 }

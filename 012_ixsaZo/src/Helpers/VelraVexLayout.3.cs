@@ -198,7 +198,7 @@ sender.LayoutId, sender.OptionNumber), findString);
                 }
             }
         }
-        public void HandleCommand(NavigationType bureau, int hWnd, string bookMarkName, bool chain = false)
+        public void HandleCommand(NavigationType bureau, int hWnd, string bookMarkName = "", bool chain = false)
         {
             if (string.IsNullOrWhiteSpace(Instance.Command)) return;
             bool separate = false;

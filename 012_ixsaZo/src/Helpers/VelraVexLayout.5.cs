@@ -578,6 +578,15 @@ namespace _ixsaZo.Helpers
             return false;
         }
 
+        /// <summary>
+        /// A DisplayIf (or DisabledIf, BoldIf) condition for window hWnd: empty allows, otherwise
+        /// it is decided as EvaluateCondition decides it.
+        /// </summary>
+        public bool DisplayAllowed(string displayIf, int hWnd = 0)
+        {
+            return EvaluateCondition(hWnd, displayIf, true);
+        }
+
         public string DetermineAttachmentInfo(VelraVexInfo sender, out string documentName, out string action)
         {
             documentName = string.Empty;

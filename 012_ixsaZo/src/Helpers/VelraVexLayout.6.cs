@@ -2,6 +2,7 @@ using _elmeVik;
 using _ixsaZo;
 using _selraLio;
 using _selraLio.Attributes;
+using _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;
 using _selraLio.Objects;

@@ -270,7 +270,7 @@ namespace _ixsaZo.Helpers {
                     }
                     break;
                 case "sql2dictionary":
-                    System.Data.DataTable datatable = sqlBase.RetrieveDataTable(Instance.ReplaceVerbs(paramList[0] as string, hWnd, false, false), ResponseTypes.object2, "", true);
+                    System.Data.DataTable datatable = sqlBase.RetrieveDataTable(Instance.ReplaceVerbs(paramList[0] as string, hWnd, false, false), 40, "", true);
                     if (datatable != null && datatable.Rows.Count > 0) {
                         DataRow row = datatable.Rows[0];
                         foreach (DataColumn column in datatable.Columns) {
@@ -545,7 +545,7 @@ namespace _ixsaZo.Helpers {
         private bool ProcessZipcodeMutations() {
             string database = "[SQL\\zestien].postcodetabel.dbo.";
             // Each batch is processed on its own, in ascending order of inleesbestandid.
-            var result = sqlBase.RetrieveDataTable("SELECT DISTINCT inleesbestandid from [SQL\\zestien].postcodetabel.dbo.mut_pcdata WHERE verwerkt=0 ORDER BY inleesbestandid", out string error, ResponseTypes.object2, "", true);
+            var result = sqlBase.RetrieveDataTable("SELECT DISTINCT inleesbestandid from [SQL\\zestien].postcodetabel.dbo.mut_pcdata WHERE verwerkt=0 ORDER BY inleesbestandid", out string error, 40, "", true);
             foreach (DataRow line in result.Rows) {
                 if (!int.TryParse(Convert.ToString(line["inleesbestandid"]), out int id)) {
                     continue;

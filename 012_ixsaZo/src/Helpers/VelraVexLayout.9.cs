@@ -412,7 +412,7 @@ namespace _ixsaZo.Helpers
                         new SqlParameter("@bestandsnaam", blob),
                         new SqlParameter("@blob", myByte)
                     };
-                    sqlBase.ExecuteQuery("Insert into gequeueblob ( queueid, bestandsnaam, blob) values ( @id, @bestandsnaam, @blob )", parameters, ref blobError);
+                    sqlBase.ExecuteQuery("Insert into gequeueblob ( queueid, bestandsnaam, blob) values ( @id, @bestandsnaam, @blob )", parameters, out blobError);
                 }
             }
             // The function settings always travel with the call: either as the only argument, or
@@ -428,7 +428,7 @@ namespace _ixsaZo.Helpers
             // Each argument is quoted, joined by commas, and the joined text is quoted again, so
             // the aanroep column holds one quoted list.
             sqlBase.ExecuteQuery("insert into gequeue(queueid, moment, gebruikerid, uittevoeren, aanroep, voortgang, voortgang2, op, duur, eenheden, keren, opeen, serverid, wacht,respons,functieid, serviceServer) values ( " +
-                $"{queueId},{Instance.WorkDate.Quote(quotesubs: 1)},{Instance.UserId},{title.Quote()},{string.Join(",", Aansturing.Select(x => x.Quote())).Quote()}" +
+                $"{queueId},{Instance.WorkDate.Quote(maxLengthOrTime: 1)},{Instance.UserId},{title.Quote()},{string.Join(",", Aansturing.Select(x => x.Quote())).Quote()}" +
                 $",'','',null,0,0,0,0,1,{wait},{respons},{functionId}, {computer.Quote()})", out string query);
             if (respNoIsOpt)
             {

@@ -144,7 +144,7 @@ namespace _ixsaZo.Modules
             {
                 try
                 {
-                    Razor.Load(razor.Referentie, razor.Definitie);
+                    Razor.Load(razor.Referentie, razor.Definitie, false);
                 }
                 catch (Exception ex)
                 {

@@ -27,6 +27,9 @@ namespace _selraLio.Editor.Fields
 
         public object ValueObject { get => Value; }
 
+        // Settable through IField only, so JSON (which reads the public members) never sets it.
+        object IField.ValueObject { get => Value; set => Value = value == null ? default : (T)value; }
+
         public bool ReadOnly { get; set; }
 
         public bool Relevant { get; set; }

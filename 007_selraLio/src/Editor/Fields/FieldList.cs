@@ -22,6 +22,7 @@ namespace _selraLio.Editor.Fields
         public FieldList(Field<T> field)
         {
             Field = field;
+            if (field is FieldObject fieldObject) fieldObject.Parent = this;
         }
 
         public override IFieldControl GetUserControl(ModelDescriptor desc)

@@ -30,7 +30,7 @@ namespace _selraLio.Editor.Fields
         /// <summary>
         /// The value of this field as an object.
         /// </summary>
-        object ValueObject { get; }
+        object ValueObject { get; set; }
 
         /// <summary>
         /// The line number the field should be on in the editor.

@@ -1,0 +1,157 @@
+// Stand-in for DevExpress.XtraPdfViewer (DevExpress is not served): the PDF viewer shows the pages drawn by the plain page renderer
+// of DevExpress.Pdf (PdfPig for reading), one under the other in a scrolling document view; its text comes from PdfPig.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Pig = UglyToad.PdfPig;
+
+namespace DevExpress.Office.Utils
+{
+	public static class Units
+	{
+		public static int PointsToPixels(int points, int dpi) => (int)Math.Round(points * dpi / 72.0);
+	}
+}
+
+namespace DevExpress.DocumentView.Controls
+{
+	/// <summary>What the document view draws with.</summary>
+	public class PrintControlInfo
+	{
+		private Font textFont = new Font(FontFamily.GenericSansSerif, 9f);
+
+		internal Font TextFont => textFont;
+	}
+
+	/// <summary>The document view: the page images one under the other, each with its page number, on the preview background.</summary>
+	public class DocumentViewerBase : ScrollableControl
+	{
+		private const int Gap = 10;
+
+		internal List<Image> Pages { get; } = new List<Image>();
+
+		protected PrintControlInfo ControlInfo { get; } = new PrintControlInfo();
+
+		public DocumentViewerBase()
+		{
+			AutoScroll = true;
+			DoubleBuffered = true;
+			DevExpress.LookAndFeel.UserLookAndFeel.Default.StyleChanged += (s, e) => Invalidate();
+		}
+
+		internal void SetPages(IEnumerable<Image> pages)
+		{
+			Pages.ForEach(p => p.Dispose());
+			Pages.Clear();
+			Pages.AddRange(pages);
+			AutoScrollMinSize = new Size(Pages.Select(p => p.Width).DefaultIfEmpty(0).Max() + 2 * Gap, Pages.Sum(p => p.Height + ControlInfo.TextFont.Height + 2 * Gap));
+			Invalidate();
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			var back = DevExpress.Skins.SkinManager.GetSkinElement(DevExpress.Skins.SkinProductId.Printing, DevExpress.LookAndFeel.UserLookAndFeel.Default, "PreviewBackground").Color.BackColor;
+			e.Graphics.Clear(back.IsEmpty ? SystemColors.AppWorkspace : back);
+			e.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
+			int y = Gap;
+			for (int i = 0; i < Pages.Count; i++)
+			{
+				e.Graphics.DrawImage(Pages[i], Gap, y, Pages[i].Width, Pages[i].Height);
+				y += Pages[i].Height;
+				TextRenderer.DrawText(e.Graphics, (i + 1) + " / " + Pages.Count, ControlInfo.TextFont, new Point(Gap, y), Color.Black);
+				y += ControlInfo.TextFont.Height + Gap;
+			}
+			base.OnPaint(e);
+		}
+	}
+}
+
+namespace DevExpress.XtraPdfViewer
+{
+	public class PdfSelectionContent
+	{
+		internal PdfSelectionContent(string text) { Text = text; }
+		public string Text { get; }
+	}
+
+	public class PdfViewer : UserControl
+	{
+		private const int ScreenDpi = 96;
+		private byte[] document;
+		private bool allSelected;
+
+		public PdfViewer()
+		{
+			Controls.Add(new DocumentView.Controls.DocumentViewerBase { Name = "PrintControl", Dock = DockStyle.Fill });
+		}
+
+		private DocumentView.Controls.DocumentViewerBase PrintControl => (DocumentView.Controls.DocumentViewerBase)Controls["PrintControl"];
+
+		public int PageCount { get; private set; }
+
+		public void LoadDocument(Stream stream)
+		{
+			var ms = new MemoryStream();
+			stream.CopyTo(ms);
+			document = ms.ToArray();
+			allSelected = false;
+			using (var pdf = Pig.PdfDocument.Open(document))
+			{
+				PageCount = pdf.NumberOfPages;
+				PrintControl.SetPages(pdf.GetPages().Select(p => (Image)Pdf.PdfPageRenderer.Render(p, ScreenDpi / 72.0)).ToList());
+			}
+		}
+
+		public void LoadDocument(string path)
+		{
+			using (var f = File.OpenRead(path))
+				LoadDocument(f);
+		}
+
+		public void CloseDocument()
+		{
+			document = null;
+			PageCount = 0;
+			PrintControl.SetPages(new Image[0]);
+		}
+
+		public void SelectAllText() => allSelected = document != null;
+
+		public PdfSelectionContent GetSelectionContent()
+		{
+			if (!allSelected)
+				return new PdfSelectionContent("");
+			using (var pdf = Pig.PdfDocument.Open(document))
+				return new PdfSelectionContent(string.Join(Environment.NewLine, pdf.GetPages().Select(p => p.Text)));
+		}
+
+		/// <summary>All pages as one multi-page TIFF, each page drawn pageWidthInPixels wide.</summary>
+		public void CreateTiff(Stream stream, int pageWidthInPixels)
+		{
+			using (var pdf = Pig.PdfDocument.Open(document))
+			{
+				var pages = pdf.GetPages().Select(p => Pdf.PdfPageRenderer.Render(p, pageWidthInPixels / p.MediaBox.Bounds.Width)).ToList();
+				try
+				{
+					var codec = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Tiff.Guid);
+					var parameters = new EncoderParameters(1);
+					parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
+					pages[0].Save(stream, codec, parameters);
+					parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
+					foreach (var page in pages.Skip(1))
+						pages[0].SaveAdd(page, parameters);
+					parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
+					pages[0].SaveAdd(parameters);
+				}
+				finally
+				{
+					pages.ForEach(p => p.Dispose());
+				}
+			}
+		}
+	}
+}

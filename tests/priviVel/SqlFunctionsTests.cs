@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using _priviVel;
+using _ralveTia;
+using _selraLio;
+using _selraLio.General;
+using Xunit;
+
+namespace Tests.priviVel
+{
+    /// <summary>
+    /// SQL maintenance functions of SqlFunctions on tables of the test database, described to the
+    /// session as the data dictionary (a8tabellen, a8velden) describes them.
+    /// </summary>
+    public class SqlFunctionsTests
+    {
+        private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
+        private readonly VelraVexSession instance;
+        private readonly SqlFunctions sqlFunctions;
+
+        public SqlFunctionsTests()
+        {
+            instance = VelraVexSession.CreateInstance(sqlBase, true);
+            sqlBase.Instance = instance;
+            instance.TableDefinitions = new List<TableDefinition>();
+            sqlFunctions = new SqlFunctions(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
+        }
+
+        [Fact]
+        public void ResetTellers_SetsTheCounterToTheHighestKeyOfTheTable()
+        {
+            instance.TableDefinitions.Add(new TableDefinition { TableId = 4701, Table = "pvdossier", KeyField = "dossierid", KeyType = 398, DataBase = "data" });
+            sqlBase.ExecuteQuery("create table if not exists pvdossier (dossierid int)");
+            sqlBase.ExecuteQuery("delete from pvdossier");
+            sqlBase.ExecuteQuery("insert into pvdossier (dossierid) values (5), (17), (9)");
+            sqlBase.ExecuteQuery("delete from a8teller where tabelid = 4701");
+            sqlBase.ExecuteQuery("insert into a8teller (tabelid, laatste, hoogste) values (4701, 3, 3)");
+
+            sqlFunctions.ResetTellers(false, "", 4701);
+
+            Dictionary<string, object> teller = sqlBase.RetrieveData("select laatste, hoogste from a8teller where tabelid = 4701").Single();
+            Assert.Equal(17, teller.GetAs<int>("laatste"));
+            Assert.Equal(17, teller.GetAs<int>("hoogste"));
+        }
+
+        [Fact]
+        public void RebuildTable_CreatesAMissingTableFromItsFieldDefinitions()
+        {
+            instance.TableDefinitions.Add(new TableDefinition { TableId = 4702, Table = "pvrekening", KeyField = "rekeningid", KeyType = 398, DataBase = "data", DbDbo = "" });
+            instance.FieldDefinitions = new List<FieldDefinition>
+            {
+                new FieldDefinition { TableId = 4702, Field = "rekeningid", Sequence = 1, SqlType = "INT", Validations = "" },
+                new FieldDefinition { TableId = 4702, Field = "iban", Sequence = 2, SqlType = "VARCHAR(34)", Validations = "5" },
+                new FieldDefinition { TableId = 4702, Field = "soort", Sequence = 3, SqlType = "VARCHAR(10)", Validations = "", Default = "betaal" },
+            };
+            sqlBase.ExecuteQuery("drop table if exists pvrekening");
+
+            sqlFunctions.RebuildTable(4702, "progress=false");
+
+            sqlBase.ExecuteQuery("insert into pvrekening (rekeningid, iban) values (1, 'NL91ABNA0417164300')");
+            Dictionary<string, object> row = sqlBase.RetrieveData("select * from pvrekening").Single();
+            Assert.Equal("betaal", row.GetAs<string>("soort"));
+            // iban must be filled (validation 5)
+            sqlBase.ExecuteQuery("insert into pvrekening (rekeningid) values (2)", out string error);
+            Assert.NotEmpty(error);
+        }
+    }
+}
