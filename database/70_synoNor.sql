@@ -2,9 +2,11 @@
 -- its queue task (QueueTaskXP, BaseTask) read and write, columns as the code uses them; and the
 -- "master" database that BaseTask asks whether a database is in single-user mode (safe to load again).
 
--- the environment check (zworkid), the queue task's update check (stacktracing)
+-- the environment check (zworkid), the queue task's update check (stacktracing), the session's
+-- working date (VelraVexSession.WorkDate: none is today)
 alter table a2database add column if not exists zworkid int;
 alter table a2database add column if not exists stacktracing int default 0;
+alter table a2database add column if not exists werkdatum timestamp;
 -- Installation reads the version from "a1database" for every destination but XP
 create or replace view a1database as select databaseversie from a2database;
 

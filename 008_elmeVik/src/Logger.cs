@@ -43,9 +43,10 @@ namespace _elmeVik
       try
       {
         // NLog.config is read from the application base directory. Any failure is written to the
-        // console and leaves InternalLogger null.
-        LogManager.Configuration = (global::NLog.Config.LoggingConfiguration) new XmlLoggingConfiguration(Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory), "NLog.config"));
-        LogManager.Configuration.Variables["basedir"] = (NLog.Layouts.SimpleLayout) Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory);
+        // console and leaves InternalLogger null. The base directory ends in a separator, except
+        // under mono-service (its working directory): trimmed, not cut to its parent.
+        LogManager.Configuration = (global::NLog.Config.LoggingConfiguration) new XmlLoggingConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar), "NLog.config"));
+        LogManager.Configuration.Variables["basedir"] = (NLog.Layouts.SimpleLayout) AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
         Logger.InternalLogger = LogManager.GetLogger("zalviTorLogger");
       }
       catch (Exception ex)
@@ -123,6 +124,15 @@ namespace _elmeVik
 			{
 				Debugger.Break();
 			}				
+    }
+
+    /// <summary>
+    /// The exception as text for a log line: its type, message and stack trace, with those of its
+    /// inner exceptions.
+    /// </summary>
+    public static string FormatException(Exception exception)
+    {
+      return exception?.ToString() ?? "";
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ namespace _dalsaVio
                 $@"   where g.sjabloonid ={sjabloonId}" + (includeReadOnly ? "" : " and g.alleenlezen = 0 ");
 
 
-            var retval = sqlBase.RetrieveData(query, forcelanguage: true);
+            var retval = sqlBase.RetrieveData(query);
             return retval;
 
         }
@@ -54,7 +54,7 @@ namespace _dalsaVio
             foreach (var identification in collectAttachments)
             {
                 var query = $@"select * from wusbijlagen where formulierid = {formId} and identificatie = {identification.Quote()}";
-                var attachments = sqlBase.RetrieveData(query, forcelanguage: true);
+                var attachments = sqlBase.RetrieveData(query);
                 Console.WriteLine(" save wusattachments???");
 
             }
@@ -67,7 +67,7 @@ namespace _dalsaVio
         {
             // Looks up the template id for this identification and model version, then builds the
             // report from that id.
-            int sjabloonId = sqlBase.RetrieveScalar<int>("select sjabloonid from wussjabloon where sjabloonidentificatie = " + sjabloonIdentificatie.Quote() + " and versiemodel = " + sjabloonversion, forcelanguage: true);
+            int sjabloonId = sqlBase.RetrieveScalar<int>("select sjabloonid from wussjabloon where sjabloonidentificatie = " + sjabloonIdentificatie.Quote() + " and versiemodel = " + sjabloonversion);
 
             return CollectWusReport(sjabloonId, clientVersion, IncludeReadonly);
         }
@@ -75,7 +75,7 @@ namespace _dalsaVio
         public List<WusLogica> CollectLogicRules(int sjabloonId)
         {
             var query = $@"select * from wuslogica where sjabloonid = {sjabloonId}";
-            var retval = sqlBase.RetrieveObjects<WusLogica>(query, false, forcelanguage: true);
+            var retval = sqlBase.RetrieveObjects<WusLogica>(query, false);
             return retval;
         }
 
@@ -94,10 +94,10 @@ namespace _dalsaVio
                 $@"  left join wusgegeven se on g.parentgegevenid = se.gegevenid  and se.tiepe = 'Sectie'   join wussjabloon s on g.sjabloonid = s.sjabloonid " +
                 $@" where s.sjabloonid = {sjabloonId}" + (IncludeReadonly ? "" : " and g.alleenlezen = 0 ") + " order by se.Volgnummer, g.volgnummer ";
 
-            var records = sqlBase.RetrieveData(query, forcelanguage: true);
+            var records = sqlBase.RetrieveData(query);
             // The components returned come from wusformelementen, ordered by path. The client flag
             // is passed to it as 1 or 0.
-            var retval = sqlBase.RetrieveObjects<FormComponent>($"select * from wusformelementen( {sjabloonId}, {(clientVersion ? 1 : 0)} ) order by path", false, forcelanguage: true);
+            var retval = sqlBase.RetrieveObjects<FormComponent>($"select * from wusformelementen( {sjabloonId}, {(clientVersion ? 1 : 0)} ) order by path", false);
             return retval;
         }
 
@@ -229,7 +229,7 @@ namespace _dalsaVio
             var formComponents = CollectWusReport(sjabloonId, clientVersion, false);
             var logicRules = CollectLogicRules(sjabloonId);
 
-            var sjabloonName = sqlBase.RetrieveScalar<string>("select sjabloon from wusSjabloon where sjabloonid = " + sjabloonId, forcelanguage: true);
+            var sjabloonName = sqlBase.RetrieveScalar<string>("select sjabloon from wusSjabloon where sjabloonid = " + sjabloonId);
 
             // A caller-supplied report name takes precedence; otherwise the template name is
             // written into the caller's dictionary.
@@ -249,7 +249,7 @@ namespace _dalsaVio
             {
                 // The PDF branch writes the returned document, while the ODT branch writes the
                 // stream handed back through the out parameter.
-                using (var document = keiDocument.GenerateDocument(progressId, formComponents, logicRules, formData, openArgs,out stream, asPdf: true))
+                using (var document = keiDocument.GenerateDocument(progressId, formComponents, logicRules, formData, openArgs,out stream, isreport: true))
                 {
                     if (asPdf)
                     {

@@ -8,7 +8,7 @@ using _selraLio.General;
 
 using _elmeVik;
 using _selraLio.Interfaces;
-using Resources = _zalviTorResources.Resources;
+using Resources = _2WorkResources.Resources;
 using _dalsaVio.rules;
 using DevExpress.Utils.Extensions;
 using _selraLio;
@@ -20,9 +20,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Diagnostics;
-using DevExpress.XtraRichEdit.Export.Rtf;
-using _zalviTorResources.Properties;
-using _ralveTia.Structures;
+using _2WorkResources.Properties;
 using _elmeVik.Tools;
 
 namespace _dalsaVio

@@ -172,7 +172,7 @@ public static class Installation
                 DateTime.TryParse(versie.Creation, out var date);
 
                 // Throws when a2database has no rows.
-                var databaseCode = sqlBase.RetrieveDataTable("select top 1 * from a2database", ref errorsvalue).Rows[0];
+                var databaseCode = sqlBase.RetrieveDataTable("select top 1 * from a2database", out errorsvalue).Rows[0];
 
                 Logger.Trace("Database Analyse");
 

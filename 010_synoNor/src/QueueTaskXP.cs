@@ -67,7 +67,7 @@ namespace _synoNor
                     if (!sqlBase.OnPause)
                     {
                         string sql = null;
-                        var taskList = sqlBase.RetrieveObjects<QueueRecord>($"SELECT TOP 1 q.* FROM gequeue q WHERE moment <= GETDATE()  AND voortgang = 'queued' and  (isnull(serviceserver, '') = '' or serviceserver = {System.Environment.MachineName.Trim().Quote()}) and isnull(serverid, 2 ) in (1,4) and  isnull(uittevoeren,'') <> 'ping' ORDER BY queueid", ref sql, false, "Check For processing");
+                        var taskList = sqlBase.RetrieveObjects<QueueRecord>($"SELECT TOP 1 q.* FROM gequeue q WHERE moment <= GETDATE()  AND voortgang = 'queued' and  (isnull(serviceserver, '') = '' or serviceserver = {System.Environment.MachineName.Trim().Quote()}) and isnull(serverid, 2 ) in (1,4) and  isnull(uittevoeren,'') <> 'ping' ORDER BY queueid", out sql, false, "Check For processing");
                         QueueRecord queueTask = taskList?.FirstOrDefault();
  
                         indicator = indicator == "-" ? "|" : "-";
@@ -111,7 +111,8 @@ namespace _synoNor
         }
         private async Task InformTask(CancellationToken cancellationToken)
         {
-            var connection = new SqlConnection(sqlBase.ConnectionString);
+            var connection = sqlBase.CreateConnection(sqlBase.ConnectionString, true);
+            connection.Close();
             bool writtenAlert = false;
             while (!cancellationToken.IsCancellationRequested)
             {
@@ -190,8 +191,7 @@ namespace _synoNor
                                 try
                                 {
                                     string sql = "UPDATE gequeue SET voortgang = @Progress, voortgang2 = 'gestart' WHERE queueid = @taskId";
-                                    var command = new SqlCommand(sql, connection);
-                                    command.Parameters.AddRange(p.ToArray());
+                                    var command = sqlBase.NewCommand(sql, connection, p);
                                     command.ExecuteNonQuery();
                                     ExecuteTask(queueTask, environment);
                                     continue;
@@ -209,8 +209,7 @@ namespace _synoNor
                             if (p.Count == 3)
                             {
                                 string sql = "UPDATE gequeue SET voortgang = @progress, voortgang2 = '' WHERE queueid = @taskId";
-                                var command = new SqlCommand(sql, connection);
-                                command.Parameters.AddRange(p.ToArray());
+                                var command = sqlBase.NewCommand(sql, connection, p);
                                 command.ExecuteNonQuery();
                             }
                         }
@@ -281,7 +280,7 @@ namespace _synoNor
                 string dbResult = null;
                 var functionRecord = queueTask.FunctionId == 9999
                     ? new Dictionary<string, object> { { "definitie", queueTask.UitTeVoeren }, { "aansturing", queueTask.UitTeVoeren + "(aansturing)" } }
-                    : sqlBase.RetrieveData($"select ceedefinitie as definitie, maginoefen, aansturing from a8visualbasic where vbid = {queueTask.FunctionId}", ref dbResult, "GetFunctionInfo", true)?.FirstOrDefault();
+                    : sqlBase.RetrieveData($"select ceedefinitie as definitie, maginoefen, aansturing from a8visualbasic where vbid = {queueTask.FunctionId}", out dbResult, "GetFunctionInfo", true)?.FirstOrDefault();
                 if (functionRecord != null)
                 {
                     if (Instance.PracticeDB && functionRecord.GetAs<int>("maginoefen") == 0)
@@ -345,7 +344,7 @@ namespace _synoNor
                     {
                         //check wel bekend zijn in de functietabel
                         string newDb = null;
-                        var match = sqlBase.RetrieveData($"select ceedefinitie as definitie, maginoefen, aansturing from a8visualbasic where ceedefinitie like {(methode + "%").Quote()}", ref newDb, "GetFunctionInfo", true)?.FirstOrDefault();
+                        var match = sqlBase.RetrieveData($"select ceedefinitie as definitie, maginoefen, aansturing from a8visualbasic where ceedefinitie like {(methode + "%").Quote()}", out newDb, "GetFunctionInfo", true)?.FirstOrDefault();
 
                         if (match == null && (Instance.DataBase.Equals("testdb23", StringComparison.OrdinalIgnoreCase) || Instance.DataBase.Equals("testdb", StringComparison.OrdinalIgnoreCase)))
                         {
@@ -474,7 +473,7 @@ namespace _synoNor
                     Console.WriteLine($"UPDATE gequeue SET voortgang = 'fout', voortgang2 = {result.Quote()}, op = getdate(), keren = {queueTask.Keren} WHERE queueid = {queueTask.Id}");
 
                     string updateError = null;
-                    sqlBase.ExecuteQuery("UPDATE gequeue SET voortgang = 'fout', voortgang2 = @progress, op = @modified, keren = @times WHERE queueid = @queueid", p, ref updateError);
+                    sqlBase.ExecuteQuery("UPDATE gequeue SET voortgang = 'fout', voortgang2 = @progress, op = @modified, keren = @times WHERE queueid = @queueid", p, out updateError);
                 }
             }
         }

@@ -1,16 +1,11 @@
-using _calviTra.KeiObjects;
 using _calviTra.Utilities;
 using _ixsaZo.EvalModules;
-using _ixsaZo.Handlers;
 using _selraLio;
 using _selraLio.Enums;
-using _selraLio.Extensions;
 using _selraLio.General;
 using _selraLio.Interfaces;
 using _selraLio.Kei;
 using _selraLio.Objects;
-using _selraLio.SharedTypes;
-using _selraLio.SharedTypes.WUS;
 using _ralveTia;
 using System;
 using System.Data;

@@ -1,4 +1,3 @@
-using _2WorkCCBR;
 using _elmeVik;
 
 using _priviVel;
@@ -7,8 +6,6 @@ using _selraLio;
 using _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;
-
-using _synoNor.ServiceItems;
 
 using _ralveTia;
 
@@ -168,7 +165,7 @@ namespace _synoNor
             // writes each yielded line to the event log as soon as it is produced.
             yield return "versie : " + version + " / " + buildNr;
 
-            if (File.Exists(Path.Combine(Environment.CurrentDirectory, Environment.MachineName + ".Config")))
+            if (File.Exists(Path.Combine(Environment.CurrentDirectory, Environment.MachineName + ".config")))
             {
                 yield return Environment.MachineName + ".Config wordt gebruikt als config";
                 ExeConfigurationFileMap map = new ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(Environment.CurrentDirectory, Environment.MachineName + ".config") };
@@ -404,7 +401,7 @@ namespace _synoNor
                                 Logger.Info("bestandenmap " + _Instance.SystemDictionary.GetAs<string>("bestandenmap"));
                                 _Instance.SystemDictionary.Set("omgeving", env.Name);
                                 _Instance.SystemDictionary.Set("whoami", ServerId);
-                                _Instance.SystemDictionary.Set("ZwkPassWord", _utility.GetPasswordXP()); // gebruik van zworkpasswordxp is login en in 2serve geen preference van de gebruiker
+                                _Instance.SystemDictionary.Set("ZwkPassWord", _utility.GetPasswordXP(velravexId)); // gebruik van zworkpasswordxp is login en in 2serve geen preference van de gebruiker
                                 _Instance.SystemDictionary.Set("bestanden", _Instance.SystemDictionary.GetAs<string>("bestandenmap")); // deze is gelijk aan 'bestanden'
                                 _Instance.SystemDictionary.Set("archief", archief);
                                 _Instance.SystemDictionary.Set("VersieDir", versionDir);
@@ -498,7 +495,7 @@ namespace _synoNor
                                     }
                                     InstanceForTask.SystemDictionary.Set("omgeving", env.Name);
                                     InstanceForTask.SystemDictionary.Set("whoami", ServerId);
-                                    InstanceForTask.SystemDictionary.Set("ZwkPassWord", UtilityForTask.GetPasswordXP());
+                                    InstanceForTask.SystemDictionary.Set("ZwkPassWord", UtilityForTask.GetPasswordXP(velravexId));
                                     InstanceForTask.SystemDictionary.Set("bestanden", InstanceForTask.SystemDictionary.GetAs<string>("bestandenmap"));
                                     InstanceForTask.SystemDictionary.Set("archief", archief);
                                     InstanceForTask.SystemDictionary.Set("VersieDir", versionDir);

@@ -9,14 +9,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Pig = UglyToad.PdfPig;
 
-namespace DevExpress.Office.Utils
-{
-	public static class Units
-	{
-		public static int PointsToPixels(int points, int dpi) => (int)Math.Round(points * dpi / 72.0);
-	}
-}
-
 namespace DevExpress.DocumentView.Controls
 {
 	/// <summary>What the document view draws with.</summary>

@@ -63,7 +63,7 @@ namespace DevExpress.XtraRichEdit
 	public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
 
 	/// <summary>The rich edit control: a RichTextBox holding the text; HTML comes in and goes out as plain paragraphs.</summary>
-	public class RichEditControl : RichTextBox
+	public partial class RichEditControl : RichTextBox
 	{
 		private AutoSizeMode autoSizeMode = AutoSizeMode.None;
 

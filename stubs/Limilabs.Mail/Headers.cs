@@ -24,7 +24,7 @@ namespace Limilabs.Mail.Headers
         internal abstract MimeKit.InternetAddress ToMimeKit();
     }
 
-    public class MailBox : MailAddress
+    public partial class MailBox : MailAddress
     {
         public string Address { get; set; }
 
@@ -62,11 +62,11 @@ namespace Limilabs.Mail.Headers
     }
 
     /// <summary>Media type such as "text/plain"; parameters are not kept.</summary>
-    public class ContentType
+    public partial class ContentType
     {
         public string Type { get; private set; }
         public string Subtype { get; private set; }
-        public string MimeType => Type + "/" + Subtype;
+        internal string MediaType => Type + "/" + Subtype;
 
         public static readonly ContentType ApplicationOctetStream = new ContentType("application", "octet-stream");
         public static readonly ContentType TextPlain = new ContentType("text", "plain");
@@ -87,27 +87,15 @@ namespace Limilabs.Mail.Headers
             return new ContentType(mediaType.Substring(0, slash), mediaType.Substring(slash + 1));
         }
 
-        public override string ToString() => MimeType;
+        public override string ToString() => MediaType;
 
-        public override bool Equals(object obj) => obj is ContentType other && other.MimeType == MimeType;
+        public override bool Equals(object obj) => obj is ContentType other && other.MediaType == MediaType;
 
-        public override int GetHashCode() => MimeType.GetHashCode();
-    }
-
-    /// <summary>Same order as MimeKit's ContentEncoding.</summary>
-    public enum MimeEncoding
-    {
-        None,
-        SevenBit,
-        EightBit,
-        Binary,
-        Base64,
-        QuotedPrintable,
-        UUEncode
+        public override int GetHashCode() => MediaType.GetHashCode();
     }
 
     /// <summary>Header fields by name; lookups ignore case and repeated fields are joined with ",".</summary>
-    public class HeaderCollection : NameValueCollection
+    public partial class HeaderCollection : NameValueCollection
     {
         internal HeaderCollection(MimeKit.HeaderList headers)
             : base(StringComparer.OrdinalIgnoreCase)

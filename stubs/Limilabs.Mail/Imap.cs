@@ -190,7 +190,7 @@ namespace Limilabs.Client.IMAP
     }
 
     /// <summary>IMAP client; messages are addressed by UID within the folder last selected.</summary>
-    public class Imap : ClientBase<ImapClient>
+    public partial class Imap : ClientBase<ImapClient>
     {
         private IMailFolder folder;
 

@@ -19,7 +19,7 @@ namespace Limilabs.Mail
         High
     }
 
-    public interface IMail
+    public partial interface IMail
     {
         MimeDocument Document { get; }
         HeaderCollection Headers { get; }
@@ -86,7 +86,7 @@ namespace Limilabs.Mail
         public IMail CreateMail(byte[] data) => new MailMessage(MimeKit.MimeMessage.Load(new MemoryStream(data)));
     }
 
-    public class MailBuilder
+    public partial class MailBuilder
     {
         private readonly List<MimeData> visuals = new List<MimeData>();
         private readonly List<MimeData> attachments = new List<MimeData>();
@@ -136,10 +136,11 @@ namespace Limilabs.Mail
 
             var body = new MimeKit.BodyBuilder { TextBody = Text, HtmlBody = Html };
             foreach (var visual in visuals)
-                body.LinkedResources.Add(visual.SafeFileName, visual.Data, MimeKit.ContentType.Parse(visual.ContentType.MimeType)).ContentId = visual.ContentId;
+                body.LinkedResources.Add(visual.SafeFileName, visual.Data, MimeKit.ContentType.Parse(visual.ContentType.MediaType)).ContentId = visual.ContentId;
             foreach (var attachment in attachments)
-                body.Attachments.Add(attachment.SafeFileName, attachment.Data, MimeKit.ContentType.Parse(attachment.ContentType.MimeType));
+                body.Attachments.Add(attachment.SafeFileName, attachment.Data, MimeKit.ContentType.Parse(attachment.ContentType.MediaType)).ContentId = attachment.ContentId;
             message.Body = body.ToMessageBody();
+            SetHeaders(message);
 
             if (readReceipt)
                 message.Headers[MimeKit.HeaderId.DispositionNotificationTo] = message.From.ToString();
@@ -198,7 +199,7 @@ namespace Limilabs.Mail
     }
 
     /// <summary>One message, read through MimeKit.</summary>
-    internal sealed class MailMessage : IMail
+    internal sealed partial class MailMessage : IMail
     {
         internal MimeKit.MimeMessage Message { get; }
 
@@ -236,12 +237,12 @@ namespace Limilabs.Mail
             }
             if (data is MimeText text && !data.IsAttachment)
             {
-                if (text.ContentType.MimeType == "text/html" && HtmlData == null)
+                if (text.ContentType.MediaType == "text/html" && HtmlData == null)
                 {
                     HtmlData = text;
                     return;
                 }
-                if (text.ContentType.MimeType == "text/plain" && textData == null)
+                if (text.ContentType.MediaType == "text/plain" && textData == null)
                 {
                     textData = text;
                     return;

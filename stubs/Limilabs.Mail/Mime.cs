@@ -12,7 +12,7 @@ namespace Limilabs.Mail.MIME
     {
         public HeaderCollection Headers { get; internal set; }
         public ContentType ContentType { get; set; } = ContentType.ApplicationOctetStream;
-        public MimeEncoding ContentTransferEncoding { get; set; } = MimeEncoding.None;
+        public MimeEncoding ContentTransferEncoding { get; set; }
 
         /// <summary>Builds the tree for one MimeKit entity and everything below it.</summary>
         internal static MimeBase FromMimeKit(MimeKit.MimeEntity entity)
@@ -41,6 +41,8 @@ namespace Limilabs.Mail.MIME
                 MimeData data;
                 if (entity.ContentType.IsMimeType("message", "disposition-notification"))
                     data = new MimeMessageDispositionNotification();
+                else if (entity.ContentType.IsMimeType("text", "calendar") || entity.ContentType.IsMimeType("text", "vcard") || entity.ContentType.IsMimeType("text", "x-vcard"))
+                    data = entity.ContentType.IsMimeType("text", "calendar") ? new MimeCalendar() : (MimeData)new MimeVCard();
                 else if (part is MimeKit.TextPart text)
                     data = new MimeText { Encoding = text.ContentType.CharsetEncoding ?? Encoding.UTF8 };
                 else
@@ -54,7 +56,7 @@ namespace Limilabs.Mail.MIME
                 data.ContentId = part.ContentId;
                 data.IsAttachment = part.IsAttachment;
                 data.IsInline = part.ContentDisposition != null && !part.IsAttachment;
-                data.ContentTransferEncoding = (MimeEncoding)(int)part.ContentTransferEncoding;
+                data.ContentTransferEncoding = MimeEncoding.FromMimeKit(part.ContentTransferEncoding);
                 result = data;
             }
             result.Headers = new HeaderCollection(entity.Headers);
@@ -69,7 +71,7 @@ namespace Limilabs.Mail.MIME
     }
 
     /// <summary>A leaf part: attachment, inline image, text.</summary>
-    public class MimeData : MimeBase
+    public partial class MimeData : MimeBase
     {
         /// <summary>The decoded content.</summary>
         public byte[] Data { get; set; } = new byte[0];
@@ -86,13 +88,13 @@ namespace Limilabs.Mail.MIME
                 var name = new string((FileName ?? "").Where(c => !Path.GetInvalidFileNameChars().Contains(c)).ToArray());
                 if (name.Length > 0)
                     return name;
-                return MimeKit.MimeTypes.TryGetExtension(ContentType.MimeType, out var extension) ? "attachment" + extension : "attachment.dat";
+                return MimeKit.MimeTypes.TryGetExtension(ContentType.MediaType, out var extension) ? "attachment" + extension : "attachment.dat";
             }
         }
 
         public MemoryStream GetMemoryStream() => new MemoryStream(Data);
 
-        internal bool IsSignature => ContentType.MimeType == "application/pkcs7-signature" || ContentType.MimeType == "application/x-pkcs7-signature" || ContentType.MimeType == "application/pgp-signature";
+        internal bool IsSignature => ContentType.MediaType == "application/pkcs7-signature" || ContentType.MediaType == "application/x-pkcs7-signature" || ContentType.MediaType == "application/pgp-signature";
     }
 
     public class MimeText : MimeData

@@ -19,12 +19,12 @@ namespace Limilabs.Client.SMTP
         Failure
     }
 
-    public interface ISendMessageResult
+    public partial interface ISendMessageResult
     {
         SendMessageStatus Status { get; }
     }
 
-    internal class SendMessageResult : ISendMessageResult
+    internal partial class SendMessageResult : ISendMessageResult
     {
         public SendMessageStatus Status { get; set; }
     }
@@ -71,7 +71,7 @@ namespace Limilabs.Client.SMTP
             }
             catch (SmtpResponseException e) when (e.InnerException is SmtpCommandException command && command.ErrorCode != SmtpErrorCode.UnexpectedStatusCode)
             {
-                return new SendMessageResult { Status = SendMessageStatus.Failure };
+                return new SendMessageResult { Status = SendMessageStatus.Failure, GeneralErrors = { new SmtpError((int)command.StatusCode, command.Message) } };
             }
         }
     }

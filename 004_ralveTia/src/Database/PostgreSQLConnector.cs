@@ -103,7 +103,8 @@ namespace _ralveTia.Database
         /// <summary>
         /// T-SQL to PostgreSQL, outside string literals and comments: [name], top, output inserted,
         /// #temp, cross/outer apply, three-part and dbo names, datediff(day, ...), convert and
-        /// T-SQL types in casts, a recursive with, and update ... from t inner join ... on.
+        /// T-SQL types in casts, a recursive with, update ... from t inner join ... on, and
+        /// delete from t from t join ....
         /// </summary>
         public static string Adapt(string query)
         {
@@ -131,6 +132,9 @@ namespace _ralveTia.Database
             text = string.Join(";", text.Split(';').Select(statement =>
             {
                 statement = Regex.Replace(statement, @"^\s*with\s+(?!recursive\b)", "with recursive ", Options);
+                // delete from t from t [left] join ... where ... -> delete from t where ctid in (select t.ctid from t [left] join ... where ...)
+                statement = Regex.Replace(statement, @"^\s*delete\s+from\s+(""[^""]+""|\w+)\s+from\s+\1\b(.*)$",
+                    m => $"delete from {m.Groups[1].Value} where ctid in (select {m.Groups[1].Value}.ctid from {m.Groups[1].Value}{m.Groups[2].Value})", Options);
                 return Regex.Replace(statement, @"^\s*update\s+(""[^""]+""|\w+)\s+set\s+(.*?)\s+from\s+\1\s+(?:inner\s+)?join\s+(.*)\s+on\s+(.*)$",
                     m => $"update {m.Groups[1].Value} set {m.Groups[2].Value} from {m.Groups[3].Value} where {Regex.Replace(m.Groups[4].Value, @"\s+where\s+(.*)$", " and ($1)", Options)}", Options);
             }));

@@ -83,7 +83,7 @@ namespace _selraLio.Editor
             // Sub-fields of a dictionary list are indexed as well, so GetFieldByID can find them.
             if (field is FieldList<Dictionary<string, dynamic>>)
             {
-                foreach (var f in (field as FieldObject).Fields)
+                foreach (var f in ((field as FieldList<Dictionary<string, dynamic>>).Field as FieldObject).Fields)
                     fieldsLookup.Add(f.ID, f);
             }
         }

@@ -442,7 +442,7 @@ namespace _selraLio.General {
 		/// window's "var{hwnd}", user settings, system verbs, then every other window's "var"
 		/// dictionary. Null or token-free input is returned unchanged.
 		/// </summary>
-		public string ReplaceVerbs(string inputString, int hwnd, bool ForceReplace = false, bool forCSharp = false) {
+		public string ReplaceVerbs(string inputString, int hwnd = 0, bool ForceReplace = false, bool forCSharp = false) {
 			var returnString = inputString;
 			if (string.IsNullOrEmpty(returnString)) {
 				return returnString;

@@ -131,10 +131,10 @@ namespace _ixsaZo.EvalModules
                 // The adverwerking rows are found through adbank and adboekregel, so these two
                 // deletes must run before those tables are emptied or detached further down.
                 sbSql.AppendLine("delete from adverwerking where boekregelid in (SELECT adboekregel.boekregelid " +
-                             " FROM adbank INNER JOIN adboekregel ON adbank.afschrif (tid = adboekregel.afschrif (tid " +
+                             " FROM adbank INNER JOIN adboekregel ON adbank.afschriftid = adboekregel.afschriftid " +
                              " WHERE adbank.dossierid=" + dossierid.ToString() + ");");
                 sbSql.AppendLine("delete from adverwerking where metboekregelid in (SELECT adboekregel.boekregelid " +
-                             " FROM adbank INNER JOIN adboekregel ON adbank.afschrif (tid = adboekregel.afschrif (tid " +
+                             " FROM adbank INNER JOIN adboekregel ON adbank.afschriftid = adboekregel.afschriftid " +
                              " WHERE adbank.dossierid=" + dossierid.ToString() + ");");
                 result = sqlBase.ExecuteQuery(sbSql.ToString());
                 if (echtcompleet)
@@ -146,7 +146,7 @@ namespace _ixsaZo.EvalModules
                     // at 131).
                     sbSql.AppendLine("DELETE FROM adbankpostoormerk WHERE boekregelid IN (SELECT boekregelid FROM adboekregel WHERE dossierid = " + dossierid.ToString() + ");");
                     sbSql.AppendLine("DELETE FROM adboekregel WHERE dossierid=" + dossierid.ToString() + ";");
-                    sbSql.AppendLine("DELETE FROM adafschrif (tbron WHERE afschrif (tid IN (SELECT adbank.afschrif (tid FROM adbank WHERE dossierid = " + dossierid.ToString() + ");");
+                    sbSql.AppendLine("DELETE FROM adafschriftbron WHERE afschriftid IN (SELECT adbank.afschriftid FROM adbank WHERE dossierid = " + dossierid.ToString() + ");");
                     sbSql.AppendLine("DELETE FROM ADBANK where dossierid=" + dossierid.ToString() + ";");
                     result = sqlBase.ExecuteQuery(sbSql.ToString());
                 }

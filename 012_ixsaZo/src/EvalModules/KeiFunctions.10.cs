@@ -197,7 +197,7 @@ namespace _ixsaZo.EvalModules
 					ReportNewInfo(301
 						 , wusTask.GetAs("bhrdr_gebruikerid", 0), ""
 						 , vgnActieId
-						 , wusTask.GetAs("onderwerp", (string)null), "");
+						 , wusTask.GetAs("onderwerp", (string)null), "", true);
 				}
 				else
 				{

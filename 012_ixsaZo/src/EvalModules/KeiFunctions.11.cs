@@ -11,22 +11,13 @@ using System.Web;
 
 using _selraLio;
 using _selraLio.Eval;
-using _selraLio.BaseTypes;
 
 using _zalviTorGeneral;
-using _zalviTorGeneral.Dates;
-using _zalviTorGeneral.Events;
-using _zalviTorGeneral.ZipCode;
 
 using _calviTra;
 
-using _zalviTorHistorie;
-using _zalviTorMedia;
-using _zalviTorReport;
-using _zalviTorReport.BaseFunctions;
 using _ralveTia;
 
-using _zalviTorResources;
 #endregion
 
 namespace _ixsaZo.EvalModules
@@ -336,7 +327,7 @@ namespace _ixsaZo.EvalModules
         }
 
         private void CreateOrUpdateWusObject(int reportId, string entity, Dictionary<string, object> entityDetails,
-            int traceId)
+            int traceId = 0)
         {
             // The "error" key is left out of the columns that get written, whatever its casing.
             List<string> columns = entityDetails.Select(x => x.Key).Where(x => !x.Equals("error", StringComparison.OrdinalIgnoreCase)).ToList();

@@ -7,7 +7,6 @@ using _elmeVik;
 using _selraLio.Eval;
 using System.Diagnostics;
 using _ralveTia;
-using _zalviTorStudio;
 using _zalviTorGeneral;
 using _selraLio;
 using _selraLio.General;
@@ -47,7 +46,7 @@ namespace _ixsaZo.EvalModules
                 List<string> usefulFields = allFields.Where(x => !linkField.Exists(y => y.FkField.ToLower() == x.ToLower()) && !relatedField.Exists(y => y.TableName.ToLower().Replace("wus", "") == x.ToLower())).ToList();
 
                 string primaryKey = tableFields.Values.FirstOrDefault(x => x.TypeId == 397 || x.TypeId == 398 || x.TypeId == 399)?.Field;
-                string identification = tableFields.Values.FirstOrDefault(x => x.Type == WebApplication.DataType.GUID)?.Field;
+                string identification = tableFields.Values.FirstOrDefault(x => x.Type == _selraLio.Enums.RubriekEnum.WusIdentification)?.Field;
 
                 if (entity.Equals("wusnotificatie", StringComparison.OrdinalIgnoreCase))
                 {
@@ -296,7 +295,7 @@ namespace _ixsaZo.EvalModules
 
                             if (newValue.Contains("[1]"))
                             {
-                                JObject testParse = FromJson(newValue.UnQuote()) as JObject;
+                                JObject testParse = _selraLio.Json.FromJson(newValue.UnQuote()) as JObject;
 
                                 foreach (JProperty link in testParse.Properties())
                                 {

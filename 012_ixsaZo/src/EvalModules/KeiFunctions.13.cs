@@ -11,7 +11,6 @@ using _selraLio.Enums;
 using _selraLio.Eval;
 using _selraLio.General;
 using _selraLio.Kei;
-using _zalviTorResources;
 using _ralveTia;
 using System;
 using System.Collections.Generic;
@@ -174,7 +173,7 @@ namespace _ixsaZo.EvalModules
                 else if (fieldDefinition.TypeId >= 700 && fieldDefinition.TypeId < 800)
                 {
                     // Datum en datum tijd
-                    result = ((DateTime)DateTime.Parse(fieldValue.ToString())).Quote(null, fieldDefinition.TypeId == 700 ? DateQuote.DateOnly : DateQuote.DateTime);
+                    result = ((DateTime)DateTime.Parse(fieldValue.ToString())).Quote(null, fieldDefinition.TypeId == 700 ? 0 : 1);
                 }
                 else if (fieldDefinition.TypeId == 301)
                 {

@@ -16,7 +16,6 @@ using _calviTra.Objects;
 using _calviTra.Services;
 using _calviTra.Utilities;
 
-using AccessApi;
 using DevExpress.XtraEditors;
 
 namespace _ixsaZo.EvalModules

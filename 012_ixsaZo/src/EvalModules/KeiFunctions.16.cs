@@ -4,10 +4,8 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using _elmeVik;
-using _zalviTorGeneral.Objects;
 using _calviTra;
 using _calviTra.Enums;
-using _calviTra.Kei.UitwisselpakketService;
 using _calviTra.Objects;
 using _calviTra.Objects.Case;
 using _calviTra.Objects.Decisions;
@@ -21,7 +19,6 @@ using _selraLio.Eval;
 using _selraLio.Enums;
 using _calviTra.Services;
 using _selraLio;
-using dokumad;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -149,7 +146,7 @@ namespace _ixsaZo.EvalModules
                     // duplicate case ids the first row's person is used.
                     var person = caseJson.First(x => x.GetAs<string>("identificatie") == caseId).GetAs<string>("betrokkeneidentificatie");
                     try {
-                        GetWusPerson(wusSettings, person, reportId);
+                        GetWusPerson(wusSettings, person, reportId, 0);
                     }
 
                     catch (KeiException e1) {
@@ -176,7 +173,7 @@ namespace _ixsaZo.EvalModules
             }
             else {
                 if (sqlBase.CheckProcedureExists("WusherstelForms")) {
-                    sqlBase.ExecuteStoredProcedure("WusherstelForms");
+                    sqlBase.ExecuteStoredProcedure("WusherstelForms", new Dictionary<string, object>());
                 }
 
                 success = $"{(errorFormCount > 0 ? "fout: " : "")}{formen + errorFormCount} formulieren vernieuwd{(errorFormCount > 0 ? $" waarvan er {errorFormCount} zijn mislukt" : "")}.";

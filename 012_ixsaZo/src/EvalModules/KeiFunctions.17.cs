@@ -1,6 +1,5 @@
 using _elmeVik;
 using _zalviTorGeneral;
-using _zalviTorGeneral.Providers;
 using _calviTra;
 using _calviTra.Objects.Form;
 using _calviTra.Services;
@@ -67,7 +66,7 @@ namespace _ixsaZo.EvalModules
             var aanlevering = ConnectService(1, true, "acceptatie");
             if (aanlevering != null)
             {
-                availableTemplates = FormTemplate.GetAvailableTemplates(aanlevering.ServiceId, "");
+                availableTemplates = FormTemplate.GetAvailableTemplates(tracePath, aanlevering.ServiceId);
                 time.Stop();
                 this.Instance.InformProgress?.Invoke(progressId, ProgressBarType.Processing, 0, $"templates synchronisatie");
                 int total = availableTemplates.Count;
@@ -96,7 +95,7 @@ namespace _ixsaZo.EvalModules
                         // versions are always added even during a filtered refresh.
                         if (!(idsList.Any() && !idsList.Contains(sjabloonid)) || sjabloonid == 0)
                         {
-                            var templateDetails = FormTemplate.GetTemplate(template.ID, template.ModelVersion, tracePath, ref json, aanlevering.ServiceId);
+                            var templateDetails = FormTemplate.GetTemplate(template.ID, template.ModelVersion, tracePath, out json, aanlevering.ServiceId);
                             if (!string.IsNullOrEmpty(aanlevering.LogFolder))
                             {
                                 if (Directory.Exists(aanlevering.LogFolder))
@@ -249,7 +248,7 @@ namespace _ixsaZo.EvalModules
         /// <summary>
         /// The inner catch keeps a logging failure from replacing the original exception.
         /// </summary>
-        private void LogException(string location, Exception ex, string currentNotification)
+        private void LogException(string location, Exception ex, string currentNotification = null)
         {
             try
             {
@@ -326,7 +325,7 @@ namespace _ixsaZo.EvalModules
             }
 
             var progressPosition = -1;
-            var password = utility.GetPassword();
+            var password = utility.GetPasswordXP();
             // Messages are grouped by certificate, so each group uses one service connection.
             foreach (var aanlevering in berichten.GroupBy(x => x.GetAs<int>("pkio", 0)))
             {
@@ -476,7 +475,7 @@ namespace _ixsaZo.EvalModules
             };
             // Parameters are used here instead of inlined values. The error text is returned to
             // the caller.
-            sqlBase.ExecuteQuery($"update tkattachment set statusid = @statusid where attachmentid= @attachmentid", parameters, ref error);
+            sqlBase.ExecuteQuery($"update tkattachment set statusid = @statusid where attachmentid= @attachmentid", parameters, out error);
             return error;
         }
 

@@ -1,12 +1,9 @@
-using _zalviTor;
 using _elmeVik;
 using _selraLio.Enums;
 using _selraLio;
 using _selraLio.Eval;
 using _selraLio.Mail;
 using _ralveTia;
-using _selraLio.Helpers;
-using DevExpress.Data.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -15,7 +12,6 @@ using System.Net.Mail;
 using HtmlAgilityPack;
 using System.Windows.Forms;
 
-using _zalviTor.Helpers;
 
 namespace _ixsaZo.EvalModules
 {
@@ -23,8 +19,7 @@ namespace _ixsaZo.EvalModules
     /// Evaluation module that pushes pending forms and case messages from the berichtennaarkei view
     /// to the court case portal.
     /// </summary>
-    [EvalClass]
-    public class KeiFunctions : EvalBaseClass
+    public partial class KeiFunctions : EvalBaseClass
     {
         #region Kei functions
         /// <summary>
@@ -87,7 +82,7 @@ namespace _ixsaZo.EvalModules
             var reden1 = -1;
 
             // The password is fetched once and reused for every attachment in the run.
-            var password = utility.GetPassword();
+            var password = utility.GetPasswordXP();
             foreach (DataRow dr in rows)
             {
                 List<VelravexAttachment> attachs = new List<VelravexAttachment>();

@@ -5,15 +5,12 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using _priviVeluation.Evaluation.General;
 using _calviTra;
 using _calviTra.Services;
 using _ixsaZo;
 using _ixsaZo.EvalModules;
 using _selraLio;
 using _selraLio.Eval;
-using AccessApi;
-using AccessApi.Extensions;
 using _selraLio.Kei;
 
 namespace _ixsaZo.EvalModules
@@ -354,7 +351,7 @@ namespace _ixsaZo.EvalModules
 
             // The connection is made before the empty check, so it is also made when nothing is
             // cancelled.
-            cigId = this.ConnectService(pkioid, testOmgeving);
+            cigId = this.ConnectService(pkioid, testOmgeving, "acceptatie");
 
             if (string.IsNullOrEmpty(formId) || string.IsNullOrEmpty(rolId))
             {

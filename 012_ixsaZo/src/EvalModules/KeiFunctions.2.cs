@@ -18,11 +18,8 @@ using _selraLio.Eval;
 
 namespace _ixsaZo.EvalModules
 {
-    [EvalClass]
-    public class KeiFunctions : EvalBaseClass
+    public partial class KeiFunctions : EvalBaseClass
     {
-        private string tracePath;
-
         [EvalMethod("refreshKeiForms")]
         public string RefreshKeiForms(int progressId, string environment, string settings)
         {

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using _calviTra.Objects;
-using _calviTra.Objects.Object;
 using _calviTra.Objects.Form;
 using System.Data;
 using _selraLio.Enums;
@@ -16,7 +15,6 @@ using System.Linq;
 using _selraLio;
 using System.Windows.Forms;
 using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.API.Layout;
 using _selraLio.Eval;
 
 namespace _ixsaZo.EvalModules
@@ -449,7 +447,7 @@ from ilsysteemcertificaat c where systeemcertificaatid={id}", out String status)
             ".png" => SoortMimeType.imagepng,
             ".jpg" or ".jpeg" => SoortMimeType.imagejpeg,
             ".gif" => SoortMimeType.imagegif,
-            _ => SoortMimeType.Item255
+            _ => SoortMimeType.applicationoctetstream
          };
       }
 

@@ -11,7 +11,6 @@ using _selraLio;
 using _selraLio.Enums;
 using _selraLio.Eval;
 using _selraLio.General;
-using _zalviTorResources;
 using _calviTra;
 using System.Drawing.Text;
 using System.Data.SqlClient;
@@ -31,8 +30,7 @@ namespace _ixsaZo.EvalModules
     /// stage has its own try/catch, so a failing stage is logged and added to the summary while the
     /// later stages still run.
     /// </summary>
-    [EvalClass]
-    public class KeiFunctions : EvalBaseClass
+    public partial class KeiFunctions : EvalBaseClass
     { 
 
 
@@ -505,9 +503,9 @@ namespace _ixsaZo.EvalModules
             string pMessage = null;
             // The follow-up procedures run after the status updates, in this order, and share one
             // message variable. Their messages are not added to the summary.
-            sqlBase.ExecuteStoredProcedure("actiesignalen", new List<SqlParameter>(), ref pMessage);
-            sqlBase.ExecuteStoredProcedure("setwussettings", new List<SqlParameter>(), ref pMessage);
-            sqlBase.ExecuteStoredProcedure("rlzaaksignalen", new List<SqlParameter>(), ref pMessage);
+            sqlBase.ExecuteStoredProcedure("actiesignalen", new List<SqlParameter>(), out pMessage);
+            sqlBase.ExecuteStoredProcedure("setwussettings", new List<SqlParameter>(), out pMessage);
+            sqlBase.ExecuteStoredProcedure("rlzaaksignalen", new List<SqlParameter>(), out pMessage);
 
             Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, 1000, "klaar");
             return trace.ToString();

@@ -12,12 +12,8 @@ using System.Linq;
 
 namespace _ixsaZo.EvalModules
 {
-    [EvalClass]
-    public class KeiFunctions : EvalBaseClass
+    public partial class KeiFunctions : EvalBaseClass
     {
-        private readonly Random rnd = new Random();
-        private readonly DocumentGenerator documentGenerator = new DocumentGenerator();
-
         private void CreateFormPdf(string filePath, Dictionary<string, object> missingFile)
         {
             // The form is built only when the stored file cannot be found after its placeholders

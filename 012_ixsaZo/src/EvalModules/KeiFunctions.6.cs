@@ -2,20 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using AccessApi;
 using _selraLio;
 using _selraLio.Eval;
-using _selraLio.Structs;
-using DevExpress.XtraRichEdit.Import.OpenXml;
-using SWCommon = _selraLio.SWCommon;
 using System.Data;
 
-using _selraLio.Structs.Rechtspraak;
-using CassiaObject = _selraLio.Eval.CassiaObject;
 using System.Text.RegularExpressions;
-using DevExpress.Utils.Drawing.Helpers;
 using System.Drawing.Text;
-using _calviTra.Imports;
 
 
 namespace _ixsaZo.EvalModules

@@ -6,7 +6,7 @@ using _selraLio.Eval;
 using System.IO;
 using System.Text;
 using _selraLio;
-using _zalviTorResources;
+using _2WorkResources;
 using _elmeVik;
 using Newtonsoft.Json.Linq;
 using _ixsaZo.Helpers;

@@ -1,5 +1,4 @@
 using _dalsaVio;
-using _ixsaZo.Cls.Search;
 using _selraLio;
 using _selraLio.Eval;
 using _selraLio.Interfaces;
@@ -39,7 +38,7 @@ namespace _ixsaZo.EvalModules
             var fileName = String.Format(tplName, wusTask.GetAs<string>("sjabloon"), wusTask.GetAs<int>("dossierid"), wusTask.GetAs<DateTime>("datumtijd"));
             fileName = System.IO.Path.Combine(destinationPath, fileName);
             var formulierId = sqlBase.RetrieveScalar<int>("select formulierid from wusformulier where identificatie = " + wusTask.GetAs<string>("Identificatie").Quote());
-            var data = documentGenerator.CollectReportData(formulierId,wusTask.GetAs<int>("sjabloonid")) .ToDictionary(k => k.GetAs<string>("identificatie"), v => v.GetAs<object>("waarde"));
+            var data = documentGenerator.CollectReportData(formulierId,wusTask.GetAs<int>("sjabloonid"), true) .ToDictionary(k => k.GetAs<string>("identificatie"), v => v.GetAs<object>("waarde"));
             data.AddRange(wusTask.Where(x => x.Key.StartsWith("kanton",StringComparison.OrdinalIgnoreCase)).ToDictionary(k => k.Key, v => v.Value));
             data.AddRange(wusTask.Where(x => x.Key.StartsWith("dossier.", StringComparison.OrdinalIgnoreCase)).ToDictionary(k => k.Key, v => v.Value));
                 fileName= documentGenerator.GenerateWUSFormulier(wusTask.GetAs<int>("sjabloonid"), wusTask.GetAs<string>("Identificatie"), data, "username=" + Instance.UserName, fileName,0,true);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using _selraLio;
+using _selraLio.Eval;
 using _selraLio.Interfaces;
 using _elmeVik;
 using System.Resources;
@@ -9,10 +10,8 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using HtmlAgilityPack;
 using System.Globalization;
-using NetOffice.Extensions;
 using System.Net.Mail;
 using System.Xml.Serialization;
-using _ixsaZo.Maatwerk;
 
 namespace _ixsaZo.EvalModules
 {
@@ -87,7 +86,7 @@ namespace _ixsaZo.EvalModules
                 // action status takes the same value as the log message id.
                 sqlBase.ExecuteQuery(String.Format("update tkactie set actiestatus = {0}, lastlogid = {1}, status__kl1 = {2} where actieId = {3} ", logmeldingId, actielogId, wusTask.GetAs<string>("besluit").Quote(), actieId));
                 sqlBase.ExecuteQuery(String.Format("update wusbeslissing set actieid = {0} where beslissingid = {1}", actieId, wusTask.GetAs<int>("beslissingid", 0)));
-                ReportNewInfo(301, wusTask.GetAs<int>("bhrdr_gebruikerid", 0), "", actieId, wusTask.GetAs<string>("onderwerp"));
+                ReportNewInfo(301, wusTask.GetAs<int>("bhrdr_gebruikerid", 0), "", actieId, wusTask.GetAs<string>("onderwerp"), "", true);
                 if (wusTask.GetAs<int>("beschikking") > 0)
                 {
                     string beschikking = sqlBase.RetrieveScalar<string>(" select inhoud from wusbeschikking where beschikkingid = " + wusTask.GetAs<int>("beschikking").ToString());

@@ -265,7 +265,7 @@ namespace _ixsaZo.EvalModules
                 var excess = dictKeys.Where(x => !linkField.Any(y => y.FkField.ToLower() == x.ToLower()) &&
                                                  !relatedField.Any(y => y.TableName.ToLower().Replace("wus", "") == x.ToLower()));
                 var columnName = tableFields.Values.FirstOrDefault(x => x.TypeId == 397 || x.TypeId == 398 || x.TypeId == 399)?.Field;
-                var identifier = tableFields.Values.FirstOrDefault(x => x.Type == DataType.Varchar11)?.Field;
+                var identifier = tableFields.Values.FirstOrDefault(x => x.Type == _selraLio.Enums.RubriekEnum.WusIdentification)?.Field;
                 if (missing.Any())
                 {
                     throw new Exception("veldDefinities komen niet overeen");

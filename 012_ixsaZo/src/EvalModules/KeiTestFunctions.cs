@@ -30,6 +30,8 @@ namespace _ixsaZo.EvalModules
             keiFunctions = new KeiFunctions(sqlBase, velravexLayout, parent, evalManager, velraVexHandler, Instance, utility);
         }
 
+        private static string Quote(object value) => value.Quote();
+
         [EvalMethod]
         public void KeiTestForms(int progressId, string setting)
         {
@@ -315,7 +317,7 @@ namespace _ixsaZo.EvalModules
                         new SqlParameter("@berichtid", berichtid),
                     };
                     sqlBase.ExecuteQuery("insert into tkformulierblob ( tkformdataid, actieid, bestandsnaam, berichtid, contenttype) values " +
-                        $"( @tkformdataid, @actieid, @bestandsnaam, @berichtid, 'applicationpdf' )", Params, ref message);
+                        $"( @tkformdataid, @actieid, @bestandsnaam, @berichtid, 'applicationpdf' )", Params, out message);
                     break;
                 case "bestanden":
                 case "lijst":

@@ -6,15 +6,12 @@ using System.Linq;
 using System.Text;
 using DevExpress.XtraEditors;
 using _elmeVik;
-using _ixsaZo.Forms;
-using _ixsaZo.Toezicht;
 using _selraLio.General;
 using _selraLio.Interfaces;
 using _dalsaVio;
 using _selraLio;
 using _ixsaZo.EvalModules;
 using System.Windows.Forms;
-using DevExpress.XtraRichEdit.Import.Doc;
 
 namespace _ixsaZo.Helpers
 {
@@ -30,7 +27,7 @@ namespace _ixsaZo.Helpers
         {
             this.sqlBase = sqlBase;
             this.Instance = instance;
-            this.documentManagement = new DocumentManagement(sqlBase, null, null, null, null, instance);
+            this.documentManagement = new DocumentManagement(sqlBase, null, null, null, null, instance, null);
             this.documentGenerator = new DocumentGenerator(sqlBase, instance);
             this.keiDocument = new KeiDocument( sqlBase, instance);
         }
@@ -99,7 +96,7 @@ namespace _ixsaZo.Helpers
             {
                 // The PDF goes to archief\toezicht\<yyyyMM of the current clock>. FileMode.Create
                 // overwrites an existing file with the same subject in that month.
-                using (Stream docStream = this.keiDocument.GenerateDocument(0, formData, wusLogic, currentWusTask, $"username={Instance.UserName}", ref pdfStream, true))
+                using (Stream docStream = this.keiDocument.GenerateDocument(0, formData, wusLogic, currentWusTask, $"username={Instance.UserName}", out pdfStream, true))
                 using (FileStream outputStream = new FileStream(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",  DateTime.Now.ToString("yyyyMM"), fileName), FileMode.Create, FileAccess.Write)
                 )
                 {

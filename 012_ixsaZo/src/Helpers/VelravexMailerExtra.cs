@@ -4,7 +4,7 @@ namespace _ixsaZo.Helpers
     using System.Linq;
     using Limilabs.Mail.MIME;
 
-    internal class VelravexMailerExtra
+    partial class VelravexMailer
     {
         /// <summary>
         /// Scans the attachments of a bounce report for the returned original message and returns

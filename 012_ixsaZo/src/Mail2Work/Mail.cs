@@ -4,6 +4,7 @@ using static _elmeVik.MailBase;
 using _ixsaZo.Helpers;
 using _selraLio;
 using _selraLio.Enums;
+using Enums = _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;
 using _selraLio.Mail;

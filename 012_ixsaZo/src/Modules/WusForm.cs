@@ -913,6 +913,11 @@ namespace _ixsaZo.Modules {
             }
         }
 
+        private void AddField(IEnumerable<WusGegeven> elements, string addFix, int waardeKolom, int spanKolom, object inhoud) {
+            if (comform && tekenComform) {
+            }
+        }
+
 
         private decimal FillTotalsFromDict(string aansturing, string identificatie, Dictionary<string, object> wusbronnen, out string fout) {
             string evaltekst;

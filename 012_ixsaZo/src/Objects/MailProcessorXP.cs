@@ -9,7 +9,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
-using _ixsaZoAccess.Objects;
 using _selraLio;
 using _selraLio.Enums;
 using _selraLio.Interfaces;
@@ -24,6 +23,8 @@ using _elmeVik.Mail;
 using HtmlAgilityPack;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraPdfViewer;
+using RichEditControl = _selraLio.RichEditControl;
+using PdfViewer = _selraLio.PdfViewer;
 using OpenQA.Selenium;
 using OpenQA.Selenium.Chrome;
 
@@ -353,12 +354,12 @@ namespace _ixsaZo.Objects
                 {
                     var messageid = mail.MessageID;
                     code = this.GetCode("mail/[&jr].[&ontvangenmail]", out int newCode, out int dmcodeId);
-                    var subject = (string.IsNullOrEmpty(mail.Subject?.Trim()) ? "--geen onderwerp--" : mail.Subject.Trim());
+                    var mailSubject = (string.IsNullOrEmpty(mail.Subject?.Trim()) ? "--geen onderwerp--" : mail.Subject.Trim());
                     source = "Start process new Mail";
                     Logger.Trace("Mail " + code);
-                    if (subject.Length > 250)
+                    if (mailSubject.Length > 250)
                     {
-                        subject = subject.Substring(0, 150) + "...";
+                        mailSubject = mailSubject.Substring(0, 150) + "...";
                     }
 
                     int reactieOp = 0;
@@ -384,7 +385,7 @@ namespace _ixsaZo.Objects
                     sb.AppendLine($"{(mailFolder == ImapFolderEnum.Sent || mailFolder == ImapFolderEnum.Concept ? 2 : 1)},");
                     sb.AppendLine("1,");
                     sb.AppendLine($"{reactieOp},");
-                    sb.AppendLine("N" + subject.Quote() + ",");
+                    sb.AppendLine("N" + mailSubject.Quote() + ",");
                     sb.AppendLine("0,");
                     if (Instance.DbIs2Show == 1)
                     {
@@ -822,7 +823,7 @@ namespace _ixsaZo.Objects
             {
                 string error = string.Empty;
                 List<System.Data.SqlClient.SqlParameter> parameters = new List<System.Data.SqlClient.SqlParameter> { new System.Data.SqlClient.SqlParameter("@berichtid", berichtId) };
-                sqlBase.ExecuteStoredProcedure("bericht2ocr",parameters, ref error, "WriteMessageContent", false);
+                sqlBase.ExecuteStoredProcedure("bericht2ocr",parameters, out error, "WriteMessageContent", false);
                 Logger.Trace($"bericht2ocr {berichtId}");
 
             }
@@ -1072,7 +1073,7 @@ namespace _ixsaZo.Objects
                 }
                 //Mail naar ocr queue
                 var parameters = new List<System.Data.SqlClient.SqlParameter> { new System.Data.SqlClient.SqlParameter("@berichtid", berichtId) };
-                this.sqlBase.ExecuteStoredProcedure("bericht2ocr", parameters, ref error, "ExtractOcr", false);
+                this.sqlBase.ExecuteStoredProcedure("bericht2ocr", parameters, out error, "ExtractOcr", false);
             }
             return String.Format("{0} ocr's aangemaakt van de {1}, {2} zijn mislukt, {3} overgeslagen", cntValue, maxValue, cntFouten, overgeslagen);
         }

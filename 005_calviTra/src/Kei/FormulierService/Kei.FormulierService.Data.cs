@@ -795,7 +795,7 @@ namespace _calviTra.Kei.FormulierService {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Runtime.Serialization.DataContractAttribute(Name="FormulierReferentie", Namespace="http://rechtspraak.nl/ToezichtS2S/Formulier/v2")]
-    public partial class FormulierReferentie : ObjectIdentificatie {
+    public partial class FormulierReferentie : ObjectIdentificatieEnVersie {
         
         [System.Runtime.Serialization.OptionalFieldAttribute()]
         private string volgnummerField;
