@@ -9,6 +9,7 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null; then
 fi
 [ -f database/start.sh ] && bash database/start.sh
 [ -f tests/priviVel/ftp-start.sh ] && bash tests/priviVel/ftp-start.sh
+[ -f tests/ixsaZoMail/mail-start.sh ] && bash tests/ixsaZoMail/mail-start.sh
 export MONO_IOMAP=all
 dotnet build zalvitor.slnx -v q -nologo -clp:ErrorsOnly
 runner=$(find ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48 -name xunit.console.exe | head -1)

@@ -26,6 +26,7 @@ namespace _dalsaVio
 		private bool dontEncrypt;
 		private string version;
 		private string prefix;
+		private string website2Look, testWebsite2Look, server2Look;
 
 		public ToLookSynchronisation(ISqlBase sqlBase, IZWorkLayout velravexLayout, IPortal parent, IEvalManager evalManager, IZWorkHandler velraVexHandler, VelraVexSession velravexSession, Utilities utility) : base(sqlBase, velravexLayout, parent, evalManager, velraVexHandler, velravexSession, utility)
 		{
@@ -37,6 +38,7 @@ namespace _dalsaVio
 		[EvalMethod]
 		public string Test2lookConnection(int taskId, string environment, string openArgs)
 		{
+			ReadConfig(environment);
 			Dictionary<string, object> argsDict = openArgs.ToValueDictionary(false, true);
 			StringBuilder info = new StringBuilder();
 			var bedrijfId = argsDict.GetAs<int>("bedrijfid", 1);
@@ -179,6 +181,7 @@ namespace _dalsaVio
 		[EvalMethod]
 		public string Sync2LookDossiers(int taskid, string environment, string args)
 		{
+			ReadConfig(environment);
 			var Event = 0;
 			var info = new StringBuilder();
 			Dictionary<string, object> arguments = args.ToValueDictionary();
@@ -273,6 +276,7 @@ namespace _dalsaVio
 		[EvalMethod]
 		public string Whipe2Look(int taskId, string environment, string openArgs)
 		{
+			ReadConfig(environment);
 			Dictionary<string, object> argsDict = openArgs.ToValueDictionary(false, true);
 			string bedrijfId = argsDict.GetAs<string>("bedrijfid", "*");
 			int velravexId = argsDict.GetAs<int>("velravexId", 0);
@@ -1764,11 +1768,11 @@ namespace _dalsaVio
 						"select l3 from  dossier d join  dodata a on d.dossierid = a.dossierid where onderwerpid=200 and administratieid =" + companyId);
 					if (inserv == 0)
 					{
-						website = "http://203.0.113.7:81";
+						website = testWebsite2Look;
 					}
 					else
 					{
-						website = "http://203.0.113.7";
+						website = website2Look;
 					}
 				}
 				else
@@ -1785,11 +1789,11 @@ namespace _dalsaVio
 						"SELECT l3 FROM gepaneeldata WHERE gridid=22 and regel= " + companyId);
 					if (inserv == 0)
 					{
-						website = "http://203.0.113.7:81";
+						website = testWebsite2Look;
 					}
 					else
 					{
-						website = "http://203.0.113.7";
+						website = website2Look;
 					}
 				}
 				else
@@ -1825,11 +1829,11 @@ namespace _dalsaVio
 				{
 					if (encryptStyle != 0 || dontEncrypt)
 					{
-						return $"Server=sqlserver.example\\DEVELOP;Provider=SQLNCLI11;Initial catalog=2look{(dontEncrypt ? "C" : "")};Database=2look{(dontEncrypt ? "C" : "")};user id=zalvitorGebruiker;pwd=PASSWORD_PLACEHOLDER";
+						return $"{server2Look};Initial catalog=2look{(dontEncrypt ? "C" : "")};Database=2look{(dontEncrypt ? "C" : "")}";
 					}
 					else
 					{
-						return "Server=sqlserver.example\\DEVELOP;Provider=SQLNCLI11;Initial catalog=4masterkey;Database=4masterkey;user id=zalvitorGebruiker;pwd=PASSWORD_PLACEHOLDER";
+						return server2Look + ";Initial catalog=4masterkey;Database=4masterkey";
 					}
 				}
 
@@ -1843,11 +1847,11 @@ namespace _dalsaVio
 				{
 					if (encryptStyle != 0 || dontEncrypt)
 					{
-						return $"Server=sqlserver.example\\DEVELOP;Provider=SQLNCLI11;Initial catalog=2look{(dontEncrypt ? "C" : "")};Database=2look{(dontEncrypt ? "C" : "")};user id=zalvitorGebruiker;pwd=PASSWORD_PLACEHOLDER";
+						return $"{server2Look};Initial catalog=2look{(dontEncrypt ? "C" : "")};Database=2look{(dontEncrypt ? "C" : "")}";
 					}
 					else
 					{
-						return "Server=sqlserver.example\\DEVELOP;Provider=SQLNCLI11;Initial catalog=4masterkey;Database=4masterkey;user id=zalvitorGebruiker;pwd=PASSWORD_PLACEHOLDER";
+						return server2Look + ";Initial catalog=4masterkey;Database=4masterkey";
 					}
 				}
 
@@ -1887,7 +1891,7 @@ namespace _dalsaVio
 		{
 			Configuration config;
 			if (File.Exists(Path.Combine(Environment.CurrentDirectory,
-				Environment.MachineName + ".Config")))
+				Environment.MachineName + ".config")))
 			{
 				ExeConfigurationFileMap configFile = new ExeConfigurationFileMap();
 				configFile.ExeConfigFilename = Path.Combine(Environment.CurrentDirectory,
@@ -1900,6 +1904,10 @@ namespace _dalsaVio
 			}
 
 			dontEncrypt = (config.AppSettings.Settings[environment + ".DontEncrypt"]?.Value ?? "false").Equals("true");
+			// the 2look website (and its test site) and the server part of the 2look database's connection string
+			website2Look = config.AppSettings.Settings[environment + ".2lookwebsite"]?.Value ?? "";
+			testWebsite2Look = config.AppSettings.Settings[environment + ".2looktestwebsite"]?.Value ?? "";
+			server2Look = config.AppSettings.Settings[environment + ".2lookserver"]?.Value ?? "";
 		}
 	}
 }
