@@ -81,8 +81,8 @@ create or replace function wusformelementen(p_sjabloonid int, p_klantversie int)
     left join wusgegeven pp on pp.gegevenid = p.parentgegevenid and pp.sjabloonid = g.sjabloonid
     where g.sjabloonid = p_sjabloonid)
   select e.gegevenid, e.sjabloonid, e.identificatie,
-    case when e.parenttiepe in ('Lijst', 'BESTANDEN') then 0
-      else (row_number() over (partition by e.parenttiepe in ('Lijst', 'BESTANDEN') order by e.epath))::int end,
+    case when coalesce(e.parenttiepe, '') in ('Lijst', 'BESTANDEN') then 0
+      else (row_number() over (partition by coalesce(e.parenttiepe, '') in ('Lijst', 'BESTANDEN') order by e.epath))::int end,
     e.sectie, e.referentie,
     case e.tiepe when 'Sectie' then 2 when 'Lijst' then 916 when 'BESTANDEN' then 850 when 'Bijlagen' then 850
       when 'Tekst' then 800 when 'Memo' then 800 when 'Getal' then 900 when 'Euro' then 902 when 'TOTAAL' then 902

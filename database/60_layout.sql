@@ -61,13 +61,13 @@ alter table a8view add column if not exists listserie int;
 -- a field with the table it belongs to (tabel, its key and database); opmaakvld is the name the
 -- screen query gives the field's formatting. Views over "*" are rebuilt, so that columns added
 -- later show up.
-drop view if exists a8velden;
+drop view if exists a8velden cascade;
 create view a8velden as
   select v.*, v.opmaak as opmaakvld, t.tabel, t.sleutel, t."database"
   from a8veld v left join a8tabel t on t.tabelid = v.tabelid;
-drop view if exists a8tabellen;
+drop view if exists a8tabellen cascade;
 create view a8tabellen as select * from a8tabel;
-drop view if exists a8views;
+drop view if exists a8views cascade;
 create view a8views as select * from a8view;
 
 -- ===== field types (a4tiepe): the SQL type, the initial height and the cell component =====
@@ -181,7 +181,7 @@ alter table islayout add column if not exists toshow int default 0;
 alter table islayout add column if not exists bij2work int default 0;
 
 -- a layout with its parent (p1) and grandparent (p2): the path of texts and of ids from the top
-drop view if exists islayoutlist;
+drop view if exists islayoutlist cascade;
 create view islayoutlist as
   select l.layoutid, l.parentid, l.groepid, l.volgnummer, l.volgnummer as volgnummering,
          l.tekst, l.tonenals, l.grijsals, l.boldals, l.icoon, l.inhoud, l.specificatie, l.aansturing,

@@ -40,6 +40,9 @@ alter table a9faseringen add column if not exists locatieid int default 0;
 create table if not exists dmxstopwoord (stopwoord varchar(100) primary key);
 
 -- ===== Initialization: login (LoginByUserName, UserSettings) =====
+create table if not exists ilgebruiker (gebruikerid serial primary key);
+alter table ilgebruiker add column if not exists gebruiker varchar(100);
+alter table ilgebruiker add column if not exists aanmeldnaam varchar(100);
 alter table ilgebruiker add column if not exists afkorting varchar(20);
 alter table ilgebruiker add column if not exists geblokkeerd int default 0;
 alter table ilgebruiker add column if not exists bedrijfid int default 0;
@@ -399,6 +402,7 @@ alter table incode add column if not exists laatste int default 0;
 alter table incode add column if not exists jaar int default 0;
 alter table incode add column if not exists codeformaat varchar(100);
 alter table incode add column if not exists administratieid int default 0;
+create table if not exists iladministratie (administratieid int primary key);
 alter table iladministratie add column if not exists stijl text;
 
 -- ===== ReportPlugin: Razor reports and letter paper =====

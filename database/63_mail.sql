@@ -55,6 +55,13 @@ alter table ilmailaccount add column if not exists trash varchar(200) default ''
 alter table ilmailaccount add column if not exists signaalids varchar(100) default '';
 
 alter table iladministratie add column if not exists vlagl3 int default 0;
+-- MailProcessorXP looks for an archive database (name + "achief") among the server's databases,
+-- from the application database (70_synoNor.sql has the same view in master)
+create schema if not exists sys;
+create or replace view sys.databases as
+  select datname::varchar(128) as name,
+         (case when datconnlimit = 1 then 'SINGLE_USER' else 'MULTI_USER' end)::varchar(60) as user_access_desc
+  from pg_database;
 alter table a2database add column if not exists deltamaildagen int default 0;
 
 -- the views the code creates on SQL Server (CREATE OR ALTER view ToServe...), columns never null

@@ -7,8 +7,21 @@
 alter table a2database add column if not exists zworkid int;
 alter table a2database add column if not exists stacktracing int default 0;
 alter table a2database add column if not exists werkdatum timestamp;
--- Installation reads the version from "a1database" for every destination but XP
-create or replace view a1database as select databaseversie from a2database;
+-- the version is a number (2301): BaseTask.CheckVersion (and 012) read it as int, the others as text
+do $$ begin
+  if (select data_type from information_schema.columns where table_name = 'a2database' and column_name = 'databaseversie') <> 'integer' then
+    drop view if exists a1database;
+    alter table a2database alter column databaseversie type int using substring(databaseversie from '^\d+')::int;
+  end if;
+end $$;
+-- a1database, the installation's row: Installation reads its version for every destination but XP,
+-- the desktop's start-up its row 1, 006 writes aangemaakt/versie/werkdatum, 007 reads werkdatum
+do $$ begin
+  if exists (select 1 from pg_views where viewname = 'a1database') then drop view a1database; end if;
+end $$;
+create table if not exists a1database (databaseid int primary key, databaseversie int, zworkid int,
+  serviceserver varchar(100), aangemaakt timestamp, versie varchar(50), werkdatum timestamp);
+insert into a1database (databaseid, databaseversie) select 1, max(databaseversie) from a2database on conflict do nothing;
 
 -- the session start (Installation: companies, relations, administration 1)
 create table if not exists ilbedrijven (bedrijfid int primary key);

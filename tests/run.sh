@@ -7,6 +7,12 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete xvfb >/dev/null
 fi
+if ! fc-list 2>/dev/null | grep -qi tahoma; then
+  # The desktop's start-up wants the Tahoma font: Debian's fonts-wine has it, outside fontconfig's folders.
+  [ -d /usr/share/wine/fonts ] || { apt-get update -qq; DEBIAN_FRONTEND=noninteractive apt-get install -y -qq fonts-wine fontconfig >/dev/null; }
+  printf '<?xml version="1.0"?>\n<fontconfig><dir>/usr/share/wine/fonts</dir></fontconfig>\n' > /etc/fonts/conf.d/50-zalvitor-wine-fonts.conf
+  fc-cache -f >/dev/null
+fi
 [ -f database/start.sh ] && bash database/start.sh
 [ -f tests/priviVel/ftp-start.sh ] && bash tests/priviVel/ftp-start.sh
 [ -f tests/ixsaZoMail/mail-start.sh ] && bash tests/ixsaZoMail/mail-start.sh

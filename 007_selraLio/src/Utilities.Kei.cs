@@ -36,6 +36,8 @@ namespace _selraLio
                     Encoding = row.GetAs<string>("encoding", null),
                     Order = row.GetAs("volgnummer", 0),
                     Identificatie = row.GetAs<string>("identificatie", null),
+                    // the type the row names (contenttype "file" names none), else that of the file name
+                    ContentType = Limilabs.Mail.Headers.ContentType.Parse((row.GetAs<string>("contenttype", null) ?? "").Contains("/") ? row.GetAs<string>("contenttype", null) : MimeKit.MimeTypes.GetMimeType(row.GetAs<string>("naam", null) ?? fileName)),
                 };
                 try
                 {

@@ -2,7 +2,7 @@
 -- database has from its installation and 2Serve checks at its start: the database's id and version
 -- (a2database, version 22 or later), administration 1; and the function table's entry of the eval
 -- method that the example job calls (a8visualbasic). Safe to load again.
-insert into a2database (zworkid, databaseversie) select 4711, '2301' where not exists (select from a2database);
-update a2database set databaseversie = '2301' where left(databaseversie, 2) < '22';
+insert into a2database (zworkid, databaseversie) select 4711, 2301 where not exists (select from a2database);
+update a2database set databaseversie = 2301 where databaseversie < 2200;
 insert into iladministratie (administratieid, administratie) values (1, 'zalvitor') on conflict do nothing;
 insert into a8visualbasic (vbid, ceedefinitie, maginoefen) values (9001, 'ImportBankHandler(taskId, omgeving, instellingen)', 1) on conflict do nothing;

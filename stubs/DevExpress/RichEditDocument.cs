@@ -819,9 +819,15 @@ namespace DevExpress.XtraRichEdit.API.Native
 
 		public void EndUpdateCharacters(CharacterProperties properties)
 		{
+			var changed = new Dictionary<CharFormat, CharFormat>();
 			foreach (var (paragraph, from, to) in Container.Span(properties.Range))
 				for (int i = from; i < to && i < paragraph.Glyphs.Count; i++)
-					paragraph.Glyphs[i].Format = paragraph.Glyphs[i].Format.With(properties);
+				{
+					var format = paragraph.Glyphs[i].Format;
+					if (!changed.TryGetValue(format, out var with))
+						changed[format] = with = format.With(properties);
+					paragraph.Glyphs[i].Format = with;
+				}
 		}
 
 		public ParagraphProperties BeginUpdateParagraphs(DocumentRange range) => new ParagraphProperties(range);

@@ -272,7 +272,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 			{
 				var format = glyphs[i].Format;
 				int j = i;
-				while (j < glyphs.Count && glyphs[j].Format == format) j++;
+				while (j < glyphs.Count && glyphs[j].Format.Key == format.Key) j++;
 				w.WriteStartElement("text", "span", TextNs);
 				w.WriteAttributeString("text", "style-name", TextNs, TextStyle(format));
 				int spaces = 0;

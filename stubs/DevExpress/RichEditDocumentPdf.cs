@@ -413,7 +413,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 					else
 					{
 						int j = i;
-						while (j < glyphs.Count && glyphs[j].Inline == null && glyphs[j].Char != '\n' && glyphs[j].Format == format) j++;
+						while (j < glyphs.Count && glyphs[j].Inline == null && glyphs[j].Char != '\n' && glyphs[j].Format.Key == format.Key) j++;
 						text = new string(glyphs.Skip(i).Take(j - i).Select(g => g.Char == '\t' ? ' ' : g.Char).ToArray());
 						i = j;
 					}

@@ -121,7 +121,7 @@ namespace DevExpress.XtraPdfViewer
 				return new PdfSelectionContent(string.Join(Environment.NewLine, pdf.GetPages().Select(p => p.Text)));
 		}
 
-		/// <summary>All pages as one multi-page TIFF, each page drawn pageWidthInPixels wide.</summary>
+		/// <summary>All pages as one multi-page TIFF (uncompressed RGB), each page drawn pageWidthInPixels wide.</summary>
 		public void CreateTiff(Stream stream, int pageWidthInPixels)
 		{
 			using (var pdf = Pig.PdfDocument.Open(document))
@@ -129,21 +129,67 @@ namespace DevExpress.XtraPdfViewer
 				var pages = pdf.GetPages().Select(p => Pdf.PdfPageRenderer.Render(p, pageWidthInPixels / p.MediaBox.Bounds.Width)).ToList();
 				try
 				{
-					var codec = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Tiff.Guid);
-					var parameters = new EncoderParameters(1);
-					parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
-					pages[0].Save(stream, codec, parameters);
-					parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-					foreach (var page in pages.Skip(1))
-						pages[0].SaveAdd(page, parameters);
-					parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
-					pages[0].SaveAdd(parameters);
+					WriteTiff(stream, pages);
 				}
 				finally
 				{
 					pages.ForEach(p => p.Dispose());
 				}
 			}
+		}
+
+		/// <summary>A baseline TIFF with one image file directory per page (System.Drawing under Mono cannot add frames to a TIFF).</summary>
+		private static void WriteTiff(Stream stream, List<Bitmap> pages)
+		{
+			var w = new BinaryWriter(stream);
+			long start = stream.Position;
+			w.Write((byte)'I'); w.Write((byte)'I'); w.Write((short)42);
+			long nextIfdPointer = stream.Position;
+			w.Write(0);
+			foreach (var page in pages)
+			{
+				int width = page.Width, height = page.Height;
+				var pixels = new byte[width * height * 3];
+				var data = page.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+				var row = new byte[data.Stride];
+				for (int y = 0; y < height; y++)
+				{
+					System.Runtime.InteropServices.Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, data.Stride);
+					for (int x = 0; x < width; x++)
+					{
+						pixels[(y * width + x) * 3] = row[x * 3 + 2];
+						pixels[(y * width + x) * 3 + 1] = row[x * 3 + 1];
+						pixels[(y * width + x) * 3 + 2] = row[x * 3];
+					}
+				}
+				page.UnlockBits(data);
+
+				long pixelOffset = stream.Position;
+				w.Write(pixels);
+				long bitsPerSampleOffset = stream.Position;
+				w.Write((short)8); w.Write((short)8); w.Write((short)8);
+				if (stream.Position % 2 == 1) w.Write((byte)0);
+
+				long ifd = stream.Position;
+				stream.Position = nextIfdPointer;
+				w.Write((int)(ifd - start));
+				stream.Position = ifd;
+				var entries = new (short tag, short type, int count, int value)[]
+				{
+					(256, 4, 1, width), (257, 4, 1, height), (258, 3, 3, (int)(bitsPerSampleOffset - start)), (259, 3, 1, 1), (262, 3, 1, 2),
+					(273, 4, 1, (int)(pixelOffset - start)), (277, 3, 1, 3), (278, 4, 1, height), (279, 4, 1, pixels.Length), (284, 3, 1, 1),
+				};
+				w.Write((short)entries.Length);
+				foreach (var e in entries)
+				{
+					w.Write(e.tag); w.Write(e.type); w.Write(e.count);
+					if (e.type == 3 && e.count == 1) { w.Write((short)e.value); w.Write((short)0); }
+					else w.Write(e.value);
+				}
+				nextIfdPointer = stream.Position;
+				w.Write(0);
+			}
+			w.Flush();
 		}
 	}
 }

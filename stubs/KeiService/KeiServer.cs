@@ -376,7 +376,7 @@ namespace KeiService
                     Messages[id] = new Bericht.BerichtDetail
                     {
                         Identificatie = id,
-                        Auteur = verzoek.Auteur,
+                        Auteur = verzoek.Auteur ?? "",
                         BehoortBij = new Bericht.ObjectReferentie { Identificatie = belongsTo, Type = verzoek.BehoortBij.Type },
                         Bijlagen = verzoek.Bijlagen,
                         DatumVerzonden = DateTime.Now,
@@ -384,8 +384,8 @@ namespace KeiService
                         InAntwoordOp = string.IsNullOrEmpty(verzoek.InAntwoordOp) ? null : new Bericht.ObjectIdentificatie { Identificatie = verzoek.InAntwoordOp },
                         IndicatieSpoed = verzoek.IndicatieSpoed,
                         IndicatieVertrouwelijk = verzoek.IndicatieVertrouwelijk,
-                        Inhoud = verzoek.Inhoud,
-                        Onderwerp = verzoek.Onderwerp
+                        Inhoud = verzoek.Inhoud ?? "",
+                        Onderwerp = verzoek.Onderwerp ?? ""
                     };
                     Notify(Notificatie.SoortObject.Bericht, id, Notificatie.SoortGebeurtenis.Begin);
                     var a = Ok<Bericht.StandaardMaakAanAntwoord>(verzoek);
@@ -470,7 +470,7 @@ namespace KeiService
                 DatumIngediend = isNew ? submitted : form.Detail.DatumIngediend ?? submitted,
                 DatumLaatstIngediend = submitted,
                 Volgnummer = isNew ? "1" : (int.Parse(form.Detail.Volgnummer ?? "0") + 1).ToString(),
-                Waarden = verzoek.Waarden,
+                Waarden = verzoek.Waarden ?? new Formulier.Gegeven[0],
                 ToegestaneVerwerking = verzoek.IndicatieConcept
                     ? new[] { Formulier.SoortVerwerking.Completeren, Formulier.SoortVerwerking.Indienen }
                     : new[] { Formulier.SoortVerwerking.Inzien, Formulier.SoortVerwerking.Intrekken }

@@ -34,7 +34,7 @@ namespace Tests.calviTra
             savedConfig = File.Exists(configFile) ? File.ReadAllBytes(configFile) : null;
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "kei.client.config"), configFile, true);
             settings = new KeiSettings { ServiceId = Guid.NewGuid().ToString("N"), Name = "Bewind BV", Kvk = "12345678", Url = endpoint.Url };
-            KeiService.RegisterClient(settings);
+            _calviTra.Services.KeiService.RegisterClient(settings);
         }
 
         public void Dispose()

@@ -91,6 +91,9 @@ namespace Tests.ralveTia
             Assert.Equal(10, sqlBase.RetrieveScalar<int>("with t (n) as (select 1 union all select n + 1 from t where n < 4) select sum(n) from t"));
             Assert.Equal(0, sqlBase.RetrieveScalar<int>("select count(*) from zalvitor.dbo.a8tabel where tabelid < 0", out error, -1));
             Assert.Equal("", error);
+            sqlBase.ExecuteQuery("with s as (select naam, count(*) as n from #post group by naam) update #post set bedrag = s.n from #post inner join s on #post.naam = s.naam where #post.naam = 'b'", out error);
+            Assert.Equal("", error);
+            Assert.Equal(1, sqlBase.RetrieveScalar<int>("select bedrag from #post where naam = 'b'"));
         }
 
         [Fact]

@@ -103,7 +103,7 @@ namespace _ralveTia.Database
         /// <summary>
         /// T-SQL to PostgreSQL, outside string literals and comments: [name], top, output inserted,
         /// #temp, cross/outer apply, three-part and dbo names, datediff(day, ...), convert and
-        /// T-SQL types in casts, a recursive with, update ... from t inner join ... on, and
+        /// T-SQL types in casts, a recursive with, [with ...] update ... from t inner join ... on, and
         /// delete from t from t join ....
         /// </summary>
         public static string Adapt(string query)
@@ -135,8 +135,8 @@ namespace _ralveTia.Database
                 // delete from t from t [left] join ... where ... -> delete from t where ctid in (select t.ctid from t [left] join ... where ...)
                 statement = Regex.Replace(statement, @"^\s*delete\s+from\s+(""[^""]+""|\w+)\s+from\s+\1\b(.*)$",
                     m => $"delete from {m.Groups[1].Value} where ctid in (select {m.Groups[1].Value}.ctid from {m.Groups[1].Value}{m.Groups[2].Value})", Options);
-                return Regex.Replace(statement, @"^\s*update\s+(""[^""]+""|\w+)\s+set\s+(.*?)\s+from\s+\1\s+(?:inner\s+)?join\s+(.*)\s+on\s+(.*)$",
-                    m => $"update {m.Groups[1].Value} set {m.Groups[2].Value} from {m.Groups[3].Value} where {Regex.Replace(m.Groups[4].Value, @"\s+where\s+(.*)$", " and ($1)", Options)}", Options);
+                return Regex.Replace(statement, @"^((?:\s*with\b.*?\)\s*)?)\s*update\s+(""[^""]+""|\w+)\s+set\s+(.*?)\s+from\s+\2\s+(?:inner\s+)?join\s+(.*)\s+on\s+(.*)$",
+                    m => $"{m.Groups[1].Value}update {m.Groups[2].Value} set {m.Groups[3].Value} from {m.Groups[4].Value} where {Regex.Replace(m.Groups[5].Value, @"\s+where\s+(.*)$", " and ($1)", Options)}", Options);
             }));
 
             return Regex.Replace(text, "\u0001(\\d+)\u0002", m => kept[int.Parse(m.Groups[1].Value)]);

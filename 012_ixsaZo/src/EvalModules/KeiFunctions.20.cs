@@ -168,7 +168,7 @@ namespace _ixsaZo.EvalModules
             Instance.InformProgress?.Invoke(progressId, ProgressBarType.Message, 99, "bezig met verzenden");
             service = FormService.GetService(usedSettings.ServiceId, tracePath);
             responseId = service.SendForm(
-                      new BelongsTo { ID = caseIdentification, ObjectType = _calviTra.Objects.ObjectType.CoTp }
+                      new BelongsTo { ID = caseIdentification, ObjectType = _calviTra.Objects.ObjectType.Zaak }
                       , new ObjectIdentifier(templateIdentification, templateVersion)
                       , formIdentification
                       , formVersion ?? "1"

@@ -216,7 +216,7 @@ namespace _ixsaZo.Objects
             var sb = new System.Text.StringBuilder();
             MessageId = mail.MessageID.TrimStart('<').TrimEnd('>');
             sb.Clear();
-            sb.AppendLine("SELECT berichtid, toestand, op, datumtijd, stuurinfo");
+            sb.AppendLine("SELECT berichtid, toestand, op, datumtijd, stuurinfo, kenmerk");
             sb.AppendLine("FROM tkbericht");
             sb.AppendLine("WHERE ");
             sb.AppendLine($"mailaccountid = {mailAccount}");

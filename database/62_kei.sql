@@ -1,0 +1,471 @@
+-- 012 ixsaZo, the KEI supervision functions (KeiFunctions, KeiMessageHelper): the system
+-- certificates, the KEI objects as they are stored (wus*), the data dictionary rows that
+-- KeiFunctions.AddOrUpdate writes them by, the combos, the views that select what is to be sent
+-- or processed, and the procedures the code calls; columns as the code reads and writes them
+-- (safe to load again).
+
+-- T-SQL's dbo.werkmoment(): the moment work is done at
+create or replace function werkmoment() returns timestamp language sql as $$ select localtimestamp $$;
+
+-- the reports of the KEI rounds (geverslag: l4 the certificate, t3 the machine, signaalids the
+-- signal) and the exceptions logged (udquerylog)
+alter table geverslag add column if not exists t3 varchar;
+alter table geverslag add column if not exists m2 text;
+alter table geverslag add column if not exists signaalids varchar(50) default '';
+alter table udquerylog add column if not exists stack text;
+alter table udquerylog add column if not exists bronid int default 0;
+
+-- ===== the system certificates (PKIo) that have access to KEI =====
+create table if not exists ilsysteemcertificaat (systeemcertificaatid int primary key);
+alter table ilsysteemcertificaat add column if not exists naam varchar(200);
+alter table ilsysteemcertificaat add column if not exists nummer varchar(50);
+alter table ilsysteemcertificaat add column if not exists administratieid int default 0;
+alter table ilsysteemcertificaat add column if not exists tznotificatiesvanaf int default 0;
+alter table ilsysteemcertificaat add column if not exists logfolder varchar(400) default '';
+alter table ilsysteemcertificaat add column if not exists toezicht int default 0;
+alter table ilsysteemcertificaat add column if not exists werkt int default 0;
+alter table ilsysteemcertificaat add column if not exists automatisch int default 0;
+alter table ilsysteemcertificaat add column if not exists autosyncd timestamp;
+
+-- ===== the KEI objects (KeiFunctions.AddOrUpdate: insert ... output inserted.<key>, verslagid) =====
+create table if not exists wuszaak (zaakid serial primary key);
+alter table wuszaak add column if not exists identificatie varchar(100);
+alter table wuszaak add column if not exists pkioid int;
+alter table wuszaak add column if not exists statusid int default 0;
+alter table wuszaak add column if not exists mutatiedatum timestamp;
+alter table wuszaak add column if not exists verslagid int;
+alter table wuszaak add column if not exists behandellocatie varchar(200);
+alter table wuszaak add column if not exists beloningen text;
+alter table wuszaak add column if not exists betrokkeneidentificatie varchar(100);
+alter table wuszaak add column if not exists cbmnummer varchar(100);
+alter table wuszaak add column if not exists datumaanvang varchar(50);
+alter table wuszaak add column if not exists datumeinde varchar(50);
+alter table wuszaak add column if not exists datumeindebepaaldeduur varchar(50);
+alter table wuszaak add column if not exists datumuitspraak varchar(50);
+alter table wuszaak add column if not exists gerecht text;
+alter table wuszaak add column if not exists gerelateerdezaken text;
+alter table wuszaak add column if not exists indicatieinstaattotbeschikkingshandelingen int;
+alter table wuszaak add column if not exists indicatietaakverdeling int;
+alter table wuszaak add column if not exists rekestnummer varchar(100);
+alter table wuszaak add column if not exists soortmaatregel varchar(50);
+alter table wuszaak add column if not exists uitvoerders text;
+alter table wuszaak add column if not exists datumwijzigingbeperktbewind varchar(50);
+alter table wuszaak add column if not exists grond varchar(100);
+alter table wuszaak add column if not exists indicatiebeperkt int;
+alter table wuszaak add column if not exists indicatieinstaatrvtebeoordelen int;
+alter table wuszaak add column if not exists indicatieregister int;
+alter table wuszaak add column if not exists toelichtingbeperking text;
+alter table wuszaak add column if not exists datumeindeprovisioneelbewind varchar(50);
+alter table wuszaak add column if not exists indicatieprovisioneel int;
+
+create table if not exists wuspersoon (persoonid serial primary key);
+alter table wuspersoon add column if not exists identificatie varchar(100);
+alter table wuspersoon add column if not exists voornamen varchar(200);
+alter table wuspersoon add column if not exists voorvoegsel varchar(50);
+alter table wuspersoon add column if not exists achternaam varchar(200);
+alter table wuspersoon add column if not exists geboortedatum varchar(50);
+alter table wuspersoon add column if not exists geslacht varchar(20);
+alter table wuspersoon add column if not exists adressen text;
+alter table wuspersoon add column if not exists verslagid int;
+
+-- the objects notifications are about (type: combo wussoortobject) and their relations
+create table if not exists wusobject (objectid serial primary key);
+alter table wusobject add column if not exists identificatie varchar(100);
+alter table wusobject add column if not exists type int;
+alter table wusobject add column if not exists verslagid int;
+create table if not exists wusrelaties (relatieid serial primary key);
+alter table wusrelaties add column if not exists objectid int;
+alter table wusrelaties add column if not exists type varchar(20);
+alter table wusrelaties add column if not exists identificatie varchar(100);
+
+-- notifications (gebeurtenis: combo wusgebeurtenis, object: wusobject)
+create table if not exists wusnotificatie (notificatieid serial primary key);
+alter table wusnotificatie add column if not exists volgnummer int;
+alter table wusnotificatie add column if not exists datumwijziging timestamp;
+alter table wusnotificatie add column if not exists gebeurtenis int;
+alter table wusnotificatie add column if not exists object int;
+alter table wusnotificatie add column if not exists verslagid int;
+
+-- what AddOrUpdate changed: one row per changed field, or one per new object
+create table if not exists wusmutatie (mutatieid serial primary key);
+alter table wusmutatie add column if not exists entiteit varchar(100);
+alter table wusmutatie add column if not exists entiteitid int;
+alter table wusmutatie add column if not exists veldnaam varchar(100);
+alter table wusmutatie add column if not exists was varchar(260);
+alter table wusmutatie add column if not exists nieuw varchar(260);
+alter table wusmutatie add column if not exists verslagid int;
+alter table wusmutatie add column if not exists status int default 0;
+alter table wusmutatie add column if not exists volgnummer int;
+
+-- tasks: wustaak also carries the letter (berichtid) and the action (actieid) made of it
+create table if not exists wustaak (wustaakid serial primary key);
+alter table wustaak add column if not exists taakid serial;
+alter table wustaak add column if not exists berichtid int;
+alter table wustaak add column if not exists identificatie varchar(100);
+alter table wustaak add column if not exists zaak varchar(100);
+alter table wustaak add column if not exists onderwerp varchar(400);
+alter table wustaak add column if not exists toelichting text;
+alter table wustaak add column if not exists datumaanmaak timestamp;
+alter table wustaak add column if not exists datumgereed timestamp;
+alter table wustaak add column if not exists formulier varchar(100);
+alter table wustaak add column if not exists formuliersjabloon varchar(100);
+alter table wustaak add column if not exists statusid int default 0;
+alter table wustaak add column if not exists actieid int;
+alter table wustaak add column if not exists verslagid int;
+
+-- form templates and their fields
+create table if not exists wussjabloon (sjabloonid serial primary key);
+alter table wussjabloon add column if not exists sjabloon varchar(200);
+alter table wussjabloon add column if not exists wusgroepid int default 0;
+alter table wussjabloon add column if not exists sjabloonidentificatie varchar(100);
+alter table wussjabloon add column if not exists formstatusid int default 0;
+alter table wussjabloon add column if not exists versiedatum timestamp;
+alter table wussjabloon add column if not exists versiemodel int default 0;
+alter table wussjabloon add column if not exists begindatum timestamp;
+alter table wussjabloon add column if not exists einddatum timestamp;
+alter table wussjabloon add column if not exists taakid int default 0;
+create table if not exists wusgegeven (gegevenid serial primary key);
+alter table wusgegeven add column if not exists sjabloonid int;
+alter table wusgegeven add column if not exists identificatie varchar(100);
+alter table wusgegeven add column if not exists referentie varchar(400);
+alter table wusgegeven add column if not exists tiepe varchar(50);
+alter table wusgegeven add column if not exists parentgegevenid int default 0;
+alter table wusgegeven add column if not exists volgnummer int default 0;
+alter table wusgegeven add column if not exists alleenlezen int default 0;
+alter table wusgegeven add column if not exists aansturing text;
+
+-- forms: as sent (identificatie, actieid) and as fetched; their values, attachments and the
+-- forms available on a case (raadpleeg)
+create table if not exists wusformulier (formulierid serial primary key);
+alter table wusformulier add column if not exists identificatie varchar(100);
+alter table wusformulier add column if not exists actieid int;
+alter table wusformulier add column if not exists berichtid int;
+alter table wusformulier add column if not exists volgnummer varchar(20);
+alter table wusformulier add column if not exists sjabloonidentificatie varchar(100);
+alter table wusformulier add column if not exists sjabloonversie int;
+alter table wusformulier add column if not exists statusid int default 0;
+alter table wusformulier add column if not exists signaalids varchar(50) default '';
+alter table wusformulier add column if not exists behoortbij text;
+alter table wusformulier add column if not exists datumingediend timestamp;
+alter table wusformulier add column if not exists datumlaatstingediend timestamp;
+alter table wusformulier add column if not exists toegestaneverwerking varchar(200);
+alter table wusformulier add column if not exists voorgaandformulieridentificatie varchar(100);
+alter table wusformulier add column if not exists bijlagen text;
+alter table wusformulier add column if not exists original text;
+alter table wusformulier add column if not exists mutatiedatum timestamp;
+alter table wusformulier add column if not exists verslagid int;
+create table if not exists wuswaarden (waardeid serial primary key);
+alter table wuswaarden add column if not exists formulierid int;
+alter table wuswaarden add column if not exists identificatie varchar(200);
+alter table wuswaarden add column if not exists waarde text;
+alter table wuswaarden add column if not exists verslagid int;
+create table if not exists wusbijlagen (bijlageid serial primary key);
+alter table wusbijlagen add column if not exists formulierid int;
+alter table wusbijlagen add column if not exists identificatie varchar(100);
+alter table wusbijlagen add column if not exists volgnummer int;
+alter table wusbijlagen add column if not exists beschrijving varchar(400);
+alter table wusbijlagen add column if not exists contexttype varchar(50);
+alter table wusbijlagen add column if not exists bijlage text;
+alter table wusbijlagen add column if not exists verslagid int;
+create table if not exists wusbehoortbij (behoortbijid serial primary key);
+alter table wusbehoortbij add column if not exists formulierid int;
+alter table wusbehoortbij add column if not exists identificatie varchar(100);
+alter table wusbehoortbij add column if not exists bb1identificatie varchar(100);
+alter table wusbehoortbij add column if not exists bb1type varchar(50);
+alter table wusbehoortbij add column if not exists zaaktype varchar(100);
+alter table wusbehoortbij add column if not exists sjabloonid varchar(100);
+alter table wusbehoortbij add column if not exists verslagid int;
+create table if not exists wusraadpleeg (raadpleegid serial primary key);
+alter table wusraadpleeg add column if not exists identificatie varchar(100);
+alter table wusraadpleeg add column if not exists modelversie int;
+alter table wusraadpleeg add column if not exists volgnummer varchar(20);
+alter table wusraadpleeg add column if not exists datumingediend timestamp;
+alter table wusraadpleeg add column if not exists sjabloonidentificatie varchar(100);
+alter table wusraadpleeg add column if not exists sjabloonmodelversie int;
+alter table wusraadpleeg add column if not exists sjabloontitel varchar(200);
+alter table wusraadpleeg add column if not exists sjabloonbegindatum timestamp;
+alter table wusraadpleeg add column if not exists sjablooneinddatum timestamp;
+alter table wusraadpleeg add column if not exists toegestaneverwerking varchar(200);
+alter table wusraadpleeg add column if not exists verslagid int;
+
+-- messages and decisions of KEI
+create table if not exists wusbericht (berichtid serial primary key);
+alter table wusbericht add column if not exists identificatie varchar(100);
+alter table wusbericht add column if not exists auteur varchar(200);
+alter table wusbericht add column if not exists behoortbij text;
+alter table wusbericht add column if not exists bijlagen text;
+alter table wusbericht add column if not exists datumverzonden timestamp;
+alter table wusbericht add column if not exists geadresseerde varchar(50);
+alter table wusbericht add column if not exists inantwoordop int;
+alter table wusbericht add column if not exists indicatiespoed int;
+alter table wusbericht add column if not exists indicatievertrouwelijk int;
+alter table wusbericht add column if not exists inhoud text;
+alter table wusbericht add column if not exists onderwerp varchar(400);
+alter table wusbericht add column if not exists tkberichtid int;
+alter table wusbericht add column if not exists verslagid int;
+create table if not exists wusbeslissing (beslissingid serial primary key);
+alter table wusbeslissing add column if not exists identificatie varchar(100);
+alter table wusbeslissing add column if not exists behoortbij text;
+alter table wusbeslissing add column if not exists beslissingsdatum timestamp;
+alter table wusbeslissing add column if not exists soort varchar(100);
+alter table wusbeslissing add column if not exists toegewezenbedrag numeric(12, 2);
+alter table wusbeslissing add column if not exists voorwaarden text;
+alter table wusbeslissing add column if not exists toelichting text;
+alter table wusbeslissing add column if not exists document text;
+alter table wusbeslissing add column if not exists beschikking int;
+alter table wusbeslissing add column if not exists statusid int default 0;
+alter table wusbeslissing add column if not exists actieid int;
+alter table wusbeslissing add column if not exists berichtid int;
+alter table wusbeslissing add column if not exists verslagid int;
+create table if not exists wusbeschikking (beschikkingid serial primary key);
+alter table wusbeschikking add column if not exists inhoud text;
+alter table wusbeschikking add column if not exists bestandid int;
+
+-- canned responses (KeiRsm) and the translation of identifications of the 2Work portal
+create table if not exists wusrsm (rsmid serial primary key);
+alter table wusrsm add column if not exists inveld varchar(100);
+alter table wusrsm add column if not exists waarde text;
+alter table wusrsm add column if not exists sjabloonidentificatie varchar(100);
+create table if not exists a7wustranslate (translateid serial primary key);
+alter table a7wustranslate add column if not exists databasenaam varchar(100);
+alter table a7wustranslate add column if not exists kenmerk varchar(100);
+alter table a7wustranslate add column if not exists hunidentificatie varchar(100);
+alter table a7wustranslate add column if not exists wordtidentificatie varchar(100);
+
+-- ===== the cases in zalviTor (rlzaak, rlzaken) and the actions and messages made for KEI =====
+create table if not exists rlzaak (zaakid serial primary key);
+alter table rlzaak add column if not exists zaakidentificatie varchar(100);
+alter table rlzaak add column if not exists dossierid int default 0;
+alter table rlzaak add column if not exists signaalids varchar(50) default '';
+alter table rlzaak add column if not exists keistatusid int default 1;
+alter table rlzaak add column if not exists beheerderreferentie varchar(200);
+alter table rlzaak add column if not exists bhrdr_gebruikerid int default 0;
+alter table rlzaak add column if not exists bhrdr_relatieid int default 0;
+alter table rlzaak add column if not exists kantonid int default 0;
+alter table rlzaak add column if not exists soortid int default 0;
+create or replace view rlzaken as select * from rlzaak;
+
+alter table tkbericht add column if not exists kenmerk varchar(100);
+alter table tkbericht add column if not exists onderwerp varchar(400);
+alter table tkbericht add column if not exists berichtwijzeid int default 0;
+alter table tkbericht add column if not exists stuurinfo text;
+alter table tkbericht add column if not exists tekencertificaat varchar(200);
+alter table tkbericht add column if not exists ondertekenddoor int default 0;
+alter table tkbericht add column if not exists signaalids varchar(50) default '';
+alter table tkbericht add column if not exists reactieop int default 0;
+alter table tkberichtrol add column if not exists rolid int;
+alter table tkberichtrol add column if not exists statusid int default 0;
+alter table tkberichtcontent add column if not exists invoer text;
+alter table tkberichtcontent add column if not exists inhoud text;
+alter table tkactie add column if not exists actiestatus int default 0;
+alter table tkactie add column if not exists lastlogid int default 0;
+alter table tkactie add column if not exists signaalids varchar(50) default '';
+alter table tkactie add column if not exists status__kl1 varchar(400);
+alter table tkactielog add column if not exists logmeldingid int default 0;
+alter table tkactielog add column if not exists toelichting text;
+alter table tkactielog add column if not exists door int default 0;
+alter table tkactielog add column if not exists op timestamp;
+alter table tkactiedata add column if not exists sleutel varchar(200);
+alter table tkactiedata add column if not exists waarde text;
+alter table tkattachment add column if not exists actieid int;
+alter table tkattachment add column if not exists statusid int default 0;
+alter table tkattachment add column if not exists naam varchar(400);
+alter table tkattachment add column if not exists memo varchar(400);
+alter table tkattachment add column if not exists volgnummer int default 0;
+alter table tkattachment add column if not exists identificatie varchar(100);
+-- the statuses of an action (klaar 2: done)
+create table if not exists intaakstatus (cid int primary key);
+alter table intaakstatus add column if not exists inhoud varchar(200);
+alter table intaakstatus add column if not exists klaar int default 0;
+alter table intaakstatus add column if not exists specificatie varchar(200);
+insert into intaakstatus (cid, inhoud, klaar) values
+  (201, 'Indienen', 0), (202, 'Controleer gegevens', 0), (203, 'Ingediend', 0), (206, 'Ingetrokken', 2)
+  on conflict do nothing;
+-- keys that are handed out by SqlBase.GetPrimaryKey
+insert into a8tabel (tabelid, tabel, laatste)
+  select (select coalesce(max(tabelid), 0) + 1 from a8tabel), 'tkactielog', (select coalesce(max(actielogid), 0) from tkactielog)
+  where not exists (select from a8tabel where tabel = 'tkactielog');
+insert into a8tabel (tabelid, tabel, laatste)
+  select (select coalesce(max(tabelid), 0) + 1 from a8tabel), 'tkberichtrol', (select coalesce(max(berichtrolid), 0) from tkberichtrol)
+  where not exists (select from a8tabel where tabel = 'tkberichtrol');
+
+-- ===== the combos of KEI: events and kinds of object, as zalviTor numbers them =====
+insert into a4combo (comboid, cid, inhoud)
+  select 'wusgebeurtenis', c, i from (values (1, 'Begin'), (2, 'Start autorisatie'), (3, 'Verwijderd'), (4, 'Wijziging'),
+    (5, 'Einde autorisatie'), (6, 'Einde'), (7, 'Einde digitale behandeling'), (8, 'Herstart digitale behandeling')) v(c, i)
+  where not exists (select from a4combo where comboid = 'wusgebeurtenis' and cid = v.c);
+insert into a4combo (comboid, cid, inhoud)
+  select 'wussoortobject', c, i from (values (1, 'Taak'), (2, 'Formuliersjabloon'), (3, 'Formulier'), (4, 'Bericht'),
+    (5, 'Document'), (6, 'Persoon'), (7, 'Zaak'), (8, 'Beslissing'), (9, 'Zitting')) v(c, i)
+  where not exists (select from a4combo where comboid = 'wussoortobject' and cid = v.c);
+
+-- ===== the data dictionary of the KEI objects: a8tabel, a8veld (rubriekid: 397 key, 832 KEI
+-- identification, 800 text, 300 number, 301 yes/no, 703 date and time, 834 json, 308 link,
+-- 310 combo) and a8tabelrelaties (links, combos and the rows that belong to an object) =====
+create table if not exists a8tabelrelaties (tabelrelatieid int primary key);
+alter table a8tabelrelaties add column if not exists tabelid int;
+alter table a8tabelrelaties add column if not exists tabel varchar(100);
+alter table a8tabelrelaties add column if not exists sleutelveld varchar(100);
+alter table a8tabelrelaties add column if not exists rubriekid varchar(10);
+alter table a8tabelrelaties add column if not exists naartabel varchar(100);
+alter table a8tabelrelaties add column if not exists naartabelid int;
+alter table a8tabelrelaties add column if not exists naarveld varchar(100);
+alter table a8tabelrelaties add column if not exists bron varchar(100);
+
+create or replace function kei_velden(p_tabel text, p_velden text) returns void language plpgsql as $$
+declare t int; v text; naam text; rubriek int;
+begin
+  select tabelid into t from a8tabel where tabel = p_tabel;
+  if t is null then
+    select coalesce(max(tabelid), 0) + 1 into t from a8tabel;
+    insert into a8tabel (tabelid, tabel, laatste) values (t, p_tabel, 0);
+  end if;
+  foreach v in array string_to_array(p_velden, ',') loop
+    naam := split_part(trim(v), ':', 1);
+    rubriek := split_part(trim(v), ':', 2)::int;
+    if exists (select from a8veld where tabelid = t and veld = naam) then
+      update a8veld set rubriekid = rubriek where tabelid = t and veld = naam;
+    else
+      insert into a8veld (tabelid, veld, veldnaam, rubriekid, volgnummer)
+        values (t, naam, naam, rubriek, (select pg_catalog.count(*)::int + 1 from a8veld where tabelid = t));
+    end if;
+  end loop;
+end $$;
+
+create or replace function kei_relatie(p_tabel text, p_veld text, p_rubriekid text, p_naartabel text, p_naarveld text, p_bron text) returns void language plpgsql as $$
+begin
+  if not exists (select from a8tabelrelaties where tabel = p_tabel and sleutelveld = p_veld) then
+    insert into a8tabelrelaties (tabelrelatieid, tabelid, tabel, sleutelveld, rubriekid, naartabel, naartabelid, naarveld, bron)
+      values ((select coalesce(max(tabelrelatieid), 0) + 1 from a8tabelrelaties), (select tabelid from a8tabel where tabel = p_tabel), p_tabel, p_veld,
+              p_rubriekid, p_naartabel, (select tabelid from a8tabel where tabel = p_naartabel), p_naarveld, p_bron);
+  end if;
+end $$;
+
+select kei_velden('wuszaak', 'zaakid:397,identificatie:832,pkioid:300,behandellocatie:800,beloningen:834,betrokkeneidentificatie:800,'
+  || 'cbmnummer:800,datumaanvang:800,datumeinde:800,datumeindebepaaldeduur:800,datumuitspraak:800,gerecht:834,gerelateerdezaken:834,'
+  || 'indicatieinstaattotbeschikkingshandelingen:301,indicatietaakverdeling:301,rekestnummer:800,soortmaatregel:800,uitvoerders:834,'
+  || 'datumwijzigingbeperktbewind:800,grond:800,indicatiebeperkt:301,indicatieinstaatrvtebeoordelen:301,indicatieregister:301,'
+  || 'toelichtingbeperking:800,datumeindeprovisioneelbewind:800,indicatieprovisioneel:301');
+select kei_velden('wuspersoon', 'persoonid:397,identificatie:832,voornamen:800,voorvoegsel:800,achternaam:800,geboortedatum:800,geslacht:800,adressen:834');
+select kei_velden('wusobject', 'objectid:397,identificatie:832,type:310');
+select kei_velden('wusnotificatie', 'notificatieid:397,volgnummer:300,datumwijziging:703,gebeurtenis:310,object:308');
+select kei_velden('wustaak', 'taakid:397,identificatie:832,zaak:800,onderwerp:800,toelichting:800,datumaanmaak:703,datumgereed:703,formulier:800,formuliersjabloon:800');
+select kei_velden('wusformulier', 'formulierid:397,identificatie:832,behoortbij:834,datumingediend:703,datumlaatstingediend:703,toegestaneverwerking:800,'
+  || 'volgnummer:800,voorgaandformulieridentificatie:800,bijlagen:834,sjabloonversie:300,sjabloonidentificatie:800');
+select kei_velden('wuswaarden', 'waardeid:397,formulierid:300,identificatie:800,waarde:800');
+select kei_velden('wusbijlagen', 'bijlageid:397,formulierid:300,identificatie:800,volgnummer:300,beschrijving:800,contexttype:800,bijlage:800');
+select kei_velden('wusraadpleeg', 'raadpleegid:397,identificatie:832,modelversie:300,volgnummer:800,datumingediend:703,sjabloonidentificatie:800,'
+  || 'sjabloonmodelversie:300,sjabloontitel:800,sjabloonbegindatum:703,sjablooneinddatum:703,toegestaneverwerking:800');
+select kei_velden('wusbericht', 'berichtid:397,identificatie:832,auteur:800,behoortbij:834,bijlagen:834,datumverzonden:703,geadresseerde:800,'
+  || 'inantwoordop:300,indicatiespoed:301,indicatievertrouwelijk:301,inhoud:800,onderwerp:800');
+select kei_velden('wusbeslissing', 'beslissingid:397,identificatie:832,behoortbij:834,beslissingsdatum:703,soort:800,toegewezenbedrag:401,'
+  || 'voorwaarden:800,toelichting:800,document:834');
+select kei_relatie('wusobject', 'type', '310', null, null, 'wussoortobject');
+select kei_relatie('wusnotificatie', 'gebeurtenis', '310', null, null, 'wusgebeurtenis');
+select kei_relatie('wusnotificatie', 'object', '308', 'wusobject', 'objectid', null);
+-- the values of a form are rows of wuswaarden
+select kei_relatie('wuswaarden', 'formulierid', '0', 'wusformulier', 'formulierid', null);
+
+-- a member of a json text, null when the text is no json object
+create or replace function kei_json(p_json text, p_key text) returns text language plpgsql immutable as $$
+begin
+  return (p_json::json) ->> p_key;
+exception when others then
+  return null;
+end $$;
+
+-- ===== what is to be sent to KEI: messages by KEI (berichtwijze 6) in the outbox, not yet sent,
+-- not failed and, when they are to be signed, signed; the data of a form is under its action,
+-- of a message without action under minus its berichtid =====
+create or replace view berichtennaarkei as
+  select distinct b.berichtid, b.inberichtid, case when b.inberichtid = -109 then -b.berichtid else a.actieid end as actieid
+  from tkbericht b
+  inner join tkberichtrol r on b.berichtid = r.berichtid and r.rolid = 1 and r.statusid <> 12 and r.statusid <> 15
+  left join tkactielog a on (a.berichtid = b.berichtid or a.navberichtid = b.berichtid)
+  where b.berichtwijzeid = 6 and b.datumtijd <= localtimestamp and coalesce(b.messageid, '') = '' and b.klaarop is null
+    and coalesce(b.stuurinfo, '') = '' and not (coalesce(b.tekencertificaat, '') > '' and coalesce(b.ondertekenddoor, 0) = 0);
+
+-- the forms to refresh (RefreshKeiForms): the forms sent under a report, by case
+create or replace view wusrefreshforms as
+  select f.identificatie, f.formulierid, f.verslagid, behoort.zaakidentificatie
+  from wusformulier f
+  cross join lateral (select coalesce(kei_json(f.behoortbij, 'identificatie'), '') as zaakidentificatie) behoort
+  where f.behoortbij is not null;
+
+-- ===== what the notifications bring in (ProcessNotifications): the latest notification of an object =====
+create or replace view wuslaatstenotificatie as
+  select o.objectid, o.identificatie, o.type, n.gebeurtenis, n.datumwijziging, n.volgnummer
+  from wusobject o
+  inner join wusnotificatie n on n.object = o.objectid
+  where n.volgnummer = (select max(volgnummer) from wusnotificatie wn where wn.object = o.objectid);
+
+-- new tasks, not yet a letter nor an action: a letter asking to submit the form (3506)
+create or replace view wusnewtaskbase as
+  select t.*, 3506 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid,
+         s.sjabloonid, s.sjabloon, s.wusgroepid, t.datumgereed as indienen, ln.datumwijziging
+  from wustaak t
+  left join rlzaak z on z.zaakidentificatie = t.zaak
+  left join wussjabloon s on s.sjabloonidentificatie = t.formuliersjabloon and s.formstatusid = 40
+  left join wuslaatstenotificatie ln on ln.identificatie = t.identificatie and ln.type = 1
+  where t.actieid is null and coalesce(ln.gebeurtenis, 1) in (1, 2);
+-- changes to tasks that already are an action
+create or replace view wustaskbase as
+  select t.*, 3506 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid,
+         s.sjabloonid, s.sjabloon, s.wusgroepid, t.datumgereed as indienen, ln.datumwijziging
+  from wustaak t
+  left join rlzaak z on z.zaakidentificatie = t.zaak
+  left join wussjabloon s on s.sjabloonidentificatie = t.formuliersjabloon and s.formstatusid = 40
+  inner join wuslaatstenotificatie ln on ln.identificatie = t.identificatie and ln.type = 1
+  where t.actieid is not null and ln.gebeurtenis = 4;
+-- decisions on a submitted report (3513), on a request (3503) and on the case itself (3800), not yet a letter
+create or replace view wusreportdecisionbase as
+  select b.*, 3513 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, f.formulierid, f.identificatie as formulieridentificatie
+  from wusbeslissing b
+  inner join wusformulier f on f.identificatie = kei_json(b.behoortbij, 'identificatie')
+  inner join wussjabloon s on s.sjabloonidentificatie = f.sjabloonidentificatie and s.versiemodel = f.sjabloonversie and s.wusgroepid = 1
+  left join rlzaak z on z.zaakidentificatie = kei_json(f.behoortbij, 'identificatie')
+  where b.berichtid is null;
+create or replace view wusdecisionbase as
+  select b.*, 3503 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, f.formulierid, f.identificatie as formulieridentificatie
+  from wusbeslissing b
+  inner join wusformulier f on f.identificatie = kei_json(b.behoortbij, 'identificatie')
+  inner join wussjabloon s on s.sjabloonidentificatie = f.sjabloonidentificatie and s.versiemodel = f.sjabloonversie and s.wusgroepid <> 1
+  left join rlzaak z on z.zaakidentificatie = kei_json(f.behoortbij, 'identificatie');
+create or replace view wuscasedecisionbase as
+  select b.*, 3800 as inberichtid, z.zaakid, z.dossierid
+  from wusbeslissing b
+  inner join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie');
+-- forms KEI made that zalviTor has no action or message for (3700)
+create or replace view wusmissingbase as
+  select f.*, 3700 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, s.sjabloonid, s.sjabloon, s.wusgroepid, f.datumingediend as datumtijd
+  from wusformulier f
+  left join rlzaak z on z.zaakidentificatie = kei_json(f.behoortbij, 'identificatie')
+  left join wussjabloon s on s.sjabloonidentificatie = f.sjabloonidentificatie and s.versiemodel = f.sjabloonversie
+  where f.actieid is null and f.berichtid is null and f.datumingediend is not null;
+-- messages of KEI not yet a message in zalviTor
+create or replace view wusberichtenbase as
+  select b.*, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, b.datumverzonden as datumontvangen
+  from wusbericht b
+  left join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie');
+-- tasks (3920), decisions (3940) and forms (3930) that KEI ended, removed or stopped, while
+-- they still are an action in zalviTor
+create or replace view wusendobjects as
+  select 3920 as inberichtid, t.taakid as elementid, t.actieid, ln.gebeurtenis, ln.datumwijziging
+  from wustaak t inner join wuslaatstenotificatie ln on ln.identificatie = t.identificatie and ln.type = 1
+  where ln.gebeurtenis in (3, 5, 6, 7) and coalesce(t.statusid, 0) <> ln.gebeurtenis
+  union all
+  select 3940, b.beslissingid, b.actieid, ln.gebeurtenis, ln.datumwijziging
+  from wusbeslissing b inner join wuslaatstenotificatie ln on ln.identificatie = b.identificatie and ln.type = 8
+  where ln.gebeurtenis in (3, 5, 6, 7) and coalesce(b.statusid, 0) <> ln.gebeurtenis
+  union all
+  select 3930, f.formulierid, f.actieid, ln.gebeurtenis, ln.datumwijziging
+  from wusformulier f inner join wuslaatstenotificatie ln on ln.identificatie = f.identificatie and ln.type = 3
+  where ln.gebeurtenis in (3, 5, 6, 7) and coalesce(f.statusid, 0) <> ln.gebeurtenis;
+
+-- ===== the procedures the code calls after its work; zalviTor's own signalling of cases,
+-- actions and templates, which has nothing to signal in this schema =====
+create or replace function rlzaaksignalen() returns void language sql as $$ select $$;
+create or replace function actiesignalen() returns void language sql as $$ select $$;
+create or replace function setwussettings() returns void language sql as $$ select $$;
+create or replace function wusherstelforms() returns void language sql as $$ select $$;
+create or replace function wustemnietgelijkaannaarongelijkaan() returns void language sql as $$ select $$;

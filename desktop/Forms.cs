@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using _selraLio;
+using _selraLio.Document;
+using _selraLio.FormGenerator;
+using _selraLio.General;
+using _selraLio.Interfaces;
+
+namespace _zalvitor
+{
+    /// <summary>A secondary window of the portal; CloseMe hears its handle when it has closed.</summary>
+    public class ExtraForm : UserFormBase, IExtraForm
+    {
+        public ExtraForm()
+        {
+            FormClosed += (s, e) => CloseMe?.Invoke(new IntPtr(hWnd));
+        }
+
+        public Action<IntPtr> CloseMe { get; set; }
+
+        public virtual void Initialize(string openArgs, int hWnd, ISqlBase sqlBase, IZWorkLayout velravexLayout, IEvalManager evalManager, IZWorkHandler velraVexHandler)
+        {
+            Initialize(sqlBase, velravexLayout, evalManager, velraVexHandler, new VelraVexInfo { hWnd = hWnd }, openArgs);
+        }
+
+        void IExtraForm.Show(IWin32Window owner)
+        {
+            if (owner == null)
+                Show();
+            else
+                Show(owner);
+        }
+    }
+
+    /// <summary>
+    /// The document viewer: the files it was given in a list, the chosen one shown beside it (a PDF
+    /// in 007's PdfViewer, an image, a text; other kinds by name). A following viewer (Follow) is the
+    /// one that the layout reuses for the next document.
+    /// </summary>
+    public class DocumentViewer : ExtraForm, IDocumentViewer
+    {
+        private static readonly string[] images = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".tif", ".tiff" };
+        private static readonly string[] texts = { ".txt", ".log", ".csv", ".xml", ".html", ".htm", ".ini", ".json", ".sql", ".eml" };
+        private readonly ListBox files = new ListBox { Dock = DockStyle.Left, Width = 200, DisplayMember = "Title" };
+        private readonly Panel view = new Panel { Dock = DockStyle.Fill };
+
+        private class Entry
+        {
+            public string Title { get; set; }
+            public string Key { get; set; }
+            public string FileName { get; set; }
+        }
+
+        public DocumentViewer()
+        {
+            Size = new Size(900, 700);
+            Controls.Add(view);
+            Controls.Add(files);
+            files.SelectedIndexChanged += (s, e) =>
+            {
+                if (files.SelectedItem is Entry entry)
+                    Display(entry.FileName);
+            };
+        }
+
+        public bool Follow { get; private set; } = true;
+        public string FilesLocation { get; set; }
+        public string Title { get => Text; set => Text = value; }
+
+        /// <summary>What is shown now, for the tests.</summary>
+        public Control Shown => view.Controls.Count > 0 ? view.Controls[0] : null;
+
+        public void SetFollow(bool following) => Follow = following;
+
+        public void OpenStream(string key, Stream value, string extensie)
+        {
+            string folder = FilesLocation ?? Path.Combine(Path.GetTempPath(), "zalvitor");
+            Directory.CreateDirectory(folder);
+            string fileName = Path.Combine(folder, Path.GetFileNameWithoutExtension(key) + "." + (extensie ?? "").Trim('.'));
+            using (FileStream file = File.Create(fileName))
+            {
+                value.Seek(0, SeekOrigin.Begin);
+                value.CopyTo(file);
+            }
+            OpenFile(fileName);
+        }
+
+        public void OpenFile(string fileName, int viewer = -1) => AddFile(Path.GetFileName(fileName), fileName, fileName, null, 0, null, false, true);
+
+        public void OpenClipboardItem(ClipboardItem clipboardItem)
+        {
+            clipboardItem.DocViewer = this;
+            AddFile(clipboardItem.Naam, clipboardItem.KlembordId, clipboardItem.Bestand, null, 0, null, clipboardItem.Pinnen != 0, true);
+        }
+
+        /// <summary>contents, when given, is written to filename first.</summary>
+        public void AddFile(string title, string key, string filename, string contents, int status, string mime, bool pinned, bool open)
+        {
+            if (contents != null)
+                File.WriteAllText(filename, contents);
+            Entry entry = files.Items.Cast<Entry>().FirstOrDefault(e => e.Key == key);
+            if (entry == null)
+            {
+                entry = new Entry { Title = title, Key = key, FileName = filename };
+                files.Items.Add(entry);
+            }
+            if (open)
+            {
+                files.SelectedItem = entry;
+                Display(filename);
+            }
+        }
+
+        private void Display(string fileName)
+        {
+            string extension = Path.GetExtension(fileName).ToLower();
+            Control shown;
+            if (extension == ".pdf")
+            {
+                var pdf = new _selraLio.PdfViewer();
+                pdf.LoadDocument(fileName);
+                shown = pdf;
+            }
+            else if (images.Contains(extension))
+            {
+                shown = new PictureBox { Image = Image.FromFile(fileName), SizeMode = PictureBoxSizeMode.Zoom };
+            }
+            else if (texts.Contains(extension))
+            {
+                shown = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Text = File.ReadAllText(fileName) };
+            }
+            else
+            {
+                shown = new Label { Text = fileName, TextAlign = ContentAlignment.MiddleCenter };
+            }
+            shown.Dock = DockStyle.Fill;
+            foreach (Control old in view.Controls.Cast<Control>().ToList())
+                old.Dispose();
+            view.Controls.Add(shown);
+            Text = Path.GetFileName(fileName);
+        }
+    }
+
+    /// <summary>
+    /// The window in which a record is managed: it holds a panel (AddPanel), loads the record
+    /// into it (LoadData) and shows the commands of its menu as buttons (DrawMenu).
+    /// </summary>
+    public class ManagementForm : UserFormBase, IManagementForm
+    {
+        private readonly ToolStrip menu = new ToolStrip { Dock = DockStyle.Bottom };
+        private UserPanelBase panel;
+
+        public ManagementForm()
+        {
+            Controls.Add(menu);
+        }
+
+        public bool Follow { get; set; }
+        public string Panel { get; set; }
+
+        public void AddPanel(UserPanelBase userControlBase)
+        {
+            panel = userControlBase;
+            panel.Dock = DockStyle.Fill;
+            panel.MainForm = this;
+            Controls.Add(panel);
+            panel.BringToFront();
+        }
+
+        /// <summary>Replaces the buttons with the menu's commands, each run by the layout in this window.</summary>
+        public void DrawMenu(int action, List<MenuObject> menuObjects)
+        {
+            menu.Items.Clear();
+            foreach (MenuObject item in menuObjects ?? new List<MenuObject>())
+            {
+                MenuObject choice = item;
+                menu.Items.Add(new ToolStripButton(item.Name, null, (s, e) => velraVexLayout.ProcessCommand(velraVexInfo?.hWnd ?? 0, Panel, (choice.Action as MenuAction)?.Content, choice)) { ToolTipText = item.ToolTip });
+            }
+        }
+
+        public override void LoadData(int actionInsertUpdate, int keyId)
+        {
+            panel?.FillScreen(panel.LoadData(actionInsertUpdate, keyId.ToString()));
+        }
+    }
+
+    /// <summary>
+    /// A screen built by the layout (ScreenDetailsData of a table, screen or model): per component
+    /// its label and a text box holding its value, read back by CollectScreenData.
+    /// </summary>
+    public class FormView : UserPanelBase
+    {
+        private readonly TableLayoutPanel fields = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoScroll = true };
+
+        public FormView(ScreenDetailsData screen)
+        {
+            Screen = screen;
+            Controls.Add(fields);
+            fields.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 180));
+            fields.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            AllControls = new Dictionary<string, Control>(StringComparer.OrdinalIgnoreCase);
+            foreach (FormComponent component in screen?.FormComponents ?? new List<FormComponent>())
+            {
+                var box = new TextBox { Dock = DockStyle.Fill, Tag = $"field={component.Identification}", Text = Convert.ToString(screen.ScreenData?.GetAs<object>(component.Identification, null) ?? "") };
+                fields.Controls.Add(new Label { Text = string.IsNullOrEmpty(component.Label) ? component.Identification : component.Label, AutoSize = true, Anchor = AnchorStyles.Left });
+                fields.Controls.Add(box);
+                AllControls[component.Identification] = box;
+            }
+        }
+
+        /// <summary>The screen definition shown.</summary>
+        public ScreenDetailsData Screen { get; }
+
+        public override List<string> FillScreen(Dictionary<string, dynamic> screenData)
+        {
+            foreach (KeyValuePair<string, dynamic> value in screenData ?? new Dictionary<string, dynamic>())
+                if (AllControls.TryGetValue(value.Key, out Control control))
+                    control.Text = Convert.ToString(value.Value);
+            return AllControls.Keys.Where(k => !(screenData?.ContainsKey(k) ?? false)).ToList();
+        }
+
+        public override Dictionary<string, dynamic> CollectScreenData() => AllControls.ToDictionary(c => c.Key, c => (dynamic)c.Value.Text);
+    }
+}

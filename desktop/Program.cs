@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using _ixsaZo;
+using _ixsaZo.Helpers;
+using _priviVel;
+using _ralveTia;
+using _selraLio;
+using _selraLio.General;
+using _selraLio.Interfaces;
+
+namespace _zalvitor
+{
+    /// <summary>
+    /// The zalviTor desktop: Initialization's start-up and login on a new session, then the layout
+    /// engine joined to it as 2Serve joins it (010 Installation.Initialize), and the main window.
+    /// </summary>
+    public static class Program
+    {
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            // paths given on the command line are taken from where the program is started; then it works in
+            // its own folder, where zalvitor.config names zalvitor.ini (and zalvitor.ini its folders)
+            string[] arguments = args.Select(a => Regex.Replace(a, "^((?:inifile|configfile)=)(.+)$", m => m.Groups[1].Value + Path.GetFullPath(m.Groups[2].Value), RegexOptions.IgnoreCase)).ToArray();
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+
+            Portal portal = Start(arguments, out string refusal);
+            if (portal == null)
+            {
+                MessageBox.Show(refusal, "zalviTor", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                return 1;
+            }
+            Application.Run(portal);
+            return 0;
+        }
+
+        /// <summary>
+        /// Returns the main window, ready to show, or null with the reason when start-up or login is
+        /// refused. The command line may give "inifile=", "configfile=" and "omgeving=" (the
+        /// environment, which Initialization also reads from it), and "-clean".
+        /// </summary>
+        public static Portal Start(string[] arguments, out string refusal)
+        {
+            var init = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { { "within2work", "missing" } };
+            foreach (string argument in arguments.Where(a => a.Contains("=")))
+            {
+                string key = argument.Substring(0, argument.IndexOf('=')).ToLower();
+                string value = argument.Substring(argument.IndexOf('=') + 1);
+                if (key == "inifile" || key == "configfile")
+                    init[key] = value;
+                else if (key == "omgeving")
+                    init["environment"] = value;
+            }
+
+            var sqlBase = new SqlBase();
+            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase);
+            sqlBase.Instance = instance;
+            instance.SetRegisteredDictionary("init", init);
+            Utilities utility = Utilities.CreateInstance(sqlBase, instance);
+            sqlBase.Utility = utility;
+            var initialization = new Initialization(sqlBase, instance, utility, null);
+
+            Portal portal = null;
+            try
+            {
+                initialization.SystemDefaults(arguments);
+                initialization.RegisterSystemVerbs();
+                initialization.ComSystemDefaults();
+
+                portal = new Portal();
+                int userId = initialization.LoginByUserName(Environment.UserName, true, portal.Handle.ToInt32(), out refusal);
+                if (userId == 0 || !string.IsNullOrEmpty(refusal))
+                {
+                    if (string.IsNullOrEmpty(refusal))
+                        refusal = $"{Environment.UserName} is niet aangemeld";
+                    portal.Dispose();
+                    return null;
+                }
+                initialization.UserSettings(userId);
+            }
+            catch (Exception e)
+            {
+                refusal = e.Message;
+                portal?.Dispose();
+                return null;
+            }
+
+            IZWorkHandler handler = VelraVexHandler.Instance;
+            var evalManager = new EvalManager(sqlBase, handler, instance, utility);
+            var layout = new VelraVexLayout(portal.Location, portal.Width, portal.Height, sqlBase, evalManager, handler, instance, utility);
+            evalManager.VelravexLayout = layout;
+            evalManager.Parent = portal;
+            evalManager.AnalyseAllEvalClasses();
+            SqlBaseUtility.sqlBase = sqlBase;
+
+            instance.Parents[0] = portal;
+            initialization.DatabaseCheck(arguments, layout, evalManager, portal);
+            portal.Initialize(sqlBase, layout, evalManager, handler, new VelraVexInfo { hWnd = 0, Panel = "cc" }, arguments.Contains("-clean", StringComparer.OrdinalIgnoreCase) ? "clean=1" : "");
+            refusal = null;
+            return portal;
+        }
+    }
+}
