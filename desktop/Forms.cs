@@ -194,11 +194,12 @@ namespace _zalvitor
     /// </summary>
     public class FormView : UserPanelBase
     {
-        private readonly TableLayoutPanel fields = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoScroll = true };
+        private readonly TableLayoutPanel fields = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
 
         public FormView(ScreenDetailsData screen)
         {
             Screen = screen;
+            AutoScroll = true;
             Controls.Add(fields);
             fields.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 180));
             fields.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
@@ -206,6 +207,7 @@ namespace _zalvitor
             foreach (FormComponent component in screen?.FormComponents ?? new List<FormComponent>())
             {
                 var box = new TextBox { Dock = DockStyle.Fill, Tag = $"field={component.Identification}", Text = Convert.ToString(screen.ScreenData?.GetAs<object>(component.Identification, null) ?? "") };
+                fields.RowStyles.Add(new RowStyle(SizeType.AutoSize));
                 fields.Controls.Add(new Label { Text = string.IsNullOrEmpty(component.Label) ? component.Identification : component.Label, AutoSize = true, Anchor = AnchorStyles.Left });
                 fields.Controls.Add(box);
                 AllControls[component.Identification] = box;

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using DevExpress.XtraBars.ToolbarForm;
 using _ixsaZo;
 using _ixsaZo.Helpers;
+using _ixsaZo.Objects;
 using _selraLio;
 using _selraLio.Enums;
 using _selraLio.General;
@@ -91,14 +92,14 @@ namespace _zalvitor
             layout = (VelraVexLayout)velraVexLayout;
             ribbon.Layout = layout;
             instance.CancelationTokens[PortalHwnd] = new CancellationTokenSource();
-            MailServer = new VelravexMailer(sqlBase, instance.Destination, instance.UserId, instance, new MailProcessor(sqlBase, instance));
+            MailServer = new VelravexMailer(sqlBase, instance.Destination, instance.UserId, instance, new MailProcessorXP(sqlBase, instance));
             velraVexHandler.OnButtonClicked += ButtonClicked;
             Disposed += (s, e) => velraVexHandler.OnButtonClicked -= ButtonClicked;
             ribbon.InitRibbon(separate, PortalHwnd);
             SetPageTitles($"zalviTor {instance.Environment}", instance.UserName);
             if (!separate)
             {
-                instance.DeskTopMenu = layout.CreateDesktopMenu(settings.GetAs("clean", "") == "1");
+                instance.DeskTopMenu = layout.CreateDesktopMenu(Convert.ToString(settings.GetAs<object>("clean", null)) == "1");
                 desktopMenu.BuildAccordion(PortalHwnd, "desktop", instance.DeskTopMenu, false, false, false);
             }
         }
@@ -360,8 +361,8 @@ namespace _zalvitor
 
         /// <summary>
         /// The screen that the layout's content names (VelraVexLayout.GetFormViewType): an eval
-        /// panel ("panel="), the form of a table, screen or model (the layout's screen definition),
-        /// or else, for a layout whose source is a query, the grid of its rows.
+        /// panel ("panel="), or the form of a table, screen or model (its screen definition); none
+        /// for other content.
         /// </summary>
         private Control LayoutScreen(VelraVexInfo info)
         {
@@ -383,14 +384,6 @@ namespace _zalvitor
                 case FormViewType.Model:
                 case FormViewType.Grid:
                     return new FormView(layout.LoadFormModelDefinitions(PortalHwnd, info.Panel, (int)screenLayout, (int)type, 0, contentSettings));
-            }
-            string source = current.Source ?? "";
-            if (source.TrimStart().StartsWith("select ", StringComparison.OrdinalIgnoreCase) || source.TrimStart().StartsWith("with ", StringComparison.OrdinalIgnoreCase))
-            {
-                var grid = new WorkGridControl { velraVexInfo = info, Listener = velraVexHandler };
-                grid.Initialize(sqlBase, evalManager, PortalHwnd);
-                grid.InternalLoadData(info.LayoutId, info.Panel, source);
-                return grid;
             }
             return null;
         }

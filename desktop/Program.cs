@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
+using _elmeVik;
 using _ixsaZo;
 using _ixsaZo.Helpers;
 using _priviVel;
@@ -73,7 +74,7 @@ namespace _zalvitor
                 initialization.RegisterSystemVerbs();
                 initialization.ComSystemDefaults();
 
-                portal = new Portal();
+                portal = new Portal(instance);
                 int userId = initialization.LoginByUserName(Environment.UserName, true, portal.Handle.ToInt32(), out refusal);
                 if (userId == 0 || !string.IsNullOrEmpty(refusal))
                 {
@@ -86,11 +87,24 @@ namespace _zalvitor
             }
             catch (Exception e)
             {
+                Logger.Error(e, "start");
                 refusal = e.Message;
                 portal?.Dispose();
                 return null;
             }
 
+            Join(portal, sqlBase, instance, utility, arguments.Contains("-clean", StringComparer.OrdinalIgnoreCase));
+            refusal = null;
+            return portal;
+        }
+
+        /// <summary>
+        /// After the login: the eval manager, the layout engine and the event hub joined to the
+        /// session as 010 Installation.Initialize joins them, and the main window as window 0
+        /// (Instance.Parents[0]) with its desktop menu (clean: without the saved bookmarks).
+        /// </summary>
+        public static VelraVexLayout Join(Portal portal, ISqlBase sqlBase, VelraVexSession instance, Utilities utility, bool clean)
+        {
             IZWorkHandler handler = VelraVexHandler.Instance;
             var evalManager = new EvalManager(sqlBase, handler, instance, utility);
             var layout = new VelraVexLayout(portal.Location, portal.Width, portal.Height, sqlBase, evalManager, handler, instance, utility);
@@ -100,10 +114,8 @@ namespace _zalvitor
             SqlBaseUtility.sqlBase = sqlBase;
 
             instance.Parents[0] = portal;
-            initialization.DatabaseCheck(arguments, layout, evalManager, portal);
-            portal.Initialize(sqlBase, layout, evalManager, handler, new VelraVexInfo { hWnd = 0, Panel = "cc" }, arguments.Contains("-clean", StringComparer.OrdinalIgnoreCase) ? "clean=1" : "");
-            refusal = null;
-            return portal;
+            portal.Initialize(sqlBase, layout, evalManager, handler, new VelraVexInfo { hWnd = 0, Panel = "cc" }, clean ? "clean=1" : "");
+            return layout;
         }
     }
 }

@@ -7,10 +7,10 @@ using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using Ionic.Zip;
 
 namespace DevExpress.XtraRichEdit.API.Native
 {
@@ -43,21 +43,17 @@ namespace DevExpress.XtraRichEdit.API.Native
 			var pictures = new List<(string, byte[])>();
 			var content = new OdtWriter("", pictures).Content(document);
 			var stylesXml = new OdtWriter("M", pictures).Styles(document);
-			using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+			// mimetype first and stored, as ODF asks
+			using (var zip = new ZipFile { EmitTimesInWindowsFormatWhenSaving = false, EmitTimesInUnixFormatWhenSaving = false })
 			{
-				Entry(zip, "mimetype", Encoding.ASCII.GetBytes("application/vnd.oasis.opendocument.text"), CompressionLevel.NoCompression);
-				Entry(zip, "content.xml", content, CompressionLevel.Optimal);
-				Entry(zip, "styles.xml", stylesXml, CompressionLevel.Optimal);
+				zip.AddEntry("mimetype", Encoding.ASCII.GetBytes("application/vnd.oasis.opendocument.text")).CompressionMethod = CompressionMethod.None;
+				zip.AddEntry("content.xml", content);
+				zip.AddEntry("styles.xml", stylesXml);
 				foreach (var (path, data) in pictures)
-					Entry(zip, path, data, CompressionLevel.NoCompression);
-				Entry(zip, "META-INF/manifest.xml", Manifest(pictures.Select(p => p.Item1)), CompressionLevel.Optimal);
+					zip.AddEntry(path, data);
+				zip.AddEntry("META-INF/manifest.xml", Manifest(pictures.Select(p => p.Item1)));
+				zip.Save(stream);
 			}
-		}
-
-		private static void Entry(ZipArchive zip, string name, byte[] data, CompressionLevel level)
-		{
-			using (var entry = zip.CreateEntry(name, level).Open())
-				entry.Write(data, 0, data.Length);
 		}
 
 		private static byte[] Manifest(IEnumerable<string> pictures) => Xml(w =>
