@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using DevExpress.XtraBars.ToolbarForm;
+using _elmeVik;
 using _ixsaZo;
 using _ixsaZo.Helpers;
 using _ixsaZo.Objects;
@@ -354,7 +355,7 @@ namespace _zalvitor
             }
             catch (Exception e)
             {
-                Utilities.Utility?.AlertShow(e.Message, "Scherm", $"#{info.LayoutId}", "error");
+                Logger.Error(e, $"Portal.ShowScreen #{info.LayoutId}");
                 StatusMessage = e.Message;
             }
         }

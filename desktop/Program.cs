@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Windows.Forms;
 using _elmeVik;
 using _ixsaZo;
@@ -48,6 +47,7 @@ namespace _zalvitor
         /// </summary>
         public static Portal Start(string[] arguments, out string refusal)
         {
+            // "within2work" missing: Initialization decides it from the installation's system code
             var init = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase) { { "within2work", "missing" } };
             foreach (string argument in arguments.Where(a => a.Contains("=")))
             {
@@ -74,6 +74,7 @@ namespace _zalvitor
                 initialization.RegisterSystemVerbs();
                 initialization.ComSystemDefaults();
 
+                // the first login is the automatic one: the system account as the user's aanmeldnaam
                 portal = new Portal(instance);
                 int userId = initialization.LoginByUserName(Environment.UserName, true, portal.Handle.ToInt32(), out refusal);
                 if (userId == 0 || !string.IsNullOrEmpty(refusal))

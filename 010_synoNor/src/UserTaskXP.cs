@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading;
 using System.Threading.Tasks;
-using _elmeVik;
 using _selraLio.General;
 using _selraLio.Interfaces;
 
@@ -36,8 +35,7 @@ namespace _synoNor
                 userId = sqlBase.RetrieveScalar<int>("insert into ilgebruiker(gebruiker, aanmeldnaam) output inserted.gebruikerid values(@computer, @computer)",
                     new List<SqlParameter> { new SqlParameter("@computer", Environment.MachineName) }, 0);
             }
-            Logger.Info($"{Instance.Environment}, gebruiker van 2Serve: {Environment.MachineName} ({userId})");
-            Service?.EventLogger(userId == 0, $"{Instance.Environment}, gebruiker van 2Serve: {Environment.MachineName} ({userId})");
+            Service?.EventLogger(userId == 0, $"gebruiker van 2Serve: {Environment.MachineName} ({userId})");
             reportUserId(userId);
             return Task.CompletedTask;
         }

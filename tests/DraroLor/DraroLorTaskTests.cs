@@ -41,7 +41,7 @@ namespace Tests.DraroLor
 
             if (sqlBase.RetrieveScalar<int>("select count(*) from a2database", 0) == 0)
             {
-                sqlBase.ExecuteQuery("insert into a2database (zworkid, activatiecode, databaseversie) values (4711, 'TEST CODE', '1.0')");
+                sqlBase.ExecuteQuery("insert into a2database (zworkid, activatiecode, databaseversie) values (4711, 'TEST CODE', 2301)");
             }
             string code = sqlBase.RetrieveData("select * from a2database").First().GetAs("activatiecode", "DEFAULT_ACTIVATION_CODE_PLACEHOLDER");
             expectedPassword = "Pass_" + code.Replace(' ', '~') + "_" + PasswordXP + "##";

@@ -59,8 +59,7 @@ namespace Tests.ixsaZo
             File.WriteAllText(Path.Combine(folder, "zalvitor.ini"),
                 $"[{environmentSection}]\nsqlserver={connection["server"]}\ndatabase={connection["database"]}\narchief={archief}\nberichten={berichten}\nkleur=groen\n" +
                 $"[Omgevingen]\ntest=Test\n[ontwikkeling]\nsysteemlicentie={licenceKey}\n");
-            Sql("delete from a1database where databaseid = 1",
-                "insert into a1database (databaseid, zworkid, serviceserver) values (1, 4711, 'server1')",
+            Sql("insert into a1database (databaseid, zworkid, serviceserver) values (1, 4711, 'server1') on conflict (databaseid) do update set zworkid = 4711, serviceserver = 'server1'",
                 "delete from ilbedrijf where bedrijfid = 1",
                 "insert into ilbedrijf (bedrijfid, bedrijf) values (1, 'Bewind BV')");
 

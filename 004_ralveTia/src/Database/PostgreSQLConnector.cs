@@ -103,7 +103,7 @@ namespace _ralveTia.Database
         /// <summary>
         /// T-SQL to PostgreSQL, outside string literals and comments: [name], top, output inserted,
         /// #temp, cross/outer apply, three-part and dbo names, datediff(day, ...), convert and
-        /// T-SQL types in casts, a recursive with, [with ...] update ... from t inner join ... on, and
+        /// T-SQL types in casts, create or alter, a recursive with, [with ...] update ... from t inner join ... on, and
         /// delete from t from t join ....
         /// </summary>
         public static string Adapt(string query)
@@ -122,6 +122,7 @@ namespace _ralveTia.Database
             text = Top(text);
             text = Output(text);
             text = Regex.Replace(text, @"\bcross\s+apply\b", "cross join lateral", Options);
+            text = Regex.Replace(text, @"\bcreate\s+or\s+alter\s+(?=view\b|function\b|procedure\b)", "create or replace ", Options);
             text = OuterApply(text);
             text = Regex.Replace(text, @"\bcreate\s+table\s+(?=#)", "create temp table ", Options);
             text = Regex.Replace(text, @"(?<!\binsert\s+)\binto\s+(?=#)", "into temp ", Options);

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using _ralveTia;
+using _selraLio;
+using _synoNor;
+using NLog;
+using NLog.Config;
+using NLog.Targets;
+using Xunit;
+
+namespace Tests.synoNor
+{
+    /// <summary>
+    /// 2Serve's body against the test database: _2WorkService.StartProcessing on a
+    /// [MachineName].config written by the test (one environment, QueueTaskXP), and the queue task
+    /// it starts taking jobs from gequeue. Tests of other parts that write that file are in the
+    /// same collection.
+    /// </summary>
+    [Collection("MachineName.config")]
+    public class TwoWorkServiceTests : IDisposable
+    {
+        private const string Env = "synonortest";
+        private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
+        private readonly string configFile = Path.Combine(Environment.CurrentDirectory, Environment.MachineName + ".config");
+        private readonly byte[] savedConfig;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "synonor-" + Guid.NewGuid().ToString("N"));
+        private readonly _2WorkService service = new _2WorkService();
+        private readonly List<string> lines;
+
+        public TwoWorkServiceTests()
+        {
+            // 2Serve runs with its NLog.config (010_synoNor/host), whose rule "databaseRule" the service's
+            // start asks for (Logger.GetLevel(true)); the tests run with another program's NLog.config, or none.
+            _elmeVik.Logger.Trace(nameof(TwoWorkServiceTests));
+            LoggingConfiguration logging = LogManager.Configuration ?? new LoggingConfiguration();
+            if (logging.FindRuleByName("databaseRule") == null)
+            {
+                LoggingRule rule = new LoggingRule("databaseRule") { LoggerNamePattern = "*" };
+                rule.EnableLoggingForLevels(NLog.LogLevel.Error, NLog.LogLevel.Fatal);
+                rule.Targets.Add(new NullTarget("db"));
+                logging.LoggingRules.Add(rule);
+                LogManager.Configuration = logging;
+            }
+
+            savedConfig = File.Exists(configFile) ? File.ReadAllBytes(configFile) : null;
+            Directory.CreateDirectory(Path.Combine(folder, "archief"));
+            File.WriteAllText(configFile, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings><clear />" +
+                $"<add name=\"{Env}\" connectionString=\"{TestDatabase.ConnectionString}\" /></connectionStrings><appSettings>" +
+                $"<add key=\"{Env}.bestanden\" value=\"{folder}\" /><add key=\"{Env}.Tasks\" value=\"QueueTaskXP\" />" +
+                "</appSettings></configuration>");
+
+            // a 2Work database: its id and version (also in the installation's row, a1database), administration 1
+            if (sqlBase.RetrieveScalar<int>("select count(*) from a2database", 0) == 0)
+            {
+                sqlBase.ExecuteQuery("insert into a2database (zworkid, databaseversie) values (4711, 2301)");
+            }
+            sqlBase.ExecuteQuery("update a2database set databaseversie = 2301 where databaseversie < 2300");
+            sqlBase.ExecuteQuery("insert into a1database (databaseid, databaseversie) values (1, 2301) " +
+                "on conflict (databaseid) do update set databaseversie = 2301 where coalesce(a1database.databaseversie, 0) < 2300");
+            sqlBase.ExecuteQuery("insert into iladministratie (administratieid, administratie) values (1, 'zalvitor') on conflict do nothing");
+            sqlBase.ExecuteQuery("delete from gequeue where uittevoeren = 'synonortest'");
+
+            lines = service.StartProcessing(new string[0]).ToList();
+        }
+
+        public void Dispose()
+        {
+            service.StopProcessing();
+            sqlBase.ExecuteQuery("delete from gequeue where uittevoeren = 'synonortest'");
+            if (savedConfig != null) File.WriteAllBytes(configFile, savedConfig); else File.Delete(configFile);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void StartProcessing_ChecksTheEnvironmentBuildsItsSessionAndStartsItsTasks()
+        {
+            Assert.Contains(lines, l => l == $"{Env}-2605018 wordt gestart");
+            Assert.Contains(lines, l => l == $"\tBestanden: {folder}");
+            Assert.Contains(lines, l => l == $"\tArchief: {Path.Combine(folder, "archief")}");
+            // no berichten folder: reported as a "fout" line, and the tasks start with errors
+            Assert.Contains(lines, l => l == $"\tFout: Berichten: {Path.Combine(folder, "berichten")} bestanden pad niet bereikbaar.");
+            Assert.Equal($"Fout: \tqueuetaskxp voor omgeving {Env} is/zijn gestart met fouten", lines.Last());
+        }
+
+        [Fact]
+        public void QueueTask_RunsTheQueuedEvalMethodAndMarksTheJobDone()
+        {
+            string bank = Directory.CreateDirectory(Path.Combine(folder, "bank")).FullName;
+            sqlBase.ExecuteQuery("insert into a8visualbasic (vbid, ceedefinitie, maginoefen) values (9001, 'ImportBankHandler(taskId, omgeving, instellingen)', 1) on conflict do nothing");
+            int queueId = Queue($"ImportBankHandler(files={bank})", 0);
+
+            Dictionary<string, object> job = WaitForJob(queueId);
+
+            Assert.Equal("klaar", job["voortgang"]);
+            Assert.Equal("Geen bankafschriften gevonden.", job["voortgang2"]);
+        }
+
+        [Fact]
+        public void QueueTask_MarksAJobWhoseCallFailsAsFailed()
+        {
+            sqlBase.ExecuteQuery("insert into a8visualbasic (vbid, ceedefinitie, maginoefen) values (9002, 'ExportBank(taskId, omgeving, instellingen)', 1) on conflict do nothing");
+            int queueId = Queue("where=", 9002);
+
+            Dictionary<string, object> job = WaitForJob(queueId);
+
+            Assert.Equal("fout", job["voortgang"]);
+            Assert.Equal("fout: Geen selectiecriteria opgegeven.", job["voortgang2"]);
+        }
+
+        // A job of user 1 for the service (serverid 1), put in gequeue as the desktop puts it: not yet seen (voortgang '').
+        private int Queue(string aanroep, int functionId) =>
+            sqlBase.RetrieveScalar<int>("insert into gequeue (gebruikerid, serverid, functieid, uittevoeren, aanroep, voortgang, moment) " +
+                $"values (1, 1, {functionId}, 'synonortest', {aanroep.Quote()}, '', now() - interval '1 second') returning queueid", 0);
+
+        private Dictionary<string, object> WaitForJob(int queueId)
+        {
+            for (int i = 0; i < 60; i++)
+            {
+                Dictionary<string, object> job = sqlBase.RetrieveData($"select voortgang, voortgang2 from gequeue where queueid = {queueId}").Single();
+                if ((string)job["voortgang"] == "klaar" || (string)job["voortgang"] == "fout")
+                {
+                    return job;
+                }
+                Thread.Sleep(500);
+            }
+            throw new TimeoutException($"job {queueId} not done");
+        }
+    }
+}
