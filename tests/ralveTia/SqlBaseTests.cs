@@ -94,6 +94,11 @@ namespace Tests.ralveTia
             sqlBase.ExecuteQuery("with s as (select naam, count(*) as n from #post group by naam) update #post set bedrag = s.n from #post inner join s on #post.naam = s.naam where #post.naam = 'b'", out error);
             Assert.Equal("", error);
             Assert.Equal(1, sqlBase.RetrieveScalar<int>("select bedrag from #post where naam = 'b'"));
+            sqlBase.ExecuteQuery("update p set p.bedrag = q.n from #post p inner join (select naam, count(*) as n from #post group by naam) q on p.naam = q.naam where p.naam = 'a'", out error);
+            Assert.Equal("", error);
+            Assert.Equal(4, sqlBase.RetrieveScalar<int>("select sum(bedrag) from #post where naam = 'a'"));
+            sqlBase.ExecuteQuery("exec db_name", out error);
+            Assert.Equal("", error);
         }
 
         [Fact]

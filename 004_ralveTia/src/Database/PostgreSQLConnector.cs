@@ -103,7 +103,7 @@ namespace _ralveTia.Database
         /// <summary>
         /// T-SQL to PostgreSQL, outside string literals and comments: [name], top, output inserted,
         /// #temp, cross/outer apply, three-part and dbo names, datediff(day, ...), convert and
-        /// T-SQL types in casts, create or alter, a recursive with, [with ...] update ... from t inner join ... on, and
+        /// T-SQL types in casts, create or alter, exec, update alias ... from t alias join, a recursive with, [with ...] update ... from t inner join ... on, and
         /// delete from t from t join ....
         /// </summary>
         public static string Adapt(string query)
@@ -136,6 +136,8 @@ namespace _ralveTia.Database
                 // delete from t from t [left] join ... where ... -> delete from t where ctid in (select t.ctid from t [left] join ... where ...)
                 statement = Regex.Replace(statement, @"^\s*delete\s+from\s+(""[^""]+""|\w+)\s+from\s+\1\b(.*)$",
                     m => $"delete from {m.Groups[1].Value} where ctid in (select {m.Groups[1].Value}.ctid from {m.Groups[1].Value}{m.Groups[2].Value})", Options);
+                statement = Regex.Replace(statement, @"^\s*exec(?:ute)?\s+(\w+)\s*(.*?)\s*$", "select $1($2)", Options);
+                statement = UpdateAlias(statement);
                 return Regex.Replace(statement, @"^((?:\s*with\b.*?\)\s*)?)\s*update\s+(""[^""]+""|\w+)\s+set\s+(.*?)\s+from\s+\2\s+(?:inner\s+)?join\s+(.*)\s+on\s+(.*)$",
                     m => $"{m.Groups[1].Value}update {m.Groups[2].Value} set {m.Groups[3].Value} from {m.Groups[4].Value} where {Regex.Replace(m.Groups[5].Value, @"\s+where\s+(.*)$", " and ($1)", Options)}", Options);
             }));
@@ -303,6 +305,41 @@ namespace _ralveTia.Database
             int end = marks.Last() + 1 + alias.Length;
             return OuterApply(text.Substring(0, m.Index) + "left join lateral " + m.Groups[1].Value + text.Substring(m.Index + m.Length, end - m.Index - m.Length)
                 + " on true" + text.Substring(end));
+        }
+
+        // update a set a.x = ... from t a [inner] join u b on c [joins] [where w]
+        //   -> update t a set x = ... from u b [joins] where c [and (w)]
+        private static string UpdateAlias(string statement)
+        {
+            Match m = Regex.Match(statement, @"^\s*update\s+(\w+)\s+set\s+", Options);
+            Match from = m.Success ? TopLevel(statement, @"\bfrom\s+(""[^""]+""|\w+)\s+(?:as\s+)?" + m.Groups[1].Value + @"\s+(?:inner\s+)?join\s+", m.Index + m.Length) : null;
+            Match on = from != null ? TopLevel(statement, @"\bon\b", from.Index + from.Length) : null;
+            if (on == null)
+            {
+                return statement;
+            }
+            Match next = TopLevel(statement, @"\b(?:(?:inner|left|right|full|cross)\s+)?(?:outer\s+)?join\b|\bwhere\b", on.Index + on.Length);
+            int end = next?.Index ?? statement.Length;
+            string alias = m.Groups[1].Value;
+            string set = Regex.Replace(statement.Substring(m.Index + m.Length, from.Index - m.Index - m.Length), @"(^|,)\s*" + alias + @"\.(\w+)\s*=", "$1 $2 =", Options);
+            string rest = statement.Substring(end);
+            string condition = statement.Substring(on.Index + on.Length, end - on.Index - on.Length).Trim();
+            Match where = TopLevel(rest, @"\bwhere\b", 0);
+            string tail = where == null ? rest + " where " + condition : rest.Substring(0, where.Index) + "where " + condition + " and (" + rest.Substring(where.Index + where.Length) + ")";
+            return $"update {from.Groups[1].Value} {alias} set {set}from {statement.Substring(from.Index + from.Length, on.Index - from.Index - from.Length)}{tail}";
+        }
+
+        // The first match of pattern at or after start that stands outside any parentheses.
+        private static Match TopLevel(string text, string pattern, int start)
+        {
+            for (Match m = new Regex(pattern, Options).Match(text, start); m.Success; m = m.NextMatch())
+            {
+                if (text.Substring(0, m.Index).Count(c => c == '(') == text.Substring(0, m.Index).Count(c => c == ')'))
+                {
+                    return m;
+                }
+            }
+            return null;
         }
 
         // convert(type, value[, style]) -> cast(value as type)
