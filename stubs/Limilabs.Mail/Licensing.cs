@@ -17,8 +17,8 @@ namespace Limilabs.Mail.Licensing
 
         /// <summary>
         /// NoLicenseFile when the licence file is missing. The stand-in cannot check the vendor's signature in the
-        /// file, so a file that is there counts as Valid.
+        /// file, so a file that is there counts as Invalid: no licence is ever taken as valid here.
         /// </summary>
-        public static LicenseStatus GetLicenseStatus() => File.Exists(GetLicensePath()) ? LicenseStatus.Valid : LicenseStatus.NoLicenseFile;
+        public static LicenseStatus GetLicenseStatus() => File.Exists(GetLicensePath()) ? LicenseStatus.Invalid : LicenseStatus.NoLicenseFile;
     }
 }
