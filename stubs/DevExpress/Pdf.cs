@@ -77,7 +77,7 @@ namespace DevExpress.Pdf
 		public Bitmap CreateBitmap(int pageNumber, int largestEdgeLength)
 		{
 			var box = document.GetPage(pageNumber).MediaBox.Bounds;
-			return PdfPageRenderer.Render(document.GetPage(pageNumber), largestEdgeLength / Math.Max(box.Width, box.Height));
+			return PdfPigRendering.PdfPageRenderer.Render(document.GetPage(pageNumber), largestEdgeLength / Math.Max(box.Width, box.Height));
 		}
 
 		public void CloseDocument()
@@ -88,53 +88,5 @@ namespace DevExpress.Pdf
 		}
 
 		public void Dispose() => CloseDocument();
-	}
-
-	/// <summary>A plain page renderer: white paper, the page's images where System.Drawing can decode them, and its text in a plain font.</summary>
-	internal static class PdfPageRenderer
-	{
-		public static Bitmap Render(Pig.Content.Page page, double scale)
-		{
-			var box = page.MediaBox.Bounds;
-			int width = Math.Max(1, (int)Math.Ceiling(box.Width * scale));
-			int height = Math.Max(1, (int)Math.Ceiling(box.Height * scale));
-			Func<double, float> px = x => (float)((x - box.Left) * scale);
-			Func<double, float> py = y => (float)((box.Top - y) * scale);
-
-			var bitmap = new Bitmap(width, height);
-			using (var g = Graphics.FromImage(bitmap))
-			{
-				g.Clear(Color.White);
-				g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-				foreach (var image in page.GetImages())
-				{
-					byte[] bytes;
-					if (!image.TryGetPng(out bytes))
-						bytes = image.RawBytes.ToArray();
-					try
-					{
-						using (var ms = new MemoryStream(bytes))
-						using (var img = Image.FromStream(ms))
-						{
-							var r = image.Bounds;
-							g.DrawImage(img, px(r.Left), py(r.Top), (float)(r.Width * scale), (float)(r.Height * scale));
-						}
-					}
-					catch (ArgumentException)
-					{
-						// an image in a form System.Drawing can't decode is left out
-					}
-				}
-				foreach (var letter in page.Letters)
-				{
-					if (string.IsNullOrWhiteSpace(letter.Value))
-						continue;
-					float size = (float)Math.Max(1, letter.PointSize * scale);
-					using (var font = new Font(FontFamily.GenericSansSerif, size, GraphicsUnit.Pixel))
-						g.DrawString(letter.Value, font, Brushes.Black, px(letter.StartBaseLine.X), py(letter.StartBaseLine.Y) - size);
-				}
-			}
-			return bitmap;
-		}
 	}
 }

@@ -94,7 +94,7 @@ namespace DevExpress.XtraPdfViewer
 			using (var pdf = Pig.PdfDocument.Open(document))
 			{
 				PageCount = pdf.NumberOfPages;
-				PrintControl.SetPages(pdf.GetPages().Select(p => (Image)Pdf.PdfPageRenderer.Render(p, ScreenDpi / 72.0)).ToList());
+				PrintControl.SetPages(pdf.GetPages().Select(p => (Image)PdfPigRendering.PdfPageRenderer.Render(p, ScreenDpi / 72.0)).ToList());
 			}
 		}
 
@@ -126,7 +126,7 @@ namespace DevExpress.XtraPdfViewer
 		{
 			using (var pdf = Pig.PdfDocument.Open(document))
 			{
-				var pages = pdf.GetPages().Select(p => Pdf.PdfPageRenderer.Render(p, pageWidthInPixels / p.MediaBox.Bounds.Width)).ToList();
+				var pages = pdf.GetPages().Select(p => PdfPigRendering.PdfPageRenderer.Render(p, pageWidthInPixels / p.MediaBox.Bounds.Width)).ToList();
 				try
 				{
 					WriteTiff(stream, pages);

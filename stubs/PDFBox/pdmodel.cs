@@ -78,51 +78,10 @@ namespace org.apache.pdfbox.pdmodel
         public java.awt.image.BufferedImage convertToImage(int imageType, int resolution)
         {
             var page = _document.Document.GetPage(_number);
-            var box = page.MediaBox.Bounds;
-            double scale = resolution / 72.0;
-            int width = Math.Max(1, (int)Math.Ceiling(box.Width * scale));
-            int height = Math.Max(1, (int)Math.Ceiling(box.Height * scale));
-            Func<double, float> px = x => (float)((x - box.Left) * scale);
-            Func<double, float> py = y => (float)((box.Top - y) * scale);
-
-            var bitmap = new Bitmap(width, height);
-            using (var g = Graphics.FromImage(bitmap))
-            {
-                g.Clear(Color.White);
-                g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                foreach (var image in page.GetImages())
-                {
-                    byte[] bytes;
-                    if (!image.TryGetPng(out bytes))
-                        bytes = image.RawBytes.ToArray();
-                    try
-                    {
-                        using (var ms = new MemoryStream(bytes))
-                        using (var img = Image.FromStream(ms))
-                        {
-                            var r = image.Bounds;
-                            g.DrawImage(img, px(r.Left), py(r.Top), (float)(r.Width * scale), (float)(r.Height * scale));
-                        }
-                    }
-                    catch (ArgumentException)
-                    {
-                        // an image in a form System.Drawing can't decode is left out
-                    }
-                }
-                foreach (var letter in page.Letters)
-                {
-                    if (string.IsNullOrWhiteSpace(letter.Value))
-                        continue;
-                    float size = (float)Math.Max(1, letter.PointSize * scale);
-                    using (var font = new Font(FontFamily.GenericSansSerif, size, GraphicsUnit.Pixel))
-                    {
-                        g.DrawString(letter.Value, font, Brushes.Black, px(letter.StartBaseLine.X), py(letter.StartBaseLine.Y) - size);
-                    }
-                }
-            }
+            var bitmap = PdfPigRendering.PdfPageRenderer.Render(page, resolution / 72.0);
             if (imageType == java.awt.image.BufferedImage.TYPE_BYTE_BINARY)
             {
-                var binary = bitmap.Clone(new Rectangle(0, 0, width, height), System.Drawing.Imaging.PixelFormat.Format1bppIndexed);
+                var binary = bitmap.Clone(new Rectangle(0, 0, bitmap.Width, bitmap.Height), System.Drawing.Imaging.PixelFormat.Format1bppIndexed);
                 bitmap.Dispose();
                 bitmap = binary;
             }
