@@ -48,8 +48,9 @@ namespace _synoNor
 
         public string GetConfigItem(string name)
         {
-            // Returns null when the key is absent, so callers must handle a missing setting.
-            return config.AppSettings.Settings[name]?.Value;
+            // Returns null when the key is absent, so callers must handle a missing setting. Keys compare
+            // without case as on .NET (Mono's settings collection is case-sensitive): ServiceConfig writes them in lower case.
+            return (config.AppSettings.Settings[name] ?? config.AppSettings.Settings.Cast<KeyValueConfigurationElement>().FirstOrDefault(s => string.Equals(s.Key, name, StringComparison.OrdinalIgnoreCase)))?.Value;
         }
         #endregion
 

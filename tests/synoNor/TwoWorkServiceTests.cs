@@ -47,9 +47,10 @@ namespace Tests.synoNor
 
             savedConfig = File.Exists(configFile) ? File.ReadAllBytes(configFile) : null;
             Directory.CreateDirectory(Path.Combine(folder, "archief"));
+            // the keys in lower case, as ServiceConfig writes them
             File.WriteAllText(configFile, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings><clear />" +
                 $"<add name=\"{Env}\" connectionString=\"{TestDatabase.ConnectionString}\" /></connectionStrings><appSettings>" +
-                $"<add key=\"{Env}.bestanden\" value=\"{folder}\" /><add key=\"{Env}.Tasks\" value=\"QueueTaskXP\" />" +
+                $"<add key=\"{Env}.bestanden\" value=\"{folder}\" /><add key=\"{Env}.tasks\" value=\"QueueTaskXP\" />" +
                 "</appSettings></configuration>");
 
             // a 2Work database: its id and version (also in the installation's row, a1database), administration 1
