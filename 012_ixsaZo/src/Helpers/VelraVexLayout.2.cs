@@ -48,6 +48,15 @@ public partial class VelraVexLayout : IZWorkLayout
         // The seed is the whole seconds since midnight, so two layouts made within the same second
         // get the same sequence.
         this.random = new Random(Convert.ToInt32(DateTime.Now.TimeOfDay.TotalSeconds));
+        // The layout answers the screens' events that the handler passes on.
+        handler.OnRowSelected += TriggerRowSelected;
+        handler.OnRowUnSelected += HandleRowUnSelected;
+        handler.OnDataLoaded += HandleDataLoaded;
+        handler.OnFilterChanged += HandleOnFilterChanged;
+        handler.OnSelectedFileChanged += HandleSelectedFileChanged;
+        handler.OnScreenEnter += HandleBossScreenEnter;
+        handler.OnRedrawOption += BossScreenOnRedrawOption;
+        handler.OnRefreshBoss += HandleRefreshBoss;
     }
 
     public ScreenDetailsData LoadFormTableDefinitions(int hwnd, string panel, int tableId, int gridId = 0, Dictionary<string, string> openArgs = null)
