@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Installs what is missing (Mono, Xvfb, PostgreSQL), builds the solution and runs the tests under Mono.
+# Installs what is missing (Mono, Xvfb, PostgreSQL), starts from a freshly created database, builds the solution
+# and runs the tests under Mono.
 # Prints the totals as "N passed, N failed"; exits non-zero on any failure.
 set -euo pipefail
 cd "$(dirname "$0")/.."
@@ -13,7 +14,7 @@ if ! fc-list 2>/dev/null | grep -qi tahoma; then
   printf '<?xml version="1.0"?>\n<fontconfig><dir>/usr/share/wine/fonts</dir></fontconfig>\n' > /etc/fonts/conf.d/50-zalvitor-wine-fonts.conf
   fc-cache -f >/dev/null
 fi
-[ -f database/start.sh ] && bash database/start.sh
+[ -f database/start.sh ] && bash database/start.sh --reset
 [ -f tests/priviVel/ftp-start.sh ] && bash tests/priviVel/ftp-start.sh
 [ -f tests/ixsaZoMail/mail-start.sh ] && bash tests/ixsaZoMail/mail-start.sh
 export MONO_IOMAP=all

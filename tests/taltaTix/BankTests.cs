@@ -21,6 +21,7 @@ namespace Tests.taltaTix
     {
         private const string Mt940Iban = "NL81RABO0309876543";
         private const string CamtIban = "NL30ABNA0512345678";
+        private const string IngIban = "NL20INGB0001234567";
         private const int Dossier = 990201;
 
         private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
@@ -36,7 +37,7 @@ namespace Tests.taltaTix
             evalManager = new EvalManager(sqlBase, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
             evalManager.AnalyseAllEvalClasses();
 
-            foreach (string iban in new[] { Mt940Iban, CamtIban })
+            foreach (string iban in new[] { Mt940Iban, CamtIban, IngIban })
             {
                 sqlBase.ExecuteQuery($"delete from adverwerking where boekregelid in (select boekregelid from adboekregel where afschriftid in (select afschriftid from adbank where rekening = '{iban}'))");
                 sqlBase.ExecuteQuery($"delete from adboekregel where afschriftid in (select afschriftid from adbank where rekening = '{iban}')");
@@ -76,9 +77,10 @@ namespace Tests.taltaTix
         }
 
         [Fact]
-        public void ImportBankHandler_ReadsTheMt940FilesOfAFolderIntoDayStatementsAndRecognisesASecondImport()
+        public void ImportBankHandler_ReadsTheMt940AndIngCsvFilesOfAFolderIntoDayStatementsAndRecognisesASecondImport()
         {
             Copy("rabo.mt940");
+            File.WriteAllText(Path.Combine(folder, "ing.csv"), Tests.velneRel.Mt940Tests.Data("ing.csv"));
 
             Assert.Equal("1 bankafschriften ingelezen.", Eval("ImportBankHandler", "files=" + folder + "&procedureid=2210"));
 
@@ -95,6 +97,9 @@ namespace Tests.taltaTix
             var report = sqlBase.RetrieveData($"select * from geverslag where verslagid = {first}").Single();
             Assert.Equal(Path.Combine(folder, "rabo.mt940"), report.GetAs<string>("betreft"));
             Assert.Equal(new[] { 1, 2, 2, 0 }, new[] { "resultaat", "l1", "l2", "l8" }.Select(c => report.GetAs<int>(c)));
+            // ING's CSV: a day statement for each day, with its posts
+            Assert.Equal(new[] { new DateTime(2024, 3, 5), new DateTime(2024, 3, 6) }, Statements(IngIban).Select(s => s.GetAs<DateTime>("boekdatum")));
+            Assert.Equal(new[] { 125000, -3775, -1250 }, sqlBase.RetrieveData($"select p.* from adboekregel p inner join adbank b on p.afschriftid = b.afschriftid where b.rekening = '{IngIban}' order by p.datum, p.boekregelid").Select(p => p.GetAs<int>("bedrag")));
 
             Eval("ImportBankHandler", "files=" + folder + "&procedureid=2210");
 

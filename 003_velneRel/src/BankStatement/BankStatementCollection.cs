@@ -140,6 +140,7 @@ namespace _velneRel.BankStatement
                     IBAN = g.FirstOrDefault()?.IBAN,
                     BIC = g.FirstOrDefault()?.BIC,
                     InleesLabel = g.FirstOrDefault()?.InleesLabel,
+                    Bank = g.FirstOrDefault()?.BankName,
                     FirstDate = g.Any() ? g.OrderBy(x => x.CreationDate).FirstOrDefault().LastPostDate : DateTime.MinValue,
                     LastDate = g.Any() ? g.OrderByDescending(x => x.CreationDate).FirstOrDefault().LastPostDate : DateTime.MinValue,
                     Statements = g.ToList()
