@@ -420,7 +420,7 @@ namespace _synoNor
                                 // practice database. On a normal database the velravex task starts as
                                 // well.
                                 if (string.IsNullOrEmpty(tsks))
-                                     tsks = "queuetaskxp" + (_Instance.PracticeDB ? "" : ", zworktask");
+                                     tsks = "queuetaskxp" + (_Instance.PracticeDB ? "" : ", velravextask");
                                 initDict.Set("tasks", tsks);
                                 List<string> startedTasks = new List<string>();
                                 List<string> allTasks = tsks.ToLower().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToList();

@@ -165,7 +165,7 @@ namespace ServiceConfig
                 {
                     var setting = cs.Name.ToLower();
                     var networkString = appsettings.GetAppSetting("tasks", setting, keys);
-                    if (!networkString.ToLower().Contains("zworktask"))
+                    if (!networkString.ToLower().Contains("velravextask"))
                     {
                         // VelravexTask is always added when missing. "QueueTask,MailTask" becomes
                         // "QueueTask,MailTask,VelravexTask", "QueueTask," becomes

@@ -3,6 +3,7 @@ using _selraLio;
 using _selraLio.Enums;
 using _selraLio.General;
 using _selraLio.Interfaces;
+using _selraLio.Objects;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -21,7 +22,7 @@ using DraroLor.Classes;
 
 namespace DraroLor
 {
-    public class DraroLorTask
+    public class DraroLorTask : BaseTask
     {
         private readonly ISqlBase sqlBase;
         private readonly IZWorkLayout velraVexLayout;
@@ -39,6 +40,7 @@ namespace DraroLor
         private string environment;
 
         public DraroLorTask(ISqlBase sqlBase, IZWorkLayout velraVexLayout, IEvalManager evalManager, VelraVexSession instance, Utilities utilities)
+            : base(sqlBase, velraVexLayout, evalManager, instance, utilities)
         {
             this.sqlBase = sqlBase;
             this.velraVexLayout = velraVexLayout;
@@ -48,7 +50,7 @@ namespace DraroLor
             BaseWebAddress = "https://localhost:7151";
         }
 
-        public async Task Start(CancellationToken cancellationToken, int userId, VelravexVersions destination, string environment)
+        public override async Task Start(CancellationToken cancellationToken, int userId, VelravexVersions destination, string environment)
         {
             this.environment = environment;
             DateTime lastSync = DateTime.Now.AddMinutes(-10);
@@ -453,11 +455,11 @@ namespace DraroLor
 
 
             // check deletedmessages
-            List<Dictionary<string, object>> toDelete = sqlBase.RetrieveData($"select * from wsbericht where van = {velravexId} and gepubliceerd = null and wstatusid = 3 ");
+            List<Dictionary<string, object>> toDelete = sqlBase.RetrieveData($"select * from wsbericht where van = {velravexId} and gepubliceerd is null and wstatusid = 3 ");
             foreach(Dictionary<string, object> message in toDelete)
             {
                 deletedMsgs++;
-                HttpResponseMessage response = await httpClient.DeleteAsync("api/VelravexMessage/delete/"+ message.GetAs<string>("Identifier"));
+                HttpResponseMessage response = await httpClient.DeleteAsync("api/VelravexMessage/delete/"+ message.GetAs<string>("identificatie"));
                 if (!response.IsSuccessStatusCode)
                 {
                     break;

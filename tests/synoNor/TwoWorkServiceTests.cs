@@ -32,6 +32,23 @@ namespace Tests.synoNor
 
         public TwoWorkServiceTests()
         {
+            savedConfig = File.Exists(configFile) ? File.ReadAllBytes(configFile) : null;
+            Directory.CreateDirectory(Path.Combine(folder, "archief"));
+            // the keys in lower case, as ServiceConfig writes them
+            File.WriteAllText(configFile, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings><clear />" +
+                $"<add name=\"{Env}\" connectionString=\"{TestDatabase.ConnectionString}\" /></connectionStrings><appSettings>" +
+                $"<add key=\"{Env}.bestanden\" value=\"{folder}\" /><add key=\"{Env}.tasks\" value=\"QueueTaskXP\" />" +
+                "</appSettings></configuration>");
+
+            Prepare2Serve(sqlBase);
+            sqlBase.ExecuteQuery("delete from gequeue where uittevoeren = 'synonortest'");
+
+            lines = service.StartProcessing(new string[0]).ToList();
+        }
+
+        /// <summary>What 2Serve's start needs of the logging and the test database (also for 013's task as 2Serve starts it).</summary>
+        internal static void Prepare2Serve(SqlBase sqlBase)
+        {
             // 2Serve runs with its NLog.config (010_synoNor/host), whose rule "databaseRule" the service's
             // start asks for (Logger.GetLevel(true)); the tests run with another program's NLog.config, or none.
             _elmeVik.Logger.Trace(nameof(TwoWorkServiceTests));
@@ -45,14 +62,6 @@ namespace Tests.synoNor
                 LogManager.Configuration = logging;
             }
 
-            savedConfig = File.Exists(configFile) ? File.ReadAllBytes(configFile) : null;
-            Directory.CreateDirectory(Path.Combine(folder, "archief"));
-            // the keys in lower case, as ServiceConfig writes them
-            File.WriteAllText(configFile, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings><clear />" +
-                $"<add name=\"{Env}\" connectionString=\"{TestDatabase.ConnectionString}\" /></connectionStrings><appSettings>" +
-                $"<add key=\"{Env}.bestanden\" value=\"{folder}\" /><add key=\"{Env}.tasks\" value=\"QueueTaskXP\" />" +
-                "</appSettings></configuration>");
-
             // a 2Work database: its id and version (also in the installation's row, a1database), administration 1
             if (sqlBase.RetrieveScalar<int>("select count(*) from a2database", 0) == 0)
             {
@@ -62,9 +71,6 @@ namespace Tests.synoNor
             sqlBase.ExecuteQuery("insert into a1database (databaseid, databaseversie) values (1, 2301) " +
                 "on conflict (databaseid) do update set databaseversie = 2301 where coalesce(a1database.databaseversie, 0) < 2300");
             sqlBase.ExecuteQuery("insert into iladministratie (administratieid, administratie) values (1, 'zalvitor') on conflict do nothing");
-            sqlBase.ExecuteQuery("delete from gequeue where uittevoeren = 'synonortest'");
-
-            lines = service.StartProcessing(new string[0]).ToList();
         }
 
         public void Dispose()
