@@ -157,7 +157,6 @@ alter table tktoewijzing add column if not exists dossierid int;
 alter table tktoewijzing add column if not exists berichtid int;
 create table if not exists mgcommunicatie (mgcommunicatieid int primary key);
 alter table mgcommunicatie add column if not exists dossierid int;
-alter table mgcommunicatie add column if not exists betreft int default 0;
 alter table mgcommunicatie add column if not exists tosync int default 0;
 create table if not exists mglook (mglookid serial primary key);
 alter table mglook add column if not exists mgcommunicatieid int;

@@ -5,11 +5,14 @@
 #   ZALVITOR_DB, ZALVITOR_DB_USER, ZALVITOR_DB_PASSWORD: database and login (default zalvitor).
 #   ZALVITOR_DB_OSUSER: the role used by connection strings without a user name (Integrated
 #   Security): SqlBase then logs in as user@domain, as PgCore does; trusted from 127.0.0.1 only.
+#   ZALVITOR_2LOOK_DB: the replacement of the 2look database (default 2lookC), with 00_functions.sql
+#   and database/2look/*.sql; the 2look settings of an administration name it in their connection string.
 set -euo pipefail
 cd "$(dirname "$0")"
 DB=${ZALVITOR_DB:-zalvitor}
 DBUSER=${ZALVITOR_DB_USER:-zalvitor}
 DBPASS=${ZALVITOR_DB_PASSWORD:-zalvitor}
+LOOKDB=${ZALVITOR_2LOOK_DB:-2lookC}
 OSUSER=${ZALVITOR_DB_OSUSER:-${SUDO_USER:-$(id -un)}@$(hostname)}
 RESET=0; [ "${1:-}" = "--reset" ] && RESET=1
 
@@ -42,9 +45,10 @@ else
 fi
 pg_isready -q -h 127.0.0.1 -p 5432 -t 60
 
-psql_pg() { as_postgres psql -p 5432 -X -q -v ON_ERROR_STOP=1 -v db="$DB" -v u="$DBUSER" -v p="$DBPASS" -v os="$OSUSER" "$@"; }
+psql_pg() { as_postgres psql -p 5432 -X -q -v ON_ERROR_STOP=1 -v db="$DB" -v ldb="$LOOKDB" -v u="$DBUSER" -v p="$DBPASS" -v os="$OSUSER" "$@"; }
 if [ $RESET = 1 ]; then
   psql_pg -c "drop database if exists \"$DB\" with (force)"
+  psql_pg -c "drop database if exists \"$LOOKDB\" with (force)"
 fi
 psql_pg <<'SQL'
 set client_min_messages = warning;
@@ -54,13 +58,15 @@ select format('create role %I login', :'os') where not exists (select from pg_ro
 alter role :"os" login createdb;
 grant :"u" to :"os";
 select format('create database %I owner %I', :'db', :'u') where not exists (select from pg_database where datname = :'db') \gexec
+select format('create database %I owner %I', :'ldb', :'u') where not exists (select from pg_database where datname = :'ldb') \gexec
 -- public before pg_catalog: the T-SQL versions in 00_functions.sql (count returning int, ...) win;
 -- for the logins too, so that a database restored from a dump (SqlBaseUtility) has it as well.
 alter database :"db" set search_path = public, pg_catalog;
+alter database :"ldb" set search_path = public, pg_catalog;
 alter role :"u" set search_path = public, pg_catalog;
 alter role :"os" set search_path = public, pg_catalog;
 SQL
-for f in $(ls ./*.sql 2>/dev/null | LC_ALL=C sort); do
-  PGPASSWORD=$DBPASS PGOPTIONS="-c client_min_messages=warning" psql -h 127.0.0.1 -p 5432 -U "$DBUSER" -d "$DB" -X -q -v ON_ERROR_STOP=1 -f "$f"
-done
-echo "PostgreSQL $VER on 127.0.0.1:5432, database $DB, login $DBUSER (and $OSUSER without password)"
+load() { PGPASSWORD=$DBPASS PGOPTIONS="-c client_min_messages=warning" psql -h 127.0.0.1 -p 5432 -U "$DBUSER" -d "$1" -X -q -v ON_ERROR_STOP=1 -f "$2"; }
+for f in $(ls ./*.sql 2>/dev/null | LC_ALL=C sort); do load "$DB" "$f"; done
+for f in ./00_functions.sql $(ls ./2look/*.sql | LC_ALL=C sort); do load "$LOOKDB" "$f"; done
+echo "PostgreSQL $VER on 127.0.0.1:5432, database $DB (and the 2look database $LOOKDB), login $DBUSER (and $OSUSER without password)"

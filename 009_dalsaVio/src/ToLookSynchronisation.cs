@@ -42,7 +42,7 @@ namespace _dalsaVio
 			Dictionary<string, object> argsDict = openArgs.ToValueDictionary(false, true);
 			StringBuilder info = new StringBuilder();
 			var bedrijfId = argsDict.GetAs<int>("bedrijfid", 1);
-			dontEncrypt = argsDict.GetAs("dontencrypt", false);
+			dontEncrypt = argsDict.GetAs("dontencrypt", dontEncrypt);
 			version = argsDict.GetAs("versie", "22");
 			Console.WriteLine(openArgs);
 			var encryptStyle = 0;
@@ -191,7 +191,7 @@ namespace _dalsaVio
 			var dossierid = bedrijfid;
 			var extrawc = "";
 			version = arguments.GetAs("versie", "22");
-			dontEncrypt = arguments.GetAs("dontencrypt", false);
+			dontEncrypt = arguments.GetAs("dontencrypt", dontEncrypt);
 
 			if (!string.IsNullOrEmpty(args))
 			{
@@ -281,7 +281,7 @@ namespace _dalsaVio
 			string bedrijfId = argsDict.GetAs<string>("bedrijfid", "*");
 			int velravexId = argsDict.GetAs<int>("velravexId", 0);
 			version = argsDict.GetAs("versie", "22");
-			dontEncrypt = argsDict.GetAs("dontencrypt", false);
+			dontEncrypt = argsDict.GetAs("dontencrypt", dontEncrypt);
 
 			DataTable reldossiers = null;
 

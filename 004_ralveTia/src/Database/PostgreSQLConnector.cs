@@ -130,6 +130,7 @@ namespace _ralveTia.Database
             text = Regex.Replace(text, @"(?:\b\w+|""[^""]*"")\.(?:dbo|""dbo"")?\.(?=[\w""])", "", Options);
             text = Regex.Replace(text, @"(?<![\w"".])(?:dbo|""dbo"")\.(?=[\w""])", "", Options);
             text = Regex.Replace(text, @"(?:\b\w+|""[^""]*"")\.(sys|information_schema)\.", "$1.", Options);
+            text = ToLookAdaptations(text);
             text = string.Join(";", text.Split(';').Select(statement =>
             {
                 statement = Regex.Replace(statement, @"^\s*with\s+(?!recursive\b)", "with recursive ", Options);
@@ -138,6 +139,7 @@ namespace _ralveTia.Database
                     m => $"delete from {m.Groups[1].Value} where ctid in (select {m.Groups[1].Value}.ctid from {m.Groups[1].Value}{m.Groups[2].Value})", Options);
                 statement = Regex.Replace(statement, @"^\s*exec(?:ute)?\s+(\w+)\s*(.*?)\s*$", "select $1($2)", Options);
                 statement = UpdateAlias(statement);
+                statement = UpdateFromJoined(statement);
                 return Regex.Replace(statement, @"^((?:\s*with\b.*?\)\s*)?)\s*update\s+(""[^""]+""|\w+)\s+set\s+(.*?)\s+from\s+\2\s+(?:inner\s+)?join\s+(.*)\s+on\s+(.*)$",
                     m => $"{m.Groups[1].Value}update {m.Groups[2].Value} set {m.Groups[3].Value} from {m.Groups[4].Value} where {Regex.Replace(m.Groups[5].Value, @"\s+where\s+(.*)$", " and ($1)", Options)}", Options);
             }));
@@ -358,6 +360,31 @@ namespace _ralveTia.Database
             string type = text.Substring(m.Index + m.Length, marks[0] - m.Index - m.Length).Trim();
             string value = text.Substring(marks[0] + 1, marks[1] - marks[0] - 1).Trim();
             return Convert(text.Substring(0, m.Index) + "cast(" + value + " as " + type + ")" + text.Substring(marks.Last() + 1));
+        }
+
+        // 2look (009's ToLookSynchronisation), kept apart from the rest:
+        // - SQL Server's INFORMATION_SCHEMA.COLUMNS gives T-SQL type names: data_type in a select list
+        //   from information_schema.columns gets them (varchar, not "character varying");
+        // - T-SQL takes a number run into the next keyword ("relatieid = 5and lookerid = 0"), PostgreSQL
+        //   refuses it: a space goes between a number and a following and/or.
+        private static string ToLookAdaptations(string text)
+        {
+            if (Regex.IsMatch(text, @"\binformation_schema\.columns\b", Options))
+            {
+                text = Regex.Replace(text, @"(?<=\bselect\s+(?:distinct\s+)?|,\s*)data_type(?=\s*(?:,|\bfrom\b))",
+                    "(case data_type when 'character varying' then 'varchar' when 'character' then 'char' when 'integer' then 'int' " +
+                    "when 'bytea' then 'varbinary' when 'timestamp without time zone' then 'datetime' when 'boolean' then 'bit' " +
+                    "when 'double precision' then 'float' when 'numeric' then 'decimal' else data_type end) as data_type", Options);
+            }
+            return Regex.Replace(text, @"(?<![\w.])(\d+)(?=(?:and|or)\b)", "$1 ", Options);
+        }
+
+        // 2look (009) and 012's DossierFunctions: update t set ... from u [inner] join t on c [where w]
+        //   -> update t set ... from u where c [and (w)] (the updated table second in the join)
+        private static string UpdateFromJoined(string statement)
+        {
+            return Regex.Replace(statement, @"^(\s*)update\s+(\w+)\s+set\s+(.*?)\s+from\s+(\w+)\s+(?:inner\s+)?join\s+\2\s+on\s+(.*)$",
+                m => $"{m.Groups[1].Value}update {m.Groups[2].Value} set {m.Groups[3].Value} from {m.Groups[4].Value} where {Regex.Replace(m.Groups[5].Value, @"\s+where\s+(.*)$", " and ($1)", Options)}", Options);
         }
     }
 }
