@@ -67,19 +67,8 @@ namespace Tests.dalsaVio
             instance = VelraVexSession.CreateInstance(sqlBase, true);
             sqlBase.Instance = instance;
 
-            Sql("delete from dossier where dossierid in (929000, 929001)",
-                "delete from dodata where dossierid in (929000, 929001)",
-                "delete from mglook where mgcommunicatieid = 929001",
-                "delete from mgcommunicatie where mgcommunicatieid = 929001",
-                "delete from dorapportage where dossierid = 929001",
-                "delete from adbanksaldo where rekdogid = 929201",
-                "delete from adzoormerk where rekdogid = 929201",
-                "delete from adprognose where dossierid = 929001",
-                "delete from adverplgrid where verplichtingid in (select verplichtingid from adverplichting where dossierid = 929001)",
-                "delete from adverplichting where dossierid = 929001",
-                "delete from a4combo where comboid = '2lookbetaalstatus'",
-                "delete from iladministratie where administratieid = 929",
-                "insert into iladministratie (administratieid, administratie) values (929, 'Bewind 2look BV')",
+            RemoveRows();
+            Sql("insert into iladministratie (administratieid, administratie) values (929, 'Bewind 2look BV')",
                 // the administration's 2look settings: the 2look database and website, no master key
                 "insert into dossier (dossierid, dossier, referentie, onderwerpid, administratieid) values (929000, '2look', '2look', 200, 929), (929001, 'Jansen', 'D-929001', 1, 929)",
                 $"insert into dodata (dossierid, regel, l1, l3, m2, t3) values (929000, 1, 0, 1, '{connection.ConnectionString}', '{websiteUrl}')",
@@ -97,11 +86,29 @@ namespace Tests.dalsaVio
             }
         }
 
+        // the rows of administration 929, also those the sync adds (obligation ids are max + 1, beside the serial)
+        private void RemoveRows()
+        {
+            Sql("delete from dossier where dossierid in (929000, 929001)",
+                "delete from dodata where dossierid in (929000, 929001)",
+                "delete from mglook where mgcommunicatieid = 929001",
+                "delete from mgcommunicatie where mgcommunicatieid = 929001",
+                "delete from dorapportage where dossierid = 929001",
+                "delete from adbanksaldo where rekdogid = 929201",
+                "delete from adzoormerk where rekdogid = 929201",
+                "delete from adprognose where dossierid = 929001",
+                "delete from adverplgrid where verplichtingid in (select verplichtingid from adverplichting where dossierid = 929001)",
+                "delete from adverplichting where dossierid = 929001",
+                "delete from a4combo where comboid = '2lookbetaalstatus'",
+                "delete from iladministratie where administratieid = 929");
+        }
+
         public void Dispose()
         {
             website.Kill();
             website.WaitForExit();
             if (savedConfig != null) File.WriteAllBytes(configFile, savedConfig); else File.Delete(configFile);
+            RemoveRows();
         }
 
         private void Sql(params string[] statements)
