@@ -139,3 +139,18 @@ do $$ declare t text; begin
   end loop;
 end $$;
 create or replace aggregate sum(int4) (sfunc = int4pl, stype = int4, combinefunc = int4pl, parallel = safe);
+
+-- DBCC CHECKIDENT (t[, RESEED[, n]]) and SET IDENTITY_INSERT t OFF (PostgreSQLConnector): the
+-- identity (or serial) column of t continues after n, or after the highest value it holds or gave.
+create or replace function checkident(tabel regclass, reseed bigint default null) returns void
+  language plpgsql as $$
+declare kolom name; reeks text; hoogste bigint;
+begin
+  select attname, pg_get_serial_sequence(tabel::text, attname) into kolom, reeks from pg_attribute
+    where attrelid = tabel and attnum > 0 and not attisdropped and pg_get_serial_sequence(tabel::text, attname) is not null;
+  if reeks is null then
+    raise exception 'Table ''%'' does not have the identity property.', tabel;
+  end if;
+  execute format('select max(%I) from %s', kolom, tabel) into hoogste;
+  perform setval(reeks, coalesce(reseed, greatest(hoogste, pg_sequence_last_value(reeks::regclass), 0)) + 1, false);
+end $$;

@@ -457,8 +457,10 @@ alter table rlxpostcodenl add column if not exists gemeenteid int;
 create table if not exists rladres (adresid serial primary key);
 alter table rladres add column if not exists postcode varchar(10);
 alter table rladres add column if not exists plaatsid int;
--- "exec setPlaatsidInAdres": the place of each address from the postcode table
-create or replace procedure setplaatsidinadres()
+-- "exec setPlaatsidInAdres" (select setplaatsidinadres(), as 00_functions.sql says): the place of
+-- each address from the postcode table
+drop procedure if exists setplaatsidinadres();
+create or replace function setplaatsidinadres() returns void
   language sql as $$
     update rladres a set plaatsid = p.plaatsid
     from (select postcode, max(plaatsid) as plaatsid from rlxpostcodenl group by postcode) p

@@ -60,7 +60,8 @@ alter table iladministratie add column if not exists vlagl3 int default 0;
 create schema if not exists sys;
 create or replace view sys.databases as
   select datname::varchar(128) as name,
-         (case when datconnlimit = 1 then 'SINGLE_USER' else 'MULTI_USER' end)::varchar(60) as user_access_desc
+         (case when datconnlimit = 1 then 'SINGLE_USER' else 'MULTI_USER' end)::varchar(60) as user_access_desc,
+         oid::int as database_id
   from pg_database;
 alter table a2database add column if not exists deltamaildagen int default 0;
 

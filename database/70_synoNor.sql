@@ -96,5 +96,6 @@ select 'create database master' where not exists (select from pg_database where 
 create schema if not exists sys;
 create or replace view sys.databases as
   select datname::varchar(128) as name,
-         (case when datconnlimit = 1 then 'SINGLE_USER' else 'MULTI_USER' end)::varchar(60) as user_access_desc
+         (case when datconnlimit = 1 then 'SINGLE_USER' else 'MULTI_USER' end)::varchar(60) as user_access_desc,
+         oid::int as database_id
   from pg_database;

@@ -103,7 +103,7 @@ namespace _ralveTia
                 if (value.Contains("5432"))
                 {
                     Logger.Info("Switching to the PostgreSQL database connector.");
-                    DatabaseConnector = new PostgreSQLConnector();
+                    DatabaseConnector = new PostgreSQLConnector(value);
                 }
                 else
                 {
@@ -304,11 +304,9 @@ namespace _ralveTia
 
         public int BulkInsert(string query, out string error, bool debugBreak = true)
         {
-            SqlBulkCopy? bulk;
             int returnValue;
             int startFrom = 0;
             int batch = 1000000;
-            int subBatchSize = 20000;
             List<string> columnMapping = new List<string>();
 
             string fullQuery = query.ToLower().Replace("\r", " ").Replace("\n", " ");
@@ -327,50 +325,40 @@ namespace _ralveTia
             {
                 if (returnValue > 0)
                 {
-                    SqlConnection conSelect = new SqlConnection(ConnectionString);
-                    SqlConnection conInsert = new SqlConnection(ConnectionString);
+                    DbConnection conSelect = CreateConnection(null, true);
+                    DbConnection conInsert = CreateConnection(null, true);
                     string[] columnList = fullQuery.Between("(", ")").Replace("[", "").Replace("]", "").Split(',');
                     string tableInsert = fullQuery.Substring(fullQuery.IndexOf(" into ") + 6, fullQuery.IndexOf("(") - fullQuery.IndexOf(" into ") - 6).Trim();
 
                     //remove dependencies need to be restored after retrieving the data
                     DropDependencies(tableInsert);
 
-                    conSelect.Open();
-                    conInsert.Open();
                     while (startFrom < returnValue)
                     {
                         string selectCommand = string.Format("{0} OFFSET {1} ROWS FETCH NEXT {2} ROWS ONLY;", selectClause, startFrom, batch);
                         startFrom += batch;
 
-                        using (SqlDataAdapter selectAdapter = new SqlDataAdapter(selectCommand, conSelect))
+                        using (DbDataAdapter selectAdapter = NewDataAdapter(NewCommand(selectCommand, conSelect)))
                         {
                             DataTable dataSelect = new DataTable();
                             selectAdapter.Fill(dataSelect);
                             if (dataSelect.Rows.Count > 0)
                             {
-                                SqlTransaction tran = conInsert.BeginTransaction("bulkCopy");
-                                bulk = new SqlBulkCopy(conInsert, SqlBulkCopyOptions.KeepIdentity | SqlBulkCopyOptions.TableLock | SqlBulkCopyOptions.KeepNulls, tran);
-                                bulk.DestinationTableName = tableInsert;              //Destinationtable
-                                bulk.BatchSize = subBatchSize;
-
                                 // Set up the column mappings by name.
                                 int counter = 0;
                                 columnMapping = new List<string>();
                                 foreach (DataColumn colSelect in dataSelect.Columns)
                                 {
                                     columnMapping.Add(counter.ToString() + ": " + colSelect.ColumnName.Trim() + "->" + columnList[counter].Trim() + Environment.NewLine + " ");
-                                    bulk.ColumnMappings.Add(colSelect.ColumnName.Trim(), columnList[counter].Trim());
                                     counter++;
                                 }
                                 try
                                 {
-                                    bulk.WriteToServer(dataSelect);
-                                    tran.Commit();
+                                    DatabaseConnector.BulkCopy(conInsert, tableInsert, columnList.Take(counter).Select(c => c.Trim()).ToList(), dataSelect);
                                 }
                                 catch (Exception e)
                                 {
                                     error = e.Message + "met " + string.Join(", ", columnMapping);
-                                    tran.Rollback();
                                     if (DebugBreak & debugBreak)
                                     {
                                         Debugger.Break();

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Linq;
 using _priviVel;
 using _ralveTia;
 using _selraLio;
+using _selraLio.Enums;
 using _selraLio.General;
 using Xunit;
 
@@ -63,6 +65,34 @@ namespace Tests.priviVel
             // iban must be filled (validation 5)
             sqlBase.ExecuteQuery("insert into pvrekening (rekeningid) values (2)", out string error);
             Assert.NotEmpty(error);
+        }
+
+        [Fact]
+        public void RebuildTable_KeepsTheRowsOfATableWithAnIdentityColumn()
+        {
+            // as the desktop's session describes a table of its own database
+            string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();
+            instance.TableDefinitions.Add(new TableDefinition { TableId = 4703, Table = "pvboeking", KeyField = "boekingid", KeyType = 397, DataBase = "data", DbDbo = database + ".dbo.", Catalog = database });
+            instance.FieldDefinitions = new List<FieldDefinition>
+            {
+                new FieldDefinition { TableId = 4703, Field = "boekingid", Sequence = 1, SqlType = "INT", Type = RubriekEnum.AutoIncrement, Validations = "" },
+                new FieldDefinition { TableId = 4703, Field = "omschrijving", Sequence = 2, SqlType = "VARCHAR(40)", Validations = "" },
+            };
+            sqlBase.ExecuteQuery("drop table if exists pvboeking");
+            sqlBase.ExecuteQuery("create table pvboeking ([boekingid] INT IDENTITY(1,1) NOT NULL, [omschrijving] VARCHAR(10) NULL)");
+            sqlBase.ExecuteQuery("insert into pvboeking (omschrijving) values ('huur'), ('loon')");
+            sqlBase.ExecuteQuery("delete from a8index where tabelid = 4703");
+
+            sqlFunctions.RebuildTable(4703, "progress=false");
+
+            Assert.Equal("1 huur, 2 loon", string.Join(", ", sqlBase.RetrieveData("select boekingid, omschrijving from pvboeking order by boekingid").Select(r => $"{r["boekingid"]} {r["omschrijving"]}")));
+            // the new definition holds, and the identity goes on after the rows kept
+            Assert.Equal(3, sqlBase.RetrieveScalar<int>("insert into pvboeking (omschrijving) output inserted.boekingid values ('langer dan tien tekens')"));
+            // reseeded after the highest key
+            sqlBase.ExecuteQuery("delete from pvboeking where boekingid = 3");
+            sqlFunctions.ResetTellers(true, "", 4703);
+            Assert.Equal(3, sqlBase.RetrieveScalar<int>("insert into pvboeking (omschrijving) output inserted.boekingid values ('rente')"));
+            Assert.False(sqlBase.CheckTableExists("a0pvboeking"));
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
+using System.Linq;
 using _ralveTia;
 using _selraLio.Attributes;
 using _selraLio.General;
@@ -89,8 +91,6 @@ namespace Tests.ralveTia
             Assert.Equal(new object[] { "a", 2, 60, "1" }, table.Rows[0].ItemArray);
             Assert.Equal(DBNull.Value, table.Rows[1]["hoger"]);
             Assert.Equal(10, sqlBase.RetrieveScalar<int>("with t (n) as (select 1 union all select n + 1 from t where n < 4) select sum(n) from t"));
-            Assert.Equal(0, sqlBase.RetrieveScalar<int>("select count(*) from zalvitor.dbo.a8tabel where tabelid < 0", out error, -1));
-            Assert.Equal("", error);
             sqlBase.ExecuteQuery("with s as (select naam, count(*) as n from #post group by naam) update #post set bedrag = s.n from #post inner join s on #post.naam = s.naam where #post.naam = 'b'", out error);
             Assert.Equal("", error);
             Assert.Equal(1, sqlBase.RetrieveScalar<int>("select bedrag from #post where naam = 'b'"));
@@ -99,6 +99,50 @@ namespace Tests.ralveTia
             Assert.Equal(4, sqlBase.RetrieveScalar<int>("select sum(bedrag) from #post where naam = 'a'"));
             sqlBase.ExecuteQuery("exec db_name", out error);
             Assert.Equal("", error);
+        }
+
+        [Fact]
+        public void UpdateFromTheTableItselfChangesOnlyTheJoinedRows()
+        {
+            // SQL Server takes the updated table and its one alias (or its one place) in FROM as the same rows.
+            sqlBase.ExecuteQuery("insert into #post (naam, bedrag) values ('a', 1), ('b', 2), ('c', 3), ('d', 4)");
+            sqlBase.ExecuteQuery("create table #keus (naam varchar(50), groep int)");
+            sqlBase.ExecuteQuery("insert into #keus values ('a', 1), ('b', 2), ('c', 1)");
+
+            // as BankingFunctions marks the prognoses of one payment advice
+            sqlBase.ExecuteQuery("update #post set bedrag = k.groep * 10 from dbo.#post p inner join #keus k on k.naam = p.naam where k.groep = 1 and bedrag < 3", out string error);
+            Assert.Equal("", error);
+            // a left join keeps the rows without a match, here refused by the where
+            sqlBase.ExecuteQuery("update #post set bedrag = 0 from #post p left join #keus k on k.naam = p.naam where p.naam <> 'a' and k.groep = 2", out error);
+            Assert.Equal("", error);
+            // the updated table as the joined one
+            sqlBase.ExecuteQuery("update #keus set groep = 5 from #post inner join #keus on #keus.naam = #post.naam where #post.bedrag = 3", out error);
+            Assert.Equal("", error);
+
+            Assert.Equal("a10 b0 c3 d4", string.Join(" ", sqlBase.RetrieveDataTable("select naam, bedrag from #post order by naam").Rows.Cast<DataRow>().Select(r => $"{r[0]}{r[1]}")));
+            Assert.Equal("a1 b2 c5", string.Join(" ", sqlBase.RetrieveDataTable("select naam, groep from #keus order by naam").Rows.Cast<DataRow>().Select(r => $"{r[0]}{r[1]}")));
+        }
+
+        [Fact]
+        public void ThreePartNamesOfAnotherDatabaseAreLeftAlone()
+        {
+            // FillPracticeDatabase empties and fills targetcatalog.dbo.table: never this database's table.
+            string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();
+            string table = "ralvetia_" + Guid.NewGuid().ToString("N");
+            sqlBase.ExecuteQuery($"create table {table} (id int)");
+            try
+            {
+                sqlBase.ExecuteQuery($"insert into {table} values (1), (2)");
+
+                Assert.True(sqlBase.ExecuteQuery($"delete from oefen_{database}.dbo.{table}", out string error) < 0);
+                Assert.Contains("cross-database", error);
+                Assert.Equal(2, sqlBase.RetrieveScalar<int>($"select count(*) from {database}.dbo.{table}"));
+                Assert.Equal(2, sqlBase.RetrieveScalar<int>($"select count(*) from [{database}]..[{table}]"));
+            }
+            finally
+            {
+                sqlBase.ExecuteQuery($"drop table {table}");
+            }
         }
 
         [Fact]

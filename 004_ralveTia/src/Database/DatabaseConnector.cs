@@ -77,5 +77,6 @@ namespace _ralveTia.Database
         public abstract DbDataAdapter NewDataAdapter(DbCommand command);
         public abstract Array NewParameters(List<SqlParameter> parameters);
         public abstract string GetVersionInfoQuery();
+        public abstract void BulkCopy(DbConnection connection, string table, IList<string> columns, DataTable rows);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 
@@ -26,5 +27,10 @@ namespace _ralveTia.Database
         /// </summary>
         string GetVersionInfoQuery();
         bool IsAvailable(string connectionString);
+        /// <summary>
+        /// Writes rows into columns of table (the rows' columns in that order), all or nothing,
+        /// keeping the identity values and nulls given (SqlBase.BulkInsert).
+        /// </summary>
+        void BulkCopy(DbConnection connection, string table, IList<string> columns, DataTable rows);
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -17,10 +20,17 @@ namespace _ralveTia.Database
     public class PostgreSQLConnector : DatabaseConnector
     {
         private const RegexOptions Options = RegexOptions.IgnoreCase | RegexOptions.Singleline;
+        // The database of the connection string: its own catalog is left out of three-part names.
+        private readonly string database;
+
+        public PostgreSQLConnector(string connectionString = null)
+        {
+            database = string.IsNullOrEmpty(connectionString) ? null : new NpgsqlConnectionStringBuilder(ToNpgsql(connectionString)).Database;
+        }
 
         protected override DbConnection CreateConnection(string connectionString) => new NpgsqlConnection(ToNpgsql(connectionString));
 
-        public override DbCommand NewCommand(string query) => new NpgsqlCommand(Adapt(query));
+        public override DbCommand NewCommand(string query) => new NpgsqlCommand(Adapt(query, database));
 
         public override DbDataAdapter NewDataAdapter(DbCommand command) => new NpgsqlDataAdapter((NpgsqlCommand)command);
 
@@ -32,6 +42,35 @@ namespace _ralveTia.Database
             @"select split_part(current_setting('server_version'), ' ', 1) as version, '' as level, 'PostgreSQL' as edition,
                      to_char(to_timestamp(system_identifier >> 32), 'YYYY-MM-DD HH24:MI:SS') as creation
               from pg_control_system()";
+
+        // COPY in text form: PostgreSQL reads each value as its column's type; one statement, all or nothing.
+        public override void BulkCopy(DbConnection connection, string table, IList<string> columns, DataTable rows)
+        {
+            using (TextWriter writer = ((NpgsqlConnection)connection).BeginTextImport($"copy {Adapt(table, database)} ({string.Join(", ", columns.Select(c => "\"" + c.ToLowerInvariant() + "\""))}) from stdin"))
+            {
+                foreach (DataRow row in rows.Rows)
+                {
+                    writer.Write(string.Join("\t", row.ItemArray.Select(CopyText)) + "\n");
+                }
+            }
+        }
+
+        private static string CopyText(object value)
+        {
+            switch (value)
+            {
+                case DBNull _:
+                    return "\\N";
+                case DateTime date:
+                    return date.ToString("yyyy-MM-dd HH:mm:ss.ffffff", CultureInfo.InvariantCulture);
+                case bool flag:
+                    return flag ? "t" : "f";
+                case byte[] bytes:
+                    return "\\\\x" + BitConverter.ToString(bytes).Replace("-", "");
+            }
+            string text = value is IFormattable formattable ? formattable.ToString(null, CultureInfo.InvariantCulture) : value.ToString();
+            return text.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
+        }
 
         /// <summary>
         /// Server (host,port), Database, User Id and Password of a SQL Server style connection
@@ -102,11 +141,13 @@ namespace _ralveTia.Database
 
         /// <summary>
         /// T-SQL to PostgreSQL, outside string literals and comments: [name], top, output inserted,
-        /// #temp, cross/outer apply, three-part and dbo names, datediff(day, ...), convert and
-        /// T-SQL types in casts, create or alter, exec, update alias ... from t alias join, a recursive with, [with ...] update ... from t inner join ... on, and
-        /// delete from t from t join ....
+        /// #temp, cross/outer apply, dbo names and the three-part names of database (the connected
+        /// one; another catalog stays, and PostgreSQL refuses it), use database, datediff(day, ...),
+        /// convert and T-SQL types in casts, create or alter, exec, sp_rename, identity(s, i),
+        /// set identity_insert, dbcc checkident, a recursive with, [with ...] update ... from with
+        /// the updated table in its FROM, and delete from t from t join ....
         /// </summary>
-        public static string Adapt(string query)
+        public static string Adapt(string query, string database = null)
         {
             if (string.IsNullOrEmpty(query))
             {
@@ -127,9 +168,32 @@ namespace _ralveTia.Database
             text = Regex.Replace(text, @"\bcreate\s+table\s+(?=#)", "create temp table ", Options);
             text = Regex.Replace(text, @"(?<!\binsert\s+)\binto\s+(?=#)", "into temp ", Options);
             text = Regex.Replace(text, @"(?<![\w""#])(#{1,2}\w+)", m => "\"" + m.Groups[1].Value.ToLowerInvariant() + "\"", Options);
-            text = Regex.Replace(text, @"(?:\b\w+|""[^""]*"")\.(?:dbo|""dbo"")?\.(?=[\w""])", "", Options);
-            text = Regex.Replace(text, @"(?<![\w"".])(?:dbo|""dbo"")\.(?=[\w""])", "", Options);
-            text = Regex.Replace(text, @"(?:\b\w+|""[^""]*"")\.(sys|information_schema)\.", "$1.", Options);
+            // exec sp_rename 'old', 'new'[, 'column'] -> alter table old rename [column c] to new
+            text = Regex.Replace(text, @"(?<![\w""])exec(?:ute)?\s+sp_rename\s+N?\u0001(\d+)\u0002\s*,\s*N?\u0001(\d+)\u0002\s*(?:,\s*N?\u0001(\d+)\u0002)?", m =>
+            {
+                string old = Unquote(kept, m.Groups[1]), name = Unquote(kept, m.Groups[2]);
+                return m.Groups[3].Success && Unquote(kept, m.Groups[3]).Equals("column", StringComparison.OrdinalIgnoreCase)
+                    ? $"alter table {old.Substring(0, old.LastIndexOf('.'))} rename column {old.Substring(old.LastIndexOf('.') + 1)} to {name}"
+                    : $"alter table {old} rename to {name}";
+            }, Options);
+            text = Names(text, database);
+            if (database != null)
+            {
+                // use database (or use without a name: the code's empty prefix is the connected database)
+                text = Regex.Replace(text, $@"(^|;)\s*use(?:\s+{Catalog(database)}(?![\w""])\s*;?|\s*(?:;|$))", "$1", Options);
+            }
+            text = Regex.Replace(text, @"\bidentity\s*\(\s*(-?\d+)\s*,\s*(-?\d+)\s*\)", "generated by default as identity (start with $1 increment by $2)", Options);
+            // identity columns take given values; afterwards they continue after the highest (database/00_functions.sql)
+            text = Regex.Replace(text, @"\bset\s+identity_insert\s+([\w"".]+)\s+on\b\s*;?", "", Options);
+            text = Regex.Replace(text, @";?\s*\bset\s+identity_insert\s+([\w"".]+)\s+off\b", "; select checkident('$1')", Options);
+            text = Regex.Replace(text, @"\bdbcc\s+checkident\s*\(\s*N?\u0001(\d+)\u0002\s*(?:,\s*reseed\s*(,[^)]*)?)?\)", m =>
+            {
+                int i = int.Parse(m.Groups[1].Value);
+                kept[i] = Names(kept[i], database);
+                return $"select checkident(\u0001{i}\u0002{m.Groups[2].Value})";
+            }, Options);
+            // table_name = 'Name' and the like: SQL Server compares names without case
+            text = Regex.Replace(text, @"((?:\b\w+\.)?\b(?:table|view|routine|column)_name)\s*=\s*(@\w+|\u0001\d+\u0002)", "lower($1) = lower($2)", Options);
             text = string.Join(";", text.Split(';').Select(statement =>
             {
                 statement = Regex.Replace(statement, @"^\s*with\s+(?!recursive\b)", "with recursive ", Options);
@@ -137,9 +201,7 @@ namespace _ralveTia.Database
                 statement = Regex.Replace(statement, @"^\s*delete\s+from\s+(""[^""]+""|\w+)\s+from\s+\1\b(.*)$",
                     m => $"delete from {m.Groups[1].Value} where ctid in (select {m.Groups[1].Value}.ctid from {m.Groups[1].Value}{m.Groups[2].Value})", Options);
                 statement = Regex.Replace(statement, @"^\s*exec(?:ute)?\s+(\w+)\s*(.*?)\s*$", "select $1($2)", Options);
-                statement = UpdateAlias(statement);
-                return Regex.Replace(statement, @"^((?:\s*with\b.*?\)\s*)?)\s*update\s+(""[^""]+""|\w+)\s+set\s+(.*?)\s+from\s+\2\s+(?:inner\s+)?join\s+(.*)\s+on\s+(.*)$",
-                    m => $"{m.Groups[1].Value}update {m.Groups[2].Value} set {m.Groups[3].Value} from {m.Groups[4].Value} where {Regex.Replace(m.Groups[5].Value, @"\s+where\s+(.*)$", " and ($1)", Options)}", Options);
+                return UpdateFrom(statement);
             }));
 
             return Regex.Replace(text, "\u0001(\\d+)\u0002", m => kept[int.Parse(m.Groups[1].Value)]);
@@ -307,26 +369,99 @@ namespace _ralveTia.Database
                 + " on true" + text.Substring(end));
         }
 
-        // update a set a.x = ... from t a [inner] join u b on c [joins] [where w]
-        //   -> update t a set x = ... from u b [joins] where c [and (w)]
-        private static string UpdateAlias(string statement)
+        // catalog.dbo.name, catalog..name and catalog.sys/information_schema.name of the connected
+        // database: the name alone (sys. and information_schema. kept); dbo.name: name.
+        private static string Names(string text, string database)
         {
-            Match m = Regex.Match(statement, @"^\s*update\s+(\w+)\s+set\s+", Options);
-            Match from = m.Success ? TopLevel(statement, @"\bfrom\s+(""[^""]+""|\w+)\s+(?:as\s+)?" + m.Groups[1].Value + @"\s+(?:inner\s+)?join\s+", m.Index + m.Length) : null;
-            Match on = from != null ? TopLevel(statement, @"\bon\b", from.Index + from.Length) : null;
-            if (on == null)
+            if (database != null)
+            {
+                text = Regex.Replace(text, $@"(?<![\w"".]){Catalog(database)}\.(?:dbo|""dbo"")?\.(?=[\w""])", "", Options);
+                text = Regex.Replace(text, $@"(?<![\w"".]){Catalog(database)}\.(sys|information_schema)\.", "$1.", Options);
+            }
+            return Regex.Replace(text, @"(?<![\w"".])(?:dbo|""dbo"")\.(?=[\w""])", "", Options);
+        }
+
+        private static string Catalog(string database) => $@"(?:{Regex.Escape(database)}|""{Regex.Escape(database)}"")";
+
+        // The text of the string literal put aside as number group.
+        private static string Unquote(List<string> kept, Group group)
+        {
+            string literal = kept[int.Parse(group.Value)];
+            return literal.Substring(1, literal.Length - 2).Replace("''", "'");
+        }
+
+        // T-SQL's update ... from takes the updated table from its FROM list (by its alias, or by its
+        // name where it stands there once); PostgreSQL joins FROM to it as one more table, so that
+        // every row of it would change. The table leaves the FROM list:
+        //   [with ...] update a set a.x = ... from t a [inner] join u b on c [joins] [where w]
+        //     -> update t a set x = ... from u b [joins] where (c) [and (w)]; likewise update t ... from t [a] ...
+        //   update t set ... from t a where w -> update t a set ... where (w)
+        //   update t set ... from u [inner] join t [a] on c [joins] [where w] -> update t [a] set ... from u [joins] where (c) [and (w)]
+        //   update t set ... from t a left join ... [where w] -> ... from t a left join ... where t.ctid = a.ctid [and (w)]
+        private static string UpdateFrom(string statement)
+        {
+            Match m = Regex.Match(statement, @"^((?:\s*with\b.*?\)\s*)?)\s*update\s+(""[^""]+""|\w+)\s+set\s+", Options);
+            Match from = m.Success ? TopLevel(statement, @"\bfrom\b", m.Index + m.Length) : null;
+            if (from == null)
             {
                 return statement;
             }
-            Match next = TopLevel(statement, @"\b(?:(?:inner|left|right|full|cross)\s+)?(?:outer\s+)?join\b|\bwhere\b", on.Index + on.Length);
-            int end = next?.Index ?? statement.Length;
-            string alias = m.Groups[1].Value;
-            string set = Regex.Replace(statement.Substring(m.Index + m.Length, from.Index - m.Index - m.Length), @"(^|,)\s*" + alias + @"\.(\w+)\s*=", "$1 $2 =", Options);
-            string rest = statement.Substring(end);
-            string condition = statement.Substring(on.Index + on.Length, end - on.Index - on.Length).Trim();
-            Match where = TopLevel(rest, @"\bwhere\b", 0);
-            string tail = where == null ? rest + " where " + condition : rest.Substring(0, where.Index) + "where " + condition + " and (" + rest.Substring(where.Index + where.Length) + ")";
-            return $"update {from.Groups[1].Value} {alias} set {set}from {statement.Substring(from.Index + from.Length, on.Index - from.Index - from.Length)}{tail}";
+            string target = m.Groups[2].Value.Trim('"');
+            string set = Regex.Replace(statement.Substring(m.Index + m.Length, from.Index - m.Index - m.Length), @"(^|,)\s*(?:\w+|""[^""]+"")\.(\w+)\s*=", "$1 $2 =", Options);
+            string list = statement.Substring(from.Index + from.Length);
+            List<string> conditions = new List<string>();
+            Match where = TopLevel(list, @"\bwhere\b", 0);
+            if (where != null)
+            {
+                conditions.Add("(" + list.Substring(where.Index + where.Length).Trim() + ")");
+                list = list.Substring(0, where.Index);
+            }
+            const string item = @"(""[^""]+""|\w+)(?:\s+(?:as\s+)?(?!(?:on|inner|left|right|full|cross|outer|join)\b)(\w+))?\s*";
+            bool Own(Match x) => x.Groups[x.Groups[2].Success ? 2 : 1].Value.Trim('"').Equals(target, StringComparison.OrdinalIgnoreCase)
+                || x.Groups[1].Value.Trim('"').Equals(target, StringComparison.OrdinalIgnoreCase);
+            Match own = Regex.Match(list, @"^\s*" + item, Options);
+            bool first = own.Success && Own(own), joined = !first;
+            if (first)
+            {
+                list = list.Substring(own.Length);
+                if (Regex.IsMatch(list, @"^left\s+(?:outer\s+)?join\b", Options) && own.Groups[2].Success)
+                {
+                    conditions.Insert(0, $"{own.Groups[1].Value}.ctid = {own.Groups[2].Value}.ctid");
+                    return $"{m.Groups[1].Value}update {own.Groups[1].Value} set {set}from {own.Value}{list} where {string.Join(" and ", conditions)}";
+                }
+                Match next = Regex.Match(list, @"^(?:,|(inner\s+)?join\s+|$)", Options);
+                if (!next.Success)
+                {
+                    return statement;
+                }
+                list = list.Substring(next.Length);
+                // the joined table comes first now, its ON condition goes to the WHERE clause
+                joined = next.Length > 1;
+            }
+            else
+            {
+                string pattern = @"\b(?:inner\s+)?join\s+" + item + @"(?=on\b)";
+                for (own = TopLevel(list, pattern, 0); own != null && !Own(own); own = TopLevel(list, pattern, own.Index + 1))
+                {
+                }
+                if (own == null)
+                {
+                    return statement;
+                }
+            }
+            if (joined)
+            {
+                Match on = TopLevel(list, @"\bon\b", first ? 0 : own.Index + own.Length);
+                if (on == null)
+                {
+                    return statement;
+                }
+                int end = TopLevel(list, @"\b(?:(?:inner|left|right|full|cross)\s+)?(?:outer\s+)?join\b", on.Index + on.Length)?.Index ?? list.Length;
+                conditions.Insert(0, "(" + list.Substring(on.Index + on.Length, end - on.Index - on.Length).Trim() + ")");
+                list = list.Substring(0, first ? on.Index : own.Index) + " " + list.Substring(end);
+            }
+            return $"{m.Groups[1].Value}update {own.Groups[1].Value} {own.Groups[2].Value} set {set}"
+                + (list.Trim() == "" ? "" : "from " + list.Trim() + " ") + (conditions.Count == 0 ? "" : "where " + string.Join(" and ", conditions));
         }
 
         // The first match of pattern at or after start that stands outside any parentheses.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 
@@ -17,6 +18,28 @@ namespace _ralveTia.Database
         public override DbDataAdapter NewDataAdapter(DbCommand command) => new SqlDataAdapter((SqlCommand)command);
 
         public override Array NewParameters(List<SqlParameter> parameters) => parameters.ToArray();
+
+        public override void BulkCopy(DbConnection connection, string table, IList<string> columns, DataTable rows)
+        {
+            SqlTransaction tran = ((SqlConnection)connection).BeginTransaction("bulkCopy");
+            SqlBulkCopy bulk = new SqlBulkCopy((SqlConnection)connection, SqlBulkCopyOptions.KeepIdentity | SqlBulkCopyOptions.TableLock | SqlBulkCopyOptions.KeepNulls, tran);
+            bulk.DestinationTableName = table;              //Destinationtable
+            bulk.BatchSize = 20000;
+            for (int i = 0; i < columns.Count; i++)
+            {
+                bulk.ColumnMappings.Add(rows.Columns[i].ColumnName.Trim(), columns[i]);
+            }
+            try
+            {
+                bulk.WriteToServer(rows);
+                tran.Commit();
+            }
+            catch (Exception)
+            {
+                tran.Rollback();
+                throw;
+            }
+        }
 
         // Creation: when the instance was installed (its NT AUTHORITY\SYSTEM login was made).
         public override string GetVersionInfoQuery() =>

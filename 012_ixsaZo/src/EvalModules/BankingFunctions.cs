@@ -233,7 +233,7 @@ namespace _ixsaZo.EvalModules
                 int bestandid = sqlBase.GetPrimaryKey("adbetaalbestand");
 
                 sqlBase.ExecuteQuery($@"update adprognose set betaalbestandid={bestandid} from adprognose p inner join adverplichting v on p.verplichtingid=v.verplichtingid
-                                        inner join rlbankrekening b on v.bankrekeningid = v.bankrekeningid where b.bankcontractid={con.GetAs<int>("bankcontractid", 0)} and betaaladviesid = {betaaladviesid}", out errmess2);
+                                        inner join rlbankrekening b on v.bankrekeningid = b.bankrekeningid where b.bankcontractid={con.GetAs<int>("bankcontractid", 0)} and betaaladviesid = {betaaladviesid}", out errmess2);
 
                 // GENEREEER BETAALBESTANDEN OP BASIS VAN PAKKET CONTRACT
                 sqlBase.ExecuteQuery($@"insert into adbetaalbestand(betaalbestandid, betaaladviesid, bankcontractid, posten, bedrag, formaat) values ({bestandid},{betaaladviesid},{con.GetAs<int>("bankcontractid", 0)},
