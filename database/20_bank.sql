@@ -228,3 +228,28 @@ alter table a4combo add column if not exists verderetoelichting varchar;
 insert into a4combo (comboid, cid, inhoud, specificatie)
   select 'tekenset', 1, 'bankrekening', '0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz'
   where not exists (select from a4combo where comboid = 'tekenset' and inhoud = 'bankrekening');
+
+-- ===== the payment runs of BetaalDossier (Betalen): per account of a dossier its totals =====
+-- the accounts as the payment code reads them (the view rlbankrekeningen is in 61_modules.sql)
+alter table rlbankrekening add column if not exists soortid int default 0;
+alter table rlbankrekening add column if not exists relatieid int default 0;
+alter table rlbankrekening add column if not exists roodstand int default 0;
+alter table rlbankrekening add column if not exists rcgebruiken int default 0;
+create table if not exists adzbetaalrun (bankrekeningid int primary key);
+create table if not exists adzincassorun (rekdogid int primary key);
+do $$ declare t text; begin
+  foreach t in array array['adzbetaalrun', 'adzincassorun'] loop
+    execute pg_catalog.format('alter table %I add column if not exists dossierid int, add column if not exists rekening varchar(50),
+      add column if not exists eigenaarid int, add column if not exists eindsaldo numeric(18, 2) default 0,
+      add column if not exists posten int default 0, add column if not exists totaalposten numeric(18, 2) default 0,
+      add column if not exists horizondatum timestamp, add column if not exists geselecteerd int default 0,
+      add column if not exists overtemaken numeric(18, 2) default 0, add column if not exists status int default 0,
+      add column if not exists rc numeric(18, 2) default 0, add column if not exists nogleefgeld numeric(18, 2) default 0,
+      add column if not exists betaald numeric(18, 2) default 0, add column if not exists reservering numeric(18, 2) default 0,
+      add column if not exists incasso numeric(18, 2) default 0', t);
+  end loop;
+end $$;
+alter table adzincassorun add column if not exists teincasseren numeric(18, 2) default 0;
+alter table adzbetaalrun add column if not exists fiatteren int default 0;
+alter table adzbetaalrun add column if not exists gecontroleerd int default 0;
+alter table adzbetaalrun add column if not exists reserveringjson text;

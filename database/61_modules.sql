@@ -459,7 +459,9 @@ alter table rladres add column if not exists postcode varchar(10);
 alter table rladres add column if not exists plaatsid int;
 -- "exec setPlaatsidInAdres" (select setplaatsidinadres(), as 00_functions.sql says): the place of
 -- each address from the postcode table
-drop procedure if exists setplaatsidinadres();
+do $$ begin
+  if exists (select from pg_proc where proname = 'setplaatsidinadres' and prokind = 'p') then drop procedure setplaatsidinadres(); end if;
+end $$;
 create or replace function setplaatsidinadres() returns void
   language sql as $$
     update rladres a set plaatsid = p.plaatsid
@@ -517,4 +519,44 @@ create or replace function adbetaalprognoses(int)
     inner join dossier d on d.dossierid = p.dossierid
     inner join rlbankrekening r on r.bankrekeningid = v.tegenrekeningid
     where d.bedrijfid = $1 and p.betaalbaar = 1
+  $$;
+-- the bank accounts as the payment code reads them (bankrekening: the account number)
+drop view if exists rlbankrekeningen cascade;
+create view rlbankrekeningen as select *, rekeningnummer as bankrekening from rlbankrekening;
+-- the payment files per bank contract: the contract's package (a5bankpakket) gives its limits and bank
+alter table adbankcontract add column if not exists referentie varchar(100) default '';
+alter table adbankcontract add column if not exists betalingen int default 0;
+alter table adbankcontract add column if not exists bankpakketid int default 0;
+create table if not exists a5bankpakket (bankpakketid int primary key);
+alter table a5bankpakket add column if not exists bankpakket varchar(100) default '';
+alter table a5bankpakket add column if not exists maxrekeningen int default 0;
+alter table a5bankpakket add column if not exists nietondersteundeformaten varchar(200) default '';
+alter table a5bankpakket add column if not exists handmatig int default 0;
+-- the bank's BIC: a4combo 'bic'
+alter table a5bankpakket add column if not exists bic int default 0;
+
+-- ===== BetaalDossier (Betalen): its payment and direct-debit runs are dogrid rows (grid 2170,
+-- 3140; d3 set when closed), an account's settings in dossiergrid =====
+alter table dogrid add column if not exists l2 int;
+alter table dogrid add column if not exists l5 int;
+alter table dogrid add column if not exists l8 int;
+alter table dogrid add column if not exists d2 timestamp;
+alter table dogrid add column if not exists d3 timestamp;
+create table if not exists dossiergrid (dogid int primary key);
+alter table dossiergrid add column if not exists eenl8 int default 0;
+alter table dossiergrid add column if not exists eenl9 int default 0;
+alter table dossiergrid add column if not exists tweel2 int default 0;
+-- the open direct debits (betaalwijzeid 2) of an owner due by the run date, to be collected by
+-- the given date
+create or replace function incassoprognoses(timestamp, int, timestamp)
+  returns table (prognoseid int, gridid int, foutcode int, prioriteit int, dossierid int, tegenrekening int, datum timestamp,
+                 overmaken timestamp, betaalrunid int, bedrag int, op__kt1 varchar, naamop varchar, statusid int, oormerk varchar,
+                 klantid int, betaalomschrijving varchar, betaalomschrijving__kt1 varchar, prognosedogid int, plandatum timestamp,
+                 soort int, verplichtingid int)
+  language sql stable as $$
+    select p.prognoseid, v.gridid, p.foutcode, p.prioriteit, p.dossierid, p.tegenrekening, p.datum, p.overmaken, p.betaalrunid,
+           p.bedrag, v.bankrekening::varchar, v.naamstelling::varchar, p.statusid, p.oormerk::varchar, 0, v.betaalomschrijving::varchar,
+           p.betaalomschrijvingkt1::varchar, 0, p.plandatum, v.vsoortid, p.verplichtingid
+    from adprognose p inner join adverplichting v on v.verplichtingid = p.verplichtingid
+    where p.eigenaarid = $2 and v.betaalwijzeid = 2 and p.statusid < 22 and p.datum <= $1 and coalesce(p.overmaken, p.datum) <= $3
   $$;

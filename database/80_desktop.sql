@@ -41,3 +41,13 @@ alter table isribbon add column if not exists itemtonenals text;
 alter table isribbon add column if not exists itemgrijsals text;
 drop view if exists isribbons;
 create view isribbons as select * from isribbon;
+
+-- The licence database (Initialization's "ontwikkeling", on SQL Server another database of the
+-- server) is this one: its schema of that name (PostgreSQLConnector: ontwikkeling.dbo.name is
+-- ontwikkeling.name) shows the registrations of logins, workplaces and sessions kept here.
+create schema if not exists ontwikkeling;
+do $$ declare t text; begin
+  foreach t in array array['ilaangemeld', 'newerkplek', 'uduserlog'] loop
+    execute pg_catalog.format('drop view if exists ontwikkeling.%I; create view ontwikkeling.%I as select * from public.%I', t, t, t);
+  end loop;
+end $$;

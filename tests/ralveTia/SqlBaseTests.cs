@@ -126,7 +126,8 @@ namespace Tests.ralveTia
         [Fact]
         public void ThreePartNamesOfAnotherDatabaseAreLeftAlone()
         {
-            // FillPracticeDatabase empties and fills targetcatalog.dbo.table: never this database's table.
+            // FillPracticeDatabase empties and fills targetcatalog.dbo.table: never this database's table
+            // (another database is a schema of that name here, which there is not).
             string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();
             string table = "ralvetia_" + Guid.NewGuid().ToString("N");
             sqlBase.ExecuteQuery($"create table {table} (id int)");
@@ -135,7 +136,7 @@ namespace Tests.ralveTia
                 sqlBase.ExecuteQuery($"insert into {table} values (1), (2)");
 
                 Assert.True(sqlBase.ExecuteQuery($"delete from oefen_{database}.dbo.{table}", out string error) < 0);
-                Assert.Contains("cross-database", error);
+                Assert.Contains($"oefen_{database}.{table}", error);
                 Assert.Equal(2, sqlBase.RetrieveScalar<int>($"select count(*) from {database}.dbo.{table}"));
                 Assert.Equal(2, sqlBase.RetrieveScalar<int>($"select count(*) from [{database}]..[{table}]"));
             }
