@@ -65,17 +65,20 @@ create or replace view sys.databases as
   from pg_database;
 alter table a2database add column if not exists deltamaildagen int default 0;
 
--- the views the code creates on SQL Server (CREATE OR ALTER view ToServe...), columns never null
-create or replace view toservegetmailaccounts as
+-- the views the code creates on SQL Server (CREATE OR ALTER view ToServe...), columns never null;
+-- GetMailAccounts creates its view again on each pass where it finds it: with the columns' types
+-- of the code's own view, so that PostgreSQL can replace it
+drop view if exists toservegetmailaccounts;
+create view toservegetmailaccounts as
   select distinct s.protocol, ma.mailaccountid, s.poort as serverpoort, s.mailserver as server, ma.bedrijfid,
          coalesce(nullif(a.vlagl3, 0), (select max(zworkid) from a2database), 0) as velravexid,
          ma.account as gebruikersnaam,
          coalesce(case when ma.aanmeldingid = 1 then ma.aanmeldenmet when ma.aanmeldingid = 2 then '[token]' else ma.wachtwoord end, '') as wachtwoord,
-         s.beveiliging, coalesce(ma.lastuid, '') as lastuid, ma.automatisch, coalesce(ma.laatstekeer, '1900-01-01') as laatstekeer,
-         coalesce(s.spamidentificatie, '') as spamidentificatie, ma.removedelay, ma.ophalen, ma.smtpid, ma.spamdelay,
-         ma.servermovesspam, coalesce(ma.autosyncd, '1900-01-01') as autosyncd, coalesce(ma.inbox, '') as inbox,
-         coalesce(ma.spambox, '') as spambox, coalesce(ma.sendbox, '') as sendbox, coalesce(ma.draftbox, '') as draftbox,
-         coalesce(ma.trash, '') as trash, coalesce(ma.signaalids, '') as signaalids
+         s.beveiliging, coalesce(ma.lastuid, '')::varchar(1000) as lastuid, ma.automatisch, coalesce(ma.laatstekeer, '1900-01-01') as laatstekeer,
+         coalesce(s.spamidentificatie, '')::varchar(100) as spamidentificatie, ma.removedelay, ma.ophalen, ma.smtpid, ma.spamdelay,
+         ma.servermovesspam, coalesce(ma.autosyncd, '1900-01-01') as autosyncd, coalesce(ma.inbox, '')::varchar(400) as inbox,
+         coalesce(ma.spambox, '')::varchar(200) as spambox, coalesce(ma.sendbox, '')::varchar(200) as sendbox,
+         coalesce(ma.draftbox, '')::varchar(200) as draftbox, coalesce(ma.trash, '')::varchar(200) as trash, coalesce(ma.signaalids, '') as signaalids
   from ilmailaccount ma
   inner join iladministratie a on ma.bedrijfid = a.administratieid
   inner join ilmailserver s on ma.imapid = s.mailserverid
