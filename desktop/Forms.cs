@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using _selraLio;
 using _selraLio.Document;
+using _selraLio.Enums;
 using _selraLio.FormGenerator;
 using _selraLio.General;
 using _selraLio.Interfaces;
@@ -189,33 +190,142 @@ namespace _zalvitor
     }
 
     /// <summary>
-    /// A screen built by the layout (ScreenDetailsData of a table, screen or model): per component
-    /// its label and a text box holding its value, read back by CollectScreenData.
+    /// The form of a table, screen or model (IFormView: Initialize, SetListener, then CreatePanel):
+    /// per component of its screen definition (ScreenDetailsData) a label and a text box, read back by
+    /// CollectScreenData, under the data buttons (the DataButtonNew caption, save, delete). The record
+    /// of a key is read with the retrieve script (DataButtonRetrieve, a model's RowSelect); a change
+    /// is stored with the modify script (DataButtonModify, RowUpdate), a new record with the save
+    /// script (DataButtonSave, RowInsert), which gives the new key as "VAR id=", and the delete
+    /// script removes it: each run by the layout with the form's values as [&amp;field] and
+    /// [&amp;field.quote] and the key as [&amp;id].
     /// </summary>
-    public class FormView : UserPanelBase
+    public class FormView : UserPanelBase, IFormView
     {
         private readonly TableLayoutPanel fields = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
+        private readonly ToolStrip dataButtons = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
+        private Dictionary<string, object> record = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
-        public FormView(ScreenDetailsData screen)
+        public FormView()
         {
-            Screen = screen;
             AutoScroll = true;
             Controls.Add(fields);
+            Controls.Add(dataButtons);
             fields.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 180));
             fields.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             AllControls = new Dictionary<string, Control>(StringComparer.OrdinalIgnoreCase);
-            foreach (FormComponent component in screen?.FormComponents ?? new List<FormComponent>())
+        }
+
+        /// <summary>The screen definition shown.</summary>
+        public ScreenDetailsData Screen { get; private set; }
+
+        /// <summary>The key of the record shown ("0" while new), and 1 once it is stored (0: new).</summary>
+        public string Key { get; private set; } = "0";
+        public int Operation { get; private set; }
+
+        /// <summary>The data buttons, for the tests.</summary>
+        public ToolStrip DataButtons => dataButtons;
+
+        public Control Control => this;
+        public IButtonMenu2Work Menu2Work { get; set; }
+
+        public void SetListener(IZWorkHandler listener) => velraVexHandler = listener;
+
+        public void CreatePanel(VelraVexInfo velravexInfo, ScreenDetailsData screenInfo, Size baseSize, bool preview = true, int zoomFactor = 1, bool readOnly = false)
+        {
+            velraVexInfo = velravexInfo;
+            Screen = screenInfo;
+            foreach (FormComponent component in screenInfo?.FormComponents ?? new List<FormComponent>())
             {
-                var box = new TextBox { Dock = DockStyle.Fill, Tag = $"field={component.Identification}", Text = Convert.ToString(screen.ScreenData?.GetAs<object>(component.Identification, null) ?? "") };
+                var box = new TextBox { Dock = DockStyle.Fill, Tag = $"field={component.Identification}", ReadOnly = readOnly };
                 fields.RowStyles.Add(new RowStyle(SizeType.AutoSize));
                 fields.Controls.Add(new Label { Text = string.IsNullOrEmpty(component.Label) ? component.Identification : component.Label, AutoSize = true, Anchor = AnchorStyles.Left });
                 fields.Controls.Add(box);
                 AllControls[component.Identification] = box;
             }
+            dataButtons.Items.Add(new ToolStripButton(Script(ScriptEvents.DataButtonNew) ?? "Nieuw", null, (s, e) => NewRecord()));
+            if (!readOnly)
+            {
+                dataButtons.Items.Add(new ToolStripButton("Bewaar", null, (s, e) => Save()));
+                if (Script(ScriptEvents.DataButtonDelete) != null)
+                    dataButtons.Items.Add(new ToolStripButton("Verwijder", null, (s, e) => DeleteData()));
+            }
         }
 
-        /// <summary>The screen definition shown.</summary>
-        public ScreenDetailsData Screen { get; }
+        /// <summary>The first of the screen's scripts of these events that is given.</summary>
+        private string Script(params ScriptEvents[] events) => events.Select(e => Screen?.FormScripts?.FirstOrDefault(s => s.EventId == e)?.Script).FirstOrDefault(s => !string.IsNullOrWhiteSpace(s));
+
+        /// <summary>The caption of a new record (DataButtonNew) or of the one stored (DataButtonEdit, with its key).</summary>
+        private string Caption => Operation == 1 ? Script(ScriptEvents.DataButtonEdit)?.ReplaceVariables(new Dictionary<string, object> { { "id", Key } }) : Script(ScriptEvents.DataButtonNew);
+
+        /// <summary>An empty form for a new record.</summary>
+        public void NewRecord() => FillScreen(LoadData(0, "0"));
+
+        /// <summary>actionInsertUpdate 1: the record of keyId; 0: a new one, its fields at their defaults.</summary>
+        public override Dictionary<string, dynamic> LoadData(int actionInsertUpdate, string keyId, Dictionary<string, dynamic> initial = null)
+        {
+            Operation = actionInsertUpdate;
+            Key = string.IsNullOrEmpty(keyId) ? "0" : keyId;
+            record = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            foreach (FormComponent component in Screen?.FormComponents ?? new List<FormComponent>())
+                record[component.Identification] = Operation == 1 || component.Default == "null" ? "" : component.Default.UnQuote();
+            if (Operation == 1)
+            {
+                foreach (string statement in evalManager.SplitonCrLf(Script(ScriptEvents.DataButtonRetrieve, ScriptEvents.RowSelect) ?? ""))
+                    record.AddRange(sqlBase.RetrieveData(Prepare(statement, new Dictionary<string, object> { { "id", Key } })).FirstOrDefault());
+            }
+            record.AddRange(initial);
+            TriggerOnChangeCaption(Caption);
+            return record;
+        }
+
+        /// <summary>The values in the script ([&amp;field], [&amp;field.quote]), then the window's verbs.</summary>
+        private string Prepare(string script, Dictionary<string, object> values) => VelraVexSession.Instance.ReplaceVerbs(script.ReplaceVariables(new Dictionary<string, object>(values, StringComparer.OrdinalIgnoreCase).Extend2Works()), HWnd);
+
+        /// <summary>
+        /// Runs a script of the form through the layout with the record as changed on the form (an
+        /// empty field is null); the key is [&amp;id] (for a new record the script sets it: "VAR id=").
+        /// </summary>
+        private bool Run(string script)
+        {
+            if (string.IsNullOrWhiteSpace(script))
+                return false;
+            var values = new Dictionary<string, object>(record, StringComparer.OrdinalIgnoreCase);
+            foreach (KeyValuePair<string, dynamic> value in CollectScreenData())
+                values[value.Key] = value.Value == "" ? null : value.Value;
+            values.Remove("id");
+            if (Operation == 1)
+                values["id"] = Key;
+            var tellers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "id", Key } };
+            if (!velraVexLayout.ProcessCommand(HWnd, velraVexInfo?.Panel ?? "", Prepare(script, values), ref tellers, out Dictionary<string, object> processed))
+            {
+                ErrorText = Convert.ToString(processed.GetAs<object>("errors", null));
+                Utilities.Utility?.AlertShow(ErrorText, Screen?.FormName, "", "error");
+                return false;
+            }
+            Key = tellers.GetAs("id", Key);
+            values.Remove("id");
+            record = values;
+            return true;
+        }
+
+        /// <summary>Stores the record: a change with the modify script, a new one with the save script.</summary>
+        public override bool Save()
+        {
+            if (!Run(Operation == 1 ? Script(ScriptEvents.DataButtonModify, ScriptEvents.RowUpdate) : Script(ScriptEvents.DataButtonSave, ScriptEvents.RowInsert)))
+                return false;
+            Operation = 1;
+            TriggerOnChangeCaption(Caption);
+            return true;
+        }
+
+        /// <summary>Removes the stored record with the delete script; the form is then empty for a new one.</summary>
+        public override bool DeleteData()
+        {
+            if (Operation != 1 || !Run(Script(ScriptEvents.DataButtonDelete)))
+                return false;
+            NewRecord();
+            return true;
+        }
 
         public override List<string> FillScreen(Dictionary<string, dynamic> screenData)
         {

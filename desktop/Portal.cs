@@ -13,6 +13,7 @@ using _ixsaZo.Helpers;
 using _ixsaZo.Objects;
 using _selraLio;
 using _selraLio.Enums;
+using _selraLio.FormGenerator;
 using _selraLio.General;
 using _selraLio.Interfaces;
 using _selraLio._ixsaZoInterfaces;
@@ -362,8 +363,8 @@ namespace _zalvitor
 
         /// <summary>
         /// The screen that the layout's content names (VelraVexLayout.GetFormViewType): an eval
-        /// panel ("panel="), or the form of a table, screen or model (its screen definition); none
-        /// for other content.
+        /// panel ("panel="), the form of a table, screen or model with its record, or the rows of a
+        /// grid; none for other content.
         /// </summary>
         private Control LayoutScreen(VelraVexInfo info)
         {
@@ -379,14 +380,51 @@ namespace _zalvitor
                     panel?.Initialize(sqlBase, velraVexLayout, evalManager, velraVexHandler, info, current.Content);
                     return panel;
                 case FormViewType.Table:
-                    return new FormView(layout.LoadFormTableDefinitions(PortalHwnd, info.Panel, (int)screenLayout, 0, contentSettings));
+                    return Record(info, current.Content, contentSettings, layout.LoadFormTableDefinitions(PortalHwnd, info.Panel, (int)screenLayout, 0, contentSettings));
                 case FormViewType.Screen:
-                    return new FormView(layout.LoadFormScreenDefinitions(PortalHwnd, info.Panel, (int)screenLayout, 0, contentSettings));
+                    return Record(info, current.Content, contentSettings, layout.LoadFormScreenDefinitions(PortalHwnd, info.Panel, (int)screenLayout, 0, contentSettings));
                 case FormViewType.Model:
+                    return Record(info, current.Content, contentSettings, layout.LoadFormModelDefinitions(PortalHwnd, info.Panel, (int)screenLayout, (int)type, 0, contentSettings));
                 case FormViewType.Grid:
-                    return new FormView(layout.LoadFormModelDefinitions(PortalHwnd, info.Panel, (int)screenLayout, (int)type, 0, contentSettings));
+                    return Rows(info, current.Content, layout.LoadFormModelDefinitions(PortalHwnd, info.Panel, (int)screenLayout, (int)type, 0, contentSettings));
             }
             return null;
+        }
+
+        /// <summary>
+        /// The form (FormView, as an IFormView) of a screen definition with the record of its key:
+        /// the content's id=, else the row chosen in the window ([&amp;cursorid]); without a key a new
+        /// record. The content's operation= (0 new, 1 change) goes before the key's.
+        /// </summary>
+        private Control Record(VelraVexInfo info, string openArgs, Dictionary<string, string> content, ScreenDetailsData screen)
+        {
+            if (screen == null)
+                return null;
+            var form = new FormView();
+            ((IFormView)form).Initialize(sqlBase, velraVexLayout, evalManager, velraVexHandler, info, openArgs);
+            form.SetListener(velraVexHandler);
+            form.CreatePanel(info, screen, screenPanel.Size);
+            string key = instance.ReplaceVerbs(content.GetAs("id", "[&cursorid]"), info.hWnd, true).Trim('\'');
+            form.FillScreen(form.LoadData(content.GetAs("operation", int.TryParse(key, out int id) && id != 0 ? 1 : 0), key));
+            return form;
+        }
+
+        /// <summary>
+        /// The rows of a grid of a model (gridid=: its fields in a9modelveld, its rows in dogrid) in a
+        /// WorkGridControl: the grid's row select (RowSelect, first line) over each first line of the
+        /// grid instead of the one row [&amp;id], keyed by the row (id1). A row chosen raises the
+        /// layout's row event, which sets [&amp;cursorid].
+        /// </summary>
+        private Control Rows(VelraVexInfo info, string openArgs, ScreenDetailsData grid)
+        {
+            string select = grid?.FormScripts.FirstOrDefault(s => s.EventId == ScriptEvents.RowSelect)?.Script;
+            if (select == null)
+                return null;
+            var rows = new WorkGridControl { KeyColumnName = "id1" };
+            rows.Initialize(sqlBase, velraVexLayout, evalManager, velraVexHandler, info, openArgs);
+            rows.Initialize(sqlBase, evalManager, info.hWnd);
+            rows.InternalLoadData(info.LayoutId, info.Panel, select.Split(';')[0].Replace("g.dogid=[&id]", $"g.gridid={grid.LayoutId} and g.regel=1"));
+            return rows;
         }
 
         private void ShowControl(string panel, Control control)

@@ -66,26 +66,37 @@ namespace Tests.desktop
 
         /// <summary>
         /// A logged-in session of user 6390 (short name DT) with an application "Klantenbureau"
-        /// (6310), its page "Klant" (6311) showing the form of table dtklant (6301), and the page's
-        /// button "Markeer" (6312), joined to its main window as the start joins them.
+        /// (6310): its page "Klant" (6311) shows the form of table 6301 (dogrid, the rows of the
+        /// grids of the dossier models), with the page's button "Markeer" (6312); its page
+        /// "Overzicht" (6314) the rows of grid 6305, three of them, whose fields are the table's naam
+        /// (t1) and aantal (l1). Joined to its main window as the start joins them.
         /// </summary>
         private void MainWindow()
         {
             Sql("create table if not exists dtregel (tekst varchar(100))",
                 "delete from dtregel",
-                "insert into a4tiepe (tiepeid, sqlserver) values (913, 'int'), (800, 'varchar(100)'), (902, 'decimal(18,2)') on conflict (tiepeid) do nothing",
+                "alter table dogrid add column if not exists t1 varchar(100)",
+                "delete from dogrid where gridid = 6305",
+                "insert into dogrid (gridid, regel, t1, l1) values (6305, 1, 'Jansen', 1), (6305, 1, 'Pietersen', 2), (6305, 1, 'Klaassen', 3)",
+                "insert into a4tiepe (tiepeid, sqlserver) values (913, 'int'), (800, 'varchar(100)'), (300, 'int') on conflict (tiepeid) do nothing",
                 "delete from a8veld where tabelid = 6301",
                 "delete from a8tabel where tabelid = 6301",
-                "insert into a8tabel (tabelid, tabel, sleutel, \"database\", nieuwprefix) values (6301, 'dtklant', 'klantid', 'data', 'e klant')",
-                @"insert into a8veld (tabelid, veld, veldnaam, volgnummer, rubriekid, pendingid, proef) values
-                    (6301, 'klantid', 'Klant', 1, 913, 0, ''), (6301, 'naam', 'Naam', 2, 800, 0, ''), (6301, 'saldo', 'Saldo', 3, 902, 0, '')",
+                "insert into a8tabel (tabelid, tabel, sleutel, \"database\", nieuwprefix) values (6301, 'dogrid', 'dogid', 'data', 'e klant')",
+                @"insert into a8veld (veldid, tabelid, veld, veldnaam, volgnummer, rubriekid, pendingid, proef, standaardwaarde) values
+                    (6321, 6301, 'dogid', 'Klant', 1, 913, 0, '', null), (6322, 6301, 't1', 'Naam', 2, 800, 0, '', null), (6323, 6301, 'l1', 'Aantal', 3, 300, 0, '', null),
+                    (6324, 6301, 'gridid', 'Grid', 4, 300, 10, '', '6305'), (6325, 6301, 'regel', 'Regel', 5, 300, 10, '', '1')",
+                "delete from a9modelveld where gridid = 6305",
+                @"insert into a9modelveld (modelveldid, modelid, gridid, veldid, tiepeid, regel, volgnummer, identificatie, label) values
+                    (6306, 0, 6305, 6322, 800, 1, 1, 'naam', 'Naam'), (6307, 0, 6305, 6323, 300, 1, 2, 'aantal', 'Aantal')",
                 "delete from islayout where layoutid between 6310 and 6319",
                 @"insert into islayout (layoutid, parentid, groepid, volgnummer, tekst, inhoud, specificatie, handelingid) values
                     (6310, 0, 40, 1, 'Klantenbureau', null, 'klantenbureau', 0),
                     (6311, 6310, 56, 1, 'Klant', 'tableid=6301', null, 0),
-                    (6312, 6311, 48, 1, 'Markeer', 'SqlExecuteAction(""insert into dtregel (tekst) values (''gemarkeerd'')"")', null, 0)");
+                    (6312, 6311, 48, 1, 'Markeer', 'SqlExecuteAction(""insert into dtregel (tekst) values (''gemarkeerd'')"")', null, 0),
+                    (6314, 6310, 56, 2, 'Overzicht', 'gridid=6305', null, 0)");
 
-            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase, true);
+            // the session of the program (VelraVexSession.Instance), as the start makes it
+            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase);
             sqlBase.Instance = instance;
             instance.Environment = "desktoptests";
             instance.DesignDb = instance.DataDb = instance.InternDb = "";
@@ -111,10 +122,10 @@ namespace Tests.desktop
 
             portal.DesktopNavigation.Tree.SelectedNode = application;
 
-            Assert.Equal(new[] { "Klant" }, portal.TabNavigation.ContentList.Select(m => m.Name));
+            Assert.Equal(new[] { "Klant", "Overzicht" }, portal.TabNavigation.ContentList.Select(m => m.Name));
             var screen = Assert.IsType<FormView>(portal.GetMainControl("cc"));
-            Assert.Equal("dtklant", screen.Screen.FormName);
-            Assert.Equal(new[] { "naam", "saldo" }, screen.AllControls.Keys);
+            Assert.Equal("dogrid", screen.Screen.FormName);
+            Assert.Equal(new[] { "t1", "l1" }, screen.AllControls.Keys);
             Assert.Same(portal, screen.FindForm());
             Assert.Equal(new[] { "Markeer" }, portal.ButtonBar.Items.Cast<ToolStripItem>().Select(b => b.Text));
         }
@@ -128,6 +139,67 @@ namespace Tests.desktop
             portal.ButtonBar.Items[0].PerformClick();
 
             Assert.Equal(new[] { "gemarkeerd" }, sqlBase.RetrieveData("select tekst from dtregel").Select(r => r.GetAs<string>("tekst")));
+        }
+
+        private List<Dictionary<string, object>> GridRows() => sqlBase.RetrieveData("select dogid, t1, l1 from dogrid where gridid = 6305 order by dogid");
+
+        /// <summary>The main window at the grid's page, with the row of the given name chosen as a user chooses it.</summary>
+        private WorkGridControl ChooseRow(string name)
+        {
+            portal.GotoMainMenu("klantenbureau", false);
+            portal.GotoTabMenu("Overzicht");
+            var grid = Assert.IsType<WorkGridControl>(portal.GetMainControl("cc"));
+            grid.Grid.Focus();
+            grid.GotoRow(Enumerable.Range(0, grid.Count).Single(r => (string)grid.Grid.Rows[r].Cells["naam"].Value == name));
+            // the layout takes the row chosen a moment later (a timer), as the user's clicks come in
+            Dictionary<string, object> variables = VelraVexSession.Instance.GetRegisteredDictionary("var0");
+            for (DateTime until = DateTime.Now.AddSeconds(10); variables.GetAs("cursorid", 0) == 0 && DateTime.Now < until; System.Threading.Thread.Sleep(10))
+                Application.DoEvents();
+            return grid;
+        }
+
+        [Fact]
+        public void MainWindow_ShowsTheRowsOfAGridAndStoresTheRecordOfTheRowChosen()
+        {
+            MainWindow();
+            List<Dictionary<string, object>> rows = GridRows();
+
+            WorkGridControl grid = ChooseRow("Pietersen");
+            Assert.Equal(new[] { "Jansen", "Pietersen", "Klaassen" }, Enumerable.Range(0, grid.Count).Select(r => grid.Grid.Rows[r].Cells["naam"].Value));
+            Assert.Equal(rows[1]["dogid"], VelraVexSession.Instance.GetRegisteredDictionary("var0")["cursorid"]);
+
+            portal.GotoTabMenu("Klant");
+            var form = Assert.IsType<FormView>(portal.GetMainControl("cc"));
+            Assert.Equal(new[] { "Pietersen", "2" }, new[] { form.AllControls["t1"].Text, form.AllControls["l1"].Text });
+            form.AllControls["t1"].Text = "Pieters";
+            form.DataButtons.Items.Cast<ToolStripItem>().Single(b => b.Text == "Bewaar").PerformClick();
+            Assert.Equal("Pieters", GridRows()[1]["t1"]);
+
+            // the new-record button bears the table's caption
+            form.DataButtons.Items.Cast<ToolStripItem>().Single(b => b.Text == "Nieuwe klant").PerformClick();
+            Assert.Equal(new[] { "", "" }, new[] { form.AllControls["t1"].Text, form.AllControls["l1"].Text });
+            form.AllControls["t1"].Text = "Willems";
+            form.AllControls["l1"].Text = "4";
+            form.DataButtons.Items.Cast<ToolStripItem>().Single(b => b.Text == "Bewaar").PerformClick();
+
+            Dictionary<string, object> added = GridRows().Last();
+            Assert.Equal(new object[] { "Willems", 4 }, new[] { added["t1"], added["l1"] });
+            Assert.Equal(added["dogid"].ToString(), form.Key);
+        }
+
+        [Fact]
+        public void MainWindow_DeletesTheRecordOfTheRowChosen()
+        {
+            MainWindow();
+            ChooseRow("Klaassen");
+            portal.GotoTabMenu("Klant");
+            var form = Assert.IsType<FormView>(portal.GetMainControl("cc"));
+
+            form.DataButtons.Items.Cast<ToolStripItem>().Single(b => b.Text == "Verwijder").PerformClick();
+
+            Assert.Equal(new[] { "Jansen", "Pietersen" }, GridRows().Select(r => r["t1"]));
+            portal.GotoTabMenu("Overzicht");
+            Assert.Equal(2, Assert.IsType<WorkGridControl>(portal.GetMainControl("cc")).Count);
         }
     }
 }
