@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using _ixsaZo.Helpers;
 using _ralveTia;
 using _selraLio;
 using _selraLio.General;
@@ -109,6 +111,9 @@ namespace Tests.desktop
             // the session's utilities are the program's (the ribbon takes its colours from them)
             Utilities utility = Utilities.CreateInstance(sqlBase, instance);
             portal = new Portal(instance);
+            // the event hub (VelraVexHandler.Instance) new, as in a process of its own: the layouts of the
+            // tests before (2Serve's too) stay subscribed to the one they were given
+            typeof(VelraVexHandler).GetField("theVelravexHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Program.Join(portal, sqlBase, instance, utility, true);
             portal.Show();
         }
