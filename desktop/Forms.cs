@@ -148,7 +148,8 @@ namespace _zalvitor
 
     /// <summary>
     /// The window in which a record is managed: it holds a panel (AddPanel), loads the record
-    /// into it (LoadData) and shows the commands of its menu as buttons (DrawMenu).
+    /// into it (LoadData), bears the panel's caption and shows the commands of its menu as buttons
+    /// (DrawMenu).
     /// </summary>
     public class ManagementForm : UserFormBase, IManagementForm
     {
@@ -157,6 +158,7 @@ namespace _zalvitor
 
         public ManagementForm()
         {
+            Size = new Size(640, 400);
             Controls.Add(menu);
         }
 
@@ -168,6 +170,7 @@ namespace _zalvitor
             panel = userControlBase;
             panel.Dock = DockStyle.Fill;
             panel.MainForm = this;
+            panel.ChangeCaption += caption => Text = caption;
             Controls.Add(panel);
             panel.BringToFront();
         }

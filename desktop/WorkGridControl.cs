@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
@@ -26,6 +27,7 @@ namespace _zalvitor
     {
         private readonly GridControl grid = new GridControl { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells };
         private DataTable table = new DataTable();
+        private string filterString;
         private int hWnd;
 
         public WorkGridControl()
@@ -55,7 +57,7 @@ namespace _zalvitor
         public bool CalculatedCellWidth { get; set; }
         public bool ColumnAutoWidth { get; set; }
         public Dictionary<string, ComColumn> ComColumns { get; set; } = new Dictionary<string, ComColumn>(StringComparer.OrdinalIgnoreCase);
-        public int Count => table.Rows.Count;
+        public int Count => table.DefaultView.Count;
         public int Delta { get; set; }
         public bool DetailTabHide { get; set; }
         public string EmptyRow { private get; set; }
@@ -66,7 +68,20 @@ namespace _zalvitor
         public string FilterImageFiltered { private get; set; }
         public string FilterPanelBackColor { get; set; }
         public string FilterPanelColor { get; set; }
-        public string FilterString { get; set; }
+        /// <summary>
+        /// The rows shown: those that the filter (the grid's criteria, such as "Contains([naam], 'jan')")
+        /// keeps, as the rows' filter (DataView.RowFilter); empty shows them all.
+        /// </summary>
+        public string FilterString
+        {
+            get => filterString;
+            set
+            {
+                filterString = value;
+                table.DefaultView.RowFilter = Regex.Replace(value ?? "", @"Contains\(\s*(\[[^\]]+\])\s*,\s*'((?:[^']|'')*)'\s*\)", "Convert($1, 'System.String') LIKE '%$2%'", RegexOptions.IgnoreCase);
+            }
+        }
+
         public int FindMode { get; set; }
         public string FindString { get; set; }
         public bool FixedWidth { get; set; }
@@ -163,7 +178,10 @@ namespace _zalvitor
 
         private string KeyColumn => string.IsNullOrEmpty(KeyColumnName) || !table.Columns.Contains(KeyColumnName) ? (table.Columns.Count > 0 ? table.Columns[0].ColumnName : null) : KeyColumnName;
 
-        private string KeyOf(int row) => row < 0 || row >= table.Rows.Count || KeyColumn == null ? null : Convert.ToString(table.Rows[row][KeyColumn]);
+        /// <summary>A row of the grid, as the filter leaves them.</summary>
+        private DataRow Row(int row) => table.DefaultView[row].Row;
+
+        private string KeyOf(int row) => row < 0 || row >= Count || KeyColumn == null ? null : Convert.ToString(Row(row)[KeyColumn]);
 
         public void AddRow(Dictionary<string, object> row)
         {
@@ -182,6 +200,7 @@ namespace _zalvitor
 
         public void BuildGrid()
         {
+            FilterString = filterString;
             grid.DataSource = table;
             foreach (DataGridViewColumn column in grid.Columns)
                 column.Visible = !(HideKeyColumn && column.DataPropertyName == KeyColumn) && !(HideColumns ?? "").Split(',').Contains(column.DataPropertyName, StringComparer.OrdinalIgnoreCase);
@@ -200,7 +219,7 @@ namespace _zalvitor
         {
             int row = FindRowByKey(key);
             if (row >= 0)
-                table.Rows.RemoveAt(row);
+                table.Rows.Remove(Row(row));
         }
 
         public void DeleteSelectedRows()
@@ -216,11 +235,11 @@ namespace _zalvitor
         /// <summary>The rows (the selected ones with PrintSelectedRowsOnly) as tab-separated text with a header line.</summary>
         public void ExportToStream(Stream stream, TextFormat format)
         {
-            List<int> rows = GridView.OptionsPrint.PrintSelectedRowsOnly ? grid.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).OrderBy(i => i).ToList() : Enumerable.Range(0, table.Rows.Count).ToList();
+            List<int> rows = GridView.OptionsPrint.PrintSelectedRowsOnly ? grid.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).OrderBy(i => i).ToList() : Enumerable.Range(0, Count).ToList();
             var text = new StringBuilder();
             text.AppendLine(string.Join("\t", Headers));
             foreach (int row in rows)
-                text.AppendLine(string.Join("\t", table.Rows[row].ItemArray.Select(v => Convert.ToString(v))));
+                text.AppendLine(string.Join("\t", Row(row).ItemArray.Select(v => Convert.ToString(v))));
             byte[] bytes = Encoding.UTF8.GetBytes(text.ToString());
             stream.Write(bytes, 0, bytes.Length);
         }
@@ -228,9 +247,9 @@ namespace _zalvitor
         public void Find(string searchString)
         {
             FindString = searchString;
-            for (int row = 0; row < table.Rows.Count; row++)
+            for (int row = 0; row < Count; row++)
             {
-                if (table.Rows[row].ItemArray.Any(v => Convert.ToString(v).IndexOf(searchString ?? "", StringComparison.CurrentCultureIgnoreCase) >= 0))
+                if (Row(row).ItemArray.Any(v => Convert.ToString(v).IndexOf(searchString ?? "", StringComparison.CurrentCultureIgnoreCase) >= 0))
                 {
                     GotoRow(row);
                     return;
@@ -240,7 +259,7 @@ namespace _zalvitor
 
         public int FindRowByKey(string key)
         {
-            for (int row = 0; row < table.Rows.Count; row++)
+            for (int row = 0; row < Count; row++)
                 if (KeyOf(row) == key)
                     return row;
             return -1;
@@ -255,7 +274,7 @@ namespace _zalvitor
             int row = FindRowByKey(key);
             if (row < 0)
                 return new Dictionary<string, object>();
-            return table.Columns.Cast<DataColumn>().ToDictionary(c => prefix + c.ColumnName, c => quoted ? (object)Convert.ToString(table.Rows[row][c]).Quote() : table.Rows[row][c]);
+            return table.Columns.Cast<DataColumn>().ToDictionary(c => prefix + c.ColumnName, c => quoted ? (object)Convert.ToString(Row(row)[c]).Quote() : Row(row)[c]);
         }
 
         public Rectangle GetRowLocation(int rowHandle) => rowHandle >= 0 && rowHandle < grid.Rows.Count ? grid.GetRowDisplayRectangle(rowHandle, false) : Rectangle.Empty;
@@ -333,7 +352,7 @@ namespace _zalvitor
         {
             int row = FindRowByKey(key);
             if (row >= 0 && table.Columns.Contains(fieldName))
-                table.Rows[row][fieldName] = value ?? DBNull.Value;
+                Row(row)[fieldName] = value ?? DBNull.Value;
         }
 
         public void ShowCustomizationForm() { }
@@ -349,8 +368,8 @@ namespace _zalvitor
         public int GetKeyByIdentifier(string identifierValue)
         {
             string column = string.IsNullOrEmpty(IdentifierColumnName) || !table.Columns.Contains(IdentifierColumnName) ? KeyColumn : IdentifierColumnName;
-            for (int row = 0; row < table.Rows.Count; row++)
-                if (Convert.ToString(table.Rows[row][column]) == identifierValue && int.TryParse(KeyOf(row), out int key))
+            for (int row = 0; row < Count; row++)
+                if (Convert.ToString(Row(row)[column]) == identifierValue && int.TryParse(KeyOf(row), out int key))
                     return key;
             return 0;
         }

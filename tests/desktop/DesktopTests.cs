@@ -24,6 +24,7 @@ namespace Tests.desktop
         private readonly string folder = Path.Combine(Path.GetTempPath(), "desktopTests" + Guid.NewGuid().ToString("N"));
         private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
         private Portal portal;
+        private VelraVexLayout layout;
 
         public DesktopTests()
         {
@@ -71,7 +72,8 @@ namespace Tests.desktop
         /// (6310): its page "Klant" (6311) shows the form of table 6301 (dogrid, the rows of the
         /// grids of the dossier models), with the page's button "Markeer" (6312); its page
         /// "Overzicht" (6314) the rows of grid 6305, three of them, whose fields are the table's naam
-        /// (t1) and aantal (l1). Joined to its main window as the start joins them.
+        /// (t1) and aantal (l1), with the button "Wijzig" (6315) that edits the row chosen in the
+        /// table's form. Joined to its main window as the start joins them.
         /// </summary>
         private void MainWindow()
         {
@@ -95,12 +97,14 @@ namespace Tests.desktop
                     (6310, 0, 40, 1, 'Klantenbureau', null, 'klantenbureau', 0),
                     (6311, 6310, 56, 1, 'Klant', 'tableid=6301', null, 0),
                     (6312, 6311, 48, 1, 'Markeer', 'SqlExecuteAction(""insert into dtregel (tekst) values (''gemarkeerd'')"")', null, 0),
-                    (6314, 6310, 56, 2, 'Overzicht', 'gridid=6305', null, 0)");
+                    (6314, 6310, 56, 2, 'Overzicht', 'gridid=6305', null, 0),
+                    (6315, 6314, 7, 1, 'Wijzig', 'tableid=6301&hidden=false', null, 0)");
 
             // the session of the program (VelraVexSession.Instance), as the start makes it
             VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase);
             sqlBase.Instance = instance;
-            instance.Environment = "desktoptests";
+            // the eval classes' instances are kept per destination and environment: one of this window's own
+            instance.Environment = "desktoptests" + Guid.NewGuid().ToString("N");
             instance.DesignDb = instance.DataDb = instance.InternDb = "";
             instance.UserId = 6390;
             instance.ShortName = "DT";
@@ -114,7 +118,7 @@ namespace Tests.desktop
             // the event hub (VelraVexHandler.Instance) new, as in a process of its own: the layouts of the
             // tests before (2Serve's too) stay subscribed to the one they were given
             typeof(VelraVexHandler).GetField("theVelravexHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Program.Join(portal, sqlBase, instance, utility, true);
+            layout = Program.Join(portal, sqlBase, instance, utility, true);
             portal.Show();
         }
 
@@ -205,6 +209,52 @@ namespace Tests.desktop
             Assert.Equal(new[] { "Jansen", "Pietersen" }, GridRows().Select(r => r["t1"]));
             portal.GotoTabMenu("Overzicht");
             Assert.Equal(2, Assert.IsType<WorkGridControl>(portal.GetMainControl("cc")).Count);
+        }
+
+        [Fact]
+        public void MainWindow_EditsTheRowChosenInAManagementForm()
+        {
+            MainWindow();
+            ChooseRow("Jansen");
+
+            // SetBeheerForm("tableid=6301&hidden=false&id=[&cursorid]&operation=1")
+            portal.ButtonBar.Items.Cast<ToolStripItem>().Single(b => b.Text == "Wijzig").PerformClick();
+
+            var form = Assert.IsType<ManagementForm>(VelraVexSession.Instance.ManagementForms.Values.Single());
+            FormView record = form.Controls.OfType<FormView>().Single();
+            Assert.Equal($"Bewerk klant #{GridRows()[0]["dogid"]}", form.Text);
+            Assert.Equal("Jansen", record.AllControls["t1"].Text);
+            record.AllControls["t1"].Text = "Janssen";
+            record.DataButtons.Items.Cast<ToolStripItem>().Single(b => b.Text == "Bewaar").PerformClick();
+            Assert.Equal("Janssen", GridRows()[0]["t1"]);
+            form.Close();
+        }
+
+        /// <summary>A choice of the session's context menus (VelraVexLayout.CreateDesktopMenu), as a click on it runs it.</summary>
+        private void ClickContextMenu(int menuId, string text) =>
+            layout.HandleContextMenuClickAction(0, new ToolStripMenuItem { Tag = VelraVexSession.Instance.ContextMenuItems.Single(c => c.MenuId == menuId && c.Text == text) }, EventArgs.Empty);
+
+        [Fact]
+        public void MainWindow_AddsOpensAndRemovesADesktopItem()
+        {
+            MainWindow();
+            TreeNode bureaublad = portal.DesktopNavigation.Tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Bureaublad");
+
+            // as the ribbon runs an item's command
+            portal.ExecuteRibbonCommand("addtodesktop(2, kindid=61&rootid=30&layoutid=6310)");
+            MenuObject item = portal.GetMainMenuItems().Single(m => m.ParentId == -2);
+            Assert.Equal(new[] { "Klantenbureau 30" }, bureaublad.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+            // the item chosen in the desktop menu, its context menu's "Open" and then "Ruim op"
+            portal.SelectDeskTopMenuItem = item;
+            ClickContextMenu(-10, "Open");
+            Assert.Equal(item.UniqueId, portal.Tag);
+            Assert.Equal(30, VelraVexSession.Instance.GetRegisteredDictionary("var0")["rootid"]);
+            Assert.Equal(new[] { "Klant", "Overzicht" }, portal.TabNavigation.ContentList.Select(m => m.Name));
+            ClickContextMenu(-20, "Ruim op");
+
+            Assert.Empty(bureaublad.Nodes);
+            Assert.DoesNotContain(item, portal.GetMainMenuItems());
         }
     }
 }

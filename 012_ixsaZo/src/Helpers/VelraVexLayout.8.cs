@@ -168,8 +168,12 @@ namespace _ixsaZo.Helpers {
             // as it is.
             if (Instance.Parents.ContainsKey(hWnd) && Instance.BookMarks.ContainsKey(Instance.Parents[hWnd]?.Tag as string ?? "")) {
                 BookMark bookmark = Instance.BookMarks[Instance.Parents[hWnd].Tag as string];
-                ((Dictionary<string, object>)bookmark.Variables).Clear();
-                ((Dictionary<string, object>)bookmark.Variables).AddRange(Instance.RegisteredDictionaries[$"var{hWnd}"], "");
+                // A new bookmark holds the window's variables themselves (DesktopSelected): clearing
+                // them would empty both.
+                if (!ReferenceEquals(bookmark.Variables, Instance.RegisteredDictionaries[$"var{hWnd}"])) {
+                    ((Dictionary<string, object>)bookmark.Variables).Clear();
+                    ((Dictionary<string, object>)bookmark.Variables).AddRange(Instance.RegisteredDictionaries[$"var{hWnd}"], "");
+                }
             }
         }
 
