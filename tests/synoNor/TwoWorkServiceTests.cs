@@ -67,7 +67,7 @@ namespace Tests.synoNor
             {
                 sqlBase.ExecuteQuery("insert into a2database (zworkid, databaseversie) values (4711, 2301)");
             }
-            sqlBase.ExecuteQuery("update a2database set databaseversie = '2301' where coalesce(databaseversie, '') < '2300'");
+            sqlBase.ExecuteQuery("update a2database set databaseversie = 2301 where coalesce(databaseversie, 0) < 2300");
             sqlBase.ExecuteQuery("insert into a1database (databaseid, databaseversie) values (1, 2301) " +
                 "on conflict (databaseid) do update set databaseversie = 2301 where coalesce(a1database.databaseversie, 0) < 2300");
             sqlBase.ExecuteQuery("insert into iladministratie (administratieid, administratie) values (1, 'zalvitor') on conflict do nothing");
