@@ -20,12 +20,12 @@ namespace Tests.calviTra
     /// <summary>
     /// The KEI clients, registered by KeiService.RegisterClient, against a SOAP 1.2 endpoint on
     /// 127.0.0.1 (KeiEndpoint). The clients read their bindings from the program's settings file
-    /// (BaseDirectory + FriendlyName + ".config"), which gets 005's kei.client.config here.
+    /// (FriendlyName + ".config" in BaseDirectory), which gets 005's kei.client.config here.
     /// </summary>
     public class KeiServiceTests : IDisposable
     {
         private readonly KeiEndpoint endpoint = new KeiEndpoint();
-        private readonly string configFile = AppDomain.CurrentDomain.BaseDirectory + AppDomain.CurrentDomain.FriendlyName + ".config";
+        private readonly string configFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.FriendlyName + ".config");
         private readonly byte[] savedConfig;
         private readonly KeiSettings settings;
 

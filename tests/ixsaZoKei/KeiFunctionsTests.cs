@@ -35,7 +35,7 @@ namespace Tests.ixsaZoKei
 
         private readonly KeiServer kei = new KeiServer();
         private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
-        private readonly string configFile = AppDomain.CurrentDomain.BaseDirectory + AppDomain.CurrentDomain.FriendlyName + ".config";
+        private readonly string configFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.FriendlyName + ".config");
         private readonly byte[] savedConfig;
         private readonly AppConfig config;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "keitest-" + Guid.NewGuid().ToString("N"));
@@ -66,7 +66,10 @@ namespace Tests.ixsaZoKei
             // the report of the round, as ToezichtTaskXP makes it
             reportId = sqlBase.RetrieveScalar<int>($"insert into geverslag (procedureid, dossierid, betreft, start, l1, l2, l4) values (201, 0, 'Toezicht voor Acceptatie', now(), {Pkio}, 0, {Pkio}) returning verslagid", 0);
 
-            var instance = VelraVexSession.CreateInstance(sqlBase);
+            // a task's session as 2Serve builds it: detached, in a process without a static session
+            typeof(VelraVexSession).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(Utilities).GetField("utility", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            var instance = VelraVexSession.CreateInstance(sqlBase, true);
             instance.VelravexId = 4711;
             sqlBase.Instance = instance;
             sqlBase.Owner = Server;
@@ -89,7 +92,7 @@ namespace Tests.ixsaZoKei
         /// The KEI clients are registered process-wide, and a client asked for without its id is
         /// the first one registered: forget those of earlier tests, whose services are gone.
         /// </summary>
-        private static void ForgetKeiClients()
+        internal static void ForgetKeiClients()
         {
             foreach (var service in new[] { typeof(CaseService), typeof(NotificationService), typeof(TaskService), typeof(FormService), typeof(PersonService), typeof(MessageService), typeof(DecisionService) })
             {

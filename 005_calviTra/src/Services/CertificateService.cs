@@ -26,7 +26,7 @@ namespace _calviTra.Services
         {
             this.logFolder = logFolder;
             ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
-            using (AppConfig.Change(AppDomain.CurrentDomain.BaseDirectory + AppDomain.CurrentDomain.FriendlyName + ".config"))
+            using (AppConfig.Change(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.FriendlyName + ".config")))
                 Client = new EindgebruikerServiceClient();
             Client.Endpoint.Address = new EndpointAddress(endpoint + endPoint);
         }

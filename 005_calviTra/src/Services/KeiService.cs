@@ -84,7 +84,7 @@ namespace _calviTra.Services
 			{
 				// The client is created while the application's own config file is swapped in, so
 				// the WCF binding and endpoint sections are read from it.
-				using(AppConfig.Change(System.AppDomain.CurrentDomain.BaseDirectory + AppDomain.CurrentDomain.FriendlyName + ".config"))
+				using(AppConfig.Change(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.FriendlyName + ".config")))
 				{
 					Client = Activator.CreateInstance<TServiceClient>();
 				}

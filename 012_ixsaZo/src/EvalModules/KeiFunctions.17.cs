@@ -325,7 +325,7 @@ namespace _ixsaZo.EvalModules
             }
 
             var progressPosition = -1;
-            var password = utility.GetPasswordXP();
+            var password = utility.GetPasswordXP(Instance.VelravexId);
             // Messages are grouped by certificate, so each group uses one service connection.
             foreach (var aanlevering in berichten.GroupBy(x => x.GetAs<int>("pkio", 0)))
             {

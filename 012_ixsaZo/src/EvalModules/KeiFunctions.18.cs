@@ -82,7 +82,7 @@ namespace _ixsaZo.EvalModules
             var reden1 = -1;
 
             // The password is fetched once and reused for every attachment in the run.
-            var password = utility.GetPasswordXP();
+            var password = utility.GetPasswordXP(Instance.VelravexId);
             foreach (DataRow dr in rows)
             {
                 List<VelravexAttachment> attachs = new List<VelravexAttachment>();
