@@ -113,6 +113,10 @@ namespace _zalvitor
             evalManager.Parent = portal;
             evalManager.AnalyseAllEvalClasses();
             SqlBaseUtility.sqlBase = sqlBase;
+            // who uses the connection, ending in the environment that the KEI functions are asked for; the
+            // table relations that they store KEI's objects by
+            sqlBase.Owner = "zalvitor " + instance.Environment;
+            instance.FieldRelations = sqlBase.RetrieveObjects<FieldRelation>("select * from a8tabelrelaties");
 
             instance.Parents[0] = portal;
             portal.Initialize(sqlBase, layout, evalManager, handler, new VelraVexInfo { hWnd = 0, Panel = "cc" }, clean ? "clean=1" : "");
