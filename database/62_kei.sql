@@ -26,6 +26,9 @@ alter table ilsysteemcertificaat add column if not exists toezicht int default 0
 alter table ilsysteemcertificaat add column if not exists werkt int default 0;
 alter table ilsysteemcertificaat add column if not exists automatisch int default 0;
 alter table ilsysteemcertificaat add column if not exists autosyncd timestamp;
+-- the outcome of the last certificate test (KeiCertificateTest)
+alter table ilsysteemcertificaat add column if not exists controle timestamp;
+alter table ilsysteemcertificaat add column if not exists melding varchar(250);
 
 -- ===== the KEI objects (KeiFunctions.AddOrUpdate: insert ... output inserted.<key>, verslagid) =====
 create table if not exists wuszaak (zaakid serial primary key);
@@ -167,6 +170,7 @@ alter table wusbijlagen add column if not exists beschrijving varchar(400);
 alter table wusbijlagen add column if not exists contexttype varchar(50);
 alter table wusbijlagen add column if not exists bijlage text;
 alter table wusbijlagen add column if not exists verslagid int;
+alter table wusbijlagen add column if not exists berichtid int;
 create table if not exists wusbehoortbij (behoortbijid serial primary key);
 alter table wusbehoortbij add column if not exists formulierid int;
 alter table wusbehoortbij add column if not exists identificatie varchar(100);
@@ -175,6 +179,9 @@ alter table wusbehoortbij add column if not exists bb1type varchar(50);
 alter table wusbehoortbij add column if not exists zaaktype varchar(100);
 alter table wusbehoortbij add column if not exists sjabloonid varchar(100);
 alter table wusbehoortbij add column if not exists verslagid int;
+-- what a message of KEI belongs to (CreateWusMessage finds the action of the form it answers)
+alter table wusbehoortbij add column if not exists berichtid int;
+alter table wusbehoortbij add column if not exists type int;
 create table if not exists wusraadpleeg (raadpleegid serial primary key);
 alter table wusraadpleeg add column if not exists identificatie varchar(100);
 alter table wusraadpleeg add column if not exists modelversie int;
@@ -243,7 +250,19 @@ alter table rlzaak add column if not exists bhrdr_gebruikerid int default 0;
 alter table rlzaak add column if not exists bhrdr_relatieid int default 0;
 alter table rlzaak add column if not exists kantonid int default 0;
 alter table rlzaak add column if not exists soortid int default 0;
-create or replace view rlzaken as select * from rlzaak;
+-- with the role of the office in the case, by KEI's kind of measure (a letter's salutation)
+create or replace view rlzaken as
+  select z.*, case w.soortmaatregel when 'Curatele' then 'Curator' when 'Mentorschap' then 'Mentor' else 'Bewindvoerder' end as rol
+  from rlzaak z left join wuszaak w on w.identificatie = z.zaakidentificatie;
+-- the court locations (kantons) that a case's letters come from, and the house style of an administration's letters
+create table if not exists a5kanton (kantonid int primary key);
+alter table a5kanton add column if not exists kanton varchar(100);
+alter table a5kanton add column if not exists eerder varchar(200);
+alter table a5kanton add column if not exists referentie varchar(200);
+alter table a5kanton add column if not exists relatieid int default 0;
+create or replace view a5kantons as select * from a5kanton;
+create table if not exists berichthuisstijl (administratieid int primary key);
+alter table berichthuisstijl add column if not exists stijl text;
 
 alter table tkbericht add column if not exists kenmerk varchar(100);
 alter table tkbericht add column if not exists onderwerp varchar(400);
@@ -253,6 +272,18 @@ alter table tkbericht add column if not exists tekencertificaat varchar(200);
 alter table tkbericht add column if not exists ondertekenddoor int default 0;
 alter table tkbericht add column if not exists signaalids varchar(50) default '';
 alter table tkbericht add column if not exists reactieop int default 0;
+-- a message of KEI made a letter (CreateWusMessage), and what the letter is about in its dossier
+alter table tkberichtdossier add column if not exists onderwerpid int default 0;
+alter table tkberichtdossier add column if not exists dosid int default 0;
+alter table tkberichtdossier add column if not exists schuldid int default 0;
+alter table tkberichtdossier add column if not exists verplichtingid int default 0;
+alter table tkberichtdossier add column if not exists relatieid int default 0;
+alter table tkberichtdossier add column if not exists afspraakid int default 0;
+alter table tkberichtdossier add column if not exists toelichting varchar(400);
+alter table tkberichtdossier add column if not exists aktieid int;
+alter table tkbericht add column if not exists hunkenmerk varchar(100) default '';
+alter table tkbericht add column if not exists kopievan int default 0;
+alter table tkbericht add column if not exists stijl text;
 alter table tkberichtrol add column if not exists rolid int;
 alter table tkberichtrol add column if not exists statusid int default 0;
 alter table tkberichtcontent add column if not exists invoer text;
@@ -288,6 +319,9 @@ insert into a8tabel (tabelid, tabel, laatste)
 insert into a8tabel (tabelid, tabel, laatste)
   select (select coalesce(max(tabelid), 0) + 1 from a8tabel), 'tkberichtrol', (select coalesce(max(berichtrolid), 0) from tkberichtrol)
   where not exists (select from a8tabel where tabel = 'tkberichtrol');
+insert into a8tabel (tabelid, tabel, laatste)
+  select (select coalesce(max(tabelid), 0) + 1 from a8tabel), 'tkberichtdossier', (select coalesce(max(bdid), 0) from tkberichtdossier)
+  where not exists (select from a8tabel where tabel = 'tkberichtdossier');
 
 -- ===== the combos of KEI: events and kinds of object, as zalviTor numbers them =====
 insert into a4combo (comboid, cid, inhoud)
@@ -444,9 +478,11 @@ create or replace view wusmissingbase as
   where f.actieid is null and f.berichtid is null and f.datumingediend is not null;
 -- messages of KEI not yet a message in zalviTor
 create or replace view wusberichtenbase as
-  select b.*, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, b.datumverzonden as datumontvangen
+  select b.*, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, b.datumverzonden as datumontvangen,
+         b.geadresseerde as aan, coalesce(d.bedrijfid, 0) as bedrijfid, b.berichtid as wusberichtid
   from wusbericht b
-  left join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie');
+  left join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie')
+  left join dossier d on d.dossierid = z.dossierid;
 -- tasks (3920), decisions (3940) and forms (3930) that KEI ended, removed or stopped, while
 -- they still are an action in zalviTor
 create or replace view wusendobjects as
@@ -467,5 +503,6 @@ create or replace view wusendobjects as
 create or replace function rlzaaksignalen() returns void language sql as $$ select $$;
 create or replace function actiesignalen() returns void language sql as $$ select $$;
 create or replace function setwussettings() returns void language sql as $$ select $$;
-create or replace function wusherstelforms() returns void language sql as $$ select $$;
-create or replace function wustemnietgelijkaannaarongelijkaan() returns void language sql as $$ select $$;
+-- these two take SqlBase's key/value table (ParamKey, ParamValue), which PostgreSQL gets as jsonb
+create or replace function wusherstelforms("Parameters" jsonb) returns void language sql as $$ select $$;
+create or replace function wustemnietgelijkaannaarongelijkaan("Parameters" jsonb) returns void language sql as $$ select $$;

@@ -1558,7 +1558,7 @@ namespace _ralveTia
             SqlParameter param = new SqlParameter("@Parameters", tabel);
             param.SqlDbType = SqlDbType.Structured;
             param.TypeName = "KeyValueTableType";
-            cmd.Parameters.Add(param);
+            cmd.Parameters.AddRange(DatabaseConnector.NewParameters(new List<SqlParameter> { param }));
 
             _ = cmd.ExecuteNonQuery();
         }

@@ -21,6 +21,7 @@ namespace KeiService
         [DataMember] public Taak.TaakDetail[] Taken { get; set; }
         [DataMember] public Beslissing.BeslissingDetail[] Beslissingen { get; set; }
         [DataMember] public Bericht.BerichtDetail[] Berichten { get; set; }
+        [DataMember] public SeedCertificaat[] Certificaten { get; set; }
 
         [DataContract(Namespace = "urn:zalvitor:kei-seed")]
         public class SeedZaak
@@ -35,6 +36,16 @@ namespace KeiService
         {
             [DataMember] public Formulier.FormulierSjabloonIdentificatie Identificatie { get; set; }
             [DataMember] public Formulier.FormulierSjabloonSpecificatie Specificatie { get; set; }
+        }
+
+        /// <summary>The KEI environments that a certificate gives access to.</summary>
+        [DataContract(Namespace = "urn:zalvitor:kei-seed")]
+        public class SeedCertificaat
+        {
+            /// <summary>A text in the certificate's subject, e.g. its KvK number.</summary>
+            [DataMember] public string Onderwerp { get; set; }
+            [DataMember] public bool Productie { get; set; }
+            [DataMember] public bool Test { get; set; }
         }
     }
 }

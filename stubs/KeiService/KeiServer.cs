@@ -1,7 +1,8 @@
 // Replacement for the court's KEI Toezicht S2S services (they can't be had here): an HttpListener on
 // 127.0.0.1 that answers the SOAP 1.2 operations the clients of 005 (calviTra) call, for the Zaak,
 // Notificatie, Formulier, Taak, Bericht, Beslissing, Persoon and Eindgebruiker services, from the
-// cases, forms, notifications, messages and attachments it is seeded with or sent.
+// cases, forms, notifications, messages and attachments it is seeded with or sent, and the certificates
+// that it is seeded with.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Serialization;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -75,6 +77,9 @@ namespace KeiService
         public Dictionary<string, Bericht.BerichtDetail> Messages { get; } = new Dictionary<string, Bericht.BerichtDetail>();
         public Dictionary<string, Beslissing.BeslissingDetail> Decisions { get; } = new Dictionary<string, Beslissing.BeslissingDetail>();
         public Dictionary<string, Persoon.PersoonDetail> Persons { get; } = new Dictionary<string, Persoon.PersoonDetail>();
+
+        /// <summary>The certificates that have access, and to which environments; any other has none.</summary>
+        public List<KeiSeed.SeedCertificaat> Certificates { get; } = new List<KeiSeed.SeedCertificaat>();
 
         /// <summary>Listens on a free port of 127.0.0.1, under /kei/.</summary>
         public KeiServer() : this($"http://127.0.0.1:{FreePort()}/kei/")
@@ -145,6 +150,7 @@ namespace KeiService
                 foreach (var t in seed.Taken ?? new Taak.TaakDetail[0]) Tasks[t.Identificatie] = t;
                 foreach (var b in seed.Beslissingen ?? new Beslissing.BeslissingDetail[0]) Decisions[b.Identificatie] = b;
                 foreach (var b in seed.Berichten ?? new Bericht.BerichtDetail[0]) Messages[b.Identificatie] = b;
+                Certificates.AddRange(seed.Certificaten ?? new KeiSeed.SeedCertificaat[0]);
             }
         }
 
@@ -424,10 +430,12 @@ namespace KeiService
                 }
                 case "eindgebruiker ValideerCertificaat":
                 {
-                    // this replacement is a test environment
                     var verzoek = Read<Eindgebruiker.ValideerCertificaatVerzoek>(parameter);
+                    string subject = new X509Certificate2(verzoek.Certificaat).Subject;
+                    var access = Certificates.FirstOrDefault(c => subject.IndexOf(c.Onderwerp, StringComparison.OrdinalIgnoreCase) >= 0);
                     var a = Ok<Eindgebruiker.ValideerCertificaatAntwoord>(verzoek);
-                    a.IndicatieTestOmgeving = true;
+                    a.IndicatieProductieOmgeving = access?.Productie ?? false;
+                    a.IndicatieTestOmgeving = access?.Test ?? false;
                     antwoord = a;
                     break;
                 }

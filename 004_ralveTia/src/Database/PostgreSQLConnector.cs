@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Npgsql;
+using NpgsqlTypes;
+using _selraLio;
 
 namespace _ralveTia.Database
 {
@@ -24,8 +27,11 @@ namespace _ralveTia.Database
 
         public override DbDataAdapter NewDataAdapter(DbCommand command) => new NpgsqlDataAdapter((NpgsqlCommand)command);
 
+        // A table (SQL Server's table type) goes as jsonb: an array of its rows.
         public override Array NewParameters(List<SqlParameter> parameters) =>
-            parameters.Select(p => new NpgsqlParameter(p.ParameterName, p.Value ?? DBNull.Value) { Direction = p.Direction }).ToArray();
+            parameters.Select(p => p.Value is DataTable table
+                ? new NpgsqlParameter(p.ParameterName, NpgsqlDbType.Jsonb) { Value = table.ToJson() }
+                : new NpgsqlParameter(p.ParameterName, p.Value ?? DBNull.Value) { Direction = p.Direction }).ToArray();
 
         // Creation: when the cluster was made (initdb), kept in the high half of its system identifier.
         public override string GetVersionInfoQuery() =>

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using _calviTra;
+using _ixsaZo.Helpers;
+using _ralveTia;
+using _selraLio;
+using _selraLio.General;
+using _zalvitor;
+using KeiService;
+using Tests.ixsaZoKei;
+using Xunit;
+using Bericht = _calviTra.Kei.BerichtService;
+using Formulier = _calviTra.Kei.FormulierService;
+using Notificatie = _calviTra.Kei.NotificatieService;
+using Persoon = _calviTra.Kei.PersoonsService;
+using Zaak = _calviTra.Kei.ZaakService;
+
+namespace Tests.desktop
+{
+    /// <summary>
+    /// The KEI functions started by hand in the desktop: the layout's commands in a session joined as
+    /// the desktop's start joins it (Program.Join), against the KEI replacement (stubs/KeiService, on a
+    /// free port of 127.0.0.1) that the desktop's settings (zalvitor.exe.config) point at.
+    /// </summary>
+    public class DesktopKeiTests : IDisposable
+    {
+        // a system certificate of administration 1, working (werkt 11)
+        private const int Pkio = 7501;
+        private const string Kvk = "75010001";
+
+        // the eval manager keeps an eval class per environment: each test has its own
+        private static int sessions;
+        private readonly string environment = "desktopkei" + ++sessions;
+        private readonly KeiServer kei = new KeiServer();
+        private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
+        private readonly string configFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.FriendlyName + ".config");
+        private readonly byte[] savedConfig;
+        private readonly AppConfig config;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "desktopkei-" + Guid.NewGuid().ToString("N"));
+        private readonly Portal portal;
+        private readonly VelraVexLayout layout;
+
+        public DesktopKeiTests()
+        {
+            savedConfig = File.Exists(configFile) ? File.ReadAllBytes(configFile) : null;
+            File.WriteAllText(configFile, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "zalvitor.exe.config")).Replace("http://127.0.0.1:8089/kei", kei.Url));
+            config = AppConfig.Change(configFile);
+            KeiFunctionsTests.ForgetKeiClients();
+            Directory.CreateDirectory(Path.Combine(folder, "archief"));
+
+            foreach (var table in new[] { "wuszaak", "wuspersoon", "wusobject", "wusnotificatie", "wusbericht", "wussjabloon", "wusgegeven" })
+            {
+                Sql($"delete from {table}");
+            }
+            Sql("delete from rlzaak where zaakidentificatie like 'C/75/%'",
+                // a new letter takes the next berichtid: no content or dossier rows may be left under it
+                "delete from tkbericht where messageid like 'BERICHT-%'",
+                "delete from tkberichtcontent where berichtid not in (select berichtid from tkbericht)",
+                "delete from tkberichtdossier where berichtid not in (select berichtid from tkbericht)",
+                $"delete from ilsysteemcertificaat where systeemcertificaatid = {Pkio}",
+                $"insert into ilsysteemcertificaat (systeemcertificaatid, naam, nummer, administratieid, tznotificatiesvanaf, logfolder, toezicht, werkt, automatisch) values ({Pkio}, 'Bewind Test BV', '{Kvk}', 1, 0, '', 1, 11, 0)");
+
+            // the session as the desktop's start leaves it after the login
+            var instance = VelraVexSession.CreateInstance(sqlBase);
+            sqlBase.Instance = instance;
+            Utilities utility = Utilities.CreateInstance(sqlBase, instance);
+            sqlBase.Utility = utility;
+            instance.Environment = environment;
+            instance.DesignDb = instance.DataDb = instance.InternDb = "";
+            instance.UserId = 1;
+            instance.ShortName = "DK";
+            instance.CurrentCollaboration[0] = new Focus { FocusList = new List<int> { 1 }, FocusIds = "1", MailAccountIds = "" };
+            instance.VelravexId = 4711;
+            instance.SystemDictionary.Set("archief", Path.Combine(folder, "archief"));
+            instance.ReloadDataDictionary();
+            instance.ReLoadISlayout();
+            portal = new Portal(instance);
+            layout = _zalvitor.Program.Join(portal, sqlBase, instance, utility, true);
+        }
+
+        public void Dispose()
+        {
+            portal.Dispose();
+            kei.Dispose();
+            config.Dispose();
+            if (savedConfig != null) File.WriteAllBytes(configFile, savedConfig); else File.Delete(configFile);
+            Directory.Delete(folder, true);
+        }
+
+        private void Sql(params string[] statements)
+        {
+            foreach (string statement in statements)
+            {
+                Assert.True(sqlBase.ExecuteQuery(statement, out string error) >= 0 && string.IsNullOrEmpty(error), statement + ": " + error);
+            }
+        }
+
+        private Dictionary<string, object> Row(string query) => sqlBase.RetrieveData(query).Single();
+
+        /// <summary>A command of a menu or button, as the layout runs it.</summary>
+        private void Command(string command)
+        {
+            Assert.True(layout.ProcessCommand(command, out string errors), errors);
+        }
+
+        private void AddCase()
+        {
+            kei.AddCase(Kvk, "C/75/1", new Zaak.BewindsZaakDetail
+            {
+                Rekestnummer = "R-751",
+                BetrokkeneIdentificatie = "P-751",
+                Behandellocatie = "Alkmaar",
+                CbmNummer = "CBM-751",
+                DatumAanvang = "2024-01-01",
+                DatumUitspraak = "2023-12-20",
+                Beloningen = new Zaak.Zaakbeloning[0],
+                Uitvoerders = new Zaak.Zaakuitvoerder[0],
+                SoortMaatregel = Zaak.SoortMaatregel.Bewind,
+                Grond = Zaak.GrondBewind.Verkwistingofproblematischeschulden,
+                Gerecht = new Zaak.Gerecht { Naam = "Rechtbank Noord-Holland", OIN = "00000001234567890000" }
+            });
+            kei.Persons["P-751"] = new Persoon.PersoonDetail { Identificatie = "P-751", Voornamen = "Piet", Achternaam = "Pietersen", Geslacht = Persoon.SoortGeslacht.Man, Geboortedatum = "1948-07-01" };
+        }
+
+        [Fact]
+        public void GetAndProcessKeiCases_StoresTheCaseWithItsPerson()
+        {
+            AddCase();
+
+            Command($"GetAndProcessKeiCases(0, {environment}, systeemcertificaat={Pkio})");
+
+            Assert.Equal("R-751", Row("select rekestnummer from wuszaak where identificatie = 'C/75/1'")["rekestnummer"]);
+            Assert.Equal("Pietersen", Row("select achternaam from wuspersoon where identificatie = 'P-751'")["achternaam"]);
+        }
+
+        [Fact]
+        public void GetAndProcessKeiNotifications_MakesALetterOfTheMessageOfKei()
+        {
+            AddCase();
+            // the case in zalviTor: its dossier, of administration 1 (with its letters' house style), and its court location
+            Sql("insert into dossier (dossierid, dossier, bedrijfid) values (7501, 'Pietersen', 1) on conflict do nothing",
+                "insert into berichthuisstijl (administratieid, stijl) values (1, 'standaard') on conflict do nothing",
+                "insert into a5kanton (kantonid, kanton, referentie) values (7501, 'Alkmaar', 'Rechtbank Noord-Holland, locatie Alkmaar') on conflict do nothing",
+                "insert into rlzaak (zaakidentificatie, dossierid, beheerderreferentie, kantonid) values ('C/75/1', 7501, 'Bewind Test BV', 7501)");
+            kei.Messages["BERICHT-751"] = new Bericht.BerichtDetail
+            {
+                Identificatie = "BERICHT-751",
+                Auteur = "Rechtbank Noord-Holland",
+                BehoortBij = new Bericht.ObjectReferentie { Identificatie = "C/75/1", Type = Bericht.SoortObject.Zaak },
+                Bijlagen = new Bericht.BerichtBijlage[0],
+                DatumVerzonden = DateTime.Now,
+                Geadresseerde = Bericht.GeadresseerdePartij.TZUitvoerder,
+                Inhoud = "Graag de jaarrekening voor 1 mei.",
+                Onderwerp = "Jaarrekening"
+            };
+            kei.Notify(Notificatie.SoortObject.Bericht, "BERICHT-751", Notificatie.SoortGebeurtenis.Begin);
+
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+
+            var letter = Row("select * from tkbericht where messageid = 'BERICHT-751'");
+            Assert.Equal("Jaarrekening", letter["onderwerp"]);
+            // addressed to the administrator: a letter that comes in
+            Assert.Equal(1, letter["inuit"]);
+            Assert.Equal("Bewind Test BV", letter["aan"]);
+            string content = (string)Row($"select inhoud from tkberichtcontent where berichtid = {letter["berichtid"]}")["inhoud"];
+            Assert.Contains("Geachte bewindvoerder,", content);
+            Assert.Contains("Graag de jaarrekening voor 1 mei.", content);
+            Assert.Equal(7501, Row($"select dossierid from tkberichtdossier where berichtid = {letter["berichtid"]}")["dossierid"]);
+        }
+
+        [Fact]
+        public void KeiCertificateTest_RecordsTheAccessOfAProductionCertificate()
+        {
+            kei.Certificates.Add(new KeiSeed.SeedCertificaat { Onderwerp = Kvk, Productie = true });
+            var certificate = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "desktop", "Data", "kei-certificate.pfx"), "", X509KeyStorageFlags.Exportable);
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            // Mono's store keeps the certificate's private key apart, in the key container named after its hash
+            var mono = Type.GetType("Mono.Security.X509.X509Certificate, Mono.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
+            var container = new CspParameters { KeyContainerName = BitConverter.ToString((byte[])mono.GetProperty("Hash").GetValue(Activator.CreateInstance(mono, certificate.RawData))).Replace("-", "") };
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(certificate);
+            try
+            {
+                using (var key = new RSACryptoServiceProvider(container) { PersistKeyInCsp = true })
+                {
+                    key.ImportParameters(((RSA)certificate.PrivateKey).ExportParameters(true));
+                }
+
+                Command($"KeiCertificateTest(0, {environment}, id={Pkio})");
+            }
+            finally
+            {
+                store.Remove(certificate);
+                store.Close();
+                using (var key = new RSACryptoServiceProvider(container) { PersistKeyInCsp = false })
+                {
+                    key.Clear();
+                }
+            }
+
+            var row = Row($"select werkt, melding, controle from ilsysteemcertificaat where systeemcertificaatid = {Pkio}");
+            Assert.Equal("WEL toegang", row["melding"]);
+            Assert.Equal(11, row["werkt"]);
+            Assert.True((DateTime)row["controle"] > DateTime.Now.AddMinutes(-1));
+        }
+
+        [Fact]
+        public void GetAvailableTemplates_StoresTheTemplateOfKeiWithItsFields()
+        {
+            kei.Templates.Add(new KeiTemplate
+            {
+                Identificatie = new Formulier.FormulierSjabloonIdentificatie { Identificatie = "TZ-751", ModelVersie = 2, Titel = "Jaarrekening" },
+                Specificatie = new Formulier.FormulierSjabloonSpecificatie
+                {
+                    Titel = "Jaarrekening",
+                    SoortFormulier = "Rekening",
+                    Gegevens = new Formulier.Gegeven1[] { new Formulier.Tekst1 { Identificatie = "toelichting", IndicatieRelevant = true, MaximaleLengte = 400 } },
+                    Relevantieregels = new Formulier.Relevantieregel[0],
+                    Secties = new[] { new Formulier.Sectie { Titel = "Rekening", Elementen = new Formulier.Element[] { new Formulier.Vraag { GegevenIdentificatie = "toelichting", Tekst = "Toelichting" } } } }
+                }
+            });
+
+            Command($"GetAvailableTemplates(0, {environment})");
+
+            var template = Row("select sjabloonid, sjabloon from wussjabloon where sjabloonidentificatie = 'TZ-751' and versiemodel = 2");
+            Assert.Equal("Jaarrekening", template["sjabloon"]);
+            Assert.Equal("toelichting", Row($"select identificatie from wusgegeven where sjabloonid = {template["sjabloonid"]} and tiepe <> 'Sectie'")["identificatie"]);
+        }
+    }
+}
