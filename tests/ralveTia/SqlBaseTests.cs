@@ -74,6 +74,9 @@ namespace Tests.ralveTia
 
             Assert.Equal(7, sqlBase.RetrieveScalar<int>("select bedrag from #post where postid = @id and naam = @naam",
                 new List<SqlParameter> { new SqlParameter("@id", id), new SqlParameter("@naam", "o'brien") }));
+            // a text compared with a number column, as SQL Server converts it (KEI's identifications)
+            Assert.Equal(id, sqlBase.RetrieveScalar<int>("select postid from #post where bedrag = @bedrag",
+                new List<SqlParameter> { new SqlParameter("@bedrag", "7") }, -1));
             Assert.True(sqlBase.CheckTableExists("a2database"));
             Assert.False(sqlBase.CheckTableExists("a2database'; --"));
         }

@@ -36,10 +36,13 @@ namespace _ralveTia.Database
 
         public override DbDataAdapter NewDataAdapter(DbCommand command) => new NpgsqlDataAdapter((NpgsqlCommand)command);
 
-        // A table (SQL Server's table type) goes as jsonb: an array of its rows.
+        // A table (SQL Server's table type) goes as jsonb: an array of its rows. A text goes untyped, so that
+        // PostgreSQL reads it as the column it is compared with or stored in, as SQL Server converts it.
         public override Array NewParameters(List<SqlParameter> parameters) =>
             parameters.Select(p => p.Value is DataTable table
                 ? new NpgsqlParameter(p.ParameterName, NpgsqlDbType.Jsonb) { Value = table.ToJson() }
+                : p.Value is string text
+                ? new NpgsqlParameter(p.ParameterName, NpgsqlDbType.Unknown) { Value = text, Direction = p.Direction }
                 : new NpgsqlParameter(p.ParameterName, p.Value ?? DBNull.Value) { Direction = p.Direction }).ToArray();
 
         // Creation: when the cluster was made (initdb), kept in the high half of its system identifier.
