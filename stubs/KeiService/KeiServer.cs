@@ -196,6 +196,9 @@ namespace KeiService
                     var bytes = Encoding.UTF8.GetBytes(body);
                     context.Response.StatusCode = status;
                     context.Response.ContentType = "application/soap+xml; charset=utf-8";
+                    // each answer on a connection of its own: a client's kept connection, closed here, hung its next request
+                    context.Response.KeepAlive = false;
+                    context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
                 }
