@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
-# Installs what is missing (Mono, Xvfb, PostgreSQL), starts from a freshly created database, builds the solution
-# and runs the tests under Mono.
+# Installs what is missing (Mono, Xvfb, PostgreSQL), starts from a freshly created database and the FTP, IMAP and
+# SMTP servers on 127.0.0.1 (vsftpd, dovecot, postfix), builds the solution and runs the tests under Mono.
 # Prints the totals as "N passed, N failed"; exits non-zero on any failure.
 set -euo pipefail
 cd "$(dirname "$0")/.."

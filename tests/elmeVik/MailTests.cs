@@ -4,9 +4,11 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 using _elmeVik;
 using _elmeVik.Mail;
+using MailKit;
+using MailKit.Search;
 using Xunit;
 
 namespace Tests.elmeVik
@@ -106,38 +108,31 @@ namespace Tests.elmeVik
         [Fact]
         public void BuiltMessageIsSentOverSmtp()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            try
-            {
-                var received = Task.Run(() => ReceiveOneMessage(listener));
-                var attachment = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".txt");
-                File.WriteAllText(attachment, "bijlage");
-                var mail = new OutMail { Subject = "Betaaladvies", Body = "<p>Zie bijlage</p>", IsHtml = true, RequestReadCallback = true };
-                mail.AddFromPerson("kantoor@example.nl", "Kantoor");
-                mail.AddTo("client@example.nl");
-                mail.AddCC("mentor@example.nl");
-                mail.AddAttachment(attachment);
-                mail.AddAttachment(Encoding.ASCII.GetBytes("a;b"), "lijst.csv", "text/csv");
+            // To the SMTP server that tests/ixsaZoMail/mail-start.sh starts on 127.0.0.1:25, which delivers
+            // to the IMAP user's mailbox (the CC through an extension of that address).
+            var user = Tests.ixsaZoMail.MailTests.ImapUser;
+            var attachment = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".txt");
+            File.WriteAllText(attachment, "bijlage");
+            var mail = new OutMail { Subject = "Betaaladvies", Body = "<p>Zie bijlage</p>", IsHtml = true, RequestReadCallback = true };
+            mail.AddFromPerson("kantoor@example.nl", "Kantoor");
+            mail.AddTo(user);
+            mail.AddCC(user.Replace("@", "+mentor@"));
+            mail.AddAttachment(attachment);
+            mail.AddAttachment(Encoding.ASCII.GetBytes("a;b"), "lijst.csv", "text/csv");
 
-                Assert.True(mail.SendMailToSMTP(new OutMail.Settings { Server = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port }));
+            Assert.True(mail.SendMailToSMTP(new OutMail.Settings { Server = "127.0.0.1", Port = 25 }));
 
-                var sent = InMail.ImportFromEml(Encoding.UTF8.GetBytes(received.Result));
-                Assert.Equal("Betaaladvies", sent.Subject);
-                Assert.Equal(mail.MessageId, sent.MessageId);
-                Assert.Equal("Kantoor", sent.From.Single().Name);
-                Assert.Equal("client@example.nl", sent.To.Single().Mail);
-                Assert.Equal("mentor@example.nl", sent.CC.Single().Mail);
-                Assert.Contains("<p>Zie bijlage</p>", sent.Body);
-                Assert.Equal(new[] { "kantoor@example.nl" }, sent.ReadReceiptAddresses);
-                Assert.Equal(new[] { Path.GetFileName(attachment), "lijst.csv" }, sent.NonVisuals.Select(a => a.FileName));
-                Assert.Equal("text/csv", sent.NonVisuals[1].MimeType);
-                Assert.Equal("a;b", Encoding.ASCII.GetString(sent.NonVisuals[1].Data));
-            }
-            finally
-            {
-                listener.Stop();
-            }
+            var sent = InMail.ImportFromEml(Delivered(mail.MessageId));
+            Assert.Equal("Betaaladvies", sent.Subject);
+            Assert.Equal(mail.MessageId, sent.MessageId);
+            Assert.Equal("Kantoor", sent.From.Single().Name);
+            Assert.Equal(user, sent.To.Single().Mail);
+            Assert.Equal(user.Replace("@", "+mentor@"), sent.CC.Single().Mail);
+            Assert.Contains("<p>Zie bijlage</p>", sent.Body);
+            Assert.Equal(new[] { "kantoor@example.nl" }, sent.ReadReceiptAddresses);
+            Assert.Equal(new[] { Path.GetFileName(attachment), "lijst.csv" }, sent.NonVisuals.Select(a => a.FileName));
+            Assert.Equal("text/csv", sent.NonVisuals[1].MimeType);
+            Assert.Equal("a;b", Encoding.ASCII.GetString(sent.NonVisuals[1].Data));
         }
 
         [Fact]
@@ -165,46 +160,25 @@ namespace Tests.elmeVik
             }
         }
 
-        /// <summary>A one-message SMTP server on 127.0.0.1: answers every command and returns the DATA it got.</summary>
-        private static string ReceiveOneMessage(TcpListener listener)
+        /// <summary>The message with this Message-ID from the INBOX, once both its copies (To and CC) are there; they are removed.</summary>
+        private static byte[] Delivered(string messageId)
         {
-            using (var client = listener.AcceptTcpClient())
-            using (var stream = client.GetStream())
-            using (var reader = new StreamReader(stream, Encoding.UTF8))
-            using (var writer = new StreamWriter(stream, new UTF8Encoding(false)) { NewLine = "\r\n", AutoFlush = true })
+            using (var imap = Tests.ixsaZoMail.MailTests.Imap())
+            using (var data = new MemoryStream())
             {
-                writer.WriteLine("220 localhost ESMTP");
-                var data = new StringBuilder();
-                var inData = false;
-                string line;
-                while ((line = reader.ReadLine()) != null)
+                imap.Inbox.Open(FolderAccess.ReadWrite);
+                var found = imap.Inbox.Search(SearchQuery.HeaderContains("Message-ID", messageId));
+                for (int i = 0; i < 40 && found.Count < 2; i++)
                 {
-                    if (inData)
-                    {
-                        if (line == ".")
-                        {
-                            inData = false;
-                            writer.WriteLine("250 OK");
-                        }
-                        else
-                            data.Append(line.StartsWith("..") ? line.Substring(1) : line).Append("\r\n");
-                        continue;
-                    }
-                    var command = line.Split(' ')[0].ToUpperInvariant();
-                    if (command == "DATA")
-                    {
-                        inData = true;
-                        writer.WriteLine("354 Go ahead");
-                    }
-                    else if (command == "QUIT")
-                    {
-                        writer.WriteLine("221 Bye");
-                        break;
-                    }
-                    else
-                        writer.WriteLine("250 OK");
+                    Thread.Sleep(250);
+                    imap.NoOp();
+                    found = imap.Inbox.Search(SearchQuery.HeaderContains("Message-ID", messageId));
                 }
-                return data.ToString();
+                Assert.Equal(2, found.Count);
+                imap.Inbox.GetMessage(found[0]).WriteTo(data);
+                imap.Inbox.AddFlags(found, MessageFlags.Deleted, true);
+                imap.Inbox.Expunge();
+                return data.ToArray();
             }
         }
     }

@@ -20,18 +20,17 @@ namespace Tests.ixsaZoMail
 {
     /// <summary>
     /// The mail task's work, VelravexMailer over MailProcessorXP as 010 MailTaskXP sets them up,
-    /// against the IMAP server mail-start.sh starts on 127.0.0.1:143 and an SmtpEndpoint, with
+    /// against the IMAP (127.0.0.1:143) and SMTP (127.0.0.1:25) servers mail-start.sh starts, with
     /// the mail account 9501, a relation and its dossier in the test database.
     /// </summary>
     public class MailTests : IDisposable
     {
         private const int AccountId = 9501;
-        private static readonly string ImapUser = Environment.GetEnvironmentVariable("ZALVITOR_IMAP_USER") ?? "bureau@zalvitor.test";
+        internal static readonly string ImapUser = Environment.GetEnvironmentVariable("ZALVITOR_IMAP_USER") ?? "bureau@zalvitor.test";
         private static readonly string ImapPassword = Environment.GetEnvironmentVariable("ZALVITOR_IMAP_PASSWORD") ?? "zalvitormail";
 
         private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
         private readonly VelraVexSession instance;
-        private readonly SmtpEndpoint smtp;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "zalvitor-mail-" + Guid.NewGuid().ToString("N"));
 
         public MailTests()
@@ -41,7 +40,6 @@ namespace Tests.ixsaZoMail
             sqlBase.Instance = instance;
             instance.DesignDb = instance.DataDb = instance.InternDb = "";
             instance.SystemDictionary.Set("berichten", folder);
-            smtp = new SmtpEndpoint(ImapUser, ImapPassword);
 
             const string ours = "select berichtid from tkbericht where mailaccountid = 9501 or berichtid between 950001 and 950009";
             Sql("insert into a2database (zworkid) select 4711 where not exists (select from a2database)",
@@ -61,7 +59,7 @@ namespace Tests.ixsaZoMail
                 "delete from tkxspam where spamid between 9501 and 9509",
                 "insert into iladministratie (administratieid) values (9501)",
                 "insert into ilmailserver (mailserverid, mailserver, poort, protocol, beveiliging, spamidentificatie) values (9501, '127.0.0.1', 143, 0, 0, '***SPAM***')",
-                $"insert into ilsmtp (smtpid, server, serverpoort) values (9501, '127.0.0.1', {smtp.Port})",
+                "insert into ilsmtp (smtpid, server, serverpoort) values (9501, '127.0.0.1', 25)",
                 $"insert into ilmailaccount (mailaccountid, account, wachtwoord, imapid, smtpid, bedrijfid, ophalen, automatisch, signaalids) values (9501, '{ImapUser}', '{ImapPassword}', 9501, 9501, 9501, 1, 5, 'S')",
                 "insert into rlatie (relatieid, relatie) values (9501, 'Schuldeiser BV')",
                 "insert into rlnummer (nummerid, relatieid, categorieid, nummer) values (9501, 9501, 31, 'incasso@schuldeiser.test')",
@@ -86,7 +84,6 @@ namespace Tests.ixsaZoMail
 
         public void Dispose()
         {
-            smtp.Dispose();
             Directory.Delete(folder, true);
         }
 
@@ -101,7 +98,7 @@ namespace Tests.ixsaZoMail
 
         private List<Dictionary<string, object>> Rows(string query) => sqlBase.RetrieveData(query);
 
-        private static ImapClient Imap()
+        internal static ImapClient Imap()
         {
             var imap = new ImapClient();
             imap.Connect("127.0.0.1", 143, SecureSocketOptions.None);
@@ -124,6 +121,22 @@ namespace Tests.ixsaZoMail
                 var mailFolder = imap.GetFolder(folderName);
                 mailFolder.Open(FolderAccess.ReadOnly);
                 return mailFolder.Count;
+            }
+        }
+
+        /// <summary>The one message the SMTP server delivered to the INBOX, once it is there.</summary>
+        private static MimeMessage Delivered()
+        {
+            using (var imap = Imap())
+            {
+                imap.Inbox.Open(FolderAccess.ReadOnly);
+                for (int i = 0; i < 40 && imap.Inbox.Count == 0; i++)
+                {
+                    Thread.Sleep(250);
+                    imap.NoOp();
+                }
+                Assert.Equal(1, imap.Inbox.Count);
+                return imap.Inbox.GetMessage(0);
             }
         }
 
@@ -272,13 +285,12 @@ namespace Tests.ixsaZoMail
         [Fact]
         public void SendMail_SendsAQueuedMailAndMarksItSent()
         {
-            QueueMail(950003, "jan@klant.test");
+            QueueMail(950003, ImapUser);
 
             Mailer().SendMail(0, "test", $"mailaccountids={AccountId}", CancellationToken.None);
 
-            var received = smtp.Messages.Single();
-            Assert.Equal(new[] { "jan@klant.test" }, received.To);
-            var sent = MimeMessage.Load(new MemoryStream(received.Data));
+            var sent = Delivered();
+            Assert.Equal(ImapUser, sent.To.Mailboxes.Single().Address);
             Assert.Equal("Uw aanvraag", sent.Subject);
             Assert.Equal(ImapUser, sent.From.Mailboxes.Single().Address);
             Assert.Contains("Uw aanvraag is ontvangen.", sent.HtmlBody);
@@ -292,7 +304,7 @@ namespace Tests.ixsaZoMail
         [Fact]
         public void SendMail_SendsTheAttachmentsFromTheArchiveAndMovesThemToTheCurrentOne()
         {
-            QueueMail(950005, "jan@klant.test");
+            QueueMail(950005, ImapUser);
             // the message in password-protected .2wk files (archive 1); new mail goes to the database (archive 2)
             string password = Utilities.CreateInstance(sqlBase, instance, true).GetPasswordXP(sqlBase.RetrieveScalar<int>("SELECT TOP 1 zworkid FROM a2database"));
             void Archive(string name, string entry, string text)
@@ -312,7 +324,7 @@ namespace Tests.ixsaZoMail
 
             Mailer().SendMail(0, "test", $"mailaccountids={AccountId}", CancellationToken.None);
 
-            var sent = MimeMessage.Load(new MemoryStream(smtp.Messages.Single().Data));
+            var sent = Delivered();
             Assert.Contains("Zie de offerte.", sent.HtmlBody);
             var attachment = (MimePart)sent.Attachments.Single();
             Assert.Equal("offerte.txt", attachment.FileName);
@@ -330,12 +342,12 @@ namespace Tests.ixsaZoMail
         [Fact]
         public void SendMail_RecordsTheRefusalOfTheServer()
         {
-            smtp.Refused.Add("weg@klant.test");
-            QueueMail(950004, "weg@klant.test");
+            // an address of the server's own domain that has no mailbox there
+            QueueMail(950004, "weg@" + ImapUser.Split('@').Last());
 
             Mailer().SendMail(0, "test", $"mailaccountids={AccountId}", CancellationToken.None);
 
-            Assert.Empty(smtp.Messages);
+            Assert.Equal(0, Count("INBOX"));
             var bericht = Rows("select toestand, stuurinfo, klaarop from tkbericht where berichtid = 950004").Single();
             Assert.Equal(3, bericht.GetAs<int>("toestand"));
             Assert.Contains("550", bericht.GetAs<string>("stuurinfo"));
