@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using _calviTra;
 using _calviTra.Kei.FormulierService;
-using _calviTra.Kei.NotificatieService;
 using _calviTra.Objects;
 using _calviTra.Objects.Form;
 using _calviTra.Objects.Notification;
@@ -12,19 +11,24 @@ using _calviTra.Services;
 using _selraLio;
 using _selraLio.General;
 using _selraLio.Kei;
+using KeiService;
 using Xunit;
-using ZaakAntwoord = _calviTra.Kei.ZaakService.Antwoord;
+using Notificatie = _calviTra.Kei.NotificatieService;
+using Zaak = _calviTra.Kei.ZaakService;
 
 namespace Tests.calviTra
 {
     /// <summary>
-    /// The KEI clients, registered by KeiService.RegisterClient, against a SOAP 1.2 endpoint on
-    /// 127.0.0.1 (KeiEndpoint). The clients read their bindings from the program's settings file
-    /// (FriendlyName + ".config" in BaseDirectory), which gets 005's kei.client.config here.
+    /// The KEI clients, registered by KeiService.RegisterClient, against the KEI replacement
+    /// (stubs/KeiService, on a free port of 127.0.0.1). The clients read their bindings from the
+    /// program's settings file (FriendlyName + ".config" in BaseDirectory), which gets 005's
+    /// kei.client.config here.
     /// </summary>
     public class KeiServiceTests : IDisposable
     {
-        private readonly KeiEndpoint endpoint = new KeiEndpoint();
+        private const string Kvk = "12345678";
+
+        private readonly KeiServer kei = new KeiServer();
         private readonly string configFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppDomain.CurrentDomain.FriendlyName + ".config");
         private readonly byte[] savedConfig;
         private readonly KeiSettings settings;
@@ -33,26 +37,42 @@ namespace Tests.calviTra
         {
             savedConfig = File.Exists(configFile) ? File.ReadAllBytes(configFile) : null;
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "kei.client.config"), configFile, true);
-            settings = new KeiSettings { ServiceId = Guid.NewGuid().ToString("N"), Name = "Bewind BV", Kvk = "12345678", Url = endpoint.Url };
+            settings = new KeiSettings { ServiceId = Guid.NewGuid().ToString("N"), Name = "Bewind BV", Kvk = Kvk, Url = kei.Url };
             _calviTra.Services.KeiService.RegisterClient(settings);
         }
 
         public void Dispose()
         {
-            endpoint.Dispose();
+            kei.Dispose();
             if (savedConfig != null) File.WriteAllBytes(configFile, savedConfig); else File.Delete(configFile);
         }
 
-        private string SendForm(string template, List<FormValue> values, out string json)
+        /// <summary>The case C/13/123456, and template TZ-REKENING version 2 that requires naam and bedrag.</summary>
+        private void CaseWithTemplate()
+        {
+            kei.AddCase(Kvk, "C/13/123456", new Zaak.BewindsZaakDetail());
+            kei.Templates.Add(new KeiTemplate
+            {
+                Identificatie = new FormulierSjabloonIdentificatie { Identificatie = "TZ-REKENING", ModelVersie = 2, Titel = "Rekening" },
+                Specificatie = new FormulierSjabloonSpecificatie
+                {
+                    Titel = "Rekening",
+                    Gegevens = new Gegeven1[] { new Tekst1 { Identificatie = "naam", IndicatieVerplicht = true }, new DecimaalGetal1 { Identificatie = "bedrag", IndicatieVerplicht = true } }
+                }
+            });
+        }
+
+        private string SendForm(List<FormValue> values, out string json)
         {
             return FormService.GetService(settings.ServiceId, null).SendForm(new BelongsTo { ID = "C/13/123456", ObjectType = ObjectType.Zaak },
-                new ObjectIdentifier(template, 2), null, null, false, values, "ref-1", out json);
+                new ObjectIdentifier("TZ-REKENING", 2), null, null, false, values, "ref-1", out json);
         }
 
         [Fact]
         public void GetCasesReturnsTheCasesOfTheOrganisation()
         {
-            endpoint.Cases["12345678"] = new List<string> { "C/13/123456", "C/13/654321" };
+            kei.AddCase(Kvk, "C/13/123456", new Zaak.BewindsZaakDetail());
+            kei.AddCase(Kvk, "C/13/654321", new Zaak.BewindsZaakDetail());
 
             var cases = CaseService.GetService(settings.ServiceId, null).GetCases();
 
@@ -62,7 +82,7 @@ namespace Tests.calviTra
         [Fact]
         public void GetCasesNotProcessedThrowsTheServiceMessages()
         {
-            var e = Assert.Throws<KeiException<ZaakAntwoord>>(() => CaseService.GetService(settings.ServiceId, null).GetCases());
+            var e = Assert.Throws<KeiException<Zaak.Antwoord>>(() => CaseService.GetService(settings.ServiceId, null).GetCases());
 
             Assert.Equal("Autorisatie", e.Meldingen.Single().Code);
             Assert.Equal("Autorisatie: Geen toegang voor organisatie 12345678", e.ExtraMessage);
@@ -71,7 +91,7 @@ namespace Tests.calviTra
         [Fact]
         public void SendFormReturnsTheIdentificationOfTheSubmittedForm()
         {
-            endpoint.RequiredFields["TZ-REKENING"] = new[] { "naam", "bedrag" };
+            CaseWithTemplate();
             var values = new List<FormValue>
             {
                 new FormValue("naam", FieldType.Tekst, "Jansen"),
@@ -79,16 +99,15 @@ namespace Tests.calviTra
                 new FormValue("regels", FieldType.Lijst, new List<List<FormValue>> { new List<FormValue> { new FormValue("aantal", FieldType.GeheelGetal, 3) } })
             };
 
-            string id = SendForm("TZ-REKENING", values, out string json);
+            string id = SendForm(values, out string json);
 
-            Assert.Equal("FORM-1", id);
-            var sent = endpoint.Forms[id];
-            Assert.Equal(_calviTra.Kei.FormulierService.SoortObject.Zaak, sent.BehoortBij.Type);
-            Assert.Equal("C/13/123456", sent.BehoortBij.Identificatie);
-            Assert.Equal(2, sent.ModelVersie);
-            Assert.Equal("Jansen", ((Tekst)sent.Waarden.Single(g => g.Identificatie == "naam").Waarde).Waarde);
-            Assert.Equal(12.5m, ((DecimaalGetal)sent.Waarden.Single(g => g.Identificatie == "bedrag").Waarde).Getal);
-            var row = ((Lijst)sent.Waarden.Single(g => g.Identificatie == "regels").Waarde).Regels.Single();
+            var form = kei.Forms[id];
+            Assert.Equal(SoortObject.Zaak, form.Detail.BehoortBij.Type);
+            Assert.Equal("C/13/123456", form.Detail.BehoortBij.Identificatie);
+            Assert.Equal(2, form.Sjabloon.ModelVersie);
+            Assert.Equal("Jansen", ((Tekst)form.Detail.Waarden.Single(g => g.Identificatie == "naam").Waarde).Waarde);
+            Assert.Equal(12.5m, ((DecimaalGetal)form.Detail.Waarden.Single(g => g.Identificatie == "bedrag").Waarde).Getal);
+            var row = ((Lijst)form.Detail.Waarden.Single(g => g.Identificatie == "regels").Waarde).Regels.Single();
             Assert.Equal(1, row.Regelnummer);
             Assert.Equal(3, ((GeheelGetal)row.Gegevens.Single().Waarde).Getal);
             Assert.Contains("TZ-REKENING", json);
@@ -97,54 +116,57 @@ namespace Tests.calviTra
         [Fact]
         public void SendFormRefusedReturnsTheValidationMessagesWithoutRetrying()
         {
-            endpoint.RequiredFields["TZ-REKENING"] = new[] { "naam", "bedrag" };
+            CaseWithTemplate();
 
-            string result = SendForm("TZ-REKENING", new List<FormValue> { new FormValue("naam", FieldType.Tekst, "") }, out _);
+            string result = SendForm(new List<FormValue> { new FormValue("naam", FieldType.Tekst, "") }, out _);
 
             Assert.Equal("fout: errors=2&desc_0=Gegeven is verplicht&field_0=naam&sub_0=Waarden&desc_1=Gegeven is verplicht&field_1=bedrag&sub_1=Waarden", result);
-            Assert.Single(endpoint.Requests, "formulier DienIn");
-            Assert.Empty(endpoint.Forms);
+            Assert.Single(kei.Requests, "formulier DienIn");
+            Assert.Empty(kei.Forms);
         }
 
         [Fact]
-        public void SendFormTechnicalFaultIsTriedFourTimes()
+        public void SendFormFaultOtherThanAnInvalidValueIsTriedFourTimes()
         {
-            endpoint.BrokenTemplates.Add("TZ-STORING");
+            // no case C/13/123456
+            string result = SendForm(new List<FormValue> { new FormValue("naam", FieldType.Tekst, "Jansen") }, out _);
 
-            string result = SendForm("TZ-STORING", new List<FormValue> { new FormValue("naam", FieldType.Tekst, "Jansen") }, out _);
-
-            Assert.Equal("fout: errors=1&desc_0=Storing bij het verwerken", result);
-            Assert.Equal(4, endpoint.Requests.Count(r => r == "formulier DienIn"));
+            Assert.Equal("fout: errors=1&desc_0=Zaak niet gevonden: C/13/123456", result);
+            Assert.Equal(4, kei.Requests.Count(r => r == "formulier DienIn"));
         }
 
         [Fact]
         public void TemplateRuleMakesAFieldRelevantByTheValueOfAnother()
         {
-            endpoint.Templates["TZ-BUDGET"] = new FormulierSjabloonSpecificatie
+            kei.Templates.Add(new KeiTemplate
             {
-                Titel = "Budget",
-                SoortFormulier = "Verantwoording",
-                Gegevens = new Gegeven1[]
+                Identificatie = new FormulierSjabloonIdentificatie { Identificatie = "TZ-BUDGET", ModelVersie = 1, Titel = "Budget" },
+                Specificatie = new FormulierSjabloonSpecificatie
                 {
-                    new DecimaalGetal1 { Identificatie = "inkomen", IndicatieRelevant = true, Minimum = 0, Maximum = 100000, Precisie = 2 },
-                    new Tekst1 { Identificatie = "toelichting", IndicatieVerplicht = true, MaximaleLengte = 200 }
-                },
-                // toelichting is asked for only when inkomen is below 1000
-                Relevantieregels = new[]
-                {
-                    new Relevantieregel
+                    Titel = "Budget",
+                    SoortFormulier = "Verantwoording",
+                    Gegevens = new Gegeven1[]
                     {
-                        RelevantGegevenIdentificatie = "toelichting",
-                        LinkerOperand = new GegevenOperand { GegevenIdentificatie = "inkomen" },
-                        Operator = SoortVergelijking.Iskleinerdan,
-                        RechterOperand = new WaardeOperand { Waarde = new DecimaalGetal { Getal = 1000m } }
+                        new DecimaalGetal1 { Identificatie = "inkomen", IndicatieRelevant = true, Minimum = 0, Maximum = 100000, Precisie = 2 },
+                        new Tekst1 { Identificatie = "toelichting", IndicatieVerplicht = true, MaximaleLengte = 200 }
+                    },
+                    // toelichting is asked for only when inkomen is below 1000
+                    Relevantieregels = new[]
+                    {
+                        new Relevantieregel
+                        {
+                            RelevantGegevenIdentificatie = "toelichting",
+                            LinkerOperand = new GegevenOperand { GegevenIdentificatie = "inkomen" },
+                            Operator = SoortVergelijking.Iskleinerdan,
+                            RechterOperand = new WaardeOperand { Waarde = new DecimaalGetal { Getal = 1000m } }
+                        }
+                    },
+                    Secties = new[]
+                    {
+                        new Sectie { Titel = "Inkomsten", Elementen = new Element[] { new Vraag { GegevenIdentificatie = "inkomen", Tekst = "Inkomen" }, new Vraag { GegevenIdentificatie = "toelichting", Tekst = "Toelichting" } } }
                     }
-                },
-                Secties = new[]
-                {
-                    new Sectie { Titel = "Inkomsten", Elementen = new Element[] { new Vraag { GegevenIdentificatie = "inkomen", Tekst = "Inkomen" }, new Vraag { GegevenIdentificatie = "toelichting", Tekst = "Toelichting" } } }
                 }
-            };
+            });
 
             var template = FormTemplate.GetTemplate("TZ-BUDGET", 1, null, out _, settings.ServiceId);
 
@@ -153,53 +175,37 @@ namespace Tests.calviTra
             Assert.True(template.IsRelevant("inkomen", template.ToModelDescriptor()));
         }
 
-        private void SeedNotifications(int count)
+        private void Notify(int count)
         {
             for (int i = 1; i <= count; i++)
             {
-                endpoint.Notifications.Add(new Notificatie
-                {
-                    Volgnummer = i,
-                    DatumWijziging = new DateTime(2024, 1, 1).AddHours(i),
-                    Gebeurtenis = SoortGebeurtenis.Wijziging,
-                    Object = new _calviTra.Kei.NotificatieService.NotificatieObjectReferentie { Identificatie = "C/13/" + i, Type = _calviTra.Kei.NotificatieService.SoortObject.Zaak }
-                });
+                kei.Notify(Notificatie.SoortObject.Zaak, "C/13/" + i, Notificatie.SoortGebeurtenis.Wijziging);
             }
         }
 
         [Fact]
-        public void GetNotificationsFetchesEveryPage()
+        public void GetNotificationsFromASequenceNumberFetchesEveryPage()
         {
-            SeedNotifications(120);
+            Notify(120);
 
-            List<KeiObject> objects = Notification.GetNotifications((DateTime?)null, (int?)null, 7, null, settings.ServiceId);
+            List<KeiObject> objects = Notification.GetNotifications((DateTime?)null, 11, 7, null, settings.ServiceId);
 
-            Assert.Equal(Enumerable.Range(1, 120), objects.Select(o => o.Data.GetAs<int>("volgnummer")));
-            Assert.Equal(new[] { 1, 51, 101 }, endpoint.PageStarts);
+            // pages of 50: 11-60, 61-110, 111-120
+            Assert.Equal(Enumerable.Range(11, 110), objects.Select(o => o.Data.GetAs<int>("volgnummer")));
+            Assert.Equal(3, kei.Requests.Count(r => r == "notificatie Zoek"));
             Assert.Equal("notificatie", objects[0].Entity);
             Assert.Equal("C/13/120", ((Dictionary<string, object>)objects.Last().Data["object"])["identificatie"]);
         }
 
         [Fact]
-        public void GetNotificationsFromASequenceNumberStopsAtTheLastPage()
-        {
-            SeedNotifications(120);
-
-            var notifications = NotificationService.GetService(settings.ServiceId, null).GetAllNotifications(null, 100);
-
-            Assert.Equal(Enumerable.Range(100, 21), notifications.Select(n => n.Volgnummer));
-            Assert.Equal(new[] { 1 }, endpoint.PageStarts);
-        }
-
-        [Fact]
         public void GetNotificationsByNumberAsksForEachOne()
         {
-            SeedNotifications(10);
+            Notify(10);
 
             var notifications = NotificationService.GetService(settings.ServiceId, null).GetNotifications(new List<int> { 3, 7 });
 
             Assert.Equal(new[] { 3, 7 }, notifications.Select(n => n.Volgnummer));
-            Assert.Equal(2, endpoint.Requests.Count(r => r == "notificatie Zoek"));
+            Assert.Equal(2, kei.Requests.Count(r => r == "notificatie Zoek"));
         }
     }
 }
