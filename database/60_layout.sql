@@ -236,7 +236,8 @@ alter table coscenario add column if not exists themaid int;
 -- ===== documents shown from the layout (ToDocumentViewer, AddToClipboard "paperclip") =====
 create table if not exists dmbestand (bestandid int primary key);
 alter table dmbestand add column if not exists annotaties text;
-create table if not exists dmdocument (docid int);
+-- an identity column: the code numbers it itself (GetPrimaryKey) and puts it in with identity_insert
+create table if not exists dmdocument (docid serial primary key);
 alter table dmdocument add column if not exists klantid int default 0;
 create table if not exists dmxsoort (dmsoortid int primary key);
 alter table dmxsoort add column if not exists soort varchar(100);

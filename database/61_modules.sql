@@ -366,7 +366,7 @@ alter table dmbestand add column if not exists d2 timestamp;
 alter table dmbestand add column if not exists dt1 timestamp;
 create table if not exists dmzinhoud (bestandid int primary key);
 alter table dmzinhoud add column if not exists trefwoorden text;
-create table if not exists dmdocument (docid int);
+create table if not exists dmdocument (docid serial primary key);
 alter table dmdocument add column if not exists bestandid int;
 alter table dmdocument add column if not exists dossierid int default 0;
 alter table dmdocument add column if not exists klantid int default 0;

@@ -7,7 +7,7 @@ create or replace function a8volgende(naam text) returns int
 do $$ declare t text; k name; m int; begin
   foreach t in array array['gequeue', 'adbank', 'adbetaalbestand', 'adjournaal', 'a8storedprocedure', 'a8view', 'a8veld',
       'dmbericht', 'dmberichtrol', 'dmbestand', 'dmdocument', 'dmocr', 'dmroluitgaand', 'incode', 'rlatie', 'rlnummer',
-      'tkactie', 'tkactielog', 'tkafspraak', 'tkattachment', 'tkbericht', 'tkberichtdossier'] loop
+      'tkactie', 'tkactielog', 'tkafspraak', 'tkattachment', 'tkbericht', 'tkberichtdossier', 'tkberichtrol', 'copaperclip'] loop
     select a.attname into k from pg_index i inner join pg_attribute a on a.attrelid = i.indrelid and a.attnum = i.indkey[0]
       where i.indrelid = to_regclass(t) and i.indisprimary;
     continue when k is null;

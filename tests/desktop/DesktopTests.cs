@@ -256,5 +256,23 @@ namespace Tests.desktop
             Assert.Empty(bureaublad.Nodes);
             Assert.DoesNotContain(item, portal.GetMainMenuItems());
         }
+
+        [Fact]
+        public void MainWindow_AddsAPaperClipToARowAndTakesItOff()
+        {
+            MainWindow();
+            Sql("update dmdocument set koppelid = 0 where koppelid = 6399");
+            // the archive folder, as the start takes it from the ini
+            VelraVexSession.Instance.SystemDictionary.Set("archiefmap", folder);
+            string clip = Path.Combine(folder, "clip.txt");
+            File.WriteAllText(clip, "inhoud van de clip");
+
+            // the actions of the grid's context menu (VelraVexLayout.5.cs): a clipboard entry on row 6399, then "Wis paperclip"
+            Assert.True(layout.ProcessCommand($"addpaperclip(0, 'cc', {clip}, 'koppelid=6399&klembordid=1')", out string errors), errors);
+            var document = sqlBase.RetrieveData("select d.docid, b.referentie from dmdocument d inner join dmbestand b on b.bestandid = d.bestandid where d.koppelid = 6399").Single();
+            Assert.Equal("clip", document["referentie"]);
+            Assert.True(layout.ProcessCommand("removepaperclip(0,'cc',d,'6399')", out errors), errors);
+            Assert.Empty(sqlBase.RetrieveData("select docid from dmdocument where koppelid = 6399"));
+        }
     }
 }

@@ -206,6 +206,8 @@ namespace _ralveTia.Database
                 kept[i] = Names(kept[i], database);
                 return $"select checkident(\u0001{i}\u0002{m.Groups[2].Value})";
             }, Options);
+            // a binary collation of SQL Server (Latin1_General_BIN) is PostgreSQL's "C"
+            text = Regex.Replace(text, @"\bcollate\s+\w+_bin2?\b", "collate \"C\"", Options);
             // table_name = 'Name' and the like: SQL Server compares names without case
             text = Regex.Replace(text, @"((?:\b\w+\.)?\b(?:table|view|routine|column)_name)\s*=\s*(@\w+|\u0001\d+\u0002)", "lower($1) = lower($2)", Options);
             text = string.Join(";", text.Split(';').Select(statement =>
