@@ -216,8 +216,7 @@ namespace _zalvitor
             TableDefinition table = Instance.TableDefinitions.FirstOrDefault(t => t.TableId == field?.TableId);
             if (table != null)
             {
-                string database = table.DataBase == "data" ? Instance.DataDb : table.DataBase == "intern" ? Instance.InternDb : Instance.DesignDb;
-                sqlBase.ExecuteQuery($"update {database}{table.Table} set {field.Field} = @value where {table.KeyField} = @key",
+                sqlBase.ExecuteQuery($"update {table.DbDbo}{table.Table} set {field.Field} = @value where {table.KeyField} = @key",
                     new List<SqlParameter> { new SqlParameter("@value", value), new SqlParameter("@key", int.TryParse(key, out int id) ? (object)id : key) }, out string error);
                 if (!string.IsNullOrEmpty(error))
                     return "error " + error;

@@ -153,7 +153,7 @@ namespace _ralveTia.Database
         /// left out, another database's a schema), use database, datediff(day, ...),
         /// convert and T-SQL types in casts, create or alter, exec, sp_rename, identity(s, i),
         /// set identity_insert, dbcc checkident, drop/alter index ... on, clustered indexes,
-        /// table_name = x without case, a recursive with, [with ...] update ... from with
+        /// table_name = x without case, information_schema's type names, a number run into and/or, a recursive with, [with ...] update ... from with
         /// the updated table in its FROM, and delete from t from t join ....
         /// </summary>
         public static string Adapt(string query, string database = null)
@@ -186,7 +186,16 @@ namespace _ralveTia.Database
                     : $"alter table {old} rename to {name}";
             }, Options);
             text = Names(text, database);
-            text = ToLookAdaptations(text);
+            // SQL Server's information_schema.columns gives T-SQL type names (varchar, not "character varying")
+            if (Regex.IsMatch(text, @"\binformation_schema\.columns\b", Options))
+            {
+                text = Regex.Replace(text, @"(?<=\bselect\s+(?:distinct\s+)?|,\s*)data_type(?=\s*(?:,|\bfrom\b))",
+                    "(case data_type when 'character varying' then 'varchar' when 'character' then 'char' when 'integer' then 'int' " +
+                    "when 'bytea' then 'varbinary' when 'timestamp without time zone' then 'datetime' when 'boolean' then 'bit' " +
+                    "when 'double precision' then 'float' when 'numeric' then 'decimal' else data_type end) as data_type", Options);
+            }
+            // T-SQL takes a number run into the next keyword ("relatieid = 5and lookerid = 0"), PostgreSQL doesn't
+            text = Regex.Replace(text, @"(?<![\w.])(\d+)(?=(?:and|or)\b)", "$1 ", Options);
             if (database != null)
             {
                 // use database (or use without a name: the code's empty prefix is the connected database)
@@ -513,23 +522,6 @@ namespace _ralveTia.Database
             string type = text.Substring(m.Index + m.Length, marks[0] - m.Index - m.Length).Trim();
             string value = text.Substring(marks[0] + 1, marks[1] - marks[0] - 1).Trim();
             return Convert(text.Substring(0, m.Index) + "cast(" + value + " as " + type + ")" + text.Substring(marks.Last() + 1));
-        }
-
-        // 2look (009's ToLookSynchronisation), kept apart from the rest:
-        // - SQL Server's INFORMATION_SCHEMA.COLUMNS gives T-SQL type names: data_type in a select list
-        //   from information_schema.columns gets them (varchar, not "character varying");
-        // - T-SQL takes a number run into the next keyword ("relatieid = 5and lookerid = 0"), PostgreSQL
-        //   refuses it: a space goes between a number and a following and/or.
-        private static string ToLookAdaptations(string text)
-        {
-            if (Regex.IsMatch(text, @"\binformation_schema\.columns\b", Options))
-            {
-                text = Regex.Replace(text, @"(?<=\bselect\s+(?:distinct\s+)?|,\s*)data_type(?=\s*(?:,|\bfrom\b))",
-                    "(case data_type when 'character varying' then 'varchar' when 'character' then 'char' when 'integer' then 'int' " +
-                    "when 'bytea' then 'varbinary' when 'timestamp without time zone' then 'datetime' when 'boolean' then 'bit' " +
-                    "when 'double precision' then 'float' when 'numeric' then 'decimal' else data_type end) as data_type", Options);
-            }
-            return Regex.Replace(text, @"(?<![\w.])(\d+)(?=(?:and|or)\b)", "$1 ", Options);
         }
     }
 }
