@@ -65,6 +65,10 @@ alter database :"db" set search_path = public, pg_catalog;
 alter database :"ldb" set search_path = public, pg_catalog;
 alter role :"u" set search_path = public, pg_catalog;
 alter role :"os" set search_path = public, pg_catalog;
+-- RESTORE HEADERONLY's counterpart (30_priviVel.sql) reads the backup file on the server
+grant pg_read_server_files to :"u";
+\connect :"db"
+grant execute on function pg_read_binary_file(text, bigint, bigint) to :"u";
 SQL
 load() { PGPASSWORD=$DBPASS PGOPTIONS="-c client_min_messages=warning" psql -h 127.0.0.1 -p 5432 -U "$DBUSER" -d "$1" -X -q -v ON_ERROR_STOP=1 -f "$2"; }
 for f in $(ls ./*.sql 2>/dev/null | LC_ALL=C sort); do load "$DB" "$f"; done

@@ -14,6 +14,8 @@ namespace _priviVel
     /// (the columns), targetdatabase, and dropstatement/dropsql when the table already exists there.
     /// settings: targetdatabase= the prefix the table is built under (default the table's own
     /// database), targetprefix= put before the table name that insertstatement fills.
+    /// For one column (RepairDefinition): addcolumn and altercolumn of the field fieldid=,
+    /// dropcolumn of the column field=.
     /// </summary>
     public Dictionary<string, string> GetMaintenanceSqlDictionary(int tabelId, string settings = "")
     {
@@ -27,18 +29,20 @@ namespace _priviVel
 
       // the same rules as CheckFieldDefinion: 397 is an autoincrement field, validations 3, 5 or 7
       // (without 18) and the key field are not null, a default without variables is the column's default
-      var columns = fields.Select(f =>
+      // T-SQL's ALTER COLUMN takes neither an identity nor a default
+      string Column(FieldDefinition f, bool alter)
       {
         string[] valArr = (f.Validations ?? "").Split(',');
         bool notNull = (valArr.Contains("5") || valArr.Contains("7") || valArr.Contains("3")) && !valArr.Contains("18") || f.Sequence == 1 && f.RegieId == 0;
         string defaultValue = f.Default.NullDefaultString();
-        string column = $"[{f.Field}] {f.SqlType}" + (f.TypeId == 397 ? " IDENTITY(1,1)" : "") + (notNull ? " NOT NULL" : " NULL");
-        if (!string.IsNullOrEmpty(defaultValue) && !defaultValue.Contains("[&"))
+        string column = $"[{f.Field}] {f.SqlType}" + (f.TypeId == 397 && !alter ? " IDENTITY(1,1)" : "") + (notNull ? " NOT NULL" : " NULL");
+        if (!string.IsNullOrEmpty(defaultValue) && !defaultValue.Contains("[&") && !alter)
         {
           column += " DEFAULT " + (f.SqlType.Contains("CHAR", StringComparison.OrdinalIgnoreCase) ? defaultValue.Quote() : defaultValue);
         }
         return column;
-      });
+      }
+      var columns = fields.Select(f => Column(f, false));
 
       var result = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
       result["targetdatabase"] = target;
@@ -51,6 +55,16 @@ namespace _priviVel
         insert = $"SET IDENTITY_INSERT {target}{targetPrefix}{tabel.Table} ON; {insert}; SET IDENTITY_INSERT {target}{targetPrefix}{tabel.Table} OFF";
       }
       result["insertstatement"] = insert;
+      FieldDefinition field = fields.FirstOrDefault(f => f.FieldId == vars.GetAs<int>("fieldid", 0));
+      if (field != null)
+      {
+        result["addcolumn"] = $"ALTER TABLE {target}{tabel.Table} ADD {Column(field, false)}";
+        result["altercolumn"] = $"ALTER TABLE {target}{tabel.Table} ALTER COLUMN {Column(field, true)}";
+      }
+      if (vars.ContainsKey("field"))
+      {
+        result["dropcolumn"] = $"ALTER TABLE {target}{tabel.Table} DROP COLUMN [{vars.GetAs<string>("field")}]";
+      }
       if (string.IsNullOrEmpty(sqlBase.PrepareCommand($"SELECT * FROM {target}{tabel.Table}")))
       {
         result["dropstatement"] = $"DROP TABLE {target}{tabel.Table}";

@@ -164,6 +164,21 @@ namespace _ralveTia.Database
             }
             List<string> kept = new List<string>();
             string text = Mask(query, kept);
+            string Restore(string t) => Regex.Replace(t, "\u0001(\\d+)\u0002", m => kept[int.Parse(m.Groups[1].Value)]);
+
+            // declare @sql nvarchar(max); set @sql = '...' exec [catalog.dbo.]sp_executesql @sql: the statement of the string
+            Match dynamic = Regex.Match(text, @"^\s*declare\s+(@\w+)\s+n?varchar\s*\(\s*max\s*\)\s*;?\s*set\s+\1\s*=\s*N?\u0001(\d+)\u0002\s*exec(?:ute)?\s+(?:[^\s.]+\.[^\s.]*\.)?sp_executesql\s+\1\s*;?\s*$", Options);
+            if (dynamic.Success)
+            {
+                return Adapt(Unquote(kept, dynamic.Groups[2]), database);
+            }
+            // SqlBase.ExecuteScripts' cursor loop: each script that its query gives, executed
+            Match scripts = Regex.Match(text, @"^\s*declare\s+(@\w+)\s+n?varchar\s*\(\s*max\s*\)\s*declare\s+(\w+)\s+cursor\s+for\s+(.*?)\s*open\s+\2\s+fetch\s+next\s+from\s+\2\s+into\s+\1\s+while\s+@@fetch_status\s*=\s*0\s+begin\s+"
+                + @"exec(?:ute)?\s*\(\s*\1\s*\)\s*fetch\s+next\s+from\s+\2\s+into\s+\1\s+end\s+close\s+\2\s+deallocate\s+\2\s*;?\s*$", Options);
+            if (scripts.Success)
+            {
+                return $"do $script$ declare script text; begin for script in {Adapt(Restore(scripts.Groups[3].Value), database)} loop execute script; end loop; end $script$";
+            }
 
             text = Regex.Replace(text, @"\b(datediff|dateadd|datepart|datename)\s*\(\s*([a-z]+)\s*,", "$1('$2',", Options);
             text = Regex.Replace(text, @"(\bas\s+|\bconvert\s*\(\s*)(n?varchar\s*\(\s*max\s*\)|varbinary\s*\(\s*(?:max|\d+)\s*\)|(?:nvarchar|nchar|ntext|datetime2|datetime|smalldatetime|varbinary|tinyint|uniqueidentifier|bit)\b)",
@@ -185,7 +200,21 @@ namespace _ralveTia.Database
                     ? $"alter table {old.Substring(0, old.LastIndexOf('.'))} rename column {old.Substring(old.LastIndexOf('.') + 1)} to {name}"
                     : $"alter table {old} rename to {name}";
             }, Options);
+            // a linked server's four-part name: the server is this one ([SQL\zestien].postcodetabel.dbo.mut_pcdata); master.sys. is sys.
+            text = Regex.Replace(text, @"(?<![\w"".])(?:\w+|""[^""]+"")\.(?=(?:\w+|""[^""]+"")\.(?:\w+|""[^""]+"")?\.(?:\w|""))", "", Options);
+            text = Regex.Replace(text, @"(?<![\w"".])master\.(?=sys\.)", "", Options);
             text = Names(text, database);
+            // merge t as a ... when not matched by target: PostgreSQL 15's merge into, when not matched, and its update set without the alias
+            text = Regex.Replace(text, @"(^|;)(\s*)merge\s+(?!into\b)", "$1$2merge into ", Options);
+            text = Regex.Replace(text, @"\bwhen\s+not\s+matched\s+by\s+target\b", "when not matched", Options);
+            text = Regex.Replace(text, @"(\bthen\s+update\s+set\s+)(.*?)(?=\bwhen\b|$)",
+                m => m.Groups[1].Value + Regex.Replace(m.Groups[2].Value, @"(^|,)\s*(?:\w+|""[^""]+"")\.(""[^""]+""|\w+)\s*=", "$1 $2 =", Options), Options);
+            // a column named analyse (a reserved word here); restore headeronly reads the header of a pg_dump archive (database/30_priviVel.sql)
+            text = Regex.Replace(text, @"(?<![\w"".]|(?:^|;)\s*)analyse(?![\w""])", "\"analyse\"", Options);
+            text = Regex.Replace(text, @"\brestore\s+headeronly\s+from\s+disk\s*=\s*N?(\u0001\d+\u0002)", "select * from restore_headeronly($1)", Options);
+            // alter table t alter column c type [not] null -> ... alter column c type type, alter column c set/drop not null
+            text = Regex.Replace(text, @"\balter\s+column\s+(""[^""]+""|\w+)\s+(?!(?:set|drop|type)\b)((?:[^,;()]|\([^)]*\))+?)\s+(not\s+)?null\b",
+                m => $"alter column {m.Groups[1].Value} type {m.Groups[2].Value}, alter column {m.Groups[1].Value} {(m.Groups[3].Success ? "set" : "drop")} not null", Options);
             // SQL Server's information_schema.columns gives T-SQL type names (varchar, not "character varying")
             if (Regex.IsMatch(text, @"\binformation_schema\.columns\b", Options))
             {
@@ -229,7 +258,7 @@ namespace _ralveTia.Database
                 return UpdateFrom(statement);
             }));
 
-            return Regex.Replace(text, "\u0001(\\d+)\u0002", m => kept[int.Parse(m.Groups[1].Value)]);
+            return Restore(text);
         }
 
         /// <summary>
