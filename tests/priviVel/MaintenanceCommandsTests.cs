@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Linq;
+using _ixsaZo.Helpers;
+using _ralveTia;
+using _selraLio;
+using _selraLio.General;
+using _zalvitor;
+using Xunit;
+
+namespace Tests.priviVel
+{
+    /// <summary>
+    /// 006's maintenance methods as a layout button runs them (ProcessCommand), in a session joined
+    /// as the desktop's start joins it, whose data and design database is the test database.
+    /// </summary>
+    public class MaintenanceCommandsTests : IDisposable
+    {
+        private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
+        private readonly VelraVexSession instance;
+        private readonly Portal portal;
+        private readonly VelraVexLayout layout;
+
+        public MaintenanceCommandsTests()
+        {
+            string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();
+            instance = VelraVexSession.CreateInstance(sqlBase);
+            sqlBase.Instance = instance;
+            Utilities utility = Utilities.CreateInstance(sqlBase, instance);
+            sqlBase.Utility = utility;
+            instance.Environment = "maintenancecommands";
+            instance.DesignDb = instance.DataDb = instance.InternDb = database + ".dbo.";
+            instance.DesignCatalog = instance.DataCatalog = database;
+            instance.UserId = 1;
+            instance.CurrentCollaboration[0] = new Focus { FocusList = new List<int> { 1 }, FocusIds = "1", MailAccountIds = "" };
+            instance.ReloadDataDictionary();
+            instance.ReLoadISlayout();
+            portal = new Portal(instance);
+            layout = Program.Join(portal, sqlBase, instance, utility, true);
+        }
+
+        public void Dispose() => portal.Dispose();
+
+        private void Sql(params string[] statements)
+        {
+            foreach (string statement in statements)
+            {
+                sqlBase.ExecuteQuery(statement, out string error);
+                Assert.True(string.IsNullOrEmpty(error), statement + ": " + error);
+            }
+        }
+
+        private void Command(string command) => Assert.True(layout.ProcessCommand(command, out string errors), errors);
+
+        [Fact]
+        public void MaintainViews_ReplacesTheViewByItsDefinition()
+        {
+            Sql("drop view if exists mcactief", "drop table if exists mcklant",
+                "create table mcklant (naam varchar(40), actief int)",
+                "insert into mcklant values ('Jansen', 1), ('Pietersen', 0)",
+                // the view as an older definition left it
+                "create view mcactief as select naam from mcklant");
+            instance.ViewDefinitions = new List<ViewDefinition>
+            {
+                new ViewDefinition { ViewId = 7301, Name = "mcactief", Serie = 1, Database = "data", Source = "CREATE VIEW mcactief AS SELECT [naam], 'klant' as soort FROM mcklant WHERE actief = 1" },
+            };
+
+            // the window's variables tell whether to stop at an error
+            Command("setdictionary(stoponerror, door);\r\nMaintainViews(create, 7301, progress=false)");
+
+            Assert.Equal("Jansen klant", string.Join(", ", sqlBase.RetrieveData("select naam, soort from mcactief").Select(r => $"{r["naam"]} {r["soort"]}")));
+        }
+
+        [Fact]
+        public void ExecuteMaintenanceSql_AddsTheMissingColumnOfItsFieldDefinition()
+        {
+            Sql("drop table if exists mcrekening", "create table mcrekening (rekeningid int not null)", "insert into mcrekening values (1)");
+            instance.TableDefinitions = new List<TableDefinition> { new TableDefinition { TableId = 7302, Table = "mcrekening", KeyField = "rekeningid", KeyType = 398, DataBase = "data", DbDbo = instance.DataDb } };
+            instance.FieldDefinitions = new List<FieldDefinition>
+            {
+                new FieldDefinition { FieldId = 73021, TableId = 7302, Field = "rekeningid", Sequence = 1, SqlType = "INT", Validations = "" },
+                new FieldDefinition { FieldId = 73022, TableId = 7302, Field = "soort", Sequence = 2, SqlType = "VARCHAR(10)", Validations = "5", Default = "betaal" },
+            };
+
+            // as RepairDefinition repairs a missing field
+            Command("ExecuteMaintenanceSql(addcolumn, 7302, FieldId=73022)");
+
+            Assert.Equal("betaal", sqlBase.RetrieveScalar<string>("select soort from mcrekening where rekeningid = 1"));
+            // validation 5: not null
+            sqlBase.ExecuteQuery("insert into mcrekening (rekeningid, soort) values (2, null)", out string error);
+            Assert.NotEmpty(error);
+        }
+    }
+}
