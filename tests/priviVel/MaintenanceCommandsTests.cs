@@ -17,6 +17,8 @@ namespace Tests.priviVel
     /// </summary>
     public class MaintenanceCommandsTests : IDisposable
     {
+        // the eval manager keeps an eval class per environment: each test has its own
+        private static int sessions;
         private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
         private readonly VelraVexSession instance;
         private readonly Portal portal;
@@ -29,7 +31,7 @@ namespace Tests.priviVel
             sqlBase.Instance = instance;
             Utilities utility = Utilities.CreateInstance(sqlBase, instance);
             sqlBase.Utility = utility;
-            instance.Environment = "maintenancecommands";
+            instance.Environment = "maintenancecommands" + ++sessions;
             instance.DesignDb = instance.DataDb = instance.InternDb = database + ".dbo.";
             instance.DesignCatalog = instance.DataCatalog = database;
             instance.UserId = 1;

@@ -177,7 +177,7 @@ namespace _ralveTia.Database
                 + @"exec(?:ute)?\s*\(\s*\1\s*\)\s*fetch\s+next\s+from\s+\2\s+into\s+\1\s+end\s+close\s+\2\s+deallocate\s+\2\s*;?\s*$", Options);
             if (scripts.Success)
             {
-                return $"do $script$ declare script text; begin for script in {Adapt(Restore(scripts.Groups[3].Value), database)} loop execute script; end loop; end $script$";
+                return $"do $script$ declare _script text; begin for _script in {Adapt(Restore(scripts.Groups[3].Value), database)} loop execute _script; end loop; end $script$";
             }
 
             text = Regex.Replace(text, @"\b(datediff|dateadd|datepart|datename)\s*\(\s*([a-z]+)\s*,", "$1('$2',", Options);
