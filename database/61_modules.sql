@@ -14,12 +14,12 @@ alter table a4property add column if not exists property varchar(100);
 alter table a4property add column if not exists standaardwaarde varchar(400);
 alter table a4property add column if not exists tiepe int default 0;
 alter table a4property add column if not exists setting int default 0;
-create table if not exists bestandsformaten (extension varchar(20) primary key);
-alter table bestandsformaten add column if not exists kind int default 0;
+create table if not exists bestandsformaten (extensie varchar(20) primary key);
+alter table bestandsformaten add column if not exists soort int default 0;
 alter table bestandsformaten add column if not exists viewer int default 0;
 alter table bestandsformaten add column if not exists mime varchar(100);
-alter table bestandsformaten add column if not exists content varchar(100);
-alter table bestandsformaten add column if not exists description varchar(200);
+alter table bestandsformaten add column if not exists inhoud varchar(100);
+alter table bestandsformaten add column if not exists beschrijving varchar(200);
 alter table bestandsformaten add column if not exists subviewer int;
 alter table bestandsformaten add column if not exists vanuitscan int;
 create table if not exists a9faseringen (faseringid int primary key);
@@ -102,6 +102,67 @@ create table if not exists udsetting (settingid serial primary key);
 alter table udsetting add column if not exists betreft varchar(100);
 alter table udsetting add column if not exists gebruikerid int;
 alter table udsetting add column if not exists json text;
+-- the user's settings (UserSettings): his saved focus (users' ids), the views made temp tables
+-- per user (a8view tijdelijk 60, CreateMyTables) with their indexes, his relations (relaties),
+-- his dossiers (the function dossiers, view 860: #dossiers), the members of households, the help
+alter table ilgebruiker add column if not exists focusids varchar(400);
+alter table a8index add column if not exists viewid int default 0;
+alter table dossier add column if not exists klantid int default 0;
+alter table dossier add column if not exists beheerder varchar(100);
+alter table dossier add column if not exists beheerderid int default 0;
+alter table dossier add column if not exists beheerder2id int default 0;
+alter table dossier add column if not exists ondersteuningid int default 0;
+alter table dossier add column if not exists certificaat varchar(100) default 'Iedereen';
+alter table dossier add column if not exists faseringid int default 0;
+alter table dossier add column if not exists rubriekid int default 0;
+alter table dossier add column if not exists computermap varchar(400) default '';
+alter table a9faseringen add column if not exists groepid int default 0;
+create table if not exists rlatie (relatieid int primary key);
+alter table rlatie add column if not exists relatie varchar(200) default '';
+do $$ declare c text; begin
+  foreach c in array array['officielenaam varchar(200)', 'aardid int default 0', 'afgeslotenid int default 0', 'vertrouwelijk int default 0',
+    'gebruikerid int', 'bedrijfid int', 'foto varchar(400)', 'plaats varchar(100)', 'correspondentie varchar(400)', 'ingeschreven varchar(400)',
+    'correspondentieid int default 0', 'telefoonid int', 'bankrekeningid int default 0', 'organisatieid int', 'persoonid int'] loop
+    execute 'alter table rlatie add column if not exists ' || c;
+  end loop;
+end $$;
+create table if not exists rlorganisatie (relatieid int primary key);
+alter table rlorganisatie add column if not exists keten varchar(100) default '';
+create or replace function relaties(p_gebruikerid int)
+returns table (relatieid int, relatie varchar, officielenaam varchar, aard varchar, keten varchar, telefoon varchar, rekeningnummer varchar,
+  foto varchar, gebruikerid int, bedrijfid int, aardid int, afgeslotenid int, vertrouwelijk int, plaats varchar, correspondentie varchar,
+  ingeschreven varchar, correspondentieid int, telefoonid int, bankrekeningid int, organisatieid int, persoonid int)
+language plpgsql stable as $$
+begin
+  return query select r.relatieid, r.relatie, r.officielenaam,
+    (case r.aardid when 0 then 'persoon' when 1 then 'huishouden' when 2 then 'organisatie' else '' end)::varchar, o.keten,
+    n.nummer, b.rekeningnummer, r.foto, r.gebruikerid, r.bedrijfid, r.aardid, r.afgeslotenid, r.vertrouwelijk, r.plaats,
+    r.correspondentie, r.ingeschreven, r.correspondentieid, r.telefoonid, r.bankrekeningid, r.organisatieid, r.persoonid
+  from rlatie r left join rlorganisatie o on o.relatieid = r.relatieid left join rlnummer n on n.nummerid = r.telefoonid
+    left join rlbankrekening b on b.bankrekeningid = r.bankrekeningid;
+end $$;
+create or replace function dossiers(p_gebruikerid int)
+returns table (dossierid int, dossier varchar, groep_srt varchar, modelid int, opbouw varchar, certificaat varchar, groep varchar, icon varchar,
+  onderwerp varchar, faseid int, fase varchar, faseringid int, fase_ varchar, beheerder2id int, bedrijfid int, trefwoorden varchar, plaats varchar,
+  ingeschreven varchar, ingeschrevenid int, telefoonid int, correspondentieid int, telefoon varchar, correspondentie varchar, beheerder varchar,
+  ondersteuning varchar, clientaard int, klant varchar, klantids varchar, klantid int, beheerderid int, ondersteuningid int, bedrijf varchar,
+  groepid int, computermap varchar, locatieid int, afgesloten timestamp, onderhanden int, procesid int, onderwerpid int)
+language plpgsql stable as $$
+begin
+  return query select d.dossierid, d.dossier, f.groep, f.modelid, f.model, d.certificaat, f.groep, f.icon, f.onderwerp, f.faseid, f.fase,
+    d.faseringid, concat_ws(' ', f.onderwerp, f.fase)::varchar, d.beheerder2id, d.bedrijfid, null::varchar, k.plaats, k.ingeschreven, null::int,
+    k.telefoonid, k.correspondentieid, k.telefoon, k.correspondentie, d.beheerder, o.gebruiker, k.aardid, k.relatie, d.klantid::varchar,
+    d.klantid, d.beheerderid, d.ondersteuningid, c.bedrijf, f.groepid, d.computermap, f.locatieid, null::timestamp,
+    (case when f.faseid = 9 then 0 else 1 end), null::int, coalesce(f.onderwerpid, d.onderwerpid)
+  from dossier d left join a9faseringen f on f.faseringid = d.faseringid left join relaties(p_gebruikerid) k on k.relatieid = d.klantid
+    left join ilgebruiker o on o.gebruikerid = d.ondersteuningid left join ilbedrijf c on c.bedrijfid = d.bedrijfid
+  where coalesce(d.certificaat, 'Iedereen') in (select 'Iedereen' union select i.certificaat from ilcertificaat i where i.gebruikerid = p_gebruikerid);
+end $$;
+insert into a8view (viewid, naam, serie, tijdelijk, "database", list, sqlserver)
+  select 860, 'dossiers', 0, 60, 'data', 'dossiers', pg_get_functiondef('dossiers(int)'::regprocedure) where not exists (select from a8view where viewid = 860);
+insert into a8index (indexid, tabelid, viewid, indexnummer, uniek, velden) select 860, 0, 860, 1, 1, 'dossierid' where not exists (select from a8index where indexid = 860);
+create table if not exists ledenhuishouden (id bigserial primary key, huishoudid int, klantid int, persoon varchar(200));
+create table if not exists ishelp (helpid int primary key, layoutids varchar(400), volgnummer int default 0, tonenals text);
 
 -- ===== DossierFunctions: a dossier and the rows that hang on it (DeleteDossier) =====
 alter table dossier add column if not exists referentie varchar(100);

@@ -174,6 +174,8 @@ namespace _ralveTia.Database
             text = Regex.Replace(text, @"\bcross\s+apply\b", "cross join lateral", Options);
             text = Regex.Replace(text, @"\bcreate\s+or\s+alter\s+(?=view\b|function\b|procedure\b)", "create or replace ", Options);
             text = OuterApply(text);
+            // tempdb.dbo.#x and tempdb..#x are the temp table #x itself
+            text = Regex.Replace(text, @"(?<![\w"".])(?:tempdb|""tempdb"")\.(?:dbo|""dbo"")?\.(?=#)", "", Options);
             text = Regex.Replace(text, @"\bcreate\s+table\s+(?=#)", "create temp table ", Options);
             text = Regex.Replace(text, @"(?<!\binsert\s+)\binto\s+(?=#)", "into temp ", Options);
             text = Regex.Replace(text, @"(?<![\w""#])(#{1,2}\w+)", m => "\"" + m.Groups[1].Value.ToLowerInvariant() + "\"", Options);
