@@ -2305,7 +2305,7 @@ namespace _priviVel
 
       sqlBase.ExecuteQuery("INSERT INTO dobetrokken(rolid, dossierid, dosid, modelid, rolmodel, volgnummer, naam, relatieid, werkzaamid, toelichting, geldigvan, geldigtot, adresid, emailid, faxid, gebruikerid, datum, vandaag) " +
                          "SELECT isnull(rolid,0) as rolid, isnull(dossierid,0) as dossierid, dosid, 0 as modelid, isnull(inmodel.naam, rolmodel) as rolmodel, dobetrokken.volgnummer, isnull(dobetrokken.naam,'') as naam, isnull(relatieid,0) as relatieid, werkzaamid, dobetrokken.toelichting, geldigvan, geldigtot, adresid, emailid, faxid, gebruikerid, datum, vandaag " +
-                         " FROM " + sourceDb + "dobetrokken left join" + sourceDb + $"inmodel on dobetrokken.modelid=inmodel.modelid " +
+                         " FROM " + sourceDb + "dobetrokken left join " + sourceDb + $"inmodel on dobetrokken.modelid=inmodel.modelid " +
                          $" where inmodel.modelid is null and dossierid in ({worksIds})", out errors);
 
       // toevoegen rollen
