@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using _selraLio;
 using _selraLio.Document;
 using _selraLio.Enums;
@@ -194,8 +196,8 @@ namespace _zalvitor
 
     /// <summary>
     /// The form of a table, screen or model (IFormView: Initialize, SetListener, then CreatePanel):
-    /// per component of its screen definition (ScreenDetailsData) a label and a text box, read back by
-    /// CollectScreenData, under the data buttons (the DataButtonNew caption, save, delete). The record
+    /// per component of its screen definition (ScreenDetailsData) a label and a text editor tagged with
+    /// the component, whose validations Field_Validating checks, read back by CollectScreenData, under the data buttons (the DataButtonNew caption, save, delete). The record
     /// of a key is read with the retrieve script (DataButtonRetrieve, a model's RowSelect); a change
     /// is stored with the modify script (DataButtonModify, RowUpdate), a new record with the save
     /// script (DataButtonSave, RowInsert), which gives the new key as "VAR id=", and the delete
@@ -239,7 +241,8 @@ namespace _zalvitor
             Screen = screenInfo;
             foreach (FormComponent component in screenInfo?.FormComponents ?? new List<FormComponent>())
             {
-                var box = new TextBox { Dock = DockStyle.Fill, Tag = $"field={component.Identification}", ReadOnly = readOnly };
+                var box = new TextEdit { Dock = DockStyle.Fill, Tag = component, ReadOnly = readOnly };
+                box.Validating += Field_Validating;
                 fields.RowStyles.Add(new RowStyle(SizeType.AutoSize));
                 fields.Controls.Add(new Label { Text = string.IsNullOrEmpty(component.Label) ? component.Identification : component.Label, AutoSize = true, Anchor = AnchorStyles.Left });
                 fields.Controls.Add(box);
@@ -293,8 +296,8 @@ namespace _zalvitor
             if (string.IsNullOrWhiteSpace(script))
                 return false;
             var values = new Dictionary<string, object>(record, StringComparer.OrdinalIgnoreCase);
-            foreach (KeyValuePair<string, dynamic> value in CollectScreenData())
-                values[value.Key] = value.Value == "" ? null : value.Value;
+            foreach (KeyValuePair<string, object> value in CollectScreenData())
+                values[value.Key] = Equals(value.Value, "") ? null : value.Value;
             values.Remove("id");
             if (Operation == 1)
                 values["id"] = Key;
@@ -314,7 +317,7 @@ namespace _zalvitor
         /// <summary>Stores the record: a change with the modify script, a new one with the save script.</summary>
         public override bool Save()
         {
-            if (!Run(Operation == 1 ? Script(ScriptEvents.DataButtonModify, ScriptEvents.RowUpdate) : Script(ScriptEvents.DataButtonSave, ScriptEvents.RowInsert)))
+            if (!Validate() || !Run(Operation == 1 ? Script(ScriptEvents.DataButtonModify, ScriptEvents.RowUpdate) : Script(ScriptEvents.DataButtonSave, ScriptEvents.RowInsert)))
                 return false;
             Operation = 1;
             TriggerOnChangeCaption(Caption);
@@ -330,14 +333,46 @@ namespace _zalvitor
             return true;
         }
 
+        /// <summary>Runs each field's validations (Field_Validating); the messages of those that fail are shown.</summary>
+        public override bool Validate()
+        {
+            foreach (Control field in AllControls.Values)
+                Field_Validating(field, new CancelEventArgs());
+            ErrorText = string.Join(Environment.NewLine, AllControls.Values.OfType<BaseEdit>().Where(f => f.ErrorText != "").Select(f => $"{(f.Tag as FormComponent)?.Label}: {f.ErrorText}"));
+            if (ErrorText != "")
+                Utilities.Utility?.AlertShow(ErrorText, Screen?.FormName, "", "error");
+            return ErrorText == "";
+        }
+
+        /// <summary>Each value in the user's culture, a date without a time of 0:00.</summary>
         public override List<string> FillScreen(Dictionary<string, dynamic> screenData)
         {
             foreach (KeyValuePair<string, dynamic> value in screenData ?? new Dictionary<string, dynamic>())
                 if (AllControls.TryGetValue(value.Key, out Control control))
-                    control.Text = Convert.ToString(value.Value);
+                    control.Text = value.Value is DateTime date ? date.ToString(date.TimeOfDay == TimeSpan.Zero ? "d" : "G") : Convert.ToString(value.Value);
             return AllControls.Keys.Where(k => !(screenData?.ContainsKey(k) ?? false)).ToList();
         }
 
-        public override Dictionary<string, dynamic> CollectScreenData() => AllControls.ToDictionary(c => c.Key, c => (dynamic)c.Value.Text);
+        /// <summary>Each field's text as the type of its value (as loaded, else a date or an amount by its kind); text that is no such value stays text.</summary>
+        public override Dictionary<string, dynamic> CollectScreenData() => AllControls.ToDictionary(c => c.Key, c => (dynamic)Typed(c.Key, c.Value.Text));
+
+        private object Typed(string field, string text)
+        {
+            Type type = record.TryGetValue(field, out object loaded) && (loaded is DateTime || loaded is decimal || loaded is double) ? loaded.GetType()
+                : (AllControls[field].Tag as FormComponent)?.TypeId switch
+                {
+                    RubriekEnum.Datum or RubriekEnum.DatumTijd => typeof(DateTime),
+                    RubriekEnum.DecimaalGetal or RubriekEnum.Bedrag or RubriekEnum.CelEuroCalc => typeof(decimal),
+                    _ => null
+                };
+            try
+            {
+                return type == null || text.Trim() == "" ? text : Convert.ChangeType(text, type);
+            }
+            catch (FormatException)
+            {
+                return text;
+            }
+        }
     }
 }

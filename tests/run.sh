@@ -18,6 +18,8 @@ fi
 [ -f tests/priviVel/ftp-start.sh ] && bash tests/priviVel/ftp-start.sh
 [ -f tests/ixsaZoMail/mail-start.sh ] && bash tests/ixsaZoMail/mail-start.sh
 export MONO_IOMAP=all
+# the Dutch culture the code assumes (decimal comma, Dutch dates): Mono takes it from LANG
+export LANG=nl_NL.UTF-8
 export ALSA_CONFIG_PATH="$PWD/tests/asound.conf"
 dotnet build zalvitor.slnx -v q -nologo -clp:ErrorsOnly
 runner=$(find ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48 -name xunit.console.exe | head -1)

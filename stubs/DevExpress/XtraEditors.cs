@@ -42,6 +42,38 @@ namespace DevExpress.XtraEditors
 			}
 		}
 	}
+
+	/// <summary>Text editor on a text box: the edit value is its text; a change of it clears the error text.</summary>
+	public class TextEdit : BaseEdit
+	{
+		private readonly TextBox textBox = new TextBox { Dock = DockStyle.Fill };
+
+		public TextEdit()
+		{
+			Height = textBox.PreferredHeight;
+			Controls.Add(textBox);
+			textBox.TextChanged += (sender, e) => ErrorText = "";
+			textBox.Validating += (sender, e) => OnValidating(e);
+		}
+
+		public override object EditValue
+		{
+			get => textBox.Text;
+			set => textBox.Text = value?.ToString() ?? "";
+		}
+
+		public override string Text
+		{
+			get => textBox.Text;
+			set => textBox.Text = value;
+		}
+
+		public bool ReadOnly
+		{
+			get => textBox.ReadOnly;
+			set => textBox.ReadOnly = value;
+		}
+	}
 }
 
 namespace DevExpress.XtraEditors.Controls
