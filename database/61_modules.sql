@@ -484,6 +484,8 @@ alter table adzbetaaladvies add column if not exists horizondatum timestamp;
 alter table adzbetaaladvies add column if not exists geselecteerd int default 0;
 alter table adzbetaaladvies add column if not exists totaalgeselecteerd decimal(18, 2) default 0;
 alter table adzbetaaladvies add column if not exists betaaladviesid int;
+-- the account of the advice row, as the refill of marked accounts (FillPaymentAdvice) filters it
+alter table adzbetaaladvies add column if not exists tegenrekeningid int generated always as (bankrekeningid) stored;
 create table if not exists adbetaalbestand (betaalbestandid int primary key);
 alter table adbetaalbestand add column if not exists betaaladviesid int;
 alter table adbetaalbestand add column if not exists bankcontractid int;
@@ -506,13 +508,15 @@ alter table geverslag add column if not exists t5 varchar(400);
 alter table geverslag add column if not exists l9 int;
 alter table geverslag add column if not exists l6 int;
 -- the forecasts a company's dossiers are to pay: from which account (tegenrekeningid, van) under
--- which bank contract, and the payment run (betaaladviesid) that took them
-create or replace function adbetaalprognoses(int)
+-- which bank contract, and the payment run (betaaladviesid) that took them; the amount a decimal, as
+-- the advice reads it (PayPrognose)
+drop function if exists adbetaalprognoses(int);
+create function adbetaalprognoses(int)
   returns table (prognoseid int, voorrangid int, tegenrekeningid int, van varchar, datum timestamp, overmaken timestamp,
-                 bedrag int, betaalbaar int, oormerk varchar, bankcontractid int, contractbedrijfid int, betaaladviesid int)
+                 bedrag decimal(18, 2), betaalbaar int, oormerk varchar, bankcontractid int, contractbedrijfid int, betaaladviesid int)
   language sql stable as $$
     select p.prognoseid, coalesce(v.voorrangid, 0), v.tegenrekeningid, r.rekening::varchar, p.datum, coalesce(p.overmaken, p.datum),
-           abs(p.bedrag), p.betaalbaar, p.oormerk::varchar, r.bankcontractid, d.bedrijfid, coalesce(p.betaaladviesid, 0)
+           abs(p.bedrag)::decimal(18, 2), p.betaalbaar, p.oormerk::varchar, r.bankcontractid, d.bedrijfid, coalesce(p.betaaladviesid, 0)
     from adprognose p
     inner join adverplichting v on v.verplichtingid = p.verplichtingid
     inner join dossier d on d.dossierid = p.dossierid

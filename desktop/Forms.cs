@@ -290,6 +290,8 @@ namespace _zalvitor
         /// <summary>
         /// Runs a script of the form through the layout with the record as changed on the form (an
         /// empty field is null); the key is [&amp;id] (for a new record the script sets it: "VAR id=").
+        /// The values are also handed on as the dictionary that an eval method of the script may take
+        /// (such as a dialog's data: CreatePaymentAdvice([&amp;hwnd]) of a form with spoed, direct, contracten).
         /// </summary>
         private bool Run(string script)
         {
@@ -302,7 +304,7 @@ namespace _zalvitor
             if (Operation == 1)
                 values["id"] = Key;
             var tellers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "id", Key } };
-            if (!velraVexLayout.ProcessCommand(HWnd, velraVexInfo?.Panel ?? "", Prepare(script, values), ref tellers, out Dictionary<string, object> processed))
+            if (!velraVexLayout.ProcessCommand(HWnd, velraVexInfo?.Panel ?? "", Prepare(script, values), ref tellers, out Dictionary<string, object> processed, null, (DesktopKinds)(-1), this, 0, values))
             {
                 ErrorText = Convert.ToString(processed.GetAs<object>("errors", null));
                 Utilities.Utility?.AlertShow(ErrorText, Screen?.FormName, "", "error");

@@ -553,7 +553,7 @@ namespace _taltaTix
 		{
 			DateTime startTime = DateTime.Now;
 			List<string> files = dialogData["files"].ToString().Split(',').ToList();
-			velravexLayout.Ask2Service(parent.hWnd, "functieid=65&wacht=0&respons=0&blobs=" + String.Join(",", files), Array.Empty<string>());
+			velravexLayout.Ask2Service(parent.hWnd, "functieid=65&wacht=0&respons=0&blobs=" + String.Join(";", files), Array.Empty<string>());
 		}
 
 		[EvalMethod("TestCamtFile", null, null, false, 0, 0)]

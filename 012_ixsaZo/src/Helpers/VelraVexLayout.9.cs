@@ -404,7 +404,6 @@ namespace _ixsaZo.Helpers
                         // larger file fails here.
                         myByte = reader.ReadBytes((int)reader.BaseStream.Length);
                         reader.Close();
-                        reader.BaseStream.Close();
                     }
                     List<SqlParameter> parameters = new List<SqlParameter>
                     {
