@@ -197,7 +197,8 @@ namespace _zalvitor
     /// <summary>
     /// The form of a table, screen or model (IFormView: Initialize, SetListener, then CreatePanel):
     /// per component of its screen definition (ScreenDetailsData) a label and a text editor tagged with
-    /// the component, whose validations Field_Validating checks, read back by CollectScreenData, under the data buttons (the DataButtonNew caption, save, delete). The record
+    /// the component, whose validations Field_Validating checks, read back by CollectScreenData, under
+    /// the data buttons (the DataButtonNew caption, save, delete). The record
     /// of a key is read with the retrieve script (DataButtonRetrieve, a model's RowSelect); a change
     /// is stored with the modify script (DataButtonModify, RowUpdate), a new record with the save
     /// script (DataButtonSave, RowInsert), which gives the new key as "VAR id=", and the delete
@@ -369,7 +370,7 @@ namespace _zalvitor
                 };
             try
             {
-                return type == null || text.Trim() == "" ? text : Convert.ChangeType(text, type);
+                return type == null ? text : text.Trim() == "" ? "" : Convert.ChangeType(text, type);
             }
             catch (FormatException)
             {
