@@ -316,6 +316,7 @@ namespace _selraLio.General {
 			FieldDefinitions = sqlBase.RetrieveObjects<FieldDefinition>("SELECT * from " + DesignDb + "a8velden");
 			TableDefinitions = sqlBase.RetrieveObjects<TableDefinition>("SELECT * from " + DesignDb + "a8tabellen");
 			ViewDefinitions = sqlBase.RetrieveObjects<ViewDefinition>("SELECT * from " + DesignDb + "a8views");
+			ServiceDefinitions = sqlBase.RetrieveObjects<ServiceDefinition>("SELECT * from " + DesignDb + "a8service");
 			// Each table definition is mapped to the database it lives in. Catalog is the prefix
 			// without ".dbo.", so "x.dbo." gives "x". Any value other than "intern" or "design",
 			// including null, maps to DataDb.
