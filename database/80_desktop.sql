@@ -112,6 +112,8 @@ alter table a8viewveld add column if not exists kolomnaam varchar(128);
 alter table a8viewveld add column if not exists veldid int default 0;
 alter table a8viewveld add column if not exists definitie text;
 -- an invoice: its obligation (adverplichting) with its lines (addeclaratieregel), the company (ilbedrijven)
+-- (an amount as the invoice reads it, with its cents)
+alter table adverplichting alter column bedrag type decimal(19, 2);
 alter table adverplichting add column if not exists relatie varchar(200);
 alter table adverplichting add column if not exists terattentievan varchar(200);
 alter table adverplichting add column if not exists kenmerk varchar(100);
