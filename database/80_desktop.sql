@@ -136,7 +136,9 @@ alter table ilbedrijven add column if not exists officielenaam varchar(200);
 alter table ilbedrijven add column if not exists plaats varchar(100);
 alter table ilbedrijven add column if not exists rekeningnummer varchar(34);
 alter table ilbedrijven add column if not exists naamstelling varchar(200);
--- Import2workDocs: the folders of files to link, the rows they belong to (selectsql: id, referentie, datum, relatie)
+-- Import2workDocs: the folders of files to link, the rows they belong to (selectsql: id, referentie, datum, relatie);
+-- it makes the user's tables again (CreateMyTables: a view's indexes)
+alter table a8index add column if not exists viewid int default 0;
 create table if not exists a7bestandlocatie (bestandlocatieid serial primary key);
 alter table a7bestandlocatie add column if not exists locatie varchar(400);
 alter table a7bestandlocatie add column if not exists selectsql text;

@@ -2095,7 +2095,8 @@ namespace _priviVel
         string zworkdossierid = r.GetAs<string>("dossierid");
         string zworkdmsoortid = r.GetAs<string>("dmsoortid");
         string bestandlocatie = r.GetAs<string>("locatie");
-        List<string> listOfDirectoryContents = Directory.GetFiles(bestandlocatie).ToList();
+        // the files with "\" before their name, as Windows gives them and the references are found below
+        List<string> listOfDirectoryContents = Directory.GetFiles(bestandlocatie).Select(f => f.Replace(Path.DirectorySeparatorChar, '\\')).ToList();
         string sqlupd = r.GetAs<string>("updatesql");
 
         Instance.SetProgress?.Invoke(458, ProgressBarType.Increment, dvel.Rows.Count, "", true);
