@@ -87,7 +87,7 @@ namespace _priviVel
             // Build one row per cached eval method. If the attribute gives no parameter list, the
             // text is built from reflection; otherwise the attribute's parameters are joined with
             // " & ".
-            var dx = evalManager.MyMethodCache.Values.SelectMany(l => l.Select(q => new { functionName = q.MethodInfo.Module.Name, q.Name, q.Description, parameters = !(q.Parameters != null && q.Parameters.Any()) ? ExpandParameters(q.MethodInfo.GetParameters()) : string.Join(" & ", q.Parameters), paramreflection = q.MethodInfo.GetParameters(), paramEval = q.Parameters }))
+            var dx = evalManager.MyMethodCache.Values.SelectMany(l => l.Select(q => new { functionName = q.MethodInfo.Name, q.Name, q.Description, parameters = !(q.Parameters != null && q.Parameters.Any()) ? ExpandParameters(q.MethodInfo.GetParameters()) : string.Join(" & ", q.Parameters), paramreflection = q.MethodInfo.GetParameters(), paramEval = q.Parameters }))
                 .ToList();
 
             // The bar's maximum is the number of methods collected above.
