@@ -63,6 +63,7 @@ namespace _zalvitor
             Controls.Add(status);
             workArea.BringToFront();
             desktopMenu.ElementClick += MainMenu_ElementClick;
+            desktopMenu.Tree.NodeMouseClick += DesktopMenu_NodeMouseClick;
             tabMenu.ElementClick += (s, tab) => GotoTab(tab);
             ribbon.ItemClick += (s, command, leftMouse) => ExecuteRibbonCommand(command);
             ribbon.ZoekCommandEntered += (s, text) =>
@@ -183,8 +184,10 @@ namespace _zalvitor
 
         public List<MenuObject> GetMainMenuItems() => instance.DeskTopMenu;
 
+        /// <summary>An item of the Bureaublad (-2) or Apart (-3), with the context menu of its place (-20, -21 pinned, -30).</summary>
         public void AddDeskTopMenuElement(MenuObject menuItem, bool checkExists)
         {
+            menuItem.ContextMenuId = menuItem.ParentId == -3 ? -30 : menuItem.IsPinned ? -21 : -20;
             desktopMenu.AddElement(menuItem, checkExists);
             if (!instance.DeskTopMenu.Contains(menuItem))
                 instance.DeskTopMenu.Add(menuItem);
@@ -266,7 +269,24 @@ namespace _zalvitor
                 RemoveDesktopItem(item);
         }
 
-        public void PinDesktop(MenuObject item) => desktopMenu.ToggleIsPinned(item);
+        public void PinDesktop(MenuObject item) => desktopMenu.ToggleIsPinned(item).ContextMenuId = item.IsPinned ? -21 : -20;
+
+        /// <summary>
+        /// A right click on a desktop item: the context menu that the layout keeps for it
+        /// (CreateDesktopMenu: under its ContextMenuId and its layout; an item of the Bureaublad or
+        /// Apart opens as an application does, -10), whose actions name it [&amp;item] and work on it
+        /// as the item selected.
+        /// </summary>
+        private void DesktopMenu_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            if (e.Button != MouseButtons.Right || !(e.Node.Tag is MenuObject item))
+                return;
+            Variables.Set("item", string.IsNullOrEmpty(item.UniqueId) ? item.Name : item.UniqueId);
+            List<ContextMenuItem> menu = layout.GetContextMenu(item.ParentId == -2 || item.ParentId == -3 ? -10 : item.LayoutId, item.ContextMenuId);
+            menu.ForEach(m => m.Tag = item);
+            if (menu.Count > 0)
+                layout.ShowContextMenu(menu, (s, a) => layout.HandleContextMenuClickAction(PortalHwnd, s, a));
+        }
         #endregion
 
         #region IPortal: separate windows

@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
+using _ixsaZo.Helpers;
 using _selraLio;
 using _selraLio.Enums;
 using _selraLio.General;
@@ -20,7 +21,8 @@ namespace _zalvitor
     /// <summary>
     /// The grid of a screen: the rows of a query or table on the DevExpress grid (the stand-in's
     /// DataGridView). A row is known by its key column (KeyColumnName, else the first column); a
-    /// chosen row is reported to the Listener (TriggerOnRowSelected). The look-and-feel settings are
+    /// chosen row is reported to the Listener (TriggerOnRowSelected), its values kept as the window's
+    /// row variables; a cell's click and double click go to it too. The look-and-feel settings are
     /// kept, not drawn.
     /// </summary>
     public class WorkGridControl : UserControlBase, I2WorkGridControl
@@ -35,10 +37,44 @@ namespace _zalvitor
             Controls.Add(grid);
             grid.SelectionChanged += (s, e) =>
             {
-                if (grid.CurrentRow == null || !grid.Focused)
+                if (grid.CurrentRow == null || !grid.Focused || velraVexInfo == null)
                     return;
+                RowVariables();
                 Listener?.TriggerOnRowSelected(velraVexInfo, OriginEnum.UserInterface, grid.CurrentRow.Index, FocusedKey, Count, false, SelectedRows);
             };
+            grid.MouseClick += (s, e) => CellClick(e, false);
+            grid.MouseDoubleClick += (s, e) => CellClick(e, true);
+        }
+
+        /// <summary>The values of the current row as the window's variables row&lt;panel&gt;.&lt;field&gt; (panel cc: row.&lt;field&gt;).</summary>
+        private void RowVariables()
+        {
+            foreach (KeyValuePair<string, object> value in GetRow(FocusedKey, false, $"row{(velraVexInfo.Panel == "cc" ? "" : velraVexInfo.Panel)}."))
+                VelraVexSession.Instance.GetRegisteredDictionary($"var{velraVexInfo.hWnd}").Set(value.Key, value.Value);
+        }
+
+        /// <summary>
+        /// A click on a cell makes its row the current one and goes to the Listener with the cell's
+        /// field: a double click (TriggerOnRowDoubleClicked) runs the field's instruction, a click
+        /// (TriggerOnRowClicked) answers with the cell's menu, which the layout shows.
+        /// </summary>
+        private void CellClick(MouseEventArgs e, bool twice)
+        {
+            DataGridView.HitTestInfo hit = grid.HitTest(e.X, e.Y);
+            if (hit.RowIndex < 0 || hit.ColumnIndex < 0 || Listener == null || velraVexInfo == null)
+                return;
+            grid.CurrentCell = grid[hit.ColumnIndex, hit.RowIndex];
+            RowVariables();
+            string field = grid.Columns[hit.ColumnIndex].DataPropertyName;
+            if (twice)
+            {
+                Listener.TriggerOnRowDoubleClicked(velraVexInfo, FocusedKey, field, KeyColumn, velraVexInfo.Panel, e.Button == MouseButtons.Left);
+                return;
+            }
+            List<ContextMenuItem> menu = Listener.TriggerOnRowClicked(velraVexInfo, OriginEnum.UserInterface, FocusedKey, field, KeyColumn, velraVexInfo.Panel, e.Button == MouseButtons.Left);
+            var layout = (VelraVexLayout)velraVexLayout;
+            if (menu.Count > 0)
+                layout.ShowContextMenu(menu, (s, a) => layout.HandleContextMenuClickAction(velraVexInfo.hWnd, s, a));
         }
 
         /// <summary>The grid itself, for the portal and the tests.</summary>
@@ -77,8 +113,11 @@ namespace _zalvitor
             get => filterString;
             set
             {
+                string key = grid.DataSource == table ? FocusedKey : null;
                 filterString = value;
                 table.DefaultView.RowFilter = Regex.Replace(value ?? "", @"Contains\(\s*(\[[^\]]+\])\s*,\s*'((?:[^']|'')*)'\s*\)", "Convert($1, 'System.String') LIKE '%$2%'", RegexOptions.IgnoreCase);
+                // the cursor stays on its row (the grid keeps the row's index)
+                GotoKey(key);
             }
         }
 

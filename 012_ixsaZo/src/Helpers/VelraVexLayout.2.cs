@@ -57,6 +57,8 @@ public partial class VelraVexLayout : IZWorkLayout
         handler.OnScreenEnter += HandleBossScreenEnter;
         handler.OnRedrawOption += BossScreenOnRedrawOption;
         handler.OnRefreshBoss += HandleRefreshBoss;
+        handler.OnRowClicked += HandleZoomClick;
+        handler.OnRowDoubleClicked += HandleZoomDoubleClick;
     }
 
     public ScreenDetailsData LoadFormTableDefinitions(int hwnd, string panel, int tableId, int gridId = 0, Dictionary<string, string> openArgs = null)

@@ -160,7 +160,7 @@ namespace _ixsaZo.Helpers
     /// <param name="leftMouse"></param>
     /// <param name="rightMenu"></param>
     /// <param name="gridName"></param>
-    private void HandleZoomClick(VelraVexInfo sender, OriginEnum origin, string key, string fieldName, string keyColumnName, string gridName, bool leftMouse, out List<ContextMenuItem> rightMenu)
+    private void HandleZoomClick(VelraVexInfo sender, OriginEnum origin, string key, string fieldName, string keyColumnName, string gridName, bool leftMouse, ref List<ContextMenuItem> rightMenu)
     {
       velraVexHandler.TriggerOntrace(sender, "HandleZoomClick");
       velraVexHandler.TriggerRecordStep(sender.hWnd, CommandEnum.ClickCell, origin, "klik op",
