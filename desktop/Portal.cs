@@ -95,6 +95,8 @@ namespace _zalvitor
             layout = (VelraVexLayout)velraVexLayout;
             ribbon.Layout = layout;
             instance.CancelationTokens[PortalHwnd] = new CancellationTokenSource();
+            // the window's option menu (the layout's search reads it): none yet
+            instance.BossMenu[PortalHwnd] = new List<BossObject>();
             MailServer = new VelravexMailer(sqlBase, instance.Destination, instance.UserId, instance, new MailProcessorXP(sqlBase, instance));
             velraVexHandler.OnButtonClicked += ButtonClicked;
             Disposed += (s, e) => velraVexHandler.OnButtonClicked -= ButtonClicked;
