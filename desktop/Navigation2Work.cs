@@ -12,7 +12,7 @@ namespace _zalvitor
     /// <summary>
     /// A menu of MenuObjects as a tree (the accordion): an item hangs under the item whose LayoutId
     /// is its ParentId. Choosing a selectable item raises ElementClick; selecting one from code
-    /// (SelectedItem) does not, nor does a right click (it selects the item for its context menu).
+    /// (SelectedItem) does not.
     /// </summary>
     public class Navigation2Work : UserControl, INavigation2Work
     {
@@ -29,12 +29,10 @@ namespace _zalvitor
                 if (!selecting && e.Node?.Tag is MenuObject item && item.IsSelectable)
                     Choose(item);
             };
-            // a right click selects an item for its context menu without choosing it; a click then chooses it
+            // an item selected and not chosen (SelectedItem, as for a context menu) is chosen by a click on it
             tree.NodeMouseClick += (s, e) =>
             {
-                if (e.Button == MouseButtons.Right)
-                    SelectedItem = e.Node.Tag as MenuObject;
-                else if (e.Node == tree.SelectedNode && e.Node.Tag is MenuObject item && item.IsSelectable && !item.Selected)
+                if (e.Button == MouseButtons.Left && e.Node == tree.SelectedNode && e.Node.Tag is MenuObject item && item.IsSelectable && !item.Selected)
                     Choose(item);
             };
         }

@@ -283,6 +283,7 @@ namespace _zalvitor
         {
             if (e.Button != MouseButtons.Right || !(e.Node.Tag is MenuObject item))
                 return;
+            SelectDeskTopMenuItem = item;
             Variables.Set("item", string.IsNullOrEmpty(item.UniqueId) ? item.Name : item.UniqueId);
             List<ContextMenuItem> menu = layout.GetContextMenu(item.ParentId == -2 || item.ParentId == -3 ? -10 : item.LayoutId, item.ContextMenuId);
             menu.ForEach(m => m.Tag = item);
