@@ -29,6 +29,12 @@ namespace _zalvitor
                 if (!selecting && e.Node?.Tag is MenuObject item && item.IsSelectable)
                     Choose(item);
             };
+            // an item selected and not chosen (SelectedItem, as for a context menu) is chosen by a click on it
+            tree.NodeMouseClick += (s, e) =>
+            {
+                if (e.Button == MouseButtons.Left && e.Node == tree.SelectedNode && e.Node.Tag is MenuObject item && item.IsSelectable && !item.Selected)
+                    Choose(item);
+            };
         }
 
         public bool AutoClose { get; set; }
