@@ -53,6 +53,8 @@ namespace Tests.priviVel
                 "delete from a9faseringen where onderwerpid = 6",
                 "insert into a9faseringen (faseringid, faseid, fase, onderwerpid, wasgrafisch) values (3802, 2, 'Aangemeld', 6, null), (3803, 3, 'Uitvoering', 6, 'uitvoering')",
                 "insert into a4tiepe (tiepeid, sqlserver) values (800, 'varchar(100)') on conflict (tiepeid) do nothing",
+                // the dossier data's table (tabelid 102, as the import reads its fields)
+                "insert into a8tabel (tabelid, tabel, sleutel, \"database\") values (102, 'dodata', 'dossierid', 'data') on conflict (tabelid) do nothing",
                 "delete from a8veld where veldid = 3801",
                 "insert into a8veld (veldid, tabelid, veld, tiepeid) values (3801, 102, 't3', 800)",
                 "delete from a9modelveld where modelveldid = 3801",
