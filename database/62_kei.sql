@@ -136,6 +136,10 @@ alter table wusgegeven add column if not exists parentgegevenid int default 0;
 alter table wusgegeven add column if not exists volgnummer int default 0;
 alter table wusgegeven add column if not exists alleenlezen int default 0;
 alter table wusgegeven add column if not exists aansturing text;
+-- the explanations of the templates' questions, by field identification
+create table if not exists wustoelichting (toelichtingid serial primary key);
+alter table wustoelichting add column if not exists identificatie varchar(200);
+alter table wustoelichting add column if not exists toelichting text;
 
 -- forms: as sent (identificatie, actieid) and as fetched; their values, attachments and the
 -- forms available on a case (raadpleeg)
@@ -208,7 +212,8 @@ alter table wusbericht add column if not exists indicatiespoed int;
 alter table wusbericht add column if not exists indicatievertrouwelijk int;
 alter table wusbericht add column if not exists inhoud text;
 alter table wusbericht add column if not exists onderwerp varchar(400);
-alter table wusbericht add column if not exists tkberichtid int;
+-- the letter made of a message is found by its messageid (wusberichtenbase gives it)
+alter table wusbericht drop column if exists tkberichtid cascade;
 alter table wusbericht add column if not exists verslagid int;
 create table if not exists wusbeslissing (beslissingid serial primary key);
 alter table wusbeslissing add column if not exists identificatie varchar(100);
@@ -334,7 +339,7 @@ insert into a4combo (comboid, cid, inhoud)
   where not exists (select from a4combo where comboid = 'wussoortobject' and cid = v.c);
 
 -- ===== the data dictionary of the KEI objects: a8tabel, a8veld (rubriekid: 397 key, 832 KEI
--- identification, 800 text, 300 number, 301 yes/no, 703 date and time, 834 json, 308 link,
+-- identification, 800 text (its line breaks stored as <br>), 916 text as it is, 300 number, 301 yes/no, 703 date and time, 834 json, 308 link,
 -- 310 combo) and a8tabelrelaties (links, combos and the rows that belong to an object) =====
 create table if not exists a8tabelrelaties (tabelrelatieid int primary key);
 alter table a8tabelrelaties add column if not exists tabelid int;
@@ -387,11 +392,11 @@ select kei_velden('wustaak', 'taakid:397,identificatie:832,zaak:800,onderwerp:80
 select kei_velden('wusformulier', 'formulierid:397,identificatie:832,behoortbij:834,datumingediend:703,datumlaatstingediend:703,toegestaneverwerking:800,'
   || 'volgnummer:800,voorgaandformulieridentificatie:800,bijlagen:834,sjabloonversie:300,sjabloonidentificatie:800');
 select kei_velden('wuswaarden', 'waardeid:397,formulierid:300,identificatie:800,waarde:800');
-select kei_velden('wusbijlagen', 'bijlageid:397,formulierid:300,identificatie:800,volgnummer:300,beschrijving:800,contexttype:800,bijlage:800');
+select kei_velden('wusbijlagen', 'bijlageid:397,formulierid:300,identificatie:800,volgnummer:300,beschrijving:800,contexttype:800,bijlage:834,berichtid:300');
 select kei_velden('wusraadpleeg', 'raadpleegid:397,identificatie:832,modelversie:300,volgnummer:800,datumingediend:703,sjabloonidentificatie:800,'
   || 'sjabloonmodelversie:300,sjabloontitel:800,sjabloonbegindatum:703,sjablooneinddatum:703,toegestaneverwerking:800');
 select kei_velden('wusbericht', 'berichtid:397,identificatie:832,auteur:800,behoortbij:834,bijlagen:834,datumverzonden:703,geadresseerde:800,'
-  || 'inantwoordop:300,indicatiespoed:301,indicatievertrouwelijk:301,inhoud:800,onderwerp:800');
+  || 'inantwoordop:300,indicatiespoed:301,indicatievertrouwelijk:301,inhoud:916,onderwerp:800');
 select kei_velden('wusbeslissing', 'beslissingid:397,identificatie:832,behoortbij:834,beslissingsdatum:703,soort:800,toegewezenbedrag:401,'
   || 'voorwaarden:800,toelichting:800,document:834');
 select kei_relatie('wusobject', 'type', '310', null, null, 'wussoortobject');
@@ -399,6 +404,8 @@ select kei_relatie('wusnotificatie', 'gebeurtenis', '310', null, null, 'wusgebeu
 select kei_relatie('wusnotificatie', 'object', '308', 'wusobject', 'objectid', null);
 -- the values of a form are rows of wuswaarden
 select kei_relatie('wuswaarden', 'formulierid', '0', 'wusformulier', 'formulierid', null);
+-- and the attachments of a message rows of wusbijlagen
+select kei_relatie('wusbijlagen', 'berichtid', '0', 'wusbericht', 'berichtid', null);
 
 -- a member of a json text, null when the text is no json object
 create or replace function kei_json(p_json text, p_key text) returns text language plpgsql immutable as $$
@@ -476,12 +483,13 @@ create or replace view wusmissingbase as
   left join rlzaak z on z.zaakidentificatie = kei_json(f.behoortbij, 'identificatie')
   left join wussjabloon s on s.sjabloonidentificatie = f.sjabloonidentificatie and s.versiemodel = f.sjabloonversie
   where f.actieid is null and f.berichtid is null and f.datumingediend is not null;
--- messages of KEI not yet a message in zalviTor
+-- messages of KEI of a case in zalviTor, with the letter made of it (tkbericht.messageid), if any
 create or replace view wusberichtenbase as
-  select b.*, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, b.datumverzonden as datumontvangen,
-         b.geadresseerde as aan, coalesce(d.bedrijfid, 0) as bedrijfid, b.berichtid as wusberichtid
+  select b.*, z.zaakid, coalesce(z.dossierid, 0) as dossierid, b.datumverzonden as datumontvangen,
+         b.geadresseerde as aan, coalesce(d.bedrijfid, 0) as bedrijfid, b.berichtid as wusberichtid,
+         (select min(t.berichtid) from tkbericht t where t.messageid = b.identificatie) as tkberichtid
   from wusbericht b
-  left join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie')
+  inner join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie')
   left join dossier d on d.dossierid = z.dossierid;
 -- tasks (3920), decisions (3940) and forms (3930) that KEI ended, removed or stopped, while
 -- they still are an action in zalviTor

@@ -2,7 +2,8 @@
 // 127.0.0.1 that answers the SOAP 1.2 operations the clients of 005 (calviTra) call, for the Zaak,
 // Notificatie, Formulier, Taak, Bericht, Beslissing, Persoon and Eindgebruiker services, from the
 // cases, forms, notifications, messages and attachments it is seeded with or sent, and the certificates
-// that it is seeded with.
+// that it is seeded with. An organisation (its request's OperatieContext) gets only the cases and
+// notifications of its own.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -149,7 +150,11 @@ namespace KeiService
                 foreach (var t in seed.Sjablonen ?? new KeiSeed.SeedSjabloon[0]) Templates.Add(new KeiTemplate { Identificatie = t.Identificatie, Specificatie = t.Specificatie });
                 foreach (var t in seed.Taken ?? new Taak.TaakDetail[0]) Tasks[t.Identificatie] = t;
                 foreach (var b in seed.Beslissingen ?? new Beslissing.BeslissingDetail[0]) Decisions[b.Identificatie] = b;
-                foreach (var b in seed.Berichten ?? new Bericht.BerichtDetail[0]) Messages[b.Identificatie] = b;
+                foreach (var b in seed.Berichten ?? new Bericht.BerichtDetail[0])
+                {
+                    Messages[b.Identificatie] = b;
+                    Notify(Notificatie.SoortObject.Bericht, b.Identificatie, Notificatie.SoortGebeurtenis.Begin);
+                }
                 Certificates.AddRange(seed.Certificaten ?? new KeiSeed.SeedCertificaat[0]);
             }
         }
@@ -246,6 +251,8 @@ namespace KeiService
                     var verzoek = Read<Zaak.HaalOpVerzoek>(parameter);
                     if (!Cases.TryGetValue(verzoek.Identificatie ?? "", out var c))
                         throw Fault(verzoek, "Nietgevonden", "Zaak niet gevonden: " + verzoek.Identificatie);
+                    if (c.Organisatie != verzoek.OperatieContext?.Organisatie)
+                        throw Fault(verzoek, "Autorisatie", "Geen toegang tot zaak " + verzoek.Identificatie);
                     var a = Ok<Zaak.HaalOpAntwoord>(verzoek);
                     a.Zaak = c.Zaak;
                     antwoord = a;
@@ -255,6 +262,7 @@ namespace KeiService
                 {
                     var verzoek = Read<Notificatie.ZoekVerzoek>(parameter);
                     var found = Notifications.Where(n => n.Volgnummer >= (verzoek.VolgnummerVanaf ?? 0) && n.DatumWijziging >= verzoek.DatumVanaf.ToLocalTime())
+                        .Where(n => (OrganisationOf(n.Object.Identificatie) ?? verzoek.OperatieContext?.Organisatie) == verzoek.OperatieContext?.Organisatie)
                         .OrderBy(n => n.Volgnummer).ToList();
                     int start = Math.Max(verzoek.Paginering?.StartRij ?? 1, 1);
                     var page = found.Skip(start - 1).Take(Math.Max(verzoek.Paginering?.AantalRijen ?? 50, 1)).ToArray();
@@ -451,6 +459,21 @@ namespace KeiService
                 new DataContractSerializer(antwoord.GetType(), op + "Result", ns).WriteObject(w, antwoord);
                 w.WriteEndElement();
             });
+        }
+
+        /// <summary>
+        /// The organisation of the case that an object belongs to (through its form, message, task or
+        /// decision); null for an object of no case, such as a template, which every organisation sees.
+        /// </summary>
+        private string OrganisationOf(string identification, int depth = 0)
+        {
+            if (identification == null || depth > 5) return null;
+            if (Cases.TryGetValue(identification, out var c)) return c.Organisatie;
+            string belongsTo = Forms.TryGetValue(identification, out var form) ? form.Detail?.BehoortBij?.Identificatie
+                : Messages.TryGetValue(identification, out var message) ? message.BehoortBij?.Identificatie
+                : Decisions.TryGetValue(identification, out var decision) ? decision.BehoortBij?.Identificatie
+                : Tasks.TryGetValue(identification, out var task) ? task.Zaak ?? task.Formulier : null;
+            return OrganisationOf(belongsTo, depth + 1);
         }
 
         /// <summary>

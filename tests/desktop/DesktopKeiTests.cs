@@ -59,6 +59,8 @@ namespace Tests.desktop
             Sql("delete from rlzaak where zaakidentificatie like 'C/75/%'",
                 // a new letter takes the next berichtid: no content or dossier rows may be left under it
                 "delete from tkbericht where messageid like 'BERICHT-%'",
+                "delete from tkattachment where berichtid not in (select berichtid from tkbericht)",
+                "delete from wusbijlagen where berichtid is not null",
                 "delete from tkberichtcontent where berichtid not in (select berichtid from tkbericht)",
                 "delete from tkberichtdossier where berichtid not in (select berichtid from tkbericht)",
                 $"delete from ilsysteemcertificaat where systeemcertificaatid = {Pkio}",
@@ -107,9 +109,9 @@ namespace Tests.desktop
             Assert.True(layout.ProcessCommand(command, out string errors), errors);
         }
 
-        private void AddCase()
+        private void AddCase(string organisation = Kvk, string identification = "C/75/1")
         {
-            kei.AddCase(Kvk, "C/75/1", new Zaak.BewindsZaakDetail
+            kei.AddCase(organisation, identification, new Zaak.BewindsZaakDetail
             {
                 Rekestnummer = "R-751",
                 BetrokkeneIdentificatie = "P-751",
@@ -137,8 +139,24 @@ namespace Tests.desktop
             Assert.Equal("Pietersen", Row("select achternaam from wuspersoon where identificatie = 'P-751'")["achternaam"]);
         }
 
+        private void AddMessage(string identification, string caseIdentification, int hoursAgo, string subject, string content, params Bericht.BerichtBijlage[] attachments)
+        {
+            kei.Messages[identification] = new Bericht.BerichtDetail
+            {
+                Identificatie = identification,
+                Auteur = "Rechtbank Noord-Holland",
+                BehoortBij = new Bericht.ObjectReferentie { Identificatie = caseIdentification, Type = Bericht.SoortObject.Zaak },
+                Bijlagen = attachments,
+                DatumVerzonden = DateTime.Now.AddHours(-hoursAgo),
+                Geadresseerde = Bericht.GeadresseerdePartij.TZUitvoerder,
+                Inhoud = content,
+                Onderwerp = subject
+            };
+            kei.Notify(Notificatie.SoortObject.Bericht, identification, Notificatie.SoortGebeurtenis.Begin);
+        }
+
         [Fact]
-        public void GetAndProcessKeiNotifications_MakesALetterOfTheMessageOfKei()
+        public void GetAndProcessKeiNotifications_MakesEachMessageOfAKnownCaseOneLetterWithItsAttachment()
         {
             AddCase();
             // the case in zalviTor: its dossier, of administration 1 (with its letters' house style), and its court location
@@ -146,21 +164,20 @@ namespace Tests.desktop
                 "insert into berichthuisstijl (administratieid, stijl) values (1, 'standaard') on conflict do nothing",
                 "insert into a5kanton (kantonid, kanton, referentie) values (7501, 'Alkmaar', 'Rechtbank Noord-Holland, locatie Alkmaar') on conflict do nothing",
                 "insert into rlzaak (zaakidentificatie, dossierid, beheerderreferentie, kantonid) values ('C/75/1', 7501, 'Bewind Test BV', 7501)");
-            kei.Messages["BERICHT-751"] = new Bericht.BerichtDetail
-            {
-                Identificatie = "BERICHT-751",
-                Auteur = "Rechtbank Noord-Holland",
-                BehoortBij = new Bericht.ObjectReferentie { Identificatie = "C/75/1", Type = Bericht.SoortObject.Zaak },
-                Bijlagen = new Bericht.BerichtBijlage[0],
-                DatumVerzonden = DateTime.Now,
-                Geadresseerde = Bericht.GeadresseerdePartij.TZUitvoerder,
-                Inhoud = "Graag de jaarrekening voor 1 mei.",
-                Onderwerp = "Jaarrekening"
-            };
-            kei.Notify(Notificatie.SoortObject.Bericht, "BERICHT-751", Notificatie.SoortGebeurtenis.Begin);
+            // a case of the organisation that zalviTor doesn't have, and another organisation's case that it may not see
+            AddCase(Kvk, "C/75/9");
+            AddCase("30009999", "C/75/8");
+            byte[] pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 jaarrekening");
+            AddMessage("BERICHT-751", "C/75/1", 3, "Jaarrekening", "Graag de jaarrekening voor 1 mei.\nMet vriendelijke groet",
+                new Bericht.BerichtBijlage { Beschrijving = "toelichting.pdf", Volgnummer = 1, Bijlage = new Bericht.Bijlage { ContentType = Bericht.SoortMimeType.applicationpdf, Inhoud = pdf } });
+            AddMessage("BERICHT-752", "C/75/9", 2, "Onbekend", "Een zaak die zalviTor niet kent.");
+            AddMessage("BERICHT-753", "C/75/1", 1, "Rekening", "Graag ook de rekening.");
 
             Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
 
+            Assert.Equal(0, Convert.ToInt32(Row("select count(*) as n from wuszaak where identificatie = 'C/75/8'")["n"]));
+            Assert.Equal(new[] { "BERICHT-751", "BERICHT-753" }, sqlBase.RetrieveData("select messageid from tkbericht where messageid like 'BERICHT-%' order by messageid").Select(r => (string)r["messageid"]));
             var letter = Row("select * from tkbericht where messageid = 'BERICHT-751'");
             Assert.Equal("Jaarrekening", letter["onderwerp"]);
             // addressed to the administrator: a letter that comes in
@@ -168,8 +185,11 @@ namespace Tests.desktop
             Assert.Equal("Bewind Test BV", letter["aan"]);
             string content = (string)Row($"select inhoud from tkberichtcontent where berichtid = {letter["berichtid"]}")["inhoud"];
             Assert.Contains("Geachte bewindvoerder,", content);
-            Assert.Contains("Graag de jaarrekening voor 1 mei.", content);
+            Assert.Contains("Graag de jaarrekening voor 1 mei.<br>Met vriendelijke groet", content);
             Assert.Equal(7501, Row($"select dossierid from tkberichtdossier where berichtid = {letter["berichtid"]}")["dossierid"]);
+            var attachment = Row($"select naam, attachment from tkattachment where berichtid = {letter["berichtid"]}");
+            Assert.Equal("toelichting.pdf", attachment["naam"]);
+            Assert.Equal(pdf, File.ReadAllBytes(((string)attachment["attachment"]).Replace("[&archief]", Path.Combine(folder, "archief") + Path.DirectorySeparatorChar)));
         }
 
         [Fact]
