@@ -514,3 +514,69 @@ create or replace function setwussettings() returns void language sql as $$ sele
 -- these two take SqlBase's key/value table (ParamKey, ParamValue), which PostgreSQL gets as jsonb
 create or replace function wusherstelforms("Parameters" jsonb) returns void language sql as $$ select $$;
 create or replace function wustemnietgelijkaannaarongelijkaan("Parameters" jsonb) returns void language sql as $$ select $$;
+
+-- ===== what the other KEI functions read (ProcessKeiNotifications, HaalOntbrekendebijlages, CancelKeiRequest,
+-- controleerbijlage, ControleerOntbrekendeObjecten, KeiTestForms, Sendrsm2kei) =====
+alter table dossier add column if not exists klantid int default 0;
+alter table dossier add column if not exists kenmerk varchar(100);
+alter table dossier add column if not exists beheerder__kh1 varchar(200);
+alter table rlatie add column if not exists officielenaam varchar(200);
+create table if not exists inonderwerp (onderwerpid int primary key);
+alter table inonderwerp add column if not exists onderwerp varchar(200);
+alter table ilgebruiker add column if not exists handtekening text;
+alter table ilgebruiker add column if not exists toestel varchar(50);
+-- an attachment saved as a file: the file's table (gebestand 1125, tkattachment 633) and row
+alter table wusbijlagen add column if not exists tabelid int;
+alter table wusbijlagen add column if not exists attachmentid int;
+alter table tkactie add column if not exists actie varchar(400);
+alter table tkactie add column if not exists taakid int default 0;
+-- the files of a dossier (tabelid 100), an action (586) or another row (keyid)
+create table if not exists gebestand (gebestandid serial primary key);
+alter table gebestand add column if not exists bestandsnaam varchar(400);
+alter table gebestand add column if not exists toelichting varchar(400);
+alter table gebestand add column if not exists tabelid int;
+alter table gebestand add column if not exists keyid int;
+alter table gebestand add column if not exists soortid int default 0;
+-- test forms (KeiTestForms): the values of a message's form by field, and the test ranges of Sendrsm2kei
+create table if not exists tkformulierdata (tkformdataid serial primary key);
+alter table tkformulierdata add column if not exists actieid int;
+alter table tkformulierdata add column if not exists berichtid int;
+alter table tkformulierdata add column if not exists tiepeid int;
+alter table tkformulierdata add column if not exists identificatie varchar(200);
+alter table tkformulierdata add column if not exists regel int default 0;
+alter table tkformulierdata add column if not exists tekst text;
+alter table tkformulierdata add column if not exists memo text;
+alter table tkformulierdata add column if not exists getal numeric;
+alter table tkformulierdata add column if not exists bedrag numeric(12, 2);
+alter table tkformulierdata add column if not exists datum timestamp;
+alter table tkbericht add column if not exists attachments int default 0;
+alter table wusformulier add column if not exists waarden text;
+alter table wusrsm add column if not exists testscript text;
+create table if not exists wustestrange (testrangeid serial primary key);
+alter table wustestrange add column if not exists beginvolgnummer int;
+alter table wustestrange add column if not exists eindvolgnummer int;
+-- forms with an action that KEI changed after the action's last log: logged on the action, its status kept (3950)
+create or replace view wusformulierbehandelstatus as
+  select 3950 as inberichtid, f.formulierid, f.actieid, 0 as newstatusid, c.inhoud as beschrijving, ln.datumwijziging,
+         ln.gebeurtenis as statusid, '' as uitvoeren
+  from wusformulier f
+  inner join wuslaatstenotificatie ln on ln.identificatie = f.identificatie and ln.type = 3
+  left join a4combo c on c.comboid = 'wusgebeurtenis' and c.cid = ln.gebeurtenis
+  where ln.gebeurtenis not in (3, 5, 6, 7)
+    and not exists (select from tkactielog l where l.actieid = f.actieid and l.op >= ln.datumwijziging);
+-- objects that KEI notified and zalviTor has not stored, with the administration of the round's certificate
+create or replace view wusontbrekendeobjecten as
+  select o.objectid, o.identificatie, o.type, c.inhoud as typetxt, ln.gebeurtenis, ln.volgnummer, o.verslagid,
+         coalesce(s.administratieid, 0) as bedrijfid
+  from wusobject o
+  inner join wuslaatstenotificatie ln on ln.objectid = o.objectid
+  left join a4combo c on c.comboid = 'wussoortobject' and c.cid = o.type
+  left join geverslag v on v.verslagid = o.verslagid
+  left join ilsysteemcertificaat s on s.systeemcertificaatid = v.l4
+  where ln.gebeurtenis not in (3, 5, 6, 7)
+    and case o.type when 1 then not exists (select from wustaak t where t.identificatie = o.identificatie)
+                    when 3 then not exists (select from wusformulier f where f.identificatie = o.identificatie)
+                    when 4 then not exists (select from wusbericht b where b.identificatie = o.identificatie)
+                    when 7 then not exists (select from wuszaak z where z.identificatie = o.identificatie)
+                    when 8 then not exists (select from wusbeslissing b where b.identificatie = o.identificatie)
+                    else false end;
