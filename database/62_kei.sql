@@ -520,6 +520,7 @@ create or replace function wustemnietgelijkaannaarongelijkaan("Parameters" jsonb
 alter table dossier add column if not exists klantid int default 0;
 alter table dossier add column if not exists kenmerk varchar(100);
 alter table dossier add column if not exists beheerder__kh1 varchar(200);
+create table if not exists rlatie (relatieid int primary key);
 alter table rlatie add column if not exists officielenaam varchar(200);
 create table if not exists inonderwerp (onderwerpid int primary key);
 alter table inonderwerp add column if not exists onderwerp varchar(200);
