@@ -158,6 +158,7 @@ alter table wusformulier add column if not exists datumlaatstingediend timestamp
 alter table wusformulier add column if not exists toegestaneverwerking varchar(200);
 alter table wusformulier add column if not exists voorgaandformulieridentificatie varchar(100);
 alter table wusformulier add column if not exists bijlagen text;
+alter table wusformulier add column if not exists waarden text;
 alter table wusformulier add column if not exists original text;
 alter table wusformulier add column if not exists mutatiedatum timestamp;
 alter table wusformulier add column if not exists verslagid int;
@@ -531,6 +532,11 @@ alter table wusbijlagen add column if not exists tabelid int;
 alter table wusbijlagen add column if not exists attachmentid int;
 alter table tkactie add column if not exists actie varchar(400);
 alter table tkactie add column if not exists taakid int default 0;
+-- the kinds of task (an action's taakid): its short subject and its lead time
+create table if not exists intaak (taakid int primary key);
+alter table intaak add column if not exists taakkort varchar(200);
+alter table intaak add column if not exists aantaleerder int default 0;
+alter table intaak add column if not exists eenheideerder int default 0;
 -- the files of a dossier (tabelid 100), an action (586) or another row (keyid)
 create table if not exists gebestand (gebestandid serial primary key);
 alter table gebestand add column if not exists bestandsnaam varchar(400);
@@ -551,7 +557,6 @@ alter table tkformulierdata add column if not exists getal numeric;
 alter table tkformulierdata add column if not exists bedrag numeric(12, 2);
 alter table tkformulierdata add column if not exists datum timestamp;
 alter table tkbericht add column if not exists attachments int default 0;
-alter table wusformulier add column if not exists waarden text;
 alter table wusrsm add column if not exists testscript text;
 create table if not exists wustestrange (testrangeid serial primary key);
 alter table wustestrange add column if not exists beginvolgnummer int;
