@@ -40,21 +40,7 @@ namespace Tests.desktop
                 @"insert into islayout (layoutid, parentid, groepid, volgnummer, tekst, inhoud, specificatie, handelingid) values
                     (3320, 0, 40, 1, 'Verenigingen', null, 'verenigingen', 0), (3321, 3320, 56, 1, 'Vereniging', 'tableid=3301&id=3331', null, 0)");
 
-            // the session of the program, joined to its main window as the start joins them (see DesktopTests)
-            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase);
-            sqlBase.Instance = instance;
-            instance.Environment = "desktopform" + Guid.NewGuid().ToString("N");
-            instance.DesignDb = instance.DataDb = instance.InternDb = "";
-            instance.UserId = 3390;
-            instance.ShortName = "DV";
-            instance.CurrentCollaboration[0] = new Focus { FocusList = new List<int> { 3390 }, FocusIds = "3390", MailAccountIds = "" };
-            instance.ReloadDataDictionary();
-            instance.ReLoadISlayout();
-            Utilities utility = Utilities.CreateInstance(sqlBase, instance);
-            portal = new Portal(instance);
-            typeof(VelraVexHandler).GetField("theVelravexHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Program.Join(portal, sqlBase, instance, utility, true);
-            portal.Show();
+            DesktopTests.Open(sqlBase, "desktopform", 3390, "DV", out portal);
             portal.GotoMainMenu("verenigingen", false);
             form = Assert.IsType<FormView>(portal.GetMainControl("cc"));
         }

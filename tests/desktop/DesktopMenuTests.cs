@@ -57,20 +57,7 @@ namespace Tests.desktop
                     (6331, 6330, 56, 1, 'Lijst', 'gridid=6335', null, ''),
                     (6333, 6331, 49, 1, 'naam', 'setdictionary(dubbel, [&row.naam])', null, 'OnCelDoubleClick')");
 
-            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase);
-            sqlBase.Instance = instance;
-            instance.Environment = "desktopmenutests" + Guid.NewGuid().ToString("N");
-            instance.DesignDb = instance.DataDb = instance.InternDb = "";
-            instance.UserId = 6391;
-            instance.ShortName = "DM";
-            instance.CurrentCollaboration[0] = new Focus { FocusList = new List<int> { 6391 }, FocusIds = "6391", MailAccountIds = "" };
-            instance.ReloadDataDictionary();
-            instance.ReLoadISlayout();
-            Utilities utility = Utilities.CreateInstance(sqlBase, instance);
-            portal = new Portal(instance);
-            typeof(VelraVexHandler).GetField("theVelravexHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Program.Join(portal, sqlBase, instance, utility, true);
-            portal.Show();
+            DesktopTests.Open(sqlBase, "desktopmenutests", 6391, "DM", out portal);
         }
 
         /// <summary>A click at a point of a control, as the window system hands it on (WM_RBUTTONDOWN/UP, WM_LBUTTONDOWN/UP/DBLCLK).</summary>

@@ -61,22 +61,11 @@ namespace Tests.desktop
                 "insert into isscript (betreftid, bijid, eventid, script) values (1, 3460, 61, 'CreatePaymentAdvice([&hwnd])')");
 
             // the session as the start leaves it (see DesktopTests), with the bank dossier among its dossiers
-            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase);
-            sqlBase.Instance = instance;
-            instance.Environment = "desktopadvice" + Guid.NewGuid().ToString("N");
-            instance.DesignDb = instance.DataDb = instance.InternDb = "";
-            instance.UserId = 3490;
-            instance.ShortName = "BA";
-            instance.CurrentCollaboration[0] = new Focus { FocusList = new List<int> { 3490 }, FocusIds = "3490", MailAccountIds = "" };
-            instance.ReloadDataDictionary();
-            instance.ReLoadISlayout();
-            instance.Faseringen = new List<Fasering> { new Fasering { FaseringId = 3404, TabPages = "3450" } };
-            instance.Dossiers.Add(new Dossier { dossierid = 3401, dossier = "Bank", bedrijfid = 3402, groepid = 30, modelid = DossierModel.Bank, faseringid = 3404, computermap = "" });
-            Utilities utility = Utilities.CreateInstance(sqlBase, instance);
-            portal = new Portal(instance);
-            typeof(VelraVexHandler).GetField("theVelravexHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            layout = Program.Join(portal, sqlBase, instance, utility, true);
-            portal.Show();
+            layout = DesktopTests.Open(sqlBase, "desktopadvice", 3490, "BA", out portal, instance =>
+            {
+                instance.Faseringen = new List<Fasering> { new Fasering { FaseringId = 3404, TabPages = "3450" } };
+                instance.Dossiers.Add(new Dossier { dossierid = 3401, dossier = "Bank", bedrijfid = 3402, groepid = 30, modelid = DossierModel.Bank, faseringid = 3404, computermap = "" });
+            });
             portal.CreateDesktopItem("2", new Dictionary<string, object> { { "dossierid", 3401 }, { "dossier", "Bank" } });
             portal.GotoMainMenu("dossier3401", false);
         }

@@ -100,17 +100,26 @@ namespace Tests.desktop
                     (6314, 6310, 56, 2, 'Overzicht', 'gridid=6305', null, 0),
                     (6315, 6314, 7, 1, 'Wijzig', 'tableid=6301&hidden=false', null, 0)");
 
-            // the session of the program (VelraVexSession.Instance), as the start makes it
+            layout = Open(sqlBase, "desktoptests", 6390, "DT", out portal);
+        }
+
+        /// <summary>
+        /// The session of the program (VelraVexSession.Instance) as the start leaves it after the login,
+        /// of a user with his own focus, and its main window (shown), joined as the start joins them.
+        /// </summary>
+        internal static VelraVexLayout Open(SqlBase sqlBase, string environment, int userId, string shortName, out Portal portal, Action<VelraVexSession> loggedIn = null)
+        {
             VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase);
             sqlBase.Instance = instance;
             // the eval classes' instances are kept per destination and environment: one of this window's own
-            instance.Environment = "desktoptests" + Guid.NewGuid().ToString("N");
+            instance.Environment = environment + Guid.NewGuid().ToString("N");
             instance.DesignDb = instance.DataDb = instance.InternDb = "";
-            instance.UserId = 6390;
-            instance.ShortName = "DT";
-            instance.CurrentCollaboration[0] = new Focus { FocusList = new List<int> { 6390 }, FocusIds = "6390", MailAccountIds = "" };
+            instance.UserId = userId;
+            instance.ShortName = shortName;
+            instance.CurrentCollaboration[0] = new Focus { FocusList = new List<int> { userId }, FocusIds = userId.ToString(), MailAccountIds = "" };
             instance.ReloadDataDictionary();
             instance.ReLoadISlayout();
+            loggedIn?.Invoke(instance);
 
             // the session's utilities are the program's (the ribbon takes its colours from them)
             Utilities utility = Utilities.CreateInstance(sqlBase, instance);
@@ -118,8 +127,9 @@ namespace Tests.desktop
             // the event hub (VelraVexHandler.Instance) new, as in a process of its own: the layouts of the
             // tests before (2Serve's too) stay subscribed to the one they were given
             typeof(VelraVexHandler).GetField("theVelravexHandler", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            layout = Program.Join(portal, sqlBase, instance, utility, true);
+            VelraVexLayout layout = Program.Join(portal, sqlBase, instance, utility, true);
             portal.Show();
+            return layout;
         }
 
         [Fact]
