@@ -7,32 +7,17 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-	/// <summary>Token editor on a text box: the edit value is the text, the tokens apart by the separators.</summary>
-	public class TokenEdit : BaseEdit
+	/// <summary>Token editor on a text editor: the edit value is the text, the tokens apart by the separators.</summary>
+	public class TokenEdit : TextEdit
 	{
-		private readonly TextBox textBox = new TextBox { Dock = DockStyle.Fill };
-
 		public TokenEdit()
 		{
-			Controls.Add(textBox);
 			textBox.TextChanged += (sender, e) => EditValueChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		public RepositoryItemTokenEdit Properties { get; } = new RepositoryItemTokenEdit();
 
 		public event EventHandler EditValueChanged;
-
-		public override object EditValue
-		{
-			get => textBox.Text;
-			set => textBox.Text = value?.ToString() ?? "";
-		}
-
-		public override string Text
-		{
-			get => textBox.Text;
-			set => textBox.Text = value;
-		}
 	}
 
 	/// <summary>List box (Mono's ListBox draws each item's text anew, so Refresh shows a changed item).</summary>

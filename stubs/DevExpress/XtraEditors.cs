@@ -46,7 +46,7 @@ namespace DevExpress.XtraEditors
 	/// <summary>Text editor on a text box: the edit value is its text; a change of it clears the error text.</summary>
 	public class TextEdit : BaseEdit
 	{
-		private readonly TextBox textBox = new TextBox { Dock = DockStyle.Fill };
+		protected readonly TextBox textBox = new TextBox { Dock = DockStyle.Fill };
 
 		public TextEdit()
 		{
