@@ -59,7 +59,7 @@ namespace _priviVel
                     SELECT DISTINCT kop, vn, tekst_ as tekst, id, ankerid, extraparameters, CAST(tekst_ AS char(25)) 
                         FROM voorpaginalinks 
                         INNER JOIN ilcertificaat ON voorpaginalinks.certificaat=ilcertificaat.certificaat AND ilcertificaat.gebruikerid={(Instance.UserDictionary)["whoami"].NullDefaultInt(0)}
-                        LEFT JOIN #dossiers ON voorpaginalinks.id=dossiers.dossierid and ankerid=1 
+                        LEFT JOIN #dossiers dossiers ON voorpaginalinks.id=dossiers.dossierid and ankerid=1 
                             WHERE (vanuitid=0 OR vanuitid={dossierId}) AND ISNULL(einddatum, dbo.werkdatum())>=dbo.werkdatum() AND NOT (ankerid=1 AND dossiers.dossierid IS NULL) 
                         ORDER BY kop, vn, tekst_, CAST(tekst_ AS char(25)), ankerid, extraparameters
                     ", dossierId));
