@@ -258,7 +258,8 @@ alter table rlzaak add column if not exists kantonid int default 0;
 alter table rlzaak add column if not exists soortid int default 0;
 -- with the role of the office in the case, by KEI's kind of measure (a letter's salutation)
 create or replace view rlzaken as
-  select z.*, case w.soortmaatregel when 'Curatele' then 'Curator' when 'Mentorschap' then 'Mentor' else 'Bewindvoerder' end as rol
+  select z.*, case w.soortmaatregel when 'Curatele' then 'Curator' when 'Mentorschap' then 'Mentor' else 'Bewindvoerder' end as rol,
+         z.beheerderreferentie as beheerdernaam
   from rlzaak z left join wuszaak w on w.identificatie = z.zaakidentificatie;
 -- the court locations (kantons) that a case's letters come from, and the house style of an administration's letters
 create table if not exists a5kanton (kantonid int primary key);
@@ -561,6 +562,42 @@ alter table wusrsm add column if not exists testscript text;
 create table if not exists wustestrange (testrangeid serial primary key);
 alter table wustestrange add column if not exists beginvolgnummer int;
 alter table wustestrange add column if not exists eindvolgnummer int;
+-- a new task of KEI made an action (VerwerkWusOpdracht), with its administrator, and a notice to its user (ReportNewInfo)
+alter table tkactie add column if not exists actiesoortid int default 0;
+alter table tkactie add column if not exists stapid int default 0;
+alter table tkactie add column if not exists procstapid int default 0;
+alter table tkactie add column if not exists klantid int default 0;
+alter table tkactie add column if not exists start timestamp;
+alter table tkactie add column if not exists streefeind timestamp;
+alter table tkactie add column if not exists bijnietid int default 0;
+alter table tkactie add column if not exists pagina varchar(200);
+alter table tkactie add column if not exists onderwerpid int default 0;
+alter table tkactie add column if not exists telaatdatum timestamp;
+alter table tkactie add column if not exists streefeindformat varchar(20);
+alter table tkactie add column if not exists streefeindsort varchar(20);
+alter table tkactie add column if not exists actiekort varchar(200);
+alter table tkactie add column if not exists zaakid int default 0;
+alter table tkactie add column if not exists periodevan varchar(20);
+alter table tkactie add column if not exists periodetot varchar(20);
+alter table tkactie add column if not exists indienenvanaf timestamp;
+alter table tkactie add column if not exists sjabloonid int default 0;
+alter table tkbetrokken add column if not exists stapid int default 0;
+alter table tkbetrokken add column if not exists relatieid int default 0;
+alter table tkbetrokken add column if not exists werkzaamid int default 0;
+alter table tkbetrokken add column if not exists gebruikerid int default 0;
+alter table tkbetrokken add column if not exists rolid varchar(5);
+alter table ilgebruiker add column if not exists groepid int default 0;
+alter table ilgebruiker add column if not exists eigeninvoeralsnieuw int default 0;
+create table if not exists tkvernieuwd (nieuwid serial primary key);
+alter table tkvernieuwd add column if not exists knop int;
+alter table tkvernieuwd add column if not exists soortid int;
+alter table tkvernieuwd add column if not exists gebruikerid int;
+alter table tkvernieuwd add column if not exists beheerform varchar(100);
+alter table tkvernieuwd add column if not exists id int;
+alter table tkvernieuwd add column if not exists toelichting varchar(400);
+alter table tkvernieuwd add column if not exists zoomveld varchar(400);
+alter table tkvernieuwd add column if not exists op timestamp;
+alter table tkvernieuwd add column if not exists door int;
 -- forms with an action that KEI changed after the action's last log: logged on the action, its status kept (3950)
 create or replace view wusformulierbehandelstatus as
   select 3950 as inberichtid, f.formulierid, f.actieid, 0 as newstatusid, c.inhoud as beschrijving, ln.datumwijziging,
