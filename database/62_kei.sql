@@ -257,6 +257,7 @@ alter table rlzaak add column if not exists bhrdr_relatieid int default 0;
 alter table rlzaak add column if not exists kantonid int default 0;
 alter table rlzaak add column if not exists soortid int default 0;
 -- with the role of the office in the case, by KEI's kind of measure (a letter's salutation)
+drop view if exists rlzaken; -- its z.* takes the columns that later files add to rlzaak (80_desktop.sql's docid): made anew on a reload
 create or replace view rlzaken as
   select z.*, case w.soortmaatregel when 'Curatele' then 'Curator' when 'Mentorschap' then 'Mentor' else 'Bewindvoerder' end as rol,
          z.beheerderreferentie as beheerdernaam
@@ -268,6 +269,8 @@ alter table a5kanton add column if not exists eerder varchar(200);
 alter table a5kanton add column if not exists referentie varchar(200);
 alter table a5kanton add column if not exists relatieid int default 0;
 create or replace view a5kantons as select * from a5kanton;
+-- a dossier's row (DossierregelDOS) with the legend of its letters (eenl1), which this schema keeps for no dossier
+create or replace function dossierregeldos(int) returns table (dossierid int, eenl1 int) language sql stable as $$ select dossierid, null::int from dossier where dossierid = $1 $$;
 create table if not exists berichthuisstijl (administratieid int primary key);
 alter table berichthuisstijl add column if not exists stijl text;
 

@@ -11,8 +11,13 @@ delete from wussjabloon where sjabloonid = 100;
 delete from wusgegeven where sjabloonid = 100;
 insert into wussjabloon (sjabloonid, sjabloon, wusgroepid, sjabloonidentificatie, formstatusid, versiemodel) values (100, 'Verzoek', 3, 'TZ-100', 40, 1);
 insert into wusgegeven (sjabloonid, identificatie, referentie, tiepe) values (100, 'naam', 'Naam van de aanvrager', 'Tekst'), (100, 'toelichting', 'Toelichting', 'Memo');
+-- the dossier of case C/15/1001 (administration 1, whose letters' house style is given) and its court location:
+-- the seed's message of that case becomes a letter in it
+insert into dossier (dossierid, dossier, bedrijfid) values (101, 'Jansen', 1) on conflict do nothing;
+insert into berichthuisstijl (administratieid, stijl) values (1, 'standaard') on conflict do nothing;
+insert into a5kanton (kantonid, kanton, referentie) values (101, 'Haarlem', 'Rechtbank Noord-Holland, locatie Haarlem') on conflict do nothing;
 delete from rlzaak where zaakid in (101, 102);
-insert into rlzaak (zaakid, zaakidentificatie, dossierid, beheerderreferentie) values (101, 'C/15/1001', 0, 'Bewind BV'), (102, 'C/15/1002', 0, 'Bewind BV');
+insert into rlzaak (zaakid, zaakidentificatie, dossierid, beheerderreferentie, kantonid) values (101, 'C/15/1001', 101, 'Bewind BV', 101), (102, 'C/15/1002', 0, 'Bewind BV', 0);
 delete from tkbericht where berichtid in (101, 102);
 delete from tkberichtrol where berichtid in (101, 102);
 delete from tkactie where actieid in (101, 102);
