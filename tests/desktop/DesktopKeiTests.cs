@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Threading;
 using _calviTra;
 using _ixsaZo.Helpers;
 using _ralveTia;
@@ -106,6 +107,10 @@ namespace Tests.desktop
         /// <summary>A command of a menu or button, as the layout runs it.</summary>
         private void Command(string command)
         {
+            // without xunit's synchronization context (xunit sets it for each test method), as 2Serve runs them:
+            // Mono's HttpWebRequest hands its continuations to the caller's context, and under load the KEI
+            // answer that had arrived was never read (the request waited for its 5-minute timeout)
+            SynchronizationContext.SetSynchronizationContext(null);
             Assert.True(layout.ProcessCommand(command, out string errors), errors);
         }
 
