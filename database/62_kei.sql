@@ -522,11 +522,8 @@ create or replace function wustemnietgelijkaannaarongelijkaan("Parameters" jsonb
 
 -- ===== what the other KEI functions read (ProcessKeiNotifications, HaalOntbrekendebijlages, CancelKeiRequest,
 -- controleerbijlage, ControleerOntbrekendeObjecten, KeiTestForms, Sendrsm2kei) =====
-alter table dossier add column if not exists klantid int default 0;
 alter table dossier add column if not exists kenmerk varchar(100);
 alter table dossier add column if not exists beheerder__kh1 varchar(200);
-create table if not exists rlatie (relatieid int primary key);
-alter table rlatie add column if not exists officielenaam varchar(200);
 create table if not exists inonderwerp (onderwerpid int primary key);
 alter table inonderwerp add column if not exists onderwerp varchar(200);
 alter table ilgebruiker add column if not exists handtekening text;

@@ -75,8 +75,6 @@ alter table adverplichting add column if not exists docid int;
 create table if not exists a9model (modelid int primary key);
 alter table a9model add column if not exists model varchar(100);
 alter table a9model add column if not exists groepid int default 0;
-alter table a9faseringen add column if not exists groepid int default 0;
-alter table dossier add column if not exists faseringid int;
 create table if not exists inkenmerkbron (kenmerkbronid int primary key);
 alter table inkenmerkbron add column if not exists modelid int default -1;
 alter table inkenmerkbron add column if not exists als text;
@@ -136,9 +134,7 @@ alter table ilbedrijven add column if not exists officielenaam varchar(200);
 alter table ilbedrijven add column if not exists plaats varchar(100);
 alter table ilbedrijven add column if not exists rekeningnummer varchar(34);
 alter table ilbedrijven add column if not exists naamstelling varchar(200);
--- Import2workDocs: the folders of files to link, the rows they belong to (selectsql: id, referentie, datum, relatie);
--- it makes the user's tables again (CreateMyTables: a view's indexes)
-alter table a8index add column if not exists viewid int default 0;
+-- Import2workDocs: the folders of files to link, the rows they belong to (selectsql: id, referentie, datum, relatie)
 create table if not exists a7bestandlocatie (bestandlocatieid serial primary key);
 alter table a7bestandlocatie add column if not exists locatie varchar(400);
 alter table a7bestandlocatie add column if not exists selectsql text;
@@ -179,9 +175,6 @@ alter table dolink add column if not exists tekst varchar(200);
 alter table dolink add column if not exists extraparameters varchar(400) default '';
 alter table dolink add column if not exists certificaat varchar(100);
 alter table dolink add column if not exists einddatum timestamp;
-create table if not exists ilcertificaat (certificaatid serial primary key);
-alter table ilcertificaat add column if not exists certificaat varchar(100);
-alter table ilcertificaat add column if not exists gebruikerid int;
 create or replace view voorpaginalinks as
   select linkid, vanuitid, ankerid, id, kop, vn, tekst as tekst_, extraparameters, certificaat, einddatum from dolink;
 -- the services of the installation (VelraVexSession.ServiceDefinitions): the action that a service runs
