@@ -49,8 +49,9 @@ namespace _zalvitor
         /// <summary>The values of the current row as the window's variables row&lt;panel&gt;.&lt;field&gt; (panel cc: row.&lt;field&gt;).</summary>
         private void RowVariables()
         {
+            Dictionary<string, object> variables = VelraVexSession.Instance.GetRegisteredDictionary($"var{velraVexInfo.hWnd}");
             foreach (KeyValuePair<string, object> value in GetRow(FocusedKey, false, $"row{(velraVexInfo.Panel == "cc" ? "" : velraVexInfo.Panel)}."))
-                VelraVexSession.Instance.GetRegisteredDictionary($"var{velraVexInfo.hWnd}").Set(value.Key, value.Value);
+                variables.Set(value.Key, value.Value);
         }
 
         /// <summary>
