@@ -140,7 +140,10 @@ namespace _zalvitor
             if (node == null)
                 return;
             ContentList.Remove((MenuObject)node.Tag);
+            // the tree selects another node: the item that is open stays the one selected, and nothing opens
+            selecting = true;
             node.Remove();
+            SelectedItem = ContentList.FirstOrDefault(m => m.Selected);
         }
 
         public void RemoveElement(string name)

@@ -37,7 +37,12 @@ namespace Tests.desktop
                     (3313, 3301, 'opgericht', 'Opgericht', 3, 700, 0, ''), (3314, 3301, 'contributie', 'Contributie', 4, 902, 0, '')",
                 "delete from islayout where layoutid between 3320 and 3329",
                 @"insert into islayout (layoutid, parentid, groepid, volgnummer, tekst, inhoud, specificatie, handelingid) values
-                    (3320, 0, 40, 1, 'Verenigingen', null, 'verenigingen', 0), (3321, 3320, 56, 1, 'Vereniging', 'tableid=3301&id=3331', null, 0)");
+                    (3320, 0, 40, 1, 'Verenigingen', null, 'verenigingen', 0), (3321, 3320, 56, 1, 'Vereniging', 'tableid=3301&id=3331', null, 0),
+                    (3323, 0, 40, 2, 'Aanmelding', null, 'aanmelding', 0), (3324, 3323, 56, 1, 'Aanmelden', 'schermid=3360', null, 0)",
+                "delete from isscherm where schermid = 3360",
+                "insert into isscherm (schermid, scherm) values (3360, 'aanmelding')",
+                "delete from iscomponent where bijid = 3360 and betreftid = 1",
+                "insert into iscomponent (bijid, betreftid, tiepeid, identificatie, label, regel, proef) values (3360, 1, 800, 'naam', 'Naam van de vereniging', 1, '5')");
 
             DesktopTests.Open(sqlBase, "desktopform", 3390, "DV", out portal);
             portal.GotoMainMenu("verenigingen", false);
@@ -82,6 +87,18 @@ namespace Tests.desktop
 
             Assert.Equal("Mag niet leeg zijn", Assert.IsAssignableFrom<BaseEdit>(form.AllControls["naam"]).ErrorText);
             Assert.Equal("De Eendracht", Stored()["naam"]);
+        }
+
+        [Fact]
+        public void Screen_ShowsItsFieldsLabelsAndARefusalNamesTheField()
+        {
+            portal.GotoMainMenu("aanmelding", false);
+            var screen = Assert.IsType<FormView>(portal.GetMainControl("cc"));
+            Assert.Contains("Naam van de vereniging", screen.AllControls["naam"].Parent.Controls.OfType<Label>().Select(l => l.Text));
+
+            screen.DataButtons.Items.Cast<ToolStripItem>().Single(b => b.Text == "Bewaar").PerformClick();
+
+            Assert.Equal("Naam van de vereniging: Mag niet leeg zijn", screen.ErrorText);
         }
     }
 }

@@ -108,6 +108,15 @@ namespace Tests.desktop
             // a double click on a cell runs its field's instruction (OnCelDoubleClick)
             Click(grid.Grid, grid.Grid.GetCellDisplayRectangle(grid.Grid.Columns["naam"].Index, 1, false), false, true);
             Assert.Equal("Jansen", VelraVexSession.Instance.GetRegisteredDictionary("var0").GetAs<string>("dubbel"));
+
+            // "Ruim op" of another item right-clicked removes it, opens none and leaves the item that is open open
+            portal.ExecuteRibbonCommand("addtodesktop(2, kindid=61&rootid=31&layoutid=6330)");
+            portal.ExecuteRibbonCommand("addtodesktop(2, kindid=61&rootid=32&layoutid=6330)");
+            TreeNodeCollection items = node.Parent.Nodes;
+            Click(tree, items[1].Bounds, true);
+            Choose("Ruim op");
+            Assert.Equal(2, items.Count);
+            Assert.Equal(item.UniqueId, portal.Tag);
         }
     }
 }

@@ -438,7 +438,7 @@ public partial class VelraVexLayout : IZWorkLayout
         formData.FormName = sqlBase.RetrieveScalar<string>($"select scherm from {Instance.DesignDb}isscherm where schermId = {screenId}", null, "", true);
         formData.FormComponents.AddRange(sqlBase.RetrieveObjects<FormComponent>(
                                                                $@"SELECT c.pagina, c.componentid, c.identificatie, c.betreftid, c.bijid, c.tiepeid, c.regel, c.regel as labelregel, c.extraregels,
-                                          c.label, c.labelkolom, c.labelbreedte, c.labelopmaak, c.kolom, c.kolombreedte, c.standaardwaarde, c.layer, c.masker, c.extrahoogte, c.proef, 
+                                          c.label as labeltekst, c.labelkolom, c.labelbreedte, c.labelopmaak, c.kolom, c.kolombreedte, c.standaardwaarde, c.layer, c.masker, c.extrahoogte, c.proef, 
                                           c.zichtbaarheid, c.bron, c.opmaak, c.aansturing, c.veldopmaak, c.toelichting, c.gridid, '' as tekstna, v.bron as ruwebron,  r.celcomponent, 
                                           v.proef as veldproef, v.standaardwaarde as velddefault, v.masker as veldmasker, v.lengte, '' as control, '' as labelcontrol, 0 as haslogics, 
                                           '' as celopmaak, 0 as scanmask, 0 as elf, 0 as changed, v.aansturingvld as veldbronaansturing, v.opmaakvld as veldbronopmaak, 
