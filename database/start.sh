@@ -65,8 +65,11 @@ alter database :"db" set search_path = public, pg_catalog;
 alter database :"ldb" set search_path = public, pg_catalog;
 alter role :"u" set search_path = public, pg_catalog;
 alter role :"os" set search_path = public, pg_catalog;
--- RESTORE HEADERONLY's counterpart (30_priviVel.sql) reads the backup file on the server
+-- RESTORE HEADERONLY's counterpart (30_priviVel.sql) reads the backup file on the server; in template1 too, so
+-- that a database made from it (as a restore makes one) holds the grant that a dump of these carries
 grant pg_read_server_files to :"u";
+\connect template1
+grant execute on function pg_read_binary_file(text, bigint, bigint) to :"u";
 \connect :"db"
 grant execute on function pg_read_binary_file(text, bigint, bigint) to :"u";
 SQL

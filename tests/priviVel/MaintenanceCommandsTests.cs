@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.IO;
 using System.Linq;
 using _ixsaZo.Helpers;
 using _ralveTia;
@@ -92,6 +93,31 @@ namespace Tests.priviVel
             // validation 5: not null
             sqlBase.ExecuteQuery("insert into mcrekening (rekeningid, soort) values (2, null)", out string error);
             Assert.NotEmpty(error);
+        }
+
+        [Fact]
+        public void BackupAndRestore_BringBackTheRowsAndReadTheBackupsHeader()
+        {
+            string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();
+            string file = Path.Combine(Path.GetTempPath(), "mcbackup.bak");
+            // RestoreDatabase logs in as the Windows account (the server's role of this machine's user)
+            string login = "server=127.0.0.1,5432;Pooling=False;Integrated Security=SSPI;Database=";
+            File.Delete(file);
+            new SqlBase(login + "postgres").ExecuteQuery("drop database if exists mcherstel with (force)");
+            Sql("drop table if exists mcbewaard",
+                "create table mcbewaard (naam varchar(40))", "insert into mcbewaard values ('Jansen')",
+                "delete from a7klantdatabase where databaseid = 7303",
+                $"insert into a7klantdatabase (databaseid, databasenaam, backupbestand) values (7303, 'mcherstel', '{file}')");
+
+            Command($"SqlBackupAdvanced('{TestDatabase.ConnectionString}', {database}, {file}, '', false, '', {Path.GetTempPath()})");
+            // RESTORE HEADERONLY: the major version of the server that made the backup
+            Command("SetSqlVersionFromBak(7303)");
+            Assert.Equal(sqlBase.RetrieveScalar<int>("select current_setting('server_version_num')::int / 10000"), sqlBase.RetrieveScalar<int>("select compatibilitylevel from a7klantdatabase where databaseid = 7303"));
+            // into a new database, then over it; each answers true
+            Command($"RestoreDatabase('127.0.0.1,5432', mcherstel, {file})");
+            Command($"restoredatabaseadvanced('127.0.0.1,5432', mcherstel, {file}, '')");
+
+            Assert.Equal("Jansen", new SqlBase(login + "mcherstel").RetrieveScalar<string>("select naam from mcbewaard"));
         }
     }
 }
