@@ -68,6 +68,9 @@ create table if not exists a8visualbasic (vbid int primary key);
 alter table a8visualbasic add column if not exists ceedefinitie varchar(400);
 alter table a8visualbasic add column if not exists maginoefen int default 0;
 alter table a8visualbasic add column if not exists aansturing text;
+-- the installation's function 65: the bank import that the desktop queues with the statement files (QueueImportBankHandler)
+insert into a8cee (functieid, doet) values (65, 'Bankafschriften inlezen') on conflict do nothing;
+insert into a8visualbasic (vbid, ceedefinitie, maginoefen) values (65, 'ImportBankHandler(taskId, omgeving, instellingen)', 1) on conflict do nothing;
 create table if not exists udservicelog (servicelogid serial primary key);
 alter table udservicelog add column if not exists functieid int;
 alter table udservicelog add column if not exists queueid int;

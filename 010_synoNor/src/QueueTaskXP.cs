@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Data.SqlClient;
 using System.Threading;
+using System.IO;
 
 using _selraLio;
 using _selraLio.Enums;
@@ -257,6 +258,24 @@ namespace _synoNor
             return result;
         }
 
+        /// <summary>
+        /// The job's files (Ask2Service's blobs, in gequeueblob) written to a folder of this service's own:
+        /// "&amp;files=" with their paths here, as the call reads them; "" for a job without.
+        /// </summary>
+        private string JobFiles(int queueId)
+        {
+            var blobs = sqlBase.RetrieveData($"select bestandsnaam, blob from gequeueblob where queueid = {queueId} order by queueblobid");
+            if (!(blobs?.Count > 0))
+                return "";
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "2serve", environment, queueId.ToString())).FullName;
+            return "&files=" + string.Join(",", blobs.Select(blob =>
+            {
+                string file = Path.Combine(folder, blob.GetAs<string>("bestandsnaam").Split('\\', '/').Last());
+                File.WriteAllBytes(file, (byte[])blob["blob"]);
+                return file;
+            }));
+        }
+
         private void ExecuteTask(QueueRecord queueTask, string environment)
         {
             object result = null;
@@ -293,7 +312,7 @@ namespace _synoNor
                     }
                     else
                     {
-                        List<object> parameters = new List<object> { queueTask.Aanroep };
+                        List<object> parameters = new List<object> { queueTask.Aanroep + JobFiles(queueTask.Id) };
                         var requestedFunction = functionRecord.GetAs<string>("definitie");
                         var functionName = requestedFunction.Substring(0, requestedFunction.Contains('(') ? requestedFunction.IndexOf("(") : requestedFunction.Length);
                         try

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -115,6 +116,32 @@ namespace Tests.synoNor
 
             Assert.Equal("fout", job["voortgang"]);
             Assert.Equal("fout: Geen selectiecriteria opgegeven.", job["voortgang2"]);
+        }
+
+        [Fact]
+        public void QueueTask_ImportsTheStatementFilesThatTheDesktopQueuedForTheBankImport()
+        {
+            const string ibans = "'NL81RABO0309876543', 'NL30ABNA0512345678'";
+            sqlBase.ExecuteQuery($"delete from adboekregel where afschriftid in (select afschriftid from adbank where rekening in ({ibans}))");
+            sqlBase.ExecuteQuery($"delete from adbank where rekening in ({ibans})");
+            // as the desktop's QueueImportBankHandler queues them (Ask2Service): the files' bytes in gequeueblob under
+            // their paths on the desktop, before the job of function 65 that names them
+            int queueId = sqlBase.RetrieveScalar<int>("select nextval(pg_get_serial_sequence('gequeue', 'queueid'))::int", 0);
+            string[] blobs = { @"C:\Users\bh\Downloads\rabo.mt940", @"C:\Users\bh\Downloads\abna.camt053.xml" };
+            foreach (string blob in blobs)
+            {
+                byte[] bytes = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "taltaTix", "Data", blob.Split('\\').Last()));
+                sqlBase.ExecuteQuery("insert into gequeueblob (queueid, bestandsnaam, blob) values (@id, @bestandsnaam, @blob)",
+                    new List<SqlParameter> { new SqlParameter("@id", queueId), new SqlParameter("@bestandsnaam", blob), new SqlParameter("@blob", bytes) }, out string error);
+            }
+            sqlBase.ExecuteQuery("insert into gequeue (queueid, gebruikerid, serverid, functieid, uittevoeren, aanroep, voortgang, moment) " +
+                $"values ({queueId}, 1, 1, 65, 'synonortest', {$"functieid=65&wacht=0&respons=0&blobs={string.Join(";", blobs)}".Quote().Quote()}, '', now() - interval '1 second')");
+
+            Dictionary<string, object> job = WaitForJob(queueId);
+
+            Assert.Equal("1 bankafschriften ingelezen.", job["voortgang2"]);
+            // each file's two day statements
+            Assert.Equal(4, sqlBase.RetrieveScalar<int>($"select count(*) from adbank where rekening in ({ibans})", 0));
         }
 
         // A job of user 1 for the service (serverid 1), put in gequeue as the desktop puts it: not yet seen (voortgang '').
