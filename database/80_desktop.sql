@@ -97,6 +97,11 @@ alter table inprocesstap add column if not exists rubriekid int default 0;
 alter table inprocesstap add column if not exists kennisvariabele varchar(100) default '';
 alter table inprocesstap add column if not exists onderhandenvariabele varchar(100) default '';
 alter table inprocesstap add column if not exists onderhandenrubriekid int default 0;
+-- a step of kind appointment (afspraaksoort-<kind>): the client's latest appointment of the design's kind, its date and state
+create table if not exists inafspraaksoort (soortid int primary key);
+alter table inafspraaksoort add column if not exists soortafspraak varchar(100);
+alter table tkafspraak add column if not exists soortafspraakid int default 0;
+alter table tkafspraak add column if not exists toestandid int default 0;
 create table if not exists tkchecklist (checklistid serial primary key);
 alter table tkchecklist add column if not exists checklistvanid int;
 alter table tkchecklist add column if not exists processtapid int;
@@ -194,7 +199,7 @@ alter table a8service add column if not exists volgnummer int;
 -- one, as Instance.DesignDb names it: its schema of that name shows the design tables that are read so.
 create schema if not exists design;
 do $$ declare t text; begin
-  foreach t in array array['dmxsoort', 'inprocesstap', 'coscenario'] loop
+  foreach t in array array['dmxsoort', 'inprocesstap', 'inafspraaksoort', 'coscenario'] loop
     execute pg_catalog.format('drop view if exists design.%I; create view design.%I as select * from public.%I', t, t, t);
   end loop;
 end $$;

@@ -672,7 +672,7 @@ namespace _priviVel
       Instance.IncrementProgress?.Invoke(taskIdworks, ProgressBarType.Marquee, "");
       utility.KillFolder((string)((Dictionary<string, object>)Instance.SystemDictionary)["archiefmap"]);
       Instance.IncrementProgress?.Invoke(taskIdworks, ProgressBarType.Marquee, "");
-      utility.KillFolder($"{((Dictionary<string, object>)Instance.SystemDictionary)["testmap"]}gegenereerd\\");
+      utility.KillFolder(Path.Combine((string)((Dictionary<string, object>)Instance.SystemDictionary)["testmap"], "gegenereerd"));
       Instance.IncrementProgress?.Invoke(taskIdworks, ProgressBarType.Marquee, "");
 
       if (!noresettellers)
@@ -1534,7 +1534,7 @@ namespace _priviVel
         case "afspraaksoort":
           dtx = sqlBase.RetrieveDataTable("select startdatum, toestandid from tkafspraak af inner join tkagenda ag on af.afspraakid=ag.afspraakid " +
                                           " inner join " + Instance.DesignDb + "inafspraaksoort s on af.soortafspraakid=s.soortid " +
-                                          $" where dossierid={dossierid} and s.soortafspraak={variabele.Split('-')[1].Quote()} order by startdatum desc");
+                                          $" where ag.dossierid={dossierid} and s.soortafspraak={variabele.Split('-')[1].Quote()} order by startdatum desc");
           if (dtx == null || dtx.Rows.Count == 0)
           {
             result = "";

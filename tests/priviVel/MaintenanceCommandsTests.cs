@@ -96,6 +96,31 @@ namespace Tests.priviVel
         }
 
         [Fact]
+        public void MakeFunctions_RedefinesAFunctionThatExists()
+        {
+            Sql("drop function if exists mcdubbel(int)", "delete from a8function where functionid = 7304",
+                "insert into a8function (functionid, \"function\", sqlserver, datadb, serie) values (7304, 'mcdubbel', 'CREATE FUNCTION mcdubbel(n int) RETURNS int AS ''select n * 2'' LANGUAGE sql', 1, 1)");
+            Command("MakeFunctions(true, false, 7304)");
+            Sql("update a8function set sqlserver = replace(sqlserver, '* 2', '* 3') where functionid = 7304");
+
+            // the function exists: its definition becomes an ALTER
+            Command("MakeFunctions(true, false, 7304)");
+
+            Assert.Equal(12, sqlBase.RetrieveScalar<int>("select mcdubbel(4)"));
+        }
+
+        [Fact]
+        public void ExecuteScripts_RunsTheTSqlScriptsThatItsQueryGives()
+        {
+            Sql("drop table if exists mcscript", "create table mcscript (script text)", "drop table if exists mcteller", "create table mcteller (n int)",
+                "insert into mcteller values (1)", "insert into mcscript values ('update [mcteller] set [n] = (select top 1 [n] + 1 from [mcteller])')");
+
+            Command("executescripts(\"select script from mcscript\")");
+
+            Assert.Equal(2, sqlBase.RetrieveScalar<int>("select n from mcteller"));
+        }
+
+        [Fact]
         public void BackupAndRestore_BringBackTheRowsAndReadTheBackupsHeader()
         {
             string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();

@@ -24,15 +24,40 @@ namespace _ralveTia.Database
         private const RegexOptions Options = RegexOptions.IgnoreCase | RegexOptions.Singleline;
         // The database of the connection string: its own catalog is left out of three-part names.
         private readonly string database;
+        private readonly string connectionString;
 
         public PostgreSQLConnector(string connectionString = null)
         {
             database = string.IsNullOrEmpty(connectionString) ? null : new NpgsqlConnectionStringBuilder(ToNpgsql(connectionString)).Database;
+            this.connectionString = connectionString;
         }
 
         protected override DbConnection CreateConnection(string connectionString) => new NpgsqlConnection(ToNpgsql(connectionString));
 
-        public override DbCommand NewCommand(string query) => new NpgsqlCommand(Adapt(query, database));
+        public override DbCommand NewCommand(string query) => new NpgsqlCommand(Adapt(query, database, string.IsNullOrEmpty(connectionString) ? null : (Func<string, List<string>>)Scripts));
+
+        /// <summary>The scripts that a query gives, read on this thread's connection (SqlBase's own); null when the query fails.</summary>
+        private List<string> Scripts(string query)
+        {
+            var scripts = new List<string>();
+            try
+            {
+                using (var command = new NpgsqlCommand(query, (NpgsqlConnection)NewConnection(connectionString)))
+                using (DbDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        if (!reader.IsDBNull(0))
+                            scripts.Add(reader.GetString(0));
+                    }
+                }
+            }
+            catch (PostgresException)
+            {
+                return null;
+            }
+            return scripts;
+        }
 
         public override DbDataAdapter NewDataAdapter(DbCommand command) => new NpgsqlDataAdapter((NpgsqlCommand)command);
 
@@ -154,9 +179,10 @@ namespace _ralveTia.Database
         /// convert and T-SQL types in casts, create or alter, exec, sp_rename, identity(s, i),
         /// set identity_insert, dbcc checkident, drop/alter index ... on, clustered indexes,
         /// table_name = x without case, information_schema's type names, a number run into and/or, a recursive with, [with ...] update ... from with
-        /// the updated table in its FROM, and delete from t from t join ....
+        /// the updated table in its FROM, and delete from t from t join .... With readScripts, SqlBase.ExecuteScripts' loop runs the scripts
+        /// that its query gives, each adapted.
         /// </summary>
-        public static string Adapt(string query, string database = null)
+        public static string Adapt(string query, string database = null, Func<string, List<string>> readScripts = null)
         {
             if (string.IsNullOrEmpty(query))
             {
@@ -177,7 +203,11 @@ namespace _ralveTia.Database
                 + @"exec(?:ute)?\s*\(\s*\1\s*\)\s*fetch\s+next\s+from\s+\2\s+into\s+\1\s+end\s+close\s+\2\s+deallocate\s+\2\s*;?\s*$", Options);
             if (scripts.Success)
             {
-                return $"do $script$ declare _script text; begin for _script in {Adapt(Restore(scripts.Groups[3].Value), database)} loop execute _script; end loop; end $script$";
+                string select = Adapt(Restore(scripts.Groups[3].Value), database);
+                List<string> read = readScripts?.Invoke(select);
+                return read == null
+                    ? $"do $script$ declare _script text; begin for _script in {select} loop execute _script; end loop; end $script$"
+                    : $"do $script$ begin {string.Concat(read.Select(script => $"execute '{Adapt(script, database).Replace("'", "''")}'; "))}end $script$";
             }
 
             text = Regex.Replace(text, @"\b(datediff|dateadd|datepart|datename)\s*\(\s*([a-z]+)\s*,", "$1('$2',", Options);
@@ -188,6 +218,8 @@ namespace _ralveTia.Database
             text = Output(text);
             text = Regex.Replace(text, @"\bcross\s+apply\b", "cross join lateral", Options);
             text = Regex.Replace(text, @"\bcreate\s+or\s+alter\s+(?=view\b|function\b|procedure\b)", "create or replace ", Options);
+            // alter view/function/procedure with its definition (as T-SQL redefines one) -> create or replace
+            text = Regex.Replace(text, @"\balter\s+(?=(?:view|function|procedure)\b[^;]*?\b(?:as|returns)\b)", "create or replace ", Options);
             text = OuterApply(text);
             // tempdb.dbo.#x and tempdb..#x are the temp table #x itself
             text = Regex.Replace(text, @"(?<![\w"".])(?:tempdb|""tempdb"")\.(?:dbo|""dbo"")?\.(?=#)", "", Options);
