@@ -71,15 +71,13 @@ alter table wuspersoon add column if not exists geslacht varchar(20);
 alter table wuspersoon add column if not exists adressen text;
 alter table wuspersoon add column if not exists verslagid int;
 
--- the objects notifications are about (type: combo wussoortobject) and their relations
+-- the objects notifications are about (type: combo wussoortobject); their relations are the view wusrelaties
 create table if not exists wusobject (objectid serial primary key);
 alter table wusobject add column if not exists identificatie varchar(100);
 alter table wusobject add column if not exists type int;
 alter table wusobject add column if not exists verslagid int;
-create table if not exists wusrelaties (relatieid serial primary key);
-alter table wusrelaties add column if not exists objectid int;
-alter table wusrelaties add column if not exists type varchar(20);
-alter table wusrelaties add column if not exists identificatie varchar(100);
+-- wusrelaties and wusbehoortbij were tables before they were views (below)
+do $$ begin drop table if exists wusrelaties, wusbehoortbij; exception when wrong_object_type then null; end $$;
 
 -- notifications (gebeurtenis: combo wusgebeurtenis, object: wusobject)
 create table if not exists wusnotificatie (notificatieid serial primary key);
@@ -176,17 +174,6 @@ alter table wusbijlagen add column if not exists contexttype varchar(50);
 alter table wusbijlagen add column if not exists bijlage text;
 alter table wusbijlagen add column if not exists verslagid int;
 alter table wusbijlagen add column if not exists berichtid int;
-create table if not exists wusbehoortbij (behoortbijid serial primary key);
-alter table wusbehoortbij add column if not exists formulierid int;
-alter table wusbehoortbij add column if not exists identificatie varchar(100);
-alter table wusbehoortbij add column if not exists bb1identificatie varchar(100);
-alter table wusbehoortbij add column if not exists bb1type varchar(50);
-alter table wusbehoortbij add column if not exists zaaktype varchar(100);
-alter table wusbehoortbij add column if not exists sjabloonid varchar(100);
-alter table wusbehoortbij add column if not exists verslagid int;
--- what a message of KEI belongs to (CreateWusMessage finds the action of the form it answers)
-alter table wusbehoortbij add column if not exists berichtid int;
-alter table wusbehoortbij add column if not exists type int;
 create table if not exists wusraadpleeg (raadpleegid serial primary key);
 alter table wusraadpleeg add column if not exists identificatie varchar(100);
 alter table wusraadpleeg add column if not exists modelversie int;
@@ -409,8 +396,9 @@ select kei_relatie('wusnotificatie', 'gebeurtenis', '310', null, null, 'wusgebeu
 select kei_relatie('wusnotificatie', 'object', '308', 'wusobject', 'objectid', null);
 -- the values of a form are rows of wuswaarden
 select kei_relatie('wuswaarden', 'formulierid', '0', 'wusformulier', 'formulierid', null);
--- and the attachments of a message rows of wusbijlagen
+-- and the attachments of a message or a form rows of wusbijlagen
 select kei_relatie('wusbijlagen', 'berichtid', '0', 'wusbericht', 'berichtid', null);
+select kei_relatie('wusbijlagen', 'formulierid', '0', 'wusformulier', 'formulierid', null);
 
 -- a member of a json text, null when the text is no json object
 create or replace function kei_json(p_json text, p_key text) returns text language plpgsql immutable as $$
@@ -419,6 +407,39 @@ begin
 exception when others then
   return null;
 end $$;
+
+-- what a form, message or decision of KEI belongs to (its case, or the form that a message answers: type 3), as each keeps it
+create or replace view wusbehoortbij as
+  select b.formulierid, b.berichtid, b.beslissingid, kei_json(b.behoortbij, 'identificatie')::varchar(100) as identificatie,
+         kei_json(b.behoortbij, 'type')::int as type, null::varchar(100) as bb1identificatie, null::varchar(50) as bb1type
+  from (select formulierid, null::int as berichtid, null::int as beslissingid, behoortbij from wusformulier
+        union all select null, berichtid, null, behoortbij from wusbericht
+        union all select null, null, beslissingid, behoortbij from wusbeslissing) b
+  where kei_json(b.behoortbij, 'identificatie') is not null;
+-- a form's relations (GetKeiFormData: the forms of its case give its template): the case of the task that asks for the
+-- form, and what the stored form belongs to (1004 a case, 1 a task)
+create or replace view wusrelaties as
+  select o.objectid, '1004'::varchar(20) as type, t.zaak::varchar(100) as identificatie
+  from wusobject o inner join wustaak t on t.formulier = o.identificatie where o.type = 3
+  union
+  select o.objectid, b.type::varchar(20), b.identificatie
+  from wusobject o inner join wusformulier f on f.identificatie = o.identificatie inner join wusbehoortbij b on b.formulierid = f.formulierid
+  where o.type = 3;
+-- a form's values as one text (KeiTestForms: [{Identificatie, Waarde}], the Waarde as KEI gives a value of its field's kind),
+-- kept from its rows of wuswaarden: the latest of each
+create or replace function wuswaarden_formulier() returns trigger language plpgsql as $$
+declare id int := case when tg_op = 'DELETE' then old.formulierid else new.formulierid end;
+begin
+  update wusformulier f set waarden = (select json_agg(json_build_object('Identificatie', w.identificatie, 'Waarde', json_build_object(
+      case (select lower(g.tiepe) from wusgegeven g inner join wussjabloon s on s.sjabloonid = g.sjabloonid
+            where s.sjabloonidentificatie = f.sjabloonidentificatie and s.versiemodel = f.sjabloonversie and g.identificatie = w.identificatie limit 1)
+        when 'euro' then 'Getal' when 'getal' then 'Getal' when 'datum' then 'Datum' when 'janee' then 'Indicatie' else 'Waarde' end, w.waarde)) order by w.waardeid)
+    from wuswaarden w where w.formulierid = id and w.waardeid = (select max(l.waardeid) from wuswaarden l where l.formulierid = id and l.identificatie = w.identificatie))
+  where f.formulierid = id;
+  return null;
+end $$;
+drop trigger if exists wuswaarden_formulier on wuswaarden;
+create trigger wuswaarden_formulier after insert or update or delete on wuswaarden for each row execute function wuswaarden_formulier();
 
 -- ===== what is to be sent to KEI: messages by KEI (berichtwijze 6) in the outbox, not yet sent,
 -- not failed and, when they are to be signed, signed; the data of a form is under its action,

@@ -18,6 +18,7 @@ using Bericht = _calviTra.Kei.BerichtService;
 using Formulier = _calviTra.Kei.FormulierService;
 using Notificatie = _calviTra.Kei.NotificatieService;
 using Persoon = _calviTra.Kei.PersoonsService;
+using Taak = _calviTra.Kei.TaakService;
 using Zaak = _calviTra.Kei.ZaakService;
 
 namespace Tests.desktop
@@ -59,7 +60,7 @@ namespace Tests.desktop
             }
             Sql("delete from rlzaak where zaakidentificatie like 'C/75/%'",
                 // a new letter takes the next berichtid: no content or dossier rows may be left under it
-                "delete from tkbericht where messageid like 'BERICHT-%'",
+                "delete from tkbericht where messageid like 'BERICHT-%' or messageid in ('TAAK-7', 'FORM-8')",
                 "delete from tkattachment where berichtid not in (select berichtid from tkbericht)",
                 "delete from wusbijlagen where berichtid is not null",
                 "delete from tkberichtcontent where berichtid not in (select berichtid from tkbericht)",
@@ -195,6 +196,61 @@ namespace Tests.desktop
             var attachment = Row($"select naam, attachment from tkattachment where berichtid = {letter["berichtid"]}");
             Assert.Equal("toelichting.pdf", attachment["naam"]);
             Assert.Equal(pdf, File.ReadAllBytes(((string)attachment["attachment"]).Replace("[&archief]", Path.Combine(folder, "archief") + Path.DirectorySeparatorChar)));
+        }
+
+        [Fact]
+        public void GetAndProcessKeiNotifications_MakesANewTasksLetterForItsClientAndStoresAFormWithItsTemplateAndAttachment()
+        {
+            AddCase();
+            // the case's dossier of client Visser in administration 1, and the approved template TZ-752 with a text field
+            Sql("insert into iladministratie (administratieid, administratie) values (1, 'zalvitor') on conflict do nothing",
+                "delete from rlatie where relatieid = 7502", "insert into rlatie (relatieid, officielenaam) values (7502, 'Visser')",
+                "delete from dossier where dossierid = 7501",
+                "insert into dossier (dossierid, dossier, referentie, bedrijfid, administratieid, klantid) values (7501, 'Visser', 'Visser', 1, 1, 7502)",
+                "insert into berichthuisstijl (administratieid, stijl) values (1, 'standaard') on conflict do nothing",
+                "insert into a5kanton (kantonid, kanton, referentie) values (7501, 'Alkmaar', 'Rechtbank Noord-Holland, locatie Alkmaar') on conflict do nothing",
+                "insert into rlzaak (zaakidentificatie, dossierid, beheerderreferentie, kantonid) values ('C/75/1', 7501, 'Bewind Test BV', 7501)",
+                "delete from wustaak", "delete from wuswaarden", "delete from wusbijlagen where formulierid is not null", "delete from wusformulier",
+                "insert into wussjabloon (sjabloonid, sjabloon, wusgroepid, sjabloonidentificatie, formstatusid, versiemodel) values (7521, 'Rekening en verantwoording', 1, 'TZ-752', 40, 1)",
+                "insert into wusgegeven (sjabloonid, identificatie, tiepe) values (7521, 'naam', 'Tekst')");
+            // KEI's task to submit the form FORM-8, and that form sent in outside zalviTor with an attachment in a list
+            kei.Tasks["TAAK-7"] = new Taak.TaakDetail { Identificatie = "TAAK-7", Zaak = "C/75/1", Onderwerp = "Rekening en verantwoording", DatumAanmaak = DateTime.Today, DatumGereed = DateTime.Today.AddDays(30), Formulier = "FORM-8", FormulierSjabloon = "TZ-752" };
+            kei.Notify(Notificatie.SoortObject.Taak, "TAAK-7", Notificatie.SoortGebeurtenis.Begin);
+            var form = new KeiForm
+            {
+                Identificatie = "FORM-8",
+                Sjabloon = new Formulier.FormulierSjabloonIdentificatie { Identificatie = "TZ-752", ModelVersie = 1, Titel = "Rekening en verantwoording" },
+                Detail = new Formulier.FormulierDetail
+                {
+                    BehoortBij = new Formulier.ObjectReferentie { Identificatie = "C/75/1", Type = Formulier.SoortObject.Zaak, MogelijkeModelVersies = new Formulier.ArrayOfModelVersie { 1 } },
+                    DatumIngediend = DateTime.Now, Volgnummer = "1", ToegestaneVerwerking = new[] { Formulier.SoortVerwerking.Inzien },
+                    Waarden = new[]
+                    {
+                        new Formulier.Gegeven { Identificatie = "naam", Waarde = new Formulier.Tekst { Waarde = "Visser" } },
+                        new Formulier.Gegeven { Identificatie = "bijlagen", Waarde = new Formulier.Lijst { Regels = new[] { new Formulier.LijstRegel { Regelnummer = 1, Gegevens = new[]
+                            { new Formulier.Gegeven { Identificatie = "bijlage", Waarde = new Formulier.BinaireWaarde { Beschrijving = "jaaropgave.pdf" } } } } } } }
+                    }
+                }
+            };
+            byte[] pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 " + new string('j', 400));
+            form.Bijlagen["bijlage#1"] = new Formulier.Bijlage { ContentType = Formulier.SoortMimeType.applicationpdf, Inhoud = pdf };
+            kei.Forms["FORM-8"] = form;
+            kei.Notify(Notificatie.SoortObject.Formulier, "FORM-8", Notificatie.SoortGebeurtenis.Begin);
+
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+
+            Assert.Equal("Indienen Rekening en verantwoording van Visser", Row("select onderwerp from tkbericht where messageid = 'TAAK-7'")["onderwerp"]);
+            // the form with its template (from the forms of its case), and its letter
+            Assert.Equal(new object[] { "TZ-752", 1 }, Row("select sjabloonidentificatie, sjabloonversie from wusformulier where identificatie = 'FORM-8'").Values);
+            Assert.Equal("Rekening en verantwoording van Visser", Row("select onderwerp from tkbericht where messageid = 'FORM-8'")["onderwerp"]);
+
+            // the attachment stored in the archive, and a test message of the template with the form's values
+            Command($"controleerbijlage(0, {environment}, '')");
+            Command("KeiTestForms(0, 'zaakid=C/75/1&formulierid=FORM-8&sjabloonid=7521')");
+
+            string file = ((string)Row("select bijlage from wusbijlagen where beschrijving = 'jaaropgave.pdf'")["bijlage"]).Replace("->", "").Trim();
+            Assert.Equal(pdf, File.ReadAllBytes(file.Replace("[&archief]", Path.Combine(folder, "archief"))));
+            Assert.Equal("Visser", Row("select tekst from tkformulierdata where identificatie = 'naam' and berichtid = (select max(berichtid) from tkbericht where kenmerk = 'test')")["tekst"]);
         }
 
         [Fact]
