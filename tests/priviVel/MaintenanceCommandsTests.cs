@@ -21,13 +21,13 @@ namespace Tests.priviVel
         // the eval manager keeps an eval class per environment: each test has its own
         private static int sessions;
         private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
+        private readonly string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();
         private readonly VelraVexSession instance;
         private readonly Portal portal;
         private readonly VelraVexLayout layout;
 
         public MaintenanceCommandsTests()
         {
-            string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();
             instance = VelraVexSession.CreateInstance(sqlBase);
             sqlBase.Instance = instance;
             Utilities utility = Utilities.CreateInstance(sqlBase, instance);
@@ -123,7 +123,6 @@ namespace Tests.priviVel
         [Fact]
         public void BackupAndRestore_BringBackTheRowsAndReadTheBackupsHeader()
         {
-            string database = new DbConnectionStringBuilder { ConnectionString = TestDatabase.ConnectionString }["database"].ToString();
             string file = Path.Combine(Path.GetTempPath(), "mcbackup.bak");
             // RestoreDatabase logs in as the Windows account (the server's role of this machine's user)
             string login = "server=127.0.0.1,5432;Pooling=False;Integrated Security=SSPI;Database=";
