@@ -168,7 +168,7 @@ create table if not exists ishelp (helpid int primary key, layoutids varchar(400
 alter table dossier add column if not exists referentie varchar(100);
 create table if not exists tkafspraak (afspraakid int primary key);
 alter table tkafspraak add column if not exists dossierid int default 0;
-alter table tkafspraak add column if not exists afspraak varchar(200);
+alter table tkafspraak add column if not exists afspraak text;
 alter table tkafspraak add column if not exists soortafspraak varchar(100);
 alter table tkafspraak add column if not exists startdatum timestamp;
 alter table tkafspraak add column if not exists starttijd timestamp;

@@ -513,10 +513,12 @@ create or replace view wusmissingbase as
 create or replace view wusberichtenbase as
   select b.*, z.zaakid, coalesce(z.dossierid, 0) as dossierid, b.datumverzonden as datumontvangen,
          b.geadresseerde as aan, coalesce(d.bedrijfid, 0) as bedrijfid, b.berichtid as wusberichtid,
-         (select min(t.berichtid) from tkbericht t where t.messageid = b.identificatie) as tkberichtid
+         (select min(t.berichtid) from tkbericht t where t.messageid = b.identificatie) as tkberichtid,
+         coalesce(k.relatieid, 0) as kanton_relatieid
   from wusbericht b
   inner join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie')
-  left join dossier d on d.dossierid = z.dossierid;
+  left join dossier d on d.dossierid = z.dossierid
+  left join a5kanton k on k.kantonid = z.kantonid;
 -- tasks (3920), decisions (3940) and forms (3930) that KEI ended, removed or stopped, while
 -- they still are an action in zalviTor
 create or replace view wusendobjects as

@@ -102,6 +102,15 @@ create table if not exists inafspraaksoort (soortid int primary key);
 alter table inafspraaksoort add column if not exists soortafspraak varchar(100);
 alter table tkafspraak add column if not exists soortafspraakid int default 0;
 alter table tkafspraak add column if not exists toestandid int default 0;
+-- a court's sitting that KEI announces (CreateCourtMessage): its letter, end, length, place and subject, in the dossier's agenda; kind 13 of the design
+alter table tkafspraak add column if not exists berichtid int default 0;
+alter table tkafspraak add column if not exists einddatum timestamp;
+alter table tkafspraak add column if not exists duur int default 0;
+alter table tkafspraak add column if not exists locatie varchar(400);
+alter table tkafspraak add column if not exists onderwerpid int default 0;
+alter table tkagenda add column if not exists volgnummer int default 0;
+alter table tkagenda add column if not exists actieid int default 0;
+insert into inafspraaksoort (soortid, soortafspraak) values (13, 'Zitting') on conflict do nothing;
 create table if not exists tkchecklist (checklistid serial primary key);
 alter table tkchecklist add column if not exists checklistvanid int;
 alter table tkchecklist add column if not exists processtapid int;

@@ -194,11 +194,12 @@ namespace _selraLio
         /// Adds the 2Work variants next to each entry, as ComDictionary does for a row: "name.quote"
         /// holds the value quoted for SQL (null for an empty value); a date also gets ".lang",
         /// ".datum" and ".datumtijd". With overwrite false a variant that is already there keeps its
-        /// value. Returns the dictionary itself.
+        /// value. A variant of another entry gets none; a name such as "zitting.datum" without an entry
+        /// "zitting" is an entry of its own. Returns the dictionary itself.
         /// </summary>
         public static Dictionary<string, object> Extend2Works(this Dictionary<string, object> source, bool overwrite = true)
         {
-            foreach (var element in source.Where(e => !variantSuffixes.Any(s => e.Key.EndsWith(s, StringComparison.OrdinalIgnoreCase))).ToList())
+            foreach (var element in source.Where(e => !variantSuffixes.Any(s => e.Key.EndsWith(s, StringComparison.OrdinalIgnoreCase) && source.ContainsKey(e.Key.Substring(0, e.Key.Length - s.Length)))).ToList())
             {
                 var variants = new Dictionary<string, object> { { element.Key + ".quote", element.Value.Quote("null") } };
                 if (element.Value is DateTime dt)

@@ -254,6 +254,40 @@ namespace Tests.desktop
         }
 
         [Fact]
+        public void GetAndProcessKeiNotifications_MakesTheAppointmentOfACourtsSummonsAndMovesItOnAChange()
+        {
+            AddCase();
+            // the case's dossier, its court location (relation 7503) and its administrator (relation 7504, user 1)
+            Sql("insert into dossier (dossierid, dossier, bedrijfid) values (7501, 'Pietersen', 1) on conflict do nothing",
+                "insert into berichthuisstijl (administratieid, stijl) values (1, 'standaard') on conflict do nothing",
+                "delete from a5kanton where kantonid = 7503", "insert into a5kanton (kantonid, kanton, referentie, relatieid) values (7503, 'Groningen', 'Rechtbank Noord-Nederland', 7503)",
+                "insert into rlzaak (zaakidentificatie, dossierid, beheerderreferentie, bhrdr_relatieid, bhrdr_gebruikerid, kantonid) values ('C/75/1', 7501, 'Bewind Test BV', 7504, 1, 7503)",
+                "delete from tkagenda where afspraakid in (select afspraakid from tkafspraak where onderwerpid = 29)",
+                "delete from tkbetrokken where afspraakid in (select afspraakid from tkafspraak where onderwerpid = 29)",
+                "delete from tkafspraak where onderwerpid = 29");
+            string Sitting(string day, string time, int minutes) => $"In de procedure met nummer 200123, roep ik u op om te komen bij de mondelinge behandeling van het verzoek tot ontslag. " +
+                $"De zaak zal worden behandeld door mr. J. de Vries op {day} 2099 om {time} op het adres Zuiderkruisweg 2, 9725 AB Groningen. De behandeling zal ongeveer {minutes} minuten duren.";
+            AddMessage("BERICHT-754", "C/75/1", 2, "Oproep voor zitting op 12 januari 2099 in de procedure met nummer 200123, over ontslag (Op de rechtbank)", Sitting("12 januari", "10:30", 30));
+
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+
+            var sitting = Row("select * from tkafspraak where onderwerpid = 29");
+            Assert.Equal(Row("select berichtid from tkbericht where messageid = 'BERICHT-754'")["berichtid"], sitting["berichtid"]);
+            Assert.Equal(new object[] { "12-01-2099 10:30", "11:00", 30, "Op de rechtbank<br>Zuiderkruisweg 2<br>9725 AB  Groningen", "Zitting", 13 },
+                new object[] { $"{sitting["startdatum"]:dd-MM-yyyy} {sitting["starttijd"]:HH:mm}", $"{sitting["eindtijd"]:HH:mm}", sitting["duur"], sitting["locatie"], sitting["soortafspraak"], sitting["soortafspraakid"] });
+            Assert.Equal(7501, Row($"select dossierid from tkagenda where afspraakid = {sitting["afspraakid"]}")["dossierid"]);
+            Assert.Equal(new[] { "mr. J. de Vries 7503 0", "Bewind Test BV 7504 1" }, sqlBase.RetrieveData(
+                $"select naam || ' ' || relatieid || ' ' || gebruikerid as b from tkbetrokken where afspraakid = {sitting["afspraakid"]} order by stapid").Select(r => (string)r["b"]));
+
+            AddMessage("BERICHT-755", "C/75/1", 1, "Wijziging in zitting op 19 januari 2099 in de procedure met nummer 200123, over ontslag (Op de rechtbank)", Sitting("19 januari", "14:00", 45));
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+
+            var moved = Row("select * from tkafspraak where onderwerpid = 29");
+            Assert.Equal(sitting["afspraakid"], moved["afspraakid"]);
+            Assert.Equal(new object[] { "19-01-2099 14:00", "14:45", 45 }, new object[] { $"{moved["startdatum"]:dd-MM-yyyy} {moved["starttijd"]:HH:mm}", $"{moved["eindtijd"]:HH:mm}", moved["duur"] });
+        }
+
+        [Fact]
         public void KeiCertificateTest_RecordsTheAccessOfAProductionCertificate()
         {
             kei.Certificates.Add(new KeiSeed.SeedCertificaat { Onderwerp = Kvk, Productie = true });

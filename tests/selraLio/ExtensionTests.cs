@@ -98,7 +98,9 @@ namespace Tests.selraLio
                 { "start", new DateTime(2024, 3, 5, 14, 30, 0) },
                 { "leeg", null },
                 { "actie", "x" },
-                { "actie.quote", "'vast'" }
+                { "actie.quote", "'vast'" },
+                // a dotted name that is no variant of another entry
+                { "zitting.datum", new DateTime(2099, 1, 12) }
             };
 
             var result = task.Extend2Works(false);
@@ -109,6 +111,7 @@ namespace Tests.selraLio
             Assert.Equal("'05-03-2024'", task["start.datum"]);
             Assert.Equal("null", task["leeg.quote"]);
             Assert.Equal("'vast'", task["actie.quote"]);
+            Assert.Equal("'20990112 00:00:00'", task["zitting.datum.quote"]);
         }
 
         [Fact]

@@ -31,6 +31,9 @@ namespace _ixsaZo.EvalModules
             cd.Set("streefeindformat", courtData.GetAs<DateTime>("zitting.datum").ToString("dd-MM-yyyy").Quote());
             cd.Set("telaatdatum", courtData.GetAs<DateTime>("zitting.datum").Quote());
             cd.Set("actie", courtData.GetAs<string>("zitting.onderwerp") + " " + courtData.GetAs<string>("zitting.locatie"));
+            // the times as moments of the sitting's day, as the appointment's columns take them
+            cd.Set("zitting.tijd", courtData.GetAs<DateTime>("zitting.datum").Add(TimeSpan.Parse(courtData.GetAs<string>("zitting.tijd"))));
+            cd.Set("zitting.eindtijd", courtData.GetAs<DateTime>("zitting.datum").Add(TimeSpan.Parse(courtData.GetAs<string>("zitting.eindtijd"))));
 
             courtData = courtData.Extend2Works();
             var inhoud = courtData.GetAs<string>("inhoud");
