@@ -261,10 +261,12 @@ namespace Tests.ixsaZoKei
                 functions.GetKeiNotifications(0, Server, Settings() + "&getcases=false"),
                 functions.ProcessNotifications(0, Server, Settings()),
                 functions.SendKeiAttachments(0, Server, Settings()),
-                functions.RefreshKeiForms(0, Server, "ids=*&" + Settings()),
-                functions.RetrieveMissingAttachments(0, Server, "ids=*&" + Settings()),
-                functions.RefreshToezichtForms(0, Server, Settings())
-            };
+                functions.RefreshKeiForms(0, Server, "ids=*&" + Settings())
+            }.ToList();
+            // the refreshed form keeps its template
+            Assert.Equal(new object[] { "TZ-741", 1 }, Row("select sjabloonidentificatie, sjabloonversie from wusformulier where identificatie = 'FORM-1'").Values);
+            results.Add(functions.RetrieveMissingAttachments(0, Server, "ids=*&" + Settings()));
+            results.Add(functions.RefreshToezichtForms(0, Server, Settings()));
 
             Assert.All(results, result => Assert.DoesNotContain("fout", result, StringComparison.OrdinalIgnoreCase));
             var form = Row("select * from wusformulier where identificatie = 'FORM-1'");

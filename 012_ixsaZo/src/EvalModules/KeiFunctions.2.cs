@@ -135,7 +135,7 @@ namespace _ixsaZo.EvalModules
 									CreateOrUpdateWusObject(reportId, keiForm.Entity, keiForm.Data, progressId);
 
 									var taak = keiForm.Data.GetAs<int>("sjabloonmodelversie", 0);
-                                    string sj = keiForm.Data.GetAs<string>("sjabloon", null);
+                                    string sj = keiForm.Data.GetAs<string>("sjabloonidentificatie", null);
 
 									// When the form carries no template model version, the highest
 									// version of the template with formstatusid 40 is used
