@@ -250,6 +250,34 @@ namespace Tests.ixsaZoMail
         }
 
         [Fact]
+        public void GetMailForAccounts_RemovesStoredMailAndSpamAfterTheirDelaysOnlyWithRemoveServerMail()
+        {
+            Sql("update ilmailaccount set removedelay = 30, spamdelay = 7 where mailaccountid = 9501");
+            var recent = NewMail("nieuw-1@ergens.test", "iemand@ergens.test", "Nieuw", "<p>Van gisteren</p>");
+            recent.Date = DateTimeOffset.Now.AddDays(-1);
+            var spam = NewMail("spam-2@ergens.test", "iemand@ergens.test", "***SPAM*** Gratis geld", "<p>Klik hier</p>");
+            spam.Headers.Add("X-Spam-Flag", "YES");
+            // of March 2024: older than both delays
+            Deliver(NewMail("oud-1@ergens.test", "iemand@ergens.test", "Oud", "<p>Van lang geleden</p>"));
+            Deliver(recent);
+            Deliver(spam);
+
+            // off, as the test mode leaves it: all stays on the server
+            Assert.Null(Fetch());
+            Assert.Equal(new[] { 2, 1 }, new[] { Count("INBOX"), Count("Junk") });
+
+            instance.SystemDictionary.Set("removeservermail", true);
+            Assert.Null(Fetch());
+
+            Assert.Equal(0, Count("Junk"));
+            using (var imap = Imap())
+            {
+                imap.Inbox.Open(FolderAccess.ReadOnly);
+                Assert.Equal(new[] { "Nieuw" }, imap.Inbox.Fetch(0, -1, MessageSummaryItems.Envelope).Select(m => m.Envelope.Subject));
+            }
+        }
+
+        [Fact]
         public void RecognizedByXpSpamFilter_AppliesTheSpamAndHamRules()
         {
             Sql("insert into tkxspam (spamid, soortspamid, bestemming, isham) values (9501, 4, 'gratis*geld', 0), (9502, 3, '*@vertrouwd.test', 1)");

@@ -176,6 +176,8 @@ namespace _ixsaZo.Helpers
         /// "folder.uidvalidity.uid" per folder, separated by ';'), hands each to the processor and
         /// moves the spam of the inbox to the spam folder, unless the server does that itself.
         /// A message that can't be stored stops the folder, so it is tried again next time.
+        /// With removeservermail on, the stored mail and the spam leave the server after the
+        /// account's removedelay and spamdelay days.
         /// </summary>
         private string GetMailForAccount(int serverId, MailAccount account, ref string errormessage, CancellationToken cancellationToken)
         {
@@ -248,6 +250,17 @@ namespace _ixsaZo.Helpers
                         if (failure != null)
                         {
                             break;
+                        }
+                    }
+
+                    if (config.RemoveServerMail)
+                    {
+                        foreach (var box in toFetch.Where(f => f.Kind == ImapFolderEnum.Inbox).Select(f => new { f.Folder, Days = config.RemoveDelay, UpTo = lastUids.FirstOrDefault(u => u.FolderName == f.Folder.Name).LastUID })
+                            .Concat(new[] { new { Folder = folders.Spam, Days = config.SpamDelay, UpTo = long.MaxValue } }.Where(b => b.Folder != null)))
+                        {
+                            imap.Select(box.Folder);
+                            imap.DeleteMessageByUIDx(imap.GetHeadersByUIDx(imap.GetAll().Where(u => u <= box.UpTo).ToList())
+                                .Where(h => new MailBuilder().CreateFromEml(h.EmlData).Date < DateTime.Now.AddDays(-box.Days)).Select(h => h.UID.Value).ToList());
                         }
                     }
                 });

@@ -89,6 +89,7 @@ namespace _ixsaZo.Objects
                 LastUID = mailAccount.LastUid,
                 TestSendMailAddress = Instance.SystemDictionary.GetAs<string>("testsendmailaddress"),
                 SendMailDirect = Instance.SystemDictionary.GetAs<bool>("sendmaildirect"),
+                RemoveServerMail = Instance.SystemDictionary.GetAs<bool>("removeservermail"),
                 FileDir = Instance.FileDir,
 
                 //extra
