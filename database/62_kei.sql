@@ -220,6 +220,20 @@ alter table wusbeslissing add column if not exists verslagid int;
 create table if not exists wusbeschikking (beschikkingid serial primary key);
 alter table wusbeschikking add column if not exists inhoud text;
 alter table wusbeschikking add column if not exists bestandid int;
+-- a decision's document (WusAddBeschikking): its file under the archive (inhoud), and its decision, which names it (beschikking)
+alter table wusbeschikking add column if not exists beslissingid int;
+alter table wusbeschikking add column if not exists volgnummer int;
+alter table wusbeschikking add column if not exists identificatie varchar(100);
+alter table wusbeschikking add column if not exists contexttype varchar(100);
+alter table wusbeschikking add column if not exists beschrijving varchar(400);
+alter table wusbeschikking add column if not exists verslagid int;
+create or replace function wusbeschikking_beslissing() returns trigger language plpgsql as $$
+begin
+  update wusbeslissing set beschikking = new.beschikkingid where beslissingid = new.beslissingid;
+  return null;
+end $$;
+drop trigger if exists wusbeschikking_beslissing on wusbeschikking;
+create trigger wusbeschikking_beslissing after insert on wusbeschikking for each row execute function wusbeschikking_beslissing();
 
 -- canned responses (KeiRsm) and the translation of identifications of the 2Work portal
 create table if not exists wusrsm (rsmid serial primary key);
@@ -399,6 +413,9 @@ select kei_relatie('wuswaarden', 'formulierid', '0', 'wusformulier', 'formulieri
 -- and the attachments of a message or a form rows of wusbijlagen
 select kei_relatie('wusbijlagen', 'berichtid', '0', 'wusbericht', 'berichtid', null);
 select kei_relatie('wusbijlagen', 'formulierid', '0', 'wusformulier', 'formulierid', null);
+-- and the document of a decision a row of wusbeschikking
+select kei_velden('wusbeschikking', 'beschikkingid:397,beslissingid:300,volgnummer:300,identificatie:800,contexttype:800,beschrijving:800,inhoud:800');
+select kei_relatie('wusbeschikking', 'beslissingid', '0', 'wusbeslissing', 'beslissingid', null);
 
 -- a member of a json text, null when the text is no json object
 create or replace function kei_json(p_json text, p_key text) returns text language plpgsql immutable as $$
@@ -475,33 +492,44 @@ create or replace view wusnewtaskbase as
   left join wussjabloon s on s.sjabloonidentificatie = t.formuliersjabloon and s.formstatusid = 40
   left join wuslaatstenotificatie ln on ln.identificatie = t.identificatie and ln.type = 1
   where t.actieid is null and coalesce(ln.gebeurtenis, 1) in (1, 2);
--- changes to tasks that already are an action
-create or replace view wustaskbase as
-  select t.*, 3506 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid,
+-- changes to tasks that already are an action, with the letter made of the change, if any (tkbericht.messageid, from its date on)
+drop view if exists wustaskbase;
+create view wustaskbase as
+  select t.wustaakid, t.taakid, t.identificatie, t.zaak, t.onderwerp, t.toelichting, t.datumaanmaak, t.datumgereed, t.formulier, t.formuliersjabloon,
+         t.statusid, t.actieid, t.verslagid, (select max(m.berichtid) from tkbericht m where m.messageid = t.identificatie
+         and m.datumtijd >= date_trunc('second', ln.datumwijziging)) as berichtid, 3506 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid,
          s.sjabloonid, s.sjabloon, s.wusgroepid, t.datumgereed as indienen, ln.datumwijziging
   from wustaak t
   left join rlzaak z on z.zaakidentificatie = t.zaak
   left join wussjabloon s on s.sjabloonidentificatie = t.formuliersjabloon and s.formstatusid = 40
   inner join wuslaatstenotificatie ln on ln.identificatie = t.identificatie and ln.type = 1
   where t.actieid is not null and ln.gebeurtenis = 4;
--- decisions on a submitted report (3513), on a request (3503) and on the case itself (3800), not yet a letter
-create or replace view wusreportdecisionbase as
-  select b.*, 3513 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, f.formulierid, f.identificatie as formulieridentificatie
+-- decisions on a submitted report (3513: its handling, the decision's kind, as the statuses it names), on a request (3503:
+-- its template, the letter that sent it, the decision's kind) and on the case itself (3800: the decision's kind, its
+-- document), not yet a letter
+drop view if exists wusreportdecisionbase;
+create view wusreportdecisionbase as
+  select b.*, 3513 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, f.formulierid, f.identificatie as formulieridentificatie,
+         b.statusid || ';' || b.soort as aansturing, s.sjabloon, s.sjabloon as actie, f.datumingediend
   from wusbeslissing b
   inner join wusformulier f on f.identificatie = kei_json(b.behoortbij, 'identificatie')
   inner join wussjabloon s on s.sjabloonidentificatie = f.sjabloonidentificatie and s.versiemodel = f.sjabloonversie and s.wusgroepid = 1
   left join rlzaak z on z.zaakidentificatie = kei_json(f.behoortbij, 'identificatie')
-  where b.berichtid is null;
-create or replace view wusdecisionbase as
-  select b.*, 3503 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, f.formulierid, f.identificatie as formulieridentificatie
+  where not exists (select from tkbericht t where t.messageid = b.identificatie);
+drop view if exists wusdecisionbase;
+create view wusdecisionbase as
+  select b.*, 3503 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, f.formulierid, f.identificatie as formulieridentificatie,
+         s.sjabloon, (select min(t.berichtid) from tkbericht t where t.messageid = f.identificatie) as uitgaandberichtid, b.soort as besluit
   from wusbeslissing b
   inner join wusformulier f on f.identificatie = kei_json(b.behoortbij, 'identificatie')
   inner join wussjabloon s on s.sjabloonidentificatie = f.sjabloonidentificatie and s.versiemodel = f.sjabloonversie and s.wusgroepid <> 1
   left join rlzaak z on z.zaakidentificatie = kei_json(f.behoortbij, 'identificatie');
-create or replace view wuscasedecisionbase as
-  select b.*, 3800 as inberichtid, z.zaakid, z.dossierid
+drop view if exists wuscasedecisionbase;
+create view wuscasedecisionbase as
+  select b.*, 3800 as inberichtid, z.zaakid, z.dossierid, b.soort as onderwerp, d.beschikkingid, d.inhoud as filename
   from wusbeslissing b
-  inner join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie');
+  inner join rlzaak z on z.zaakidentificatie = kei_json(b.behoortbij, 'identificatie')
+  left join wusbeschikking d on d.beschikkingid = b.beschikking;
 -- forms KEI made that zalviTor has no action or message for (3700)
 create or replace view wusmissingbase as
   select f.*, 3700 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid, s.sjabloonid, s.sjabloon, s.wusgroepid, f.datumingediend as datumtijd

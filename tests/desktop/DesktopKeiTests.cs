@@ -15,6 +15,7 @@ using KeiService;
 using Tests.ixsaZoKei;
 using Xunit;
 using Bericht = _calviTra.Kei.BerichtService;
+using Beslissing = _calviTra.Kei.BeslissingService;
 using Formulier = _calviTra.Kei.FormulierService;
 using Notificatie = _calviTra.Kei.NotificatieService;
 using Persoon = _calviTra.Kei.PersoonsService;
@@ -59,6 +60,9 @@ namespace Tests.desktop
                 Sql($"delete from {table}");
             }
             Sql("delete from rlzaak where zaakidentificatie like 'C/75/%'",
+                // the installation's row, with the version that its letters read
+                "insert into a2database (zworkid) select 4711 where not exists (select from a2database)",
+                "update a2database set databaseversie = 2301 where databaseversie is null",
                 // a new letter takes the next berichtid: no content or dossier rows may be left under it
                 "delete from tkbericht where messageid like 'BERICHT-%' or messageid in ('TAAK-7', 'FORM-8')",
                 "delete from tkattachment where berichtid not in (select berichtid from tkbericht)",
@@ -285,6 +289,81 @@ namespace Tests.desktop
             var moved = Row("select * from tkafspraak where onderwerpid = 29");
             Assert.Equal(sitting["afspraakid"], moved["afspraakid"]);
             Assert.Equal(new object[] { "19-01-2099 14:00", "14:45", 45 }, new object[] { $"{moved["startdatum"]:dd-MM-yyyy} {moved["starttijd"]:HH:mm}", $"{moved["eindtijd"]:HH:mm}", moved["duur"] });
+        }
+
+        private void AddDecision(string identification, string belongsTo, Beslissing.SoortObject type, decimal? amount = null, byte[] document = null)
+        {
+            kei.Decisions[identification] = new Beslissing.BeslissingDetail
+            {
+                Identificatie = identification,
+                BehoortBij = new Beslissing.ObjectReferentie { Identificatie = belongsTo, Type = type },
+                Beslissingsdatum = DateTime.Today,
+                Soort = Beslissing.SoortBeslissing.Toegewezen,
+                ToegewezenBedrag = amount,
+                Document = document == null ? null : new Beslissing.Bijlage { ContentType = Beslissing.SoortMimeType.applicationpdf, Inhoud = document }
+            };
+            kei.Notify(Notificatie.SoortObject.Beslissing, identification, Notificatie.SoortGebeurtenis.Begin);
+        }
+
+        [Fact]
+        public void GetAndProcessKeiNotifications_MakesOneLetterOfAChangedTaskADecisionAndACaseEndedAndTakenUpAgain()
+        {
+            AddCase();
+            AddCase(Kvk, "C/75/2");
+            // client Visser's dossier of both cases, a report template TZ-752 and a request template TZ-753; the request
+            // FORM-1 was sent by letter 7591 for action 8201, and the report FORM-8 for action 8202
+            Sql("insert into iladministratie (administratieid, administratie) values (1, 'zalvitor') on conflict do nothing",
+                "delete from rlatie where relatieid = 7502", "insert into rlatie (relatieid, officielenaam) values (7502, 'Visser')",
+                "delete from dossier where dossierid = 7501",
+                "insert into dossier (dossierid, dossier, referentie, bedrijfid, administratieid, klantid) values (7501, 'Visser', 'Visser', 1, 1, 7502)",
+                "insert into berichthuisstijl (administratieid, stijl) values (1, 'standaard') on conflict do nothing",
+                "insert into a5kanton (kantonid, kanton, referentie) values (7501, 'Alkmaar', 'Rechtbank Noord-Holland, locatie Alkmaar') on conflict do nothing",
+                "insert into rlzaak (zaakidentificatie, dossierid, beheerderreferentie, kantonid) values ('C/75/1', 7501, 'Bewind Test BV', 7501), ('C/75/2', 7501, 'Bewind Test BV', 7501)",
+                "delete from wustaak", "delete from wusformulier", "delete from wusbeslissing", "delete from wusbeschikking",
+                "delete from tkbericht where messageid like 'BESL-%' or messageid in ('FORM-1', 'C/75/2')",
+                "delete from tkactielog where actieid = 8201", "delete from tkactie where actieid = 8201", "delete from gebestand where keyid in (7501, 8201)",
+                "insert into wussjabloon (sjabloonid, sjabloon, wusgroepid, sjabloonidentificatie, formstatusid, versiemodel) values " +
+                "(7521, 'Rekening en verantwoording', 1, 'TZ-752', 40, 1), (7522, 'Verzoek', 3, 'TZ-753', 40, 1)",
+                "insert into wusformulier (identificatie, behoortbij, sjabloonidentificatie, sjabloonversie, datumingediend, actieid) values " +
+                "('FORM-1', '{\"identificatie\": \"C/75/1\", \"type\": 1004}', 'TZ-753', 1, now(), 8201), ('FORM-8', '{\"identificatie\": \"C/75/1\", \"type\": 1004}', 'TZ-752', 1, now(), 8202)",
+                "insert into tkbericht (berichtid, messageid, onderwerp) values (7591, 'FORM-1', 'Verzoek')",
+                "insert into tkactie (actieid, dossierid) values (8201, 7501)",
+                "insert into tkactielog (actielogid, actieid, logmeldingid, berichtid) values (820101, 8201, 203, 7591)");
+            kei.Tasks["TAAK-7"] = new Taak.TaakDetail { Identificatie = "TAAK-7", Zaak = "C/75/1", Onderwerp = "Rekening en verantwoording", DatumAanmaak = DateTime.Today, DatumGereed = DateTime.Today.AddDays(30), Formulier = "FORM-8", FormulierSjabloon = "TZ-752" };
+            kei.Notify(Notificatie.SoortObject.Taak, "TAAK-7", Notificatie.SoortGebeurtenis.Begin);
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+
+            // the task's deadline changes; KEI decides on the request, the report and the case; the case C/75/2 ends its digital handling
+            kei.Tasks["TAAK-7"].DatumGereed = DateTime.Today.AddDays(60);
+            kei.Notify(Notificatie.SoortObject.Taak, "TAAK-7", Notificatie.SoortGebeurtenis.Wijziging);
+            byte[] pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 beschikking");
+            AddDecision("BESL-1", "FORM-1", Beslissing.SoortObject.Formulier, document: pdf);
+            AddDecision("BESL-8", "FORM-8", Beslissing.SoortObject.Formulier);
+            AddDecision("BESL-9", "C/75/1", Beslissing.SoortObject.Zaak, 1250.50m, pdf);
+            kei.Notify(Notificatie.SoortObject.Zaak, "C/75/2", Notificatie.SoortGebeurtenis.Eindedigitalebehandeling);
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+
+            string Letters(string messageId) => string.Join(" | ", sqlBase.RetrieveData($"select onderwerp from tkbericht where messageid = '{messageId}' order by berichtid").Select(r => (string)r["onderwerp"]));
+            Assert.Equal(2, sqlBase.RetrieveData("select berichtid from tkbericht where messageid = 'TAAK-7'").Count);
+            Assert.Equal("Beslissing Verzoek voor Visser", Letters("BESL-1"));
+            Assert.Equal("Beslissing rekening en verantwoording", Letters("BESL-8"));
+            Assert.Equal("Beslissing Toegewezen voor Visser", Letters("BESL-9"));
+            // the request's action has the decision, with its letter
+            var log = Row("select l.logmeldingid, l.navberichtid, a.status__kl1 from tkactie a inner join tkactielog l on l.actielogid = a.lastlogid where a.actieid = 8201");
+            Assert.Equal(new object[] { 211, Row("select berichtid from tkbericht where messageid = 'BESL-1'")["berichtid"], "Toegewezen" }, log.Values);
+            // both documents are files: the request's of its action, the case's of the dossier and an attachment of its letter
+            string file = (string)Row("select bestandsnaam from gebestand where tabelid = 100 and keyid = 7501")["bestandsnaam"];
+            Assert.Equal(pdf, File.ReadAllBytes(file.Replace("[&archief]", Path.Combine(folder, "archief"))));
+            Assert.Equal(file, Row("select attachment from tkattachment where berichtid = (select berichtid from tkbericht where messageid = 'BESL-9')")["attachment"]);
+            Assert.Equal(1, Convert.ToInt32(Row("select count(*) as n from gebestand where tabelid = 586 and keyid = 8201")["n"]));
+            Assert.Equal("Betreft einde digitale behandeling voor de Bewind zaak", Letters("C/75/2"));
+
+            kei.Notify(Notificatie.SoortObject.Zaak, "C/75/2", Notificatie.SoortGebeurtenis.Herstartdigitalebehandeling);
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+
+            Assert.Equal("Betreft einde digitale behandeling voor de Bewind zaak | Betreft herstart digitale behandeling voor de Bewind zaak", Letters("C/75/2"));
         }
 
         [Fact]

@@ -257,8 +257,8 @@ namespace _ralveTia.Database
                     "when 'bytea' then 'varbinary' when 'timestamp without time zone' then 'datetime' when 'boolean' then 'bit' " +
                     "when 'double precision' then 'float' when 'numeric' then 'decimal' else data_type end) as data_type", Options);
             }
-            // T-SQL takes a number run into the next keyword ("relatieid = 5and lookerid = 0"), PostgreSQL doesn't
-            text = Regex.Replace(text, @"(?<![\w.])(\d+)(?=(?:and|or)\b)", "$1 ", Options);
+            // T-SQL takes a number run into the next keyword ("relatieid = 5and lookerid = 0", "berichtid = 7where"), PostgreSQL doesn't
+            text = Regex.Replace(text, @"(?<![\w.])(\d+)(?=(?:and|or|where)\b)", "$1 ", Options);
             if (database != null)
             {
                 // use database (or use without a name: the code's empty prefix is the connected database)

@@ -224,6 +224,7 @@ namespace _ixsaZo.EvalModules
                             {
                                 string createObject = related.TableName.ToLower().Replace("wus", "");
                                 WusAddMultiple(related, entityDetails[createObject], existing, primaryKey, reportId, traceId, entity);
+                                WusAddBeschikking(related, entityDetails[createObject], existing, primaryKey, reportId, traceId, entity);
                             }
                         }
                     }
@@ -246,7 +247,7 @@ namespace _ixsaZo.EvalModules
         {
             if (entityDetails is WusAttachment file)
             {
-                var document = new Dictionary<string, object>() { { "volgnummer", existing }, { "identificatie", file.ElementIdentificatie }, { "contexttype", file.ContextType }, { "beschrijving", file.Beschrijving }, { "bijlage", file.Content } };
+                var document = new Dictionary<string, object>() { { "volgnummer", existing }, { "identificatie", file.ElementIdentificatie }, { "contexttype", file.ContextType }, { "beschrijving", file.Beschrijving }, { "inhoud", file.Content } };
                 WusAddMultiple(related, document, existing, key, reportId, traceId, entity);
             }
         }

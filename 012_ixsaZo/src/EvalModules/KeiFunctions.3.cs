@@ -161,8 +161,8 @@ namespace _ixsaZo.EvalModules
                 }
                 else
                 {
-                    // This view has no berichtid filter and the letter id is not stored, so every
-                    // run selects all of its rows again.
+                    // The letter id is not stored: the view leaves out a decision once its letter
+                    // is made (tkbericht.messageid).
                     data = sqlBase.RetrieveData("select * from wusreportdecisionbase");
                 }
                 numDone = data.Count;
@@ -369,7 +369,7 @@ namespace _ixsaZo.EvalModules
             try
             {
                 //eind zaak
-                data = sqlBase.RetrieveData("select rlz.*, z.identificatie, n.gebeurtenis as statusid, 3900 as inberichtid, ge.inhoud as onderwerp, ge.specificatie, n.datumwijziging from wuszaak z inner join rlzaak rlz on rlz.zaakidentificatie = z.identificatie inner join wusobject o on z.identificatie = o.identificatie inner join wusnotificatie n on o.objectid = n.object inner join a4combo ge on ge.cid = n.gebeurtenis and ge.comboid = 'wusgebeurtenis' outer apply ( select max( volgnummer) as maxnr from wusnotificatie wn where wn.object = n.object ) wnmax where n.volgnummer = wnmax.maxnr and n.gebeurtenis in ( 5,6, 7, 3) and z.statusid <> n.gebeurtenis and z.datumeinde is null and keistatusid = 1");
+                data = sqlBase.RetrieveData("select rlz.*, z.identificatie, z.soortmaatregel, n.gebeurtenis as statusid, 3900 as inberichtid, ge.inhoud as onderwerp, ge.specificatie, n.datumwijziging from wuszaak z inner join rlzaak rlz on rlz.zaakidentificatie = z.identificatie inner join wusobject o on z.identificatie = o.identificatie inner join wusnotificatie n on o.objectid = n.object inner join a4combo ge on ge.cid = n.gebeurtenis and ge.comboid = 'wusgebeurtenis' outer apply ( select max( volgnummer) as maxnr from wusnotificatie wn where wn.object = n.object ) wnmax where n.volgnummer = wnmax.maxnr and n.gebeurtenis in ( 5,6, 7, 3) and z.statusid <> n.gebeurtenis and z.datumeinde is null and keistatusid = 1");
 
                 numDone = data.Count;
                 count = 0;
@@ -397,7 +397,7 @@ namespace _ixsaZo.EvalModules
             try
             {
                 //wederom behandelen zaak
-                data = sqlBase.RetrieveData("select rlz.*, z.identificatie, 3910 as inberichtid, ge.inhoud as onderwerp, ge.specificatie, n.datumwijziging from wuszaak z inner join rlzaak rlz on rlz.zaakidentificatie = z.identificatie inner join wusobject o on z.identificatie = o.identificatie inner join wusnotificatie n on o.objectid = n.object inner join a4combo ge on ge.cid = n.gebeurtenis and ge.comboid = 'wusgebeurtenis' outer apply ( select max( volgnummer) as maxnr from wusnotificatie wn where wn.object = n.object ) wnmax  where n.volgnummer = wnmax.maxnr and n.gebeurtenis = 8 and keistatusid = 0");
+                data = sqlBase.RetrieveData("select rlz.*, z.identificatie, z.soortmaatregel, 3910 as inberichtid, ge.inhoud as onderwerp, ge.specificatie, n.datumwijziging from wuszaak z inner join rlzaak rlz on rlz.zaakidentificatie = z.identificatie inner join wusobject o on z.identificatie = o.identificatie inner join wusnotificatie n on o.objectid = n.object inner join a4combo ge on ge.cid = n.gebeurtenis and ge.comboid = 'wusgebeurtenis' outer apply ( select max( volgnummer) as maxnr from wusnotificatie wn where wn.object = n.object ) wnmax  where n.volgnummer = wnmax.maxnr and n.gebeurtenis = 8 and keistatusid = 0");
 
                 numDone = data.Count;
                 count = 0;

@@ -73,7 +73,7 @@ namespace _ixsaZo.EvalModules
         }
         private void RestartRegistratie(Dictionary<string, object> currentWusTask)
         {
-            sqlBase.ExecuteQuery(string.Format("update dogrid set t4 = left(t4, 2 ) + '1' where dogid = {0}", currentWusTask.GetAs<int>("zaakid")));
+            sqlBase.ExecuteQuery(string.Format("update rlzaak set keistatusid = 1 where zaakid = {0}", currentWusTask.GetAs<int>("zaakid")));
             sqlBase.ExecuteQuery("update wuszaak set datumeinde = null where identificatie = " + currentWusTask.GetAs<string>("zaakidentificatie").Quote());
 
             var opentaken = sqlBase.RetrieveData(string.Format(@"select b.berichtid from tkactie a 
@@ -88,7 +88,7 @@ where dossierid = {0}", currentWusTask.GetAs<int>("dossierid")));
         }
         private void EindeZaakRegistratie(Dictionary<string, object> currentWusTask)
         {
-            sqlBase.ExecuteQuery(string.Format("update dogrid set t4 = left(t4, 2 ) + '0' where dogid = {0}", currentWusTask.GetAs<int>("zaakid")));
+            sqlBase.ExecuteQuery(string.Format("update rlzaak set keistatusid = 0 where zaakid = {0}", currentWusTask.GetAs<int>("zaakid")));
             sqlBase.ExecuteQuery(string.Format("update wuszaak set datumeinde = {0}, statusid = {1} where identificatie = {2}" , currentWusTask.GetAs<DateTime>("beslissingsdatum").Quote(null, 1), currentWusTask.GetAs<int>("statusid"), currentWusTask.GetAs<string>("zaakidentificatie").Quote()));
 
             var opentaken = sqlBase.RetrieveData(string.Format(@"select b.berichtid from tkactie a 

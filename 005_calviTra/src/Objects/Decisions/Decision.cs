@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using _calviTra.Kei.BeslissingService;
 using _calviTra.Services;
+using _selraLio;
 
 namespace _calviTra.Objects.Decisions
 {
@@ -10,6 +11,19 @@ namespace _calviTra.Objects.Decisions
         public Decision(BeslissingDetail beslissingDetail)
         {
             Original = beslissingDetail;
+        }
+
+        /// <summary>
+        /// The decision's document also as its file of its own (wusbeschikking, by WusAddBeschikking).
+        /// </summary>
+        public override KeiObject FromService(string entity, int pkioId, string identification, string tracePath, string serviceId = "", string ignore = "")
+        {
+            var result = base.FromService(entity, pkioId, identification, tracePath, serviceId, ignore);
+            if (Original?.Document?.Inhoud != null)
+            {
+                result.Data.Set("beschikking", new WusAttachment { ContextType = Original.Document.ContentType.ToString(), Content = Original.Document.Inhoud, Beschrijving = "beschikking " + identification });
+            }
+            return result;
         }
 
         /// <summary>
