@@ -202,19 +202,25 @@ namespace Tests.desktop
             Assert.Equal(pdf, File.ReadAllBytes(((string)attachment["attachment"]).Replace("[&archief]", Path.Combine(folder, "archief") + Path.DirectorySeparatorChar)));
         }
 
-        [Fact]
-        public void GetAndProcessKeiNotifications_MakesANewTasksLetterForItsClientAndStoresAFormWithItsTemplateAndAttachment()
+        /// <summary>The dossier of client Visser in administration 1, and the cases in zalviTor that it is of.</summary>
+        private void ClientsDossier(params string[] cases)
         {
-            AddCase();
-            // the case's dossier of client Visser in administration 1, and the approved template TZ-752 with a text field
             Sql("insert into iladministratie (administratieid, administratie) values (1, 'zalvitor') on conflict do nothing",
                 "delete from rlatie where relatieid = 7502", "insert into rlatie (relatieid, officielenaam) values (7502, 'Visser')",
                 "delete from dossier where dossierid = 7501",
                 "insert into dossier (dossierid, dossier, referentie, bedrijfid, administratieid, klantid) values (7501, 'Visser', 'Visser', 1, 1, 7502)",
                 "insert into berichthuisstijl (administratieid, stijl) values (1, 'standaard') on conflict do nothing",
                 "insert into a5kanton (kantonid, kanton, referentie) values (7501, 'Alkmaar', 'Rechtbank Noord-Holland, locatie Alkmaar') on conflict do nothing",
-                "insert into rlzaak (zaakidentificatie, dossierid, beheerderreferentie, kantonid) values ('C/75/1', 7501, 'Bewind Test BV', 7501)",
-                "delete from wustaak", "delete from wuswaarden", "delete from wusbijlagen where formulierid is not null", "delete from wusformulier",
+                "insert into rlzaak (zaakidentificatie, dossierid, beheerderreferentie, kantonid) values " + string.Join(", ", cases.Select(c => $"('{c}', 7501, 'Bewind Test BV', 7501)")));
+        }
+
+        [Fact]
+        public void GetAndProcessKeiNotifications_MakesANewTasksLetterForItsClientAndStoresAFormWithItsTemplateAndAttachment()
+        {
+            AddCase();
+            // the case's dossier of client Visser, and the approved template TZ-752 with a text field
+            ClientsDossier("C/75/1");
+            Sql("delete from wustaak", "delete from wuswaarden", "delete from wusbijlagen where formulierid is not null", "delete from wusformulier",
                 "insert into wussjabloon (sjabloonid, sjabloon, wusgroepid, sjabloonidentificatie, formstatusid, versiemodel) values (7521, 'Rekening en verantwoording', 1, 'TZ-752', 40, 1)",
                 "insert into wusgegeven (sjabloonid, identificatie, tiepe) values (7521, 'naam', 'Tekst')");
             // KEI's task to submit the form FORM-8, and that form sent in outside zalviTor with an attachment in a list
@@ -312,14 +318,8 @@ namespace Tests.desktop
             AddCase(Kvk, "C/75/2");
             // client Visser's dossier of both cases, a report template TZ-752 and a request template TZ-753; the request
             // FORM-1 was sent by letter 7591 for action 8201, and the report FORM-8 for action 8202
-            Sql("insert into iladministratie (administratieid, administratie) values (1, 'zalvitor') on conflict do nothing",
-                "delete from rlatie where relatieid = 7502", "insert into rlatie (relatieid, officielenaam) values (7502, 'Visser')",
-                "delete from dossier where dossierid = 7501",
-                "insert into dossier (dossierid, dossier, referentie, bedrijfid, administratieid, klantid) values (7501, 'Visser', 'Visser', 1, 1, 7502)",
-                "insert into berichthuisstijl (administratieid, stijl) values (1, 'standaard') on conflict do nothing",
-                "insert into a5kanton (kantonid, kanton, referentie) values (7501, 'Alkmaar', 'Rechtbank Noord-Holland, locatie Alkmaar') on conflict do nothing",
-                "insert into rlzaak (zaakidentificatie, dossierid, beheerderreferentie, kantonid) values ('C/75/1', 7501, 'Bewind Test BV', 7501), ('C/75/2', 7501, 'Bewind Test BV', 7501)",
-                "delete from wustaak", "delete from wusformulier", "delete from wusbeslissing", "delete from wusbeschikking",
+            ClientsDossier("C/75/1", "C/75/2");
+            Sql("delete from wustaak", "delete from wusformulier", "delete from wusbeslissing", "delete from wusbeschikking",
                 "delete from tkbericht where messageid like 'BESL-%' or messageid in ('FORM-1', 'C/75/2')",
                 "delete from tkactielog where actieid = 8201", "delete from tkactie where actieid = 8201", "delete from gebestand where keyid in (7501, 8201)",
                 "insert into wussjabloon (sjabloonid, sjabloon, wusgroepid, sjabloonidentificatie, formstatusid, versiemodel) values " +
