@@ -492,12 +492,14 @@ create or replace view wusnewtaskbase as
   left join wussjabloon s on s.sjabloonidentificatie = t.formuliersjabloon and s.formstatusid = 40
   left join wuslaatstenotificatie ln on ln.identificatie = t.identificatie and ln.type = 1
   where t.actieid is null and coalesce(ln.gebeurtenis, 1) in (1, 2);
--- changes to tasks that already are an action, with the letter made of the change, if any (tkbericht.messageid, from its date on)
+-- changes to tasks that already are an action, with the letter made of the change, if any (tkbericht.messageid: a letter
+-- of the task after its first, the new task's, from the change's date on)
 drop view if exists wustaskbase;
 create view wustaskbase as
   select t.wustaakid, t.taakid, t.identificatie, t.zaak, t.onderwerp, t.toelichting, t.datumaanmaak, t.datumgereed, t.formulier, t.formuliersjabloon,
          t.statusid, t.actieid, t.verslagid, (select max(m.berichtid) from tkbericht m where m.messageid = t.identificatie
-         and m.datumtijd >= date_trunc('second', ln.datumwijziging)) as berichtid, 3506 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid,
+         and m.datumtijd >= date_trunc('second', ln.datumwijziging) and m.berichtid > (select min(f.berichtid) from tkbericht f where f.messageid = t.identificatie)) as berichtid,
+         3506 as inberichtid, coalesce(z.zaakid, 0) as zaakid, coalesce(z.dossierid, 0) as dossierid,
          s.sjabloonid, s.sjabloon, s.wusgroepid, t.datumgereed as indienen, ln.datumwijziging
   from wustaak t
   left join rlzaak z on z.zaakidentificatie = t.zaak
