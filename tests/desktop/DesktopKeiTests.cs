@@ -295,6 +295,8 @@ namespace Tests.desktop
             var moved = Row("select * from tkafspraak where onderwerpid = 29");
             Assert.Equal(sitting["afspraakid"], moved["afspraakid"]);
             Assert.Equal(new object[] { "19-01-2099 14:00", "14:45", 45 }, new object[] { $"{moved["startdatum"]:dd-MM-yyyy} {moved["starttijd"]:HH:mm}", $"{moved["eindtijd"]:HH:mm}", moved["duur"] });
+            // the change is logged under a key of its own
+            Assert.NotEqual(0, Row("select actielogid from tkactielog where toelichting = 'Wijziging' and navberichtid = (select berichtid from tkbericht where messageid = 'BERICHT-755')")["actielogid"]);
         }
 
         private void AddDecision(string identification, string belongsTo, Beslissing.SoortObject type, decimal? amount = null, byte[] document = null)

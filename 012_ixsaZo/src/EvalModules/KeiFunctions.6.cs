@@ -86,7 +86,7 @@ namespace _ixsaZo.EvalModules
                     var firstRecord = records.First();
                     var actieId = firstRecord.GetAs<int>("actieid");
 
-                    var logId = sqlBase.GetPrimaryKey("tkActielog");
+                    var logId = sqlBase.GetPrimaryKey("tkactielog");
                     var logQuery =
                         "insert into tkactielog(actielogid, actieid, logmeldingid, toelichting, door, op, navberichtid) values (" +
                         logId.ToString() + "," + actieId.ToString() + ",200,'Wijziging'," +
