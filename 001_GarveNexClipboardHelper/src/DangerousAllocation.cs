@@ -21,6 +21,8 @@ namespace GarveNex.ClipboardHelper
             public static extern IntPtr GlobalLock(IntPtr hMem);
             [DllImport(@"kernel32.dll", SetLastError = true)]
             public static extern IntPtr GlobalUnlock(IntPtr hMem);
+            [DllImport(@"kernel32.dll")]
+            public static extern void SetLastError(UInt32 dwErrCode);
         }
         #endregion
 
@@ -62,13 +64,15 @@ namespace GarveNex.ClipboardHelper
 
         public static IntPtr GlobalUnlock(IntPtr hMem)
         {
+            Native.SetLastError(0);
             IntPtr error = Native.GlobalUnlock(hMem);
+            int lastError = Marshal.GetLastWin32Error();
 
-            // GlobalUnlock also returns zero when the lock count drops to zero without error, so a
-            // normal final unlock can throw here.
-            if (error == IntPtr.Zero)
+            // GlobalUnlock also returns zero when the lock count drops to zero without error, so
+            // only a zero return with a non-zero last error is a failure.
+            if (error == IntPtr.Zero && lastError != 0)
             {
-                throw new Win32Exception(String.Format("Can't unlock global memory! Error: {0:X}", NativeMethods.GetLastError()));
+                throw new Win32Exception(String.Format("Can't unlock global memory! Error: {0:X}", lastError));
             }
             return error;
         }
