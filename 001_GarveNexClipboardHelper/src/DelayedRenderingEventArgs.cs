@@ -88,7 +88,7 @@ namespace GarveNex.ClipboardHelper
 
                 Marshal.Copy(serialized, 0, pStructDest, serialized.Length);
 
-                GarveNex.ClipboardHelper.DangerousAllocation.GlobalUnlock(pStructDest);
+                GarveNex.ClipboardHelper.DangerousAllocation.GlobalUnlock(hDesired);
             }
             catch (Win32Exception)
             {

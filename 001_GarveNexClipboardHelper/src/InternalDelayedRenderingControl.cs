@@ -221,7 +221,7 @@ public class InternalDelayedRenderingControl : NativeWindow, GarveNex.ClipboardH
 
                 result = Marshal.PtrToStringUni(pMem);
 
-                GarveNex.ClipboardHelper.DangerousAllocation.GlobalUnlock(pMem);
+                GarveNex.ClipboardHelper.DangerousAllocation.GlobalUnlock(pBuffer);
 
             }
              catch (Exception)
