@@ -89,7 +89,7 @@ namespace GarveNex.ClipboardHelper
             // NativeErrorCode, and 0 means the format is absent.
             if (hMem == IntPtr.Zero)
             {
-                UInt32 error = NativeMethods.GetLastError();
+                UInt32 error = (UInt32)Marshal.GetLastWin32Error();
                 throw new Win32Exception((int)error, String.Format("Couldn't get clipboard data! Error: {0:X}", error));
             }
 
@@ -103,7 +103,7 @@ namespace GarveNex.ClipboardHelper
 
             if (hModified == IntPtr.Zero)
             {
-                UInt32 error = NativeMethods.GetLastError();
+                UInt32 error = (UInt32)Marshal.GetLastWin32Error();
 
                 // A zero return is treated as failure only when the last error is nonzero, so
                 // announcements with a null handle do not throw.
