@@ -222,7 +222,7 @@ namespace _taltaTix.Betalen
 					prognoses =
 						sqlBase.RetrieveObjects<BetaalbarePrognoses>(
 							string.Format(@"SELECT * from adbetaalprognoses
-                                                                         where dossierid = {0} and adprognose.overmaken <= {1} ", DossierId,
+                                                                         where dossierid = {0} and adbetaalprognoses.overmaken <= {1} ", DossierId,
 								RunDatum.Quote()));
 				}
 				else
@@ -497,9 +497,9 @@ namespace _taltaTix.Betalen
                                           , reservering = {9}
                                           , incasso = {10}
                                           , status = 2 WHERE rekdogid = {11}", _eindSaldo.ToString(CultureInfo.InvariantCulture),
-						_allePosten, _allesSamen, _rekeningCourant, _horizon.GetValueOrDefault().Quote(), _leefgeld,
+						_allePosten, _allesSamen.ToString(CultureInfo.InvariantCulture), _rekeningCourant.ToString(CultureInfo.InvariantCulture), _horizon.GetValueOrDefault().Quote(), _leefgeld.ToString(CultureInfo.InvariantCulture),
 						_geselecteerd, _totPosten.ToString(CultureInfo.InvariantCulture), _betaald.ToString(CultureInfo.InvariantCulture),
-						_gereserveerd, _nogIncassos.ToString(CultureInfo.InvariantCulture), BankRekeningId));
+						_gereserveerd.ToString(CultureInfo.InvariantCulture), _nogIncassos.ToString(CultureInfo.InvariantCulture), BankRekeningId));
 				}
 				else
 				{
@@ -510,8 +510,8 @@ namespace _taltaTix.Betalen
                                          {4},{5},{6},
                                          {7},{8},{9},2,{10})", DossierId,
 						_rekening.RekeningNummer.Quote(),
-						Eigenaar, BankRekeningId, _eindSaldo, _allePosten, _allesSamen, _horizon.GetValueOrDefault().Quote(), _geselecteerd,
-						_totPosten, _rekeningCourant));
+						Eigenaar, BankRekeningId, _eindSaldo.ToString(CultureInfo.InvariantCulture), _allePosten, _allesSamen.ToString(CultureInfo.InvariantCulture), _horizon.GetValueOrDefault().Quote(), _geselecteerd,
+						_totPosten.ToString(CultureInfo.InvariantCulture), _rekeningCourant.ToString(CultureInfo.InvariantCulture)));
 				}
 			}
 			else
@@ -580,8 +580,8 @@ namespace _taltaTix.Betalen
                                                   {7},{8},{9},2, {10},{11},
                                                   {12}, {13})", DossierId,
 						_rekening.RekeningNummer.Quote(), Eigenaar, BankRekeningId,
-						_eindSaldo.ToString(CultureInfo.InvariantCulture), _allePosten, _allesSamen, _horizon.GetValueOrDefault().Quote(),
-						_geselecteerd, _totPosten, _rekeningCourant, _fs, HasChecked == true ? 0 : -1, reserveringen));
+						_eindSaldo.ToString(CultureInfo.InvariantCulture), _allePosten, _allesSamen.ToString(CultureInfo.InvariantCulture), _horizon.GetValueOrDefault().Quote(),
+						_geselecteerd, _totPosten.ToString(CultureInfo.InvariantCulture), _rekeningCourant.ToString(CultureInfo.InvariantCulture), _fs, HasChecked == true ? 0 : -1, reserveringen));
 				}
 			}
 
