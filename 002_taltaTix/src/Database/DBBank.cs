@@ -11,6 +11,7 @@ using _selraLio.Interfaces;
 using _velneRel.BankStatement;
 using _ralveTia;
 using System.Text;
+using System.Globalization;
 using _ralveTia.Base;
 
 namespace _taltaTix.Database
@@ -189,7 +190,7 @@ namespace _taltaTix.Database
             Logger.Trace("DBControlStatement.GetStatements({0}, {1})", accountId, minDate);
 
             // The left join keeps statements that have no posts yet, with postcount 0. The 'af'
-            // column feeds postsdebet and the 'bij' column feeds postscredit. The aliases must
+            // column feeds postscredit and the 'bij' column feeds postsdebet. The aliases must
             // match the ColumnAttribute names, because RetrieveObjects maps columns by those
             // names. Rows come out in date order, then by statement number.
             string q = string.Format(@"
@@ -204,8 +205,8 @@ namespace _taltaTix.Database
                     af.eindsaldo as eindsaldo, 
                     af.methode as methode, 
                     count(posts.bankpostid) as postcount, 
-                    sum(af) as postsdebet, 
-                    sum(bij) as postscredit, 
+                    sum(af) as postscredit, 
+                    sum(bij) as postsdebet, 
                     probleemid as probleemid
                 from adbankafschrift as af 
                 left join adbankpost as posts On 
@@ -450,7 +451,7 @@ namespace _taltaTix.Database
                 AND adprognose.bedrag=- {1}
                 AND adprognose.datum<= '{2}'
                 AND adprognose.uitvoering >= '{3}'
-                AND adprognose.betaalrunid>0 AND ((adprognose.statusid >= 22 AND adprognose.statusid < 30) or adprognose.statusid=97)", accountId, amountpost, postDate.ToShortDateString(), postDate.Subtract(new TimeSpan(7, 0, 0, 0)).ToShortDateString());
+                AND adprognose.betaalrunid>0 AND ((adprognose.statusid >= 22 AND adprognose.statusid < 30) or adprognose.statusid=97)", accountId, amountpost.ToString(CultureInfo.InvariantCulture), postDate.ToString("yyyy-MM-dd"), postDate.Subtract(new TimeSpan(7, 0, 0, 0)).ToString("yyyy-MM-dd"));
 
             // Only the selected fields are filled. Amount, StatusID, Date and the tolerance fields
             // keep their default values on these results.
@@ -646,9 +647,9 @@ namespace _taltaTix.Database
         {
             Logger.Trace("ImportedStatement.Delete()");
 
-            // Removes the adbankafschrift row with this AfschriftID. The result is true only when
+            // Removes the adbank row with this AfschriftID. The result is true only when
             // at least one row was deleted.
-            string query = string.Format("DELETE from adbankafschrift where afschriftid = {0}", this.AfschriftID);
+            string query = string.Format("DELETE from adbank where afschriftid = {0}", this.AfschriftID);
             return sqlBase.ExecuteQuery(query, "", true) > 0;
         }
 
