@@ -24,7 +24,7 @@ namespace _taltaTix.Database
             get
             {
                 //-- zit er een storno instructie in de omschrijving? dan wordt het rechts betaalkenmerk van de payment genegeerd 
-                return Stornos.Any(x => Regex.IsMatch(Description, x));
+                return Stornos.Any(x => Regex.IsMatch(Description, x, RegexOptions.IgnoreCase));
             }
         }
 
