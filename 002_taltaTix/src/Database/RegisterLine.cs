@@ -14,7 +14,7 @@ namespace _taltaTix.Database
         /// SQL text, so it must be an integer. The LEFT JOIN keeps a post that has no processing
         /// rows. In that case aantalverwerkt is 0 and verwerkt is NULL.
         /// </summary>
-        public const string GETBOEKREGEL = @"SELECT a.bankrekeningid, a.afschriftdatum, p.bedrag, p.rekendatum, a.verantwoorden, v.bankpostid, p.verwerktbedrag, p.verwerking, p.verwerkteposten, COUNT(v.verwerkid) AS aantalverwerkt, SUM(v.bedrag) AS verwerkt FROM adbankpost p INNER JOIN adbankafschrift a ON p.afschriftid = a.afschriftid LEFT JOIN adverwerking v ON p.bankpostid = v.bankpostid WHERE p.bankpostid = {0} GROUP BY p.bankpostid, p.verwerktbedrag, p.bedrag, p.verwerking, p.verwerkteposten, a.verantwoorden, p.rekendatum, a.afschriftdatum, a.bankrekeningid, v.bankpostid";
+        public const string GETBOEKREGEL = @"SELECT a.bankrekeningid, a.afschriftdatum, p.bedrag, p.rekendatum, a.verantwoorden, p.bankpostid, p.verwerktbedrag, p.verwerking, p.verwerkteposten, COUNT(v.verwerkid) AS aantalverwerkt, SUM(v.bedrag) AS verwerkt FROM adbankpost p INNER JOIN adbankafschrift a ON p.afschriftid = a.afschriftid LEFT JOIN adverwerking v ON p.bankpostid = v.bankpostid WHERE p.bankpostid = {0} GROUP BY p.bankpostid, p.verwerktbedrag, p.bedrag, p.verwerking, p.verwerkteposten, a.verantwoorden, p.rekendatum, a.afschriftdatum, a.bankrekeningid, v.bankpostid";
         [Column("bankrekeningid")]
         public int BankrekeningId { get; set; }
         [Column("afschriftdatum")]
