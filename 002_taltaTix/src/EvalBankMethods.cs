@@ -204,9 +204,11 @@ namespace _taltaTix
 			int vglpost = 0;
 			int vglprog = 0;
 
-            // Trigger 25 is disabled for the bulk matching updates. Every return path below
-            // re-enables it, and a new exit must do the same.
+            // Trigger 25 is disabled for the bulk matching updates. The finally below re-enables
+            // it on every exit.
             utility.SetTriggers("action=disable&ids=25");
+            try
+            {
 
             if (args.TryGetAs("verslagen", out string targetsVerslagen))
             {
@@ -220,7 +222,6 @@ namespace _taltaTix
 
                 if (verslaguitleesfuncties.Count == 0)
                 {
-                    utility.SetTriggers("action=enable&ids=25");
                     return "geen posten gevonden";
                 }
 
@@ -243,7 +244,6 @@ namespace _taltaTix
 
                     if (bankUitleesfuncties.Count == 0)
                     {
-                        utility.SetTriggers("action=enable&ids=25");
                         return "geen posten gevonden";
                     }
 
@@ -259,7 +259,6 @@ namespace _taltaTix
 
                     if (bankUitleesfuncties.Count == 0)
                     {
-                        utility.SetTriggers("action=enable&ids=25");
                         return "geen posten gevonden";
                     }
 
@@ -268,7 +267,6 @@ namespace _taltaTix
                 }
                 else
                 {
-                    utility.SetTriggers("action=enable&ids=25");
                     return "Geen verslagen, dossiers of bankcontracten gevonden om te verwerken.";
                 }
             }
@@ -277,7 +275,7 @@ namespace _taltaTix
 				sqlBase.ExecuteQuery($"update adschuld set signaalids=signaalids + '5' where schuldid in ({alertMsg}) and charindex('5', signaalids) = 0");
 
 			// Comparison mode returns the breakdown text to show as a tooltip, before report
-			// totals are written and before trigger 25 is re-enabled.
+			// totals are written.
 			if (vglpost > 0 && vglprog > 0 && (alertSchuldIds as string) != null && !string.IsNullOrEmpty(((string)alertSchuldIds)))
 				return ((string)alertSchuldIds);
 
@@ -297,8 +295,6 @@ namespace _taltaTix
                 " geverslag inner join pstn on geverslag.verslagid=pstn.inleesdogid where verslagid in (" + string.Join(",", verslagen) + ")");
 			}
 			
-            utility.SetTriggers("action=enable&ids=25");
-
 			// Only an int result means matching ran. Other results reach the debugger break.
 			if (alertSchuldIds is int )
 			{
@@ -307,9 +303,15 @@ namespace _taltaTix
 			}
 			else
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached)
+					Debugger.Break();
 				return "";
 			}
+            }
+            finally
+            {
+                utility.SetTriggers("action=enable&ids=25");
+            }
 
 		}
 
@@ -357,7 +359,7 @@ namespace _taltaTix
 					   	updateBankPosts.Footer = ") vb(bankpostid,verwerktbedrag)) vb ON adboekregel.boekregelid=vb.bankpostid";
 					  	setPrognoseStatus.Footer = ") ps(prognoseid,nieuwstatusid)) ps ON adprognose.prognoseid=ps.prognoseid";
 					   	
-					   	List<Dictionary<string, object>> uniekerekeningen = sqlBase.RetrieveData("select distinct bankrekeningid, dossierid, dossier from #bankmatch order by dossierid");
+					   	List<Dictionary<string, object>> uniekerekeningen = sqlBase.RetrieveData("select distinct dossierid, dossier from #bankmatch order by dossierid");
 			            foreach (Dictionary<string, object> rekeningen in uniekerekeningen )
 			            {
 			                List<Dictionary<string, object>> prognosen = prognoses.Where(p => p.GetAs<int>("dossierid", 0) == rekeningen.GetAs<int>("dossierid", 0)).ToList();
@@ -523,8 +525,10 @@ namespace _taltaTix
 					}
 				}
             }
-			// sbKeys only receives statements when a flush happened, so signal flags for the last
-			// partial batch are left to the caller through schuldIds.
+			// Dossier signal flags for the last partial batch are added here. Schuld signal flags
+			// for that batch are left to the caller through schuldIds.
+			if (dossiers.Count > 0)
+				sbKeys.Add("update dossier set signaalids=signaalids + '%' where dossierid in (" + String.Join(",", dossiers) + ") and charindex('%',signaalids) = 0");
 			if (sbKeys.Count > 0)
 				sqlBase.ExecuteQuery(sbKeys.ToString());
 			
