@@ -381,7 +381,7 @@ namespace _taltaTix.Objects
                 RekeningNummer = RekeningNummer.BetaalbareTekens("bankrekening");
                 SepaPart = string.Empty;
             }
-            RekeningNummer = int.Parse(RekeningNummer).ToString();
+            RekeningNummer = int.Parse(IsSepa ? RekeningNummer.Substring(RekeningNummer.Length - 10) : RekeningNummer).ToString();
 
             if (RekeningNummer.Length <= 11 && (int.TryParse(RekeningNummer.Substring(RekeningNummer.Length - 1), out test)))
                 PbSpaar = Convert.ToChar(RekeningNummer.Substring(RekeningNummer.Length - 1));
@@ -391,8 +391,8 @@ namespace _taltaTix.Objects
             if (SepaPart != string.Empty)
             {
                 RekeningNummer = SepaPart + RekeningNummer.PadLeft(10, '0');
-                _FormattedRekening = RekeningNummer.Left(4) + " " + RekeningNummer.Substring(5, 4) + " " +
-                                        RekeningNummer.Substring(9, 4) + " " + RekeningNummer.Substring(13, 4) + RekeningNummer.Substring(17) + PbSpaar.ToString();
+                _FormattedRekening = RekeningNummer.Left(4) + " " + RekeningNummer.Substring(4, 4) + " " +
+                                        RekeningNummer.Substring(8, 4) + " " + RekeningNummer.Substring(12, 4) + " " + RekeningNummer.Substring(16) + PbSpaar.ToString();
             }
             else
             {
@@ -405,7 +405,7 @@ namespace _taltaTix.Objects
                         gefmRekeningnummer.Insert(0, ".");
 
 
-                    gefmRekeningnummer.Append(RekeningNummer.Substring(i - j + 1 , 1));
+                    gefmRekeningnummer.Insert(0, RekeningNummer.Substring(i - j - 1, 1));
                 }
                 _FormattedRekening = gefmRekeningnummer.ToString() + PbSpaar.ToString();
             }
@@ -437,24 +437,24 @@ namespace _taltaTix.Objects
                 if (foundRekening.Left(1) == "0")
                     foundRekening = foundRekening.Substring(1);
 
-                sepaRekening = sqlBase.RetrieveScalar<string>("SELECT nummer FROM rlrekeningnummers WHERE len(nummer) > 14 AND sepanummer=" + ShortRekening.Quote(), null, "", true);
+                sepaRekening = sqlBase.RetrieveScalar<string>("SELECT nummer FROM rlrekeningnummers WHERE len(nummer) > 14 AND sepanummer=" + foundRekening.Quote(), null, "", true);
 
                 if (string.IsNullOrEmpty(sepaRekening))
                 {
-                    rekening = sqlBase.RetrieveScalar<string>("SELECT bnk.t8 FROM dogrid AS rek INNER JOIN dogrid AS bnk ON rek.l8 = bnk.dogid AND bnk.regel=1 WHERE rek.gridid=530 AND rek.nosepabanknr = " + ShortRekening.Quote(), null, "", true);
+                    rekening = sqlBase.RetrieveScalar<string>("SELECT bnk.t8 FROM dogrid AS rek INNER JOIN dogrid AS bnk ON rek.l8 = bnk.dogid AND bnk.regel=1 WHERE rek.gridid=530 AND rek.nosepabanknr = " + foundRekening.Quote(), null, "", true);
                     if (rekening != string.Empty)
                     {
-                        rekening = rekening.Substring(5, 2) + Checksum.ToString() + rekening.Left(4) + ShortRekening.PadLeft(10);
+                        rekening = rekening.Substring(5, 2) + Checksum.ToString() + rekening.Left(4) + foundRekening.PadLeft(10);
                         sepaRekening = AlsRekeningnummer();
                     }
                 }
 
                 if (sepaRekening == string.Empty)
-                    sepaRekening = sqlBase.RetrieveScalar<string>("SELECT TOP 1 bankrekening FROM adverplichting WHERE nosepabankrek=" + ShortRekening.Quote() + " AND len(bankrekening) > 14", null, "", true);
+                    sepaRekening = sqlBase.RetrieveScalar<string>("SELECT TOP 1 bankrekening FROM adverplichting WHERE nosepabankrek=" + foundRekening.Quote() + " AND len(bankrekening) > 14", null, "", true);
             }
 
             if (sepaRekening != "")
-                rekening = AlsRekeningnummer(false, false);
+                rekening = sepaRekening;
 
             if (rekening == string.Empty)
                 rekening = AlsRekeningnummer(true);
@@ -470,7 +470,7 @@ namespace _taltaTix.Objects
         {
             Logger.Trace("AccountNumber.SetSepaControlDigit({0})", rekeningnummer);
 
-            string rekening = rekeningnummer ?? RekeningNummer;
+            string rekening = string.IsNullOrEmpty(rekeningnummer) ? RekeningNummer : rekeningnummer;
 
             rekening = rekening.Replace(" ", string.Empty);
 
@@ -481,7 +481,7 @@ namespace _taltaTix.Objects
             {
                 int charValue;
                 if (Char.IsLetter(item))
-                    charValue = item - 55;
+                    charValue = Char.ToUpperInvariant(item) - 55;
                 else
                     charValue = int.Parse(item.ToString(), CultureInfo.InvariantCulture);
                 sb.Append(charValue);
