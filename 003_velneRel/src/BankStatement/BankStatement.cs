@@ -382,7 +382,7 @@ namespace _velneRel.BankStatement
                                                     {
                                                         ntry = i + 1,
                                                         Type = x.BankTransactionCode.Propietary.Code,
-                                                        EndToEndId = endToEndId.ToLower().StartsWith("p") && endToEndId.Substring(1).All(char.IsDigit) ? int.Parse(endToEndId.Substring(1)) : 0,
+                                                        EndToEndId = endToEndId.ToLower().StartsWith("p") && endToEndId.Substring(1).All(char.IsDigit) ? parseint(endToEndId.Substring(1)) : 0,
                                                         Amount = x.Amount != null ? (x.CreditDebitIndicator == "DBIT" ? x.Amount.Value * -1 : x.Amount.Value) : 0m,
                                                         Currency = x.Amount?.Currency,
                                                         BookingDate = x.BookingDate.DateVal.Year < 1900 ?new DateTime(1900,1,1): x.BookingDate.DateVal,
