@@ -166,9 +166,9 @@ namespace _velneRel.CAMT
                 OmitXmlDeclaration = false
             };
 
-            // A StringWriter reports UTF-16, so the written declaration says utf-16 despite the
-            // encoding setting.
-            using (var stringWriter = new StringWriter())
+            // A plain StringWriter reports UTF-16, so this writer reports UTF-8 to make the written
+            // declaration match the encoding setting.
+            using (var stringWriter = new Utf8StringWriter())
             {
                 using (var xmlTextWriter = XmlWriter.Create(stringWriter, settings))
                 {
@@ -179,6 +179,14 @@ namespace _velneRel.CAMT
                 // The writer must be disposed first so all output is flushed before the string is
                 // read.
                 return stringWriter.ToString();
+            }
+        }
+
+        private sealed class Utf8StringWriter : StringWriter
+        {
+            public override Encoding Encoding
+            {
+                get { return new UTF8Encoding(false); }
             }
         }
     }
