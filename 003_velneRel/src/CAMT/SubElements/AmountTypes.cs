@@ -34,7 +34,7 @@ namespace _velneRel.CAMT.SubElements
         [XmlElement("Amt")]
         public double Amount { get; set; }
 
-        [XmlElement("CdtDbInd")]
+        [XmlElement("CdtDbtInd")]
         public string CreditDebitIndication { get; set; }
 
     }
