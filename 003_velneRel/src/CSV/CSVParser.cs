@@ -14,10 +14,10 @@ namespace _velneRel.CSV
         // Default delimiter is ",".
         public static List<T> Deserialize<T>(string csv, bool enclosedQuotes = true, string delimiter = ",", CultureInfo culture = null)
         {
-            // Cleanup the delimiters. We want spaces, semicolons and what ever delimiter is choosen.
-            var delimiters = new List<string>() { " ", ";", "|" };
-            // The chosen delimiter joins space, semicolon and pipe, so a space inside an unquoted
-            // value also splits it.
+            // Cleanup the delimiters. We want only the delimiter that is choosen.
+            var delimiters = new List<string>() { delimiter };
+            // Only the chosen delimiter splits a value; spaces, semicolons and pipes inside an
+            // unquoted value are kept.
             if (!delimiters.Contains(delimiter)) delimiters.Add(delimiter);
 
 

@@ -86,9 +86,10 @@ namespace _velneRel.ING.CSV
         /// </summary>
         public static List<INGStatement> Parse(string csv)
         {
-            // Uses the parser defaults: comma plus space, semicolon and pipe as delimiters, nl-NL
-            // numbers.
-            return CSVParser.Deserialize<INGStatement>(csv);
+            // ING writes its CSV with commas or with semicolons; the header line tells which.
+            // nl-NL numbers, the parser's default.
+            string delimiter = csv.Split('\n')[0].Contains(";") ? ";" : ",";
+            return CSVParser.Deserialize<INGStatement>(csv, delimiter: delimiter);
         }
     }
 }
