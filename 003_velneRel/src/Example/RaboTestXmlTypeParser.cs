@@ -1,5 +1,6 @@
 using _velneRel.Xml;
 using System;
+using System.Globalization;
 
 namespace _velneRel.Example
 {
@@ -23,9 +24,8 @@ namespace _velneRel.Example
 
         public bool IsRelated()
         {
-            // Value is read without a null check, so a document with no matching Bsn element fails
-            // before the null test.
-            var atrib = walker.FindDescendant(x => x.Name == "Bsn" && x["exampleAttribute"] != null).Value;
+            // A document with no matching Bsn element yields null here.
+            var atrib = walker.FindDescendant(x => x.Name == "Bsn" && x["exampleAttribute"] != null)?.Value;
             if (atrib == null) return false;
 
             // Only a Bsn value starting with "RABO" counts as related.
@@ -37,9 +37,9 @@ namespace _velneRel.Example
         {
             var yourType = new YourType();
             yourType.BSN = walker.FindDescendant(x => x.Name == "Bsn").Value;
-            int p1;
-            // Integer parse only: "100.23" fails and leaves Balance at 0.
-            if (int.TryParse(walker.FindDescendant(x => x.Name == "Balance").Value, out p1))
+            decimal p1;
+            // Decimal parse: "100.23" is read with its cents.
+            if (decimal.TryParse(walker.FindDescendant(x => x.Name == "Balance").Value, NumberStyles.Number, CultureInfo.InvariantCulture, out p1))
                 yourType.Balance = p1;
             yourType.IBAN = walker.FindDescendant(x => x.Name == "IBAN").Value;
             yourType.Name = walker.FindDescendant(x => x.Name == "Name").Value;
