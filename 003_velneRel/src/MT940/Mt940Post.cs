@@ -131,7 +131,7 @@ namespace _velneRel.MT940
 
                 // Only a 16-digit numeric part after the label counts as a reference; anything
                 // else leaves PaymentReference unchanged.
-                if (splits == null || splits.Length <= 1 || splits[1].Length != 16 || splits[1].Any(x => !char.IsNumber(x)))
+                if (splits == null || splits.Length <= 1 || splits[1].Trim().Length != 16 || splits[1].Trim().Any(x => !char.IsNumber(x)))
                     return;
 
                 splits[1] = splits[1].Trim();
