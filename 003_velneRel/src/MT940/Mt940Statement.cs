@@ -133,6 +133,10 @@ namespace _velneRel.MT940
                     case "62F":
                         var newBalance = Mt940Balance.Parse(line.Key, line.Value);
                         result.Balances.Add(newBalance);
+                        foreach (var match in MtKeyProperties.Where(x => x.Value.Any(y => y.Key == line.Key)).Select(x => x.Key))
+                        {
+                            match.SetValue(result, PropertyValueParser.ToType(match.PropertyType, FormatDescriptor.Apply(match, line.Value)));
+                        }
                         // Balance dates come from the parsed balance and overwrite what attribute
                         // parsing would set.
                         if (line.Key == "60F")
