@@ -14,6 +14,7 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -279,7 +280,9 @@ namespace _ralveTia
                 errorDescription = ex.Message;
                 if (IsLogging)
                 {
+                    IsLogging = false;
                     ExecuteQuery($"insert into udquerylog(gebruikerid, moment, formulier, positie, sqlquery, fout) values({userId}, getdate(), {owner.Quote()}, {location.Quote()}, {query.CommandText.Quote()}, {errorDescription.Quote()})", "ExecuteQuery");
+                    IsLogging = true;
                 }
                 Instance?.ErrorLog.Add(new ErrorItem { Section = "sqlBase", Message = "SqlException: " + ex.Message + " in " + query.CommandText, Severity = "error" });
                 return Math.Abs(ex.HResult) * -1;
@@ -290,6 +293,7 @@ namespace _ralveTia
         {
             if (IsBreaking)
             {
+                IsBreaking = false;
                 foreach(KeyValuePair<string, string> b in BreakStatements.ToList())
                 {
                     string x = RetrieveDataTable(b.Key, 40, "CheckBreakStatements").ToCsv(";");
@@ -299,6 +303,7 @@ namespace _ralveTia
                         BreakStatements[b.Key] = x;
                     }
                 }
+                IsBreaking = true;
             }    
         }
 
@@ -364,6 +369,7 @@ namespace _ralveTia
                                         Debugger.Break();
                                     }
                                     Instance.ErrorLog.Add(new ErrorItem { Section = "sqlBase", Message = error, Severity = "error" });
+                                    RestoreDependencies(tableInsert);
                                     return -1;
                                 }
                             }
@@ -793,7 +799,9 @@ namespace _ralveTia
 
         public async Task<DataTable> GetDataTableAsync(string command, CancellationToken cancellationToken, String tableName = null)
         {
-            return await GetDataTableAsync(DatabaseConnector.NewCommand(command), cancellationToken, tableName);
+            DbCommand dbCommand = DatabaseConnector.NewCommand(command);
+            dbCommand.Connection = CreateConnection();
+            return await GetDataTableAsync(dbCommand, cancellationToken, tableName);
         }
 
         public async Task<DataTable> GetDataTableAsync(DbCommand command, CancellationToken cancellationToken, String tableName = null)
@@ -830,7 +838,7 @@ namespace _ralveTia
                 }
             }
 
-            return resultTable;
+            return await taskCompletionSource.Task;
         }
 
         public async Task<DataTable> RetrieveDataTableAsync(DbCommand command, CancellationToken cancellationToken, [CallerMemberName] string location = "")
@@ -1022,7 +1030,7 @@ namespace _ralveTia
             DataTable result = new DataTable();
             foreach (Task<DataTable> task in tasks)
             {
-                if (task.Result.Rows.Count > 0)
+                if (task.Result?.Rows.Count > 0)
                 {
                     result.Merge(task.Result, true, MissingSchemaAction.Add);
                 }
@@ -1568,9 +1576,13 @@ namespace _ralveTia
                     {
                         sqlquery = sqlquery + pair.Key + " = " + v.Trim().Quote() + ", ";
                     }
+                    else if (pair.Value is bool flag)
+                    {
+                        sqlquery += $"{pair.Key} = {(flag ? 1 : 0)}, ";
+                    }
                     else if (pair.Value is not null and not DBNull)
                     {
-                        sqlquery += $"{pair.Key} = {pair.Value}, ";
+                        sqlquery += $"{pair.Key} = {Convert.ToString(pair.Value, CultureInfo.InvariantCulture)}, ";
                     }
                 }
             }
@@ -1663,7 +1675,7 @@ namespace _ralveTia
             int start;
             lock (primaryKeyObject)
             {
-                start = RetrieveScalar<int>(string.Format("select laatste from {0}a8tabel where tabelid = {1}", Instance.DataDb, tableId), out x, 0).NullDefaultInt(0);
+                start = RetrieveScalar<int>(string.Format("select laatste from {0}a8teller where tabelid = {1}", Instance.DataDb, tableId), out x, 0).NullDefaultInt(0);
                 if (LowestFrom == 0)
                 {
                     returnValue = start + 1;
@@ -1699,7 +1711,7 @@ namespace _ralveTia
 
                             previous++;
                         }
-                        if (previous != 1 + resultList.Last())
+                        if (resultList.Count == 0 || previous != 1 + resultList.Last())
                         {
                             break;
                         }
