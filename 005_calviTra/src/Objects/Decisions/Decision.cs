@@ -42,9 +42,9 @@ namespace _calviTra.Objects.Decisions
         public static List<KeiObject> GetDecisions(string caseId, int pkioId, string tracePath, string serviceId="")
         {
             var decisionService = DecisionService.GetService(serviceId, tracePath);
-            // GetDecisions returns null on a fault or on an incorrect result, and Select on that
-            // null throws here.
-            return decisionService.GetDecisions(caseId, out _).Select(d => new Decision(decisionService.GetDecision(d, out _))
+            // GetDecisions returns null on a fault or on an incorrect result, which is treated
+            // as no decisions here.
+            return (decisionService.GetDecisions(caseId, out _) ?? Enumerable.Empty<string>()).Select(d => new Decision(decisionService.GetDecision(d, out _))
                     .FromService("beslissing", pkioId, d, tracePath, serviceId, "")).ToList();
         }
     }
