@@ -85,7 +85,7 @@ namespace _calviTra.Objects.Form
             // parameterless and examine-form constructors.
             if (Original != null)
             {
-                var result = base.FromService(entity, pkioId, identification, tracePath, "bijlagen");
+                var result = base.FromService(entity, pkioId, identification, tracePath, serviceId, "bijlagen");
 
                 // Takes the last entry of the comma-separated model versions, e.g. "1,2,3" gives
                 // 3; parsing throws if that entry is not an integer.
