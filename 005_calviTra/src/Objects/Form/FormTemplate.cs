@@ -246,10 +246,9 @@ namespace _calviTra.Objects.Form
                         case "isgroterdan":
                             if (string.IsNullOrEmpty(r.TestFieldID2))
                             {
-                                // TestValue is unboxed straight to decimal, so this cast throws
-                                // unless GetValue returned a decimal from a DecimaalGetal operand;
-                                // an integer or text operand fails here.
-                                return new ConditionalGreaterThanValue(r.TestFieldID1, (decimal)r.TestValue);
+                                // TestValue is converted to decimal, so an integer or decimal
+                                // operand both work; a text operand that is not a number fails here.
+                                return new ConditionalGreaterThanValue(r.TestFieldID1, Convert.ToDecimal(r.TestValue, System.Globalization.NumberFormatInfo.InvariantInfo));
                             }
                             else
                             {
@@ -263,8 +262,8 @@ namespace _calviTra.Objects.Form
                                 // equals-value, because the condition set only offers strict
                                 // comparisons.
                                 return new ConditionalOr(
-                                    new ConditionalGreaterThanValue(r.TestFieldID1, (decimal)r.TestValue),
-                                    new ConditionalEqualsValue(r.TestFieldID1, (decimal)r.TestValue));
+                                    new ConditionalGreaterThanValue(r.TestFieldID1, Convert.ToDecimal(r.TestValue, System.Globalization.NumberFormatInfo.InvariantInfo)),
+                                    new ConditionalEqualsValue(r.TestFieldID1, r.TestValue));
                             }
                             else
                             {
@@ -274,7 +273,7 @@ namespace _calviTra.Objects.Form
                         case "iskleinerdan":
                             if (string.IsNullOrEmpty(r.TestFieldID2))
                             {
-                                return new ConditionalSmallerThanValue(r.TestFieldID1, (decimal)r.TestValue);
+                                return new ConditionalSmallerThanValue(r.TestFieldID1, Convert.ToDecimal(r.TestValue, System.Globalization.NumberFormatInfo.InvariantInfo));
                             }
                             else
                             {
@@ -285,8 +284,8 @@ namespace _calviTra.Objects.Form
                             if (string.IsNullOrEmpty(r.TestFieldID2))
                             {
                                 return new ConditionalOr(
-                                    new ConditionalSmallerThanValue(r.TestFieldID1, (decimal)r.TestValue),
-                                    new ConditionalEqualsValue(r.TestFieldID1, (decimal)r.TestValue));
+                                    new ConditionalSmallerThanValue(r.TestFieldID1, Convert.ToDecimal(r.TestValue, System.Globalization.NumberFormatInfo.InvariantInfo)),
+                                    new ConditionalEqualsValue(r.TestFieldID1, r.TestValue));
                             }
                             else
                             {
@@ -454,7 +453,7 @@ namespace _calviTra.Objects.Form
                         Name = element.Text,
                         ReadOnly = field.IndicatorReadOnly,
                         Value = (value?.ToString() ?? ""),
-                        FileTypes = ((FormTemplateImageField)field).ContentAccepted,
+                        FileTypes = field.Type == FieldType.Afbeelding ? ((FormTemplateImageField)field).ContentAccepted : ((FormTemplateDocumentField)field).ContentAccepted,
                         Required = field.IndicatorMandatory,
                         Relevant = field.IndicatorRelevant,
                         Visibility = CreateVisible(field.IndicatorRelevant, rules)
@@ -471,7 +470,7 @@ namespace _calviTra.Objects.Form
                         ReadOnly = field.IndicatorReadOnly,
                         Required = field.IndicatorMandatory,
                         Relevant = field.IndicatorRelevant,
-                        Validation = CreateVisible(field.IndicatorRelevant, rules)
+                        Visibility = CreateVisible(field.IndicatorRelevant, rules)
                     };
                     return fl;
 
@@ -529,13 +528,13 @@ namespace _calviTra.Objects.Form
                     return AllFields[key].IndicatorRelevant;
                 else
                 {
-                    Debugger.Break();
+                    // An unknown key is not a field of this template, so it is not relevant.
+                    return false;
                 }
             }
-            // This looks up Fields, which holds only top-level fields, so a nested key that does
-            // have rules throws KeyNotFoundException.
-            var requiredrule = CreateRequired(
-                Fields[key].IndicatorMandatory, Fields[key].IndicatorRelevant, rules);
+            // This looks up AllFields, so nested list children that have rules are found too.
+            var requiredrule = CreateVisible(
+                AllFields[key].IndicatorRelevant, rules);
             // The result is evaluated against the current values in newform.
             return requiredrule.Execute(newform);
         }
