@@ -124,11 +124,13 @@ namespace _calviTra.Objects
                     return ToDictionary2(property.Value, property.Name);
 
                 case JTokenType.Array:
-                    return ToDictionary2((JArray) property.Value, property.Name);
+                    if (((JArray) property.Value).All(t => t.Type == JTokenType.Object))
+                        return ToDictionary2((JArray) property.Value, property.Name);
+                    return ((JArray) property.Value).Select(t => t is JValue v ? v.Value : (object) t.ToString()).ToList();
 
                 case JTokenType.Integer:
-                    // int.Parse throws for JSON integers outside the Int32 range.
-                    return int.Parse(property.Value.ToString());
+                    // JSON integers outside the Int32 range keep their parsed JSON value.
+                    return int.TryParse(property.Value.ToString(), out var n) ? n : ((JValue) property.Value).Value;
 
                 case JTokenType.Float:
                     return decimal.Parse(property.Value.ToString());
@@ -206,8 +208,8 @@ namespace _calviTra.Objects
                     }
                     else if (item.Value.PropertyType.IsArray)
                     {
-                        // The object[] cast fails for arrays of value types; the catch then maps
-                        // the array object itself through reflection instead.
+                        // The object[] cast fails for arrays of value types; the catch then keeps
+                        // the array's values as a list instead.
                         try
                         {
                             if (item.Value.PropertyType.Name == "Byte[]")
@@ -234,7 +236,7 @@ namespace _calviTra.Objects
                             }
                             else
                             {
-                                retVal.Add(item.Key, ToDictionary(item.Value.GetValue(source), item.Key, ignore));
+                                retVal.Add(item.Key, ((Array) item.Value.GetValue(source)).Cast<object>().ToList());
                             } 
                         }
                     }
@@ -298,9 +300,13 @@ namespace _calviTra.Objects
                             // A List<int> becomes a comma-separated string, e.g. "1,2,3".
                             retVal.Add(item.Key, string.Join(",", intVal));
                         }
+                        else if (item.Value.GetValue(source) is System.Collections.IList list)
+                        {
+                            retVal.Add(item.Key, list.Cast<object>().Select(o => o == null || o is string || o.GetType().IsValueType ? o : ToDictionary(o, item.Key, ignore)).ToList());
+                        }
                         else
                         {
-                            if (item.Key.Equals("waarde", StringComparison.OrdinalIgnoreCase))
+                            if (item.Key.Equals("waarde", StringComparison.OrdinalIgnoreCase) && System.Diagnostics.Debugger.IsAttached)
                             {
                                 System.Diagnostics.Debugger.Break();
                             }
