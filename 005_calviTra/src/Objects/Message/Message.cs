@@ -22,7 +22,7 @@ namespace _calviTra.Objects.Message
         /// </summary>
         public override KeiObject FromService(string entity, int pkioId, string identification, string tracePath, string serviceId = "", string ignore = "")
         {
-            var result = base.FromService(entity, pkioId, identification, tracePath, "bijlagen");
+            var result = base.FromService(entity, pkioId, identification, tracePath, serviceId, "bijlagen");
             if (Original.Bijlagen != null)
             {
                 var datalist = new List<Dictionary<string, object>>();
@@ -69,7 +69,7 @@ namespace _calviTra.Objects.Message
 
         public static KeiObject GetMessage(string id, int pkioId, string tracePath, string serviceId = "")
         {
-            return new Message(MessageService.GetService(serviceId, tracePath).GetMessage(id)).FromService("bericht", pkioId, id, tracePath);
+            return new Message(MessageService.GetService(serviceId, tracePath).GetMessage(id)).FromService("bericht", pkioId, id, tracePath, serviceId);
         }
 
         public string SendMessage(out string jSon, string tracePath, string serviceId = "")
