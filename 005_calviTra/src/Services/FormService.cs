@@ -68,7 +68,7 @@ namespace _calviTra.Services
                         if (antwoord.Verwerkingsresultaat.IndicatieCorrectVerwerkt)
                             return antwoord.Formulier;
 
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
                     }
@@ -96,7 +96,7 @@ namespace _calviTra.Services
                     retries++;
                     if (retries > 3)
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         throw new KeiException<Antwoord>(fex, fex.Detail);
                     }
@@ -112,7 +112,7 @@ namespace _calviTra.Services
                     retries++;
                     if (retries > 3)
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         Logger.Error(ex, "FormService.GetForm failed with an exception");
 
@@ -145,7 +145,7 @@ namespace _calviTra.Services
                         return antwoord.Formulieren;
                     }
 
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                     throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
                 }
@@ -154,13 +154,13 @@ namespace _calviTra.Services
             }
             catch (System.ServiceModel.FaultException<Antwoord> ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 throw new KeiException<Antwoord>(ex, ex.Detail);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Logger.Error(ex, "FormService.GetGetAvailableFormsAcync failed with an exception");
 
@@ -197,7 +197,7 @@ namespace _calviTra.Services
                         }
                         else
                         {
-                            System.Diagnostics.Debugger.Break();
+                            if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                             throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
                         }
@@ -221,7 +221,7 @@ namespace _calviTra.Services
                         retries++;
                         if (retries > 3)
                         {
-                            System.Diagnostics.Debugger.Break();
+                            if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                             throw new KeiException<Antwoord>(ex, ex.Detail);
                         }
@@ -236,7 +236,7 @@ namespace _calviTra.Services
                     retries++;
                     if (retries > 3)
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         Logger.Error(ex, "FormService.GetAvaibleForms failed with an exception");
 
@@ -280,7 +280,7 @@ namespace _calviTra.Services
                     }
                     else
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
                     }
@@ -295,7 +295,7 @@ namespace _calviTra.Services
             }
             catch (System.ServiceModel.FaultException<Antwoord> ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 throw new KeiException<Antwoord>(ex, ex.Detail);
             }
@@ -309,7 +309,7 @@ namespace _calviTra.Services
 
         public Vraag GetElementInfo(string templateIdentifier, string fieldIdentifier)
         {
-            System.Diagnostics.Debugger.Break();
+            if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
             return null;
         }
 
@@ -332,7 +332,7 @@ namespace _calviTra.Services
                     }
                     else
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
                     }
@@ -343,13 +343,13 @@ namespace _calviTra.Services
             }
             catch (System.ServiceModel.FaultException<Antwoord> ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 throw new KeiException<Antwoord>(ex, ex.Detail);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Logger.Error(ex, "FormService.GetAvailableTemplates failed with an exception");
 
@@ -403,7 +403,7 @@ namespace _calviTra.Services
                             return antwoord.Identificatie;
                         else
                         {
-                            System.Diagnostics.Debugger.Break();
+                            if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                             throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
                         }
@@ -421,7 +421,7 @@ namespace _calviTra.Services
                     // rather than thrown, so callers must check the prefix.
                     if (retries > 3 || fex.Detail.Verwerkingsresultaat.Meldingen.Any(x => x.Code == MeldingCode.Ongeldigewaarde))
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         // Result looks like "fout:
                         // errors=2&desc_0=...&field_0=...&sub_0=...&desc_1=..."; field and sub
@@ -436,7 +436,7 @@ namespace _calviTra.Services
                     retries++;
                     if (retries > 3)
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         Logger.Error(ex, "FormService.SendForm failed with an exception");
 
@@ -492,7 +492,7 @@ namespace _calviTra.Services
                     {
                         if (!antwoord.Verwerkingsresultaat.IndicatieCorrectVerwerkt)
                         {
-                            System.Diagnostics.Debugger.Break();
+                            if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                             throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
                         }
@@ -503,14 +503,14 @@ namespace _calviTra.Services
                     // Technical faults skip the debugger break but are still thrown the same way.
                     if (!fex.Detail.Verwerkingsresultaat.Meldingen.Any(x => x.Code == MeldingCode.Technischefout))
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                     }
 
                     throw new KeiException<Antwoord>(fex, fex.Detail);
                 }
                 catch (Exception ex)
                 {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                     Logger.Error(ex, "FormService.SendAttachment failed with an exception");
 
@@ -547,7 +547,7 @@ namespace _calviTra.Services
                     };
                 }
 
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
             }
@@ -557,7 +557,7 @@ namespace _calviTra.Services
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Logger.Error(ex, "FormService.RequestAttachment failed with an exception");
 
@@ -582,7 +582,7 @@ namespace _calviTra.Services
                 {
                     if (!antwoord.Verwerkingsresultaat.IndicatieCorrectVerwerkt)
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                         throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
                     }
@@ -590,13 +590,13 @@ namespace _calviTra.Services
             }
             catch (System.ServiceModel.FaultException<Antwoord> fex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 throw new KeiException<Antwoord>(fex, fex.Detail);
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Logger.Error(ex, "FormService.CancelForm failed with an exception");
 
@@ -636,7 +636,7 @@ namespace _calviTra.Services
                     case FieldType.DatumTijd:
                         // String dates must be in "MM/dd/yyyy HH:mm:ss", e.g. "03/15/2024
                         // 14:30:00"; ParseExact throws on anything else.
-                        gegeven.Waarde = new DatumTijd { Datum = value is DateTime ? (DateTime)value : DateTime.ParseExact(value.ToString(), "MM/dd/yyyy HH:mm:ss", new System.Globalization.CultureInfo("en_US")) };
+                        gegeven.Waarde = new DatumTijd { Datum = value is DateTime ? (DateTime)value : DateTime.ParseExact(value.ToString(), "MM/dd/yyyy HH:mm:ss", new System.Globalization.CultureInfo("en-US")) };
                         break;
                     case FieldType.Selectie:
                         gegeven.Waarde = new Tekst { Waarde = value.ToString() };
@@ -684,12 +684,12 @@ namespace _calviTra.Services
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 
                 Logger.Error(ex, "formService.CreateGegeven");
                 Console.WriteLine(ex.Message);
 
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
             }
 
 
