@@ -47,9 +47,8 @@ namespace _calviTra.Services
 						if(response.Verwerkingsresultaat.IndicatieCorrectVerwerkt)
 						{
 							Logger.Trace("correctVerwerkt: {0} notificaties", response.Notificaties?.Length ?? 0);
-							// AddRange throws on a null array, so a correct response without
-							// notifications ends in the general catch.
-							allNotifications.AddRange(response.Notificaties);
+							// A correct response without notifications adds nothing to the list.
+							allNotifications.AddRange(response.Notificaties ?? new Notificatie[0]);
 							if(response.Paginering?.IndicatieBeperking ?? false)
 							{
 								startPage = response.Paginering.StartRij + response.Paginering.AantalRijen;
@@ -109,7 +108,7 @@ namespace _calviTra.Services
 					if(response.Verwerkingsresultaat.IndicatieCorrectVerwerkt)
 					{
 						Logger.Trace("correct Verwerkt: {0} notificaties", response.Notificaties?.Length ?? 0);
-						notificationsList.AddRange(response.Notificaties);
+						notificationsList.AddRange(response.Notificaties ?? new Notificatie[0]);
 					}
 					else
 					{
