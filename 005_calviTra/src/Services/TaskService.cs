@@ -79,7 +79,7 @@ namespace _calviTra.Services
                     retries++;
                     if (retries > 3)
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                         throw new KeiException<Antwoord>(faultException, faultException.Detail);
                     }
                     continue;
@@ -126,7 +126,7 @@ namespace _calviTra.Services
                         }
                         else
                         {
-                            System.Diagnostics.Debugger.Break();
+                            if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                             // Caught by the general handler below and retried there like a
                             // transport error.
                             throw new KeiException<Antwoord>(antwoord.Verwerkingsresultaat);
@@ -146,7 +146,7 @@ namespace _calviTra.Services
                         retries++;
                         if (retries > 3)
                         {
-                            System.Diagnostics.Debugger.Break();
+                            if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                             throw new KeiException<Antwoord>(faultException, faultException.Detail);
                         }
                         Console.Write("TaskService retry " + retries);
@@ -162,7 +162,7 @@ namespace _calviTra.Services
                     retries++;
                     if (retries > 3)
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                         Logger.Error(exception, "FormService.GetAvaibleForms failed with an exception", []);
 
                         throw;
