@@ -696,9 +696,10 @@ namespace _priviVel
                 {
                     var methodName = parameters.First(x => x.Key == MethodElements.functionName).Value;
                     var parms = parameters.Where(x => x.Key == MethodElements.parameter).Select(x => (object)x.Value.ToString().Trim()).ToArray();
-                    // The cast throws if the method's result is not a T, and Execute's "error..."
-                    // strings only cast when T is string or object.
-                    return (T)Execute(0, methodName, parms);
+                    // A result that is not a T falls back to ifnull, and Execute's "error..."
+                    // strings only pass through when T is string or object.
+                    var result = Execute(0, methodName, parms);
+                    return result is T typed ? typed : ifnull;
                 }
             }
             return ifnull;
