@@ -123,7 +123,7 @@ namespace _priviVel
                 }
                 else
                 {
-                    path = remotePath.Substring(0, remotePath.LastIndexOf('/'));
+                    path = remotePath.Substring(0, Math.Max(0, remotePath.LastIndexOf('/')));
                 }
                 bool wasConnected = false;
                 if (!client.IsConnected)
@@ -142,6 +142,11 @@ namespace _priviVel
                     }
                 }
                 var totalChunks = files.Count();
+                if (totalChunks == 0)
+                {
+                    if (wasConnected) client.Disconnect();
+                    return false;
+                }
                 var chunk = 0;
                 string directoryName = Path.GetDirectoryName(localFileName);
                 if(!Directory.Exists(directoryName))
@@ -170,14 +175,15 @@ namespace _priviVel
                     if (status != FtpStatus.Success)
                     {
                         _elmeVik.Logger.Error("Download failed: {0}", status);
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached)
+                            System.Diagnostics.Debugger.Break();
                     
                         return false;
 
                     }
                     else
                     {
-                        if (Path.GetExtension(localPath).Equals(".2wk", StringComparison.OrdinalIgnoreCase))
+                        if (totalChunks == 1 && Path.GetExtension(localPath).Equals(".2wk", StringComparison.OrdinalIgnoreCase))
                         {
                             string localDirectoryName = Path.GetFullPath(directoryName);
                             using (var zip = new ZipFile(localPath) { Password = Ftp2wkPassword })
@@ -198,7 +204,8 @@ namespace _priviVel
                 if (files.Count > 1)
                 {
                     
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached)
+                        System.Diagnostics.Debugger.Break();
                     // Merge the downloaded chunks into a single file
                     var chunkFiles = files.OrderBy(x => x)
                                           .Select(f => Path.Combine(directoryName, Path.GetFileName(f)))
