@@ -127,7 +127,7 @@ namespace _priviVel
                     if (row["soortid"].NullDefaultInt(0) == 1 && row["woord"].NullDefaultString("") == string.Empty) // of kolommen hebben geen tekst 
                     {
                         trefwAss = row["omdat"].NullDefaultString("");
-                        word.AppendFormat("<tr><td colspan=3 class=nt style='text-align:center'>" + trefwAss.Quote() + "</td><td class=kl>" + elementType + "</td></tr>");
+                        word.Append("<tr><td colspan=3 class=nt style='text-align:center'>" + WebUtility.HtmlEncode(trefwAss.Quote()) + "</td><td class=kl>" + elementType + "</td></tr>");
                     }
                     else if (row["wat"].NullDefaultInt(3) == 3) // 3 is trefwoordhelp
                     {
@@ -135,12 +135,12 @@ namespace _priviVel
                         if (row["element"].NullDefaultString("").ToLower() == "help")
                         {
                             attributes.Append($"<tr><td class=nt><a id='help#{row["treftid"].NullDefaultInt(0)}'><i>Handleiding</i></a>");
-                            attributes.Append("</td><td>&nbsp;&nbsp;</td><td class=kt>" + row["omdat"].NullDefaultString() + "</td><td class=kl>" + elementType + "</td></tr>");
+                            attributes.Append("</td><td>&nbsp;&nbsp;</td><td class=kt>" + WebUtility.HtmlEncode(row["omdat"].NullDefaultString()) + "</td><td class=kl>" + elementType + "</td></tr>");
                         }
                         else
                         {
                             attributes.Append("<tr><td class=nt>" + WebUtility.HtmlEncode(woord));
-                            attributes.Append("</td><td>&nbsp;&nbsp;</td><td class=kt>" + row["omdat"].NullDefaultString() + "</td><td class=kl>" + elementType + "</td></tr>");
+                            attributes.Append("</td><td>&nbsp;&nbsp;</td><td class=kt>" + WebUtility.HtmlEncode(row["omdat"].NullDefaultString()) + "</td><td class=kl>" + elementType + "</td></tr>");
                         }
                     }
                     else
@@ -153,13 +153,13 @@ namespace _priviVel
                             {
                                 associations.Append("class='tableRow active'");
                             }
-                            associations.Append("><td class=nt><nobr>" + WebUtility.HtmlEncode(woord) + "</nobr></td><td>&nbsp;&nbsp;</td><td class=kt>" + row["omdat"].NullDefaultString() + "</td><td class=kl>" + elementType + "</td></tr>");
+                            associations.Append("><td class=nt><nobr>" + WebUtility.HtmlEncode(woord) + "</nobr></td><td>&nbsp;&nbsp;</td><td class=kt>" + WebUtility.HtmlEncode(row["omdat"].NullDefaultString()) + "</td><td class=kl>" + elementType + "</td></tr>");
                             foundWords.Set(woord, 1);
                         }
                         else if (row["wat"].NullDefaultInt(3) <= 2)
                         {
                             var woord = row["woord"].NullDefaultString("").ToLower();
-                            result.Append("<tr><td><nobr><a iref=\"setMindmap('" + WebUtility.HtmlEncode(woord.Replace("\\", "\\\\").Replace("'", "\\'")) + "')\">" + WebUtility.HtmlEncode(woord) + "</a></nobr></td><td>&nbsp;&nbsp;</td><td width=90%  class=kt>" + row["omdat"].NullDefaultString() + "</td><td class=kl>" + elementType + "</td></tr>");
+                            result.Append("<tr><td><nobr><a iref=\"setMindmap('" + WebUtility.HtmlEncode(woord.Replace("\\", "\\\\").Replace("'", "\\'")) + "')\">" + WebUtility.HtmlEncode(woord) + "</a></nobr></td><td>&nbsp;&nbsp;</td><td width=90%  class=kt>" + WebUtility.HtmlEncode(row["omdat"].NullDefaultString()) + "</td><td class=kl>" + elementType + "</td></tr>");
                             foundWords.Set(woord, 1);
                         }
                     }
