@@ -217,7 +217,7 @@ namespace _priviVel
         public int ExecuteCount(string query)
         {
             if (Regex.IsMatch(query, @"order\s+by", RegexOptions.IgnoreCase))
-                query = Regex.Replace(query, @"order\s+by\s+[0-9a-z\.\[\]]+", "", RegexOptions.IgnoreCase);
+                query = Regex.Replace(query, @"order\s+by\s+[0-9a-z\.\[\]]+(\s+(asc|desc)\b)?(\s*,\s*[0-9a-z\.\[\]]+(\s+(asc|desc)\b)?)*", "", RegexOptions.IgnoreCase);
 
             var recordCount = sqlBase.RetrieveData("select count(*) as totalRows From (" + query + ") tempTableName");
             var datarow = recordCount?.FirstOrDefault();
@@ -336,6 +336,8 @@ namespace _priviVel
             }
 
             Instance.ClearProgress?.Invoke(Task.CurrentId, ProgressBarType.All);
+            if (!success)
+                throw new Exception("Exception at backup");
         }
 
         [EvalMethod("SqlBackupAdvanced")]
@@ -402,6 +404,7 @@ namespace _priviVel
                 }
                 catch (Exception err)
                 {
+                    succes = false;
                     Logger.Error(err, "Error Restore database");
                     utility.AlertShow("restore database is niet gelukt : " + err.Message);
                 }
@@ -518,7 +521,7 @@ namespace _priviVel
                 dt = sqlBase.RetrieveDataTable("	RESTORE HEADERONLY FROM DISK = N" + path.Quote() + "", out var sqlError, 40, "", false);
                 if (dt == null || !string.IsNullOrEmpty(sqlError))
                 {
-                    break;
+                    continue;
                 }
                 int version = dt.Rows[0].GetAs("Databaseversion", 0);
                 int compatibility = dt.Rows[0].GetAs("CompatibilityLevel",0);
