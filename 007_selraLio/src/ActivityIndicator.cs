@@ -56,8 +56,8 @@ namespace _selraLio
         }
 
         /// <summary>
-        /// Unlike the named-image constructor, this one never hooks FormClosed, so IsClosed stays
-        /// false after closing.
+        /// Like the named-image constructor, this one hooks FormClosed, so IsClosed becomes
+        /// true after closing.
         /// </summary>
         public ActivityIndicator(
             System.Drawing.Point center,
@@ -74,6 +74,7 @@ namespace _selraLio
                 this.SetDesktopLocation(center.X - this.indicator.Width / 2, center.Y - this.indicator.Height / 2);
 
                 this.Shown += MouseIndicator_Shown;
+                this.FormClosed += ActivityIndicator_FormClosed;
             }
             catch (Exception)
             {
@@ -122,12 +123,12 @@ namespace _selraLio
                 Thread.Sleep(delayBeforeShrink);
             }
 
-            // Stops early once the remaining width is smaller than one step, so the width never
-            // goes negative.
-            for (int index = 1; index < 10 && !(ghostPicture.Width < steps); index++)
+            // Stops early once the remaining width is no larger than one step, so the width never
+            // reaches zero.
+            for (int index = 1; index < 10 && !(ghostPicture.Width <= steps); index++)
             {
                 ghostPicture.Width -= steps;
-                ghostPicture.Height = (int)(ghostPicture.Width * ratioHW);
+                ghostPicture.Height = Math.Max(1, (int)(ghostPicture.Width * ratioHW));
                 ghostPicture.Refresh();
 
                 // The zoomed image is rescaled into a bitmap at the ghost size, and a clone is
