@@ -630,14 +630,14 @@ namespace _selraLio
             {
                 object result = this[key];
 
-                // tiepe uses VBA type constants. vbCurrency returns a float, not a decimal. An
+                // tiepe uses VBA type constants. vbCurrency returns a decimal. An
                 // unknown code throws, but only when the key exists.
                 switch ((VBATypeConstants)tiepe)
                 {
                     case VBATypeConstants.vbLong:
                         return Convert.ToInt32(result);
                     case VBATypeConstants.vbCurrency:
-                        return Convert.ToSingle(result);
+                        return Convert.ToDecimal(result);
                     case VBATypeConstants.vbSingle:
                         return Convert.ToSingle(result);
                     case VBATypeConstants.vbDateTime:
