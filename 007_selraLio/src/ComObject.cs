@@ -213,8 +213,12 @@ namespace _selraLio
             }
             catch (Exception ex)
             {
-                // Unwraps the reflection exception; an exception with no inner one would rethrow
-                // null.
+                // Unwraps the reflection exception; an exception with no inner one is rethrown
+                // as is.
+                if (ex.InnerException == null)
+                {
+                    throw;
+                }
                 throw ex.InnerException;
             }
 
