@@ -155,7 +155,7 @@ namespace _selraLio
                         // the division truncates first, e.g. 842 pt gives 11 * 200 = 2200 px.
                         int widthInPixels = (int)(height / 72) * resolution;
 
-                        // The stream is returned to the caller positioned at its end and is not
+                        // The stream is returned to the caller positioned at its start and is not
                         // disposed here.
                         var ms = new MemoryStream();
 
@@ -164,6 +164,7 @@ namespace _selraLio
                             bitmap.Save(ms, ImageFormat.Png);
                         }
                         documentProcessor.CloseDocument();
+                        ms.Position = 0;
                         return ms;
                     }
                 }
