@@ -31,7 +31,7 @@ namespace _selraLio
                 stream.Read(buf, 4096, pcbRead);
 
                 // Reason that I use this intermediary step is because I do not know how to convert PCBRead to long
-                read = (ulong)Marshal.ReadInt64(pcbRead);
+                read = (uint)Marshal.ReadInt32(pcbRead);
                 if (read != 0)
                     base.Write(buf, 0, (int)read);
                 else break;
@@ -46,18 +46,20 @@ namespace _selraLio
         }
 
         /// <summary>
-        /// The byte count is written as a 64-bit value, so pcbRead must point to at least 8 bytes.
+        /// The byte count is written as a 32-bit value, and only when pcbRead is not null.
         /// </summary>
         public void Read(byte[] pv, int cb, IntPtr pcbRead)
         {
             var readLength = this.Read(pv, 0, cb);
-            Marshal.WriteInt64(pcbRead, readLength);
+            if (pcbRead != IntPtr.Zero)
+                Marshal.WriteInt32(pcbRead, readLength);
         }
 
         public void Write(byte[] pv, int cb, IntPtr pcbWritten)
         {
             this.Write(pv, 0, cb);
-            Marshal.WriteInt64(pcbWritten, cb);
+            if (pcbWritten != IntPtr.Zero)
+                Marshal.WriteInt32(pcbWritten, cb);
         }
 
         /// <summary>
@@ -66,7 +68,8 @@ namespace _selraLio
         public void Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition)
         {
             var newPosition = this.Seek(dlibMove, (SeekOrigin)dwOrigin);
-            Marshal.WriteInt64(plibNewPosition, newPosition);
+            if (plibNewPosition != IntPtr.Zero)
+                Marshal.WriteInt64(plibNewPosition, newPosition);
         }
 
         public void SetSize(long libNewSize) { }
