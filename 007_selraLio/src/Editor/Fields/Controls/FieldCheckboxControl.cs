@@ -30,7 +30,11 @@ namespace _selraLio.Editor.Fields.Controls
         internal override string ValueToString(object value)
         {
             if (value is bool )
-                return (bool)value ? "Ja" : "Nee";
+            {
+                // The box shows its state through Checked; the caption stays empty.
+                InternalControl.Checked = (bool)value;
+                return string.Empty;
+            }
             else
                 return string.Empty;
         }
