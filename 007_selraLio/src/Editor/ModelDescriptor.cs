@@ -75,10 +75,11 @@ namespace _selraLio.Editor
             }
 
             // group.AddField raises OnFieldAdded, and if the group was added through AddGroup,
-            // that handler has already added the ID, so the Add below then throws on the duplicate
-            // key.
+            // that handler has already added the ID, so the Add below is skipped for that same
+            // field.
             group.AddField(field);
-            fieldsLookup.Add(field.ID, field);
+            if (!fieldsLookup.ContainsKey(field.ID) || fieldsLookup[field.ID] != field)
+                fieldsLookup.Add(field.ID, field);
             
             // Sub-fields of a dictionary list are indexed as well, so GetFieldByID can find them.
             if (field is FieldList<Dictionary<string, dynamic>>)
