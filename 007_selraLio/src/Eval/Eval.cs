@@ -156,7 +156,7 @@ namespace _selraLio.Eval
             {
                 string methodName = methodMatch.Groups[1].Value.Trim();
                 object[] parameters = Regex
-                    .Matches(methodMatch.Groups[2].Value, @"\s*(\"".*? \""|[^,]+|'.*?')\s*").Cast<Match>()
+                    .Matches(methodMatch.Groups[2].Value, @"\s*(\"".*?\""|'.*?'|[^,]+)\s*").Cast<Match>()
                     .Select(m => m.Groups[1].Value).Select(p => {
                         // A quoted argument is passed as a string with its outer quotes trimmed.
                         if (p.StartsWith("\"")) return p.Trim('\"');
