@@ -14,7 +14,7 @@ public class OAuth2Helper
             .Build();
 
         // Define the required scopes for Exchange Online
-        string[] scopes = new[] { "https://outlook.office365.com/.default", "offline_access" };
+        string[] scopes = new[] { "https://outlook.office365.com/.default" };
 
         // Acquire the token using client credentials flow
         var result = await app.AcquireTokenForClient(scopes).ExecuteAsync();
