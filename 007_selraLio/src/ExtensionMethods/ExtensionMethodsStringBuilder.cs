@@ -94,9 +94,8 @@ namespace _selraLio.ExtensionMethods
         /// <returns>An <see cref="T:System.Int32" /> array serving as lookup for partial matches within <paramref name="sought" />.</returns>
         private static int[] KMPTable(string sought)
         {
-            // The table is built from the raw characters, so it is case-sensitive while the search
-            // compares upper-invariant characters. It needs sought.Length >= 2, or table[1] is out
-            // of range.
+            // The table compares upper-invariant characters, like the search. It needs
+            // sought.Length >= 2, or table[1] is out of range.
             var table = new int[sought.Length];
             var i = 2;
             var j = 0;
@@ -106,7 +105,7 @@ namespace _selraLio.ExtensionMethods
             table[1] = 0;
 
             while (i < table.Length)
-                if (sought[i - 1] == sought[j])
+                if (char.ToUpperInvariant(sought[i - 1]) == char.ToUpperInvariant(sought[j]))
                     table[i++] = ++j;
                 else if (j > 0)
                     j = table[j];
