@@ -41,7 +41,7 @@ namespace _selraLio
             }
             foreach (DataRow row in source.Rows)
             {
-                sb.AppendLine(String.Join(separator, row.ItemArray.Select(r => r is string ? String.Format("\"{0}\"", r) : r is DateTime ? "\"" + ((DateTime)r).ToString("dd-MM-yyyy HH:mm") + "\"" : String.Format("{0}",r))));
+                sb.AppendLine(String.Join(separator, row.ItemArray.Select(r => r is string ? String.Format("\"{0}\"", ((string)r).Replace("\"", "\"\"")) : r is DateTime ? "\"" + ((DateTime)r).ToString("dd-MM-yyyy HH:mm") + "\"" : String.Format("{0}",r))));
             }
             string rv = sb.ToString();
 
@@ -284,9 +284,9 @@ namespace _selraLio
                 }
                 else
                 {
-                    if (sourceValue is int intResult)
+                    if (sourceValue is int || sourceValue is long || sourceValue is short || sourceValue is byte || sourceValue is decimal)
                     {
-                        value = intResult != 0;
+                        value = Convert.ToDecimal(sourceValue) != 0;
                     }
                     else
                     {
