@@ -14,10 +14,11 @@ namespace _selraLio
     public static string YearWeek(this DateTime input)
     {
       var info = CultureInfo.CurrentCulture;
-      // The ISO-style rule is applied, but the year comes from the date itself. Around New Year
-      // the two can disagree, for example 30 Dec in week 01 gives "yyyy01" with the old year.
-      int week = info.Calendar.GetWeekOfYear(input, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
-      return $"{input:yyyy}{week:00}";
+      // The ISO-style rule is applied, and the year comes from the Thursday of the same week, so
+      // around New Year the year always matches the week number.
+      var thursday = input.AddDays(3 - ((int)input.DayOfWeek + 6) % 7);
+      int week = info.Calendar.GetWeekOfYear(thursday, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+      return $"{thursday:yyyy}{week:00}";
     }
 
     public static string NextOrPrevCalenderdateStatement(this DateTime date, int days, int vrijOfBetaal = 0, int bedrijfid = 0)
@@ -30,8 +31,8 @@ namespace _selraLio
       int correction = absDays * 4;
 
       var sqlString =
-          $"select top 1 ov.{vrijHeader} from (select distinct {vrijHeader} from tkkalender(bedrijfid, {compareDate.Quote()}, {correction}) " +
-          $"order by overmaken {(days < 0 ? "desc" : "")} offset {absDays} rows) ov";
+          $"select top 1 ov.{vrijHeader} from (select distinct {vrijHeader} from tkkalender({bedrijfid}, {compareDate.Quote()}, {correction}) " +
+          $"order by {vrijHeader} {(days < 0 ? "desc" : "")} offset {absDays} rows) ov";
 
       return sqlString;
     }
@@ -48,15 +49,15 @@ namespace _selraLio
         // unchanged as a plain day offset.
         if (aantal > 0  && kalender == 1)
         {
-            i = 0;
+            i = 1;
             totaal = 0;
             while (werkDagCount < aantal)
             {
-                // Counting starts at the input day itself (i = 0). A working input day with aantal
-                // 1 gives 1, so the caller lands on the day after it.
+                // Counting starts at the day after the input (i = 1), so the caller lands on the
+                // aantal-th working day after it.
                 wkDag = input.AddDays(i);
 
-                if (wkDag.IsKalenderDag(kalender, sqlBase) == string.Empty)
+                if (wkDag.IsKalenderDag(kalender, sqlBase, vrijOfBetaal) == string.Empty)
                 {
                     werkDagCount++;
                 }
@@ -66,7 +67,7 @@ namespace _selraLio
         }
         else if (aantal < 0  && kalender == 1)
         {
-            // Going backward starts at the day before the input, unlike the forward branch.
+            // Going backward starts at the day before the input, like the forward branch.
             i = -1;
             totaal = 0;
             while (werkDagCount > aantal)
@@ -97,11 +98,7 @@ namespace _selraLio
           return newDate;
         }
 
-        // The invariant parse is tried before the Dutch formats. An ambiguous value such as
-        // 03-05-2024 may be read month-first here and never reach the dd-MM patterns.
-        if (DateTime.TryParse(setValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out newDate))
-          return newDate;
-        if (DateTime.TryParseExact(setValue.ToString(), new[] { "dd-MM-yyyy", "dd-MM-yy", "dd-MM-yyyy HH:mm:ss", "dd-MM-yy HH:mm:ss" }, new CultureInfo("nl-NL"), DateTimeStyles.None, out newDate))
+        if (DateTime.TryParseExact(setValue.ToString(), new[] { "dd-MM-yyyy", "d-M-yyyy", "dd-MM-yy", "dd-MM-yyyy HH:mm:ss", "dd-MM-yy HH:mm:ss" }, new CultureInfo("nl-NL"), DateTimeStyles.None, out newDate))
           return newDate;
         if (DateTime.TryParseExact(setValue.ToString(), new[] { "yyyyMMdd" }, new CultureInfo("nl-NL"), DateTimeStyles.None, out newDate))
           return newDate;
@@ -110,6 +107,10 @@ namespace _selraLio
         if (DateTime.TryParseExact(setValue.ToString(), new[] { "d-M-yyyy HH:mm:ss" }, new CultureInfo("nl-NL"), DateTimeStyles.None, out newDate))
           return newDate;
         if (DateTime.TryParseExact(setValue.ToString(), new[] {"yyyyMMddHHmmss"}, new CultureInfo("nl-NL"), DateTimeStyles.None, out newDate))
+          return newDate;
+        // The invariant parse is tried after the Dutch formats, so an ambiguous value such as
+        // 03-05-2024 is read day-first by the dd-MM patterns.
+        if (DateTime.TryParse(setValue.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out newDate))
           return newDate;
 
         // Reached when no format matches. A null result is still returned.

@@ -453,8 +453,8 @@ namespace _ixsaZo {
       systemDictionary.Set("realmonday.quote", realdate.NextFriday().AddDays(-4.0).Quote());
       systemDictionary.Set("realmonday.text", realdate.NextFriday().AddDays(-4.0).ToString("d MMMM yyyy"));
       systemDictionary.Set("realweek", realdate.Date2Week());
-      // Year times 100 plus the week number. Example: week 7 of 2023 gives 202307.
-      systemDictionary.Set("realyearweek", (realdate.Year * 100 + realdate.Date2Week()));
+      // Year times 100 plus the week number, the year of the week's Thursday. Example: week 7 of 2023 gives 202307.
+      systemDictionary.Set("realyearweek", int.Parse(realdate.YearWeek()));
       systemDictionary.Set("prevrealmonday", realdate.NextFriday().AddDays(-11.0));
       systemDictionary.Set("prevrealmonday.quote", realdate.NextFriday().AddDays(-11.0).Quote());
       systemDictionary.Set("nextRealmonday", realdate.NextFriday().AddDays((double)3));
