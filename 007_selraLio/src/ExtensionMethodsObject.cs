@@ -114,10 +114,10 @@ namespace _selraLio
         public static string NullDefaultString(this object obj, string def = "")
         {
             // An empty string is replaced by a non-empty default; otherwise null or DBNull gives
-            // def and other values go through the cast.
+            // def and other values give their text.
             if (obj != null && obj is string str && string.IsNullOrEmpty(str) && !string.IsNullOrEmpty(def)) return def;
 
-            return obj.NullDefault(def);
+            return obj == null || obj == DBNull.Value ? def : obj.ToString();
         }
 
         public static string AsList(this string lijst, int asempty = 0,bool nulisnull=false, string dlmtr = ",")
@@ -230,10 +230,9 @@ namespace _selraLio
                 }
                 else if (obj is decimal || obj is double || obj is float)
                 {
-                    // Numbers are unquoted: '.' is removed as a thousands separator and ','
-                    // becomes the decimal point, so "1.234,5" gives 1234.5; this depends on the
-                    // culture used by ToString.
-                    return ret.Replace(".", "").Replace(',', '.');
+                    // Numbers are unquoted and written with the invariant culture, so the
+                    // decimal point is always '.' and no group separators appear.
+                    return Convert.ToString(obj, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (obj is Guid id)
                 {
