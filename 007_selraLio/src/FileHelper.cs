@@ -29,9 +29,9 @@ namespace _selraLio
         {
             try
             {
-                // Opens exclusively with read and write access, so a file that any other process
+                // Opens exclusively with read access, so a file that any other process
                 // holds open counts as locked.
-                using (var stream = File.Open(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                using (var stream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.None))
                 {
                     stream?.Close();
                 }
@@ -60,7 +60,7 @@ namespace _selraLio
                 stillWaiting = false;
                 try
                 {
-                    using (FileStream fileStream = File.Open(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    using (FileStream fileStream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.None))
                     {
                         int length = (int)fileStream.Length;
                         bytes = new byte[length];
@@ -72,7 +72,7 @@ namespace _selraLio
                         }
 
                         fileStream.Close();
-                        char[] charArray = new char[(bytes.Length / 2) + 1];
+                        char[] charArray = new char[(bytes.Length + 1) / 2];
 
                         // The raw bytes are copied as UTF-16 code units, two bytes per char,
                         // without any encoding detection.
