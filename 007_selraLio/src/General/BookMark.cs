@@ -80,10 +80,10 @@ namespace _selraLio.General
             obj.Filter = new Dictionary<string, string>(Filter, StringComparer.CurrentCultureIgnoreCase);
             obj.SearchString = new Dictionary<string, string>(SearchString, StringComparer.CurrentCultureIgnoreCase);
             obj.SavedLayouts = new Dictionary<int, string>(SavedLayouts);
-            // TabMenuItem and DesktopItem are cloned through their own Clone, which requires both
-            // to be non-null.
-            obj.TabMenuItem = (MenuObject)TabMenuItem.Clone();
-            obj.DesktopItem = (MenuObject)DesktopItem.Clone();
+            // TabMenuItem and DesktopItem are cloned through their own Clone when they are set;
+            // a null item stays null.
+            obj.TabMenuItem = (MenuObject)TabMenuItem?.Clone();
+            obj.DesktopItem = (MenuObject)DesktopItem?.Clone();
             return obj;
         }
     }
