@@ -349,14 +349,14 @@ namespace _selraLio.General
             // The clone gets its own copies of the derived list and dictionaries, so changing them
             // does not affect the original. The dictionary values themselves are still shared.
             var a = (IsLayout)MemberwiseClone();
-            // This throws when PathIds, Content, Settings or Source was never assigned, because
-            // the matching derived member is then still null. Only SpecificationDictionary is
-            // allowed to be null.
+            // This throws when PathIds, Content or Settings was never assigned, because
+            // the matching derived member is then still null. Only SpecificationDictionary and
+            // SourceDictionary are allowed to be null.
             a.PathList = new List<int>(PathList);
             a.ContentDictionary = new Dictionary<string, object>(ContentDictionary);
             a.SpecificationDictionary = SpecificationDictionary == null ? null : new Dictionary<string, object>(SpecificationDictionary);
             a.SettingsDictionary = new Dictionary<string, object>(SettingsDictionary);
-            a.SourceDictionary = new Dictionary<string, object>(SourceDictionary);
+            a.SourceDictionary = SourceDictionary == null ? null : new Dictionary<string, object>(SourceDictionary);
             return a;
 
 
