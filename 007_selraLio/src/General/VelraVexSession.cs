@@ -265,9 +265,12 @@ namespace _selraLio.General {
 
 		public void ReloadDossiers(bool pending) {
 			// Keeps only the numeric entries of "focus.allids", so the text put into the SQL IN
-			// list is always digits and commas.
+			// list is digits and commas, or null when there are none.
 			var colleagues = string.Join(",", (UserDictionary.GetAs<string>("focus.allids", null) ?? "").Split(',')
 								.Select(s => s.Trim()).Where(s => int.TryParse(s, out _)));
+			if (string.IsNullOrEmpty(colleagues)) {
+				colleagues = "null";
+			}
 			int userId = UserId;
 			// The query reads the temp table #dossiers, which must already exist on the same SQL
 			// Server connection. The '1~', '2~' and higher prefixes make a plain text sort put
