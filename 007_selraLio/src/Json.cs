@@ -17,7 +17,7 @@ namespace _selraLio
         {
             return JsonConvert.DeserializeObject(json, new JsonSerializerSettings()
             {
-                TypeNameHandling = TypeNameHandling.All,
+                TypeNameHandling = TypeNameHandling.None,
             });
 
         }
@@ -26,7 +26,7 @@ namespace _selraLio
         {
             return JsonConvert.DeserializeObject<T>((string)json, new JsonSerializerSettings()
             {
-                TypeNameHandling = TypeNameHandling.All,
+                TypeNameHandling = TypeNameHandling.None,
                 NullValueHandling = NullValueHandling.Ignore,
                 ReferenceLoopHandling = referenceLoopHandling ? ReferenceLoopHandling.Serialize : ReferenceLoopHandling.Error
             });
