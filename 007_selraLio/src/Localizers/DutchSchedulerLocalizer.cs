@@ -68,12 +68,12 @@ namespace _selraLio.Localizers
                 case SchedulerStringId.DateFilter_DefaultAppointmentsCaption: return "Nieuwe afspraak";
                 case SchedulerStringId.DateFilter_Timescale: break;
                 case SchedulerStringId.DateFilter_Day: return "Dag";
-                case SchedulerStringId.DateFilter_WorkingWeek: return "Weekend";
-                case SchedulerStringId.DateFilter_Possession1st: return "Werkdag";
-                case SchedulerStringId.DateFilter_Possession2nd: return "Eerste";
-                case SchedulerStringId.DateFilter_Possession3rd: return "Tweede";
-                case SchedulerStringId.DateFilter_Possession4th: return "Derde";
-                case SchedulerStringId.DateFilter_Possession5th: return "Vierde";
+                case SchedulerStringId.DateFilter_WorkingWeek: return "Werkweek";
+                case SchedulerStringId.DateFilter_Possession1st: return "Eerste";
+                case SchedulerStringId.DateFilter_Possession2nd: return "Tweede";
+                case SchedulerStringId.DateFilter_Possession3rd: return "Derde";
+                case SchedulerStringId.DateFilter_Possession4th: return "Vierde";
+                case SchedulerStringId.DateFilter_Possession5th: return "Vijfde";
                 case SchedulerStringId.DateFilter_PossessionLast: return "Laatste";
                 case SchedulerStringId.DayOfWeekCombo_AllDays: break;
                 case SchedulerStringId.DayOfWeekCombo_Sunday: break;
@@ -94,8 +94,8 @@ namespace _selraLio.Localizers
                 // In menu and button captions, an ampersand marks the next letter as the keyboard
                 // access key and is not drawn. "&Open" shows as "Open" with O underlined. Changing
                 // the letter can make two items in one menu share a key.
-                case SchedulerStringId.DayOfWeekCombo_WeekendDays: return "&Open";
-                case SchedulerStringId.Menu_OpenAppointment: return "Open de geselecteerde afspraak";
+                case SchedulerStringId.DayOfWeekCombo_WeekendDays: return "Weekenddagen";
+                case SchedulerStringId.Menu_OpenAppointment: return "&Open";
                 case SchedulerStringId.Menu_Print: return "&Print";
                 case SchedulerStringId.Menu_DeleteAppointment: return "&Verwijder";
                 case SchedulerStringId.Menu_DeleteAppointment_TT: return "Verwijder de geselecteerde afspraak";
@@ -173,8 +173,8 @@ namespace _selraLio.Localizers
                 case SchedulerStringId.Menu_DateFilter_All: break;
                 case SchedulerStringId.Menu_None: break;
                 case SchedulerStringId.Menu_Reminder: break;
-                case SchedulerStringId.Menu_Reminder_None: return "5 minuten";
-                case SchedulerStringId.Menu_Reminder_FiveMinutes: return "6 minuten";
+                case SchedulerStringId.Menu_Reminder_None: return "Geen";
+                case SchedulerStringId.Menu_Reminder_FiveMinutes: return "5 minuten";
                 case SchedulerStringId.Menu_Reminder_TenMinutes: return "10 minuten";
                 case SchedulerStringId.Menu_Reminder_FifteenMinutes: return "15 minuten";
                 case SchedulerStringId.Menu_Reminder_TwentyMinutes: return "20 minuten";
