@@ -20,13 +20,12 @@ namespace _selraLio.Mail
         }
 
         /// <summary>
-        /// Field&lt;DateTime&gt; throws on DBNull in datumtijd, while Field&lt;string&gt; gives
-        /// null for DBNull.
+        /// Field&lt;DateTime?&gt; and Field&lt;string&gt; give null for DBNull.
         /// </summary>
         public MailIdentifier(DataRow dataRow)
         {
             MessageId = dataRow.Field<string>("messageid");
-            ImapDateTime = dataRow.Field<DateTime>("datumtijd");
+            ImapDateTime = dataRow.Field<DateTime?>("datumtijd");
             Subject = dataRow.Field<string>("onderwerp");
             SignaalIds = dataRow.Field<string>("signaalids");
         }
