@@ -24,7 +24,7 @@ public sealed class DynamicKeyValues : DynamicObject
     public override bool TryGetMember(GetMemberBinder binder, out object result)
     {
         var exists = _row.Any(kv => kv.Key.ToLower() == binder.Name.ToLower());
-        result = exists ? _row.First(kv => kv.Key.ToLower() == binder.Name.ToLower()) : null;
+        result = exists ? _row.First(kv => kv.Key.ToLower() == binder.Name.ToLower()).Value : null;
 
         return exists;
     }
