@@ -26,11 +26,15 @@ namespace _selraLio.Objects
         }
         public static void Create(Bitmap bmp, int milliSeconds, string outputFileName, int frameRate = 24)
         {
-            var bd = bmp.LockBits(new Rectangle(new Point(), bmp.Size),ImageLockMode.ReadOnly, bmp.PixelFormat);
+            var frame = new Bitmap(1920, 1080, PixelFormat.Format32bppRgb);
+            using (var g = Graphics.FromImage(frame))
+                g.DrawImage(bmp, 0, 0, frame.Width, frame.Height);
+            var bd = frame.LockBits(new Rectangle(new Point(), frame.Size),ImageLockMode.ReadOnly, frame.PixelFormat);
             // Stride times Height includes any row padding, so the whole locked buffer is copied.
             var data = new byte[bd.Stride * bd.Height];
             System.Runtime.InteropServices.Marshal.Copy(bd.Scan0, data, 0, data.Length);
-            bmp.UnlockBits(bd);
+            frame.UnlockBits(bd);
+            frame.Dispose();
             // bmp is disposed here, so callers must not use it after this call.
             bmp.Dispose();
             var tempVideoFileName = Path.GetTempFileName();
