@@ -11,6 +11,8 @@ namespace _selraLio
     {
         private static SpellChecker MySpellChecker { get; set; }
 
+        private static int instanceCount;
+
         public RichEditControl()
         {
             // Setting the localizers is global: every DevExpress rich edit and spell checker in
@@ -25,8 +27,8 @@ namespace _selraLio
             this.ActiveViewType = DevExpress.XtraRichEdit.RichEditViewType.Simple;
 
             // The spell checker is static and shared by all instances, so the dictionary folder is
-            // scanned and loaded only once, by the first control created after start or after a
-            // Dispose.
+            // scanned and loaded only once, by the first control created after start or after the
+            // last live control is disposed.
             if (RichEditControl.MySpellChecker == null)
             {
                 RichEditControl.MySpellChecker = new SpellChecker();
@@ -37,6 +39,7 @@ namespace _selraLio
             }
 
             this.SpellChecker = RichEditControl.MySpellChecker;
+            RichEditControl.instanceCount++;
             this.Options.SpellChecker.AutoDetectDocumentCulture = false;
             this.PopupMenuShowing += this.RichEditControl_PopupMenuShowing;
         }
@@ -96,13 +99,15 @@ namespace _selraLio
         }
 
         /// <summary>
-        /// Disposing any one control disposes the shared spell checker and clears it, so other live
-        /// controls keep a reference to a disposed checker; the next control constructed builds a
-        /// new one.
+        /// Disposing the last live control disposes the shared spell checker and clears it; the
+        /// next control constructed builds a new one.
         /// </summary>
         public new void Dispose()
         {
-            if (MySpellChecker != null && MySpellChecker.Dictionaries != null)
+            RichEditControl.instanceCount = Math.Max(0, RichEditControl.instanceCount - 1);
+            var lastInstance = RichEditControl.instanceCount == 0;
+
+            if (lastInstance && MySpellChecker != null && MySpellChecker.Dictionaries != null)
             {
                 // ToList takes a copy so removing from Dictionaries does not change the collection
                 // being iterated.
@@ -117,7 +122,7 @@ namespace _selraLio
 
             this.PopupMenuShowing -= this.RichEditControl_PopupMenuShowing;
 
-            if (MySpellChecker != null)
+            if (lastInstance && MySpellChecker != null)
             {
                 MySpellChecker.Dispose();
                 MySpellChecker = null;
