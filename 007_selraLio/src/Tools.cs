@@ -260,7 +260,7 @@ namespace _selraLio
 						continue;
 					}
 					int.TryParse(d.Value.ToString(), out int intvar);
-					type.GetProperty(d.Key)?.SetValue(Instance, d.Value);
+					type.GetProperty(d.Key)?.SetValue(Instance, intvar);
 				}
 			}
 			return (T)Instance;
