@@ -81,6 +81,7 @@ namespace _selraLio
             // The handler is added once per constructed instance. Each live control adds another
             // subscription, and each one logs the same exception.
             Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
+            Disposed += (s, e) => Application.ThreadException -= Application_ThreadException;
 
         }
 
