@@ -245,10 +245,12 @@ namespace _selraLio
 
 			if (isStaticImage)
 			{
-				// In static-image mode the file is reloaded on every frame and its own size is
-				// used for LockBits. The copy still fills buffer.Length, which comes from the
-				// display size.
-				bitmap = (Bitmap)Image.FromFile(screenShotImageFileName);
+				// In static-image mode the file is reloaded on every frame and drawn at the
+				// display size, so the copy of buffer.Length bytes stays within the image.
+				using (Image image = Image.FromFile(screenShotImageFileName))
+				{
+					bitmap = new Bitmap(image, displayBounds.Size);
+				}
 			}
 			else
 			{
@@ -279,6 +281,8 @@ namespace _selraLio
 					Console.WriteLine("CopyFromScreen - " + ex.Source + " - " + ex.Message);
 					// A failed screen copy skips this frame; the loop tries again without counting
 					// it.
+					graphics.Dispose();
+					bitmap.Dispose();
 					return false;
 				}
 				graphics.Flush();
