@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Dynamic;
 using System.Linq;
+using System.Net;
 using System.Text;
 using _selraLio.General;
 
@@ -243,7 +244,7 @@ namespace _selraLio
                         }
 
                     }
-                    sb.AppendFormat("<td"+ style + ">{0}</td>", dr[dc]);
+                    sb.AppendFormat("<td"+ style + ">{0}</td>", WebUtility.HtmlEncode(Convert.ToString(dr[dc])));
                 }
                 sb.Append("</tr>");
 

@@ -5,6 +5,7 @@ namespace _selraLio
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
+    using System.Net;
     using System.Text;
     using _selraLio.General;
     using _selraLio.Sql;
@@ -163,7 +164,7 @@ namespace _selraLio
         {
             foreach (DataRow row in comTable.Table.AsEnumerable())
             {
-                this.AddRow(row);
+                this.Table.ImportRow(row);
             }
         }
 
@@ -423,7 +424,7 @@ namespace _selraLio
             {
                 foreach (var header in this.GetHeaders())
                 {
-                    sb.AppendFormat("<td>{0}</td>", header);
+                    sb.AppendFormat("<td>{0}</td>", WebUtility.HtmlEncode(header));
                 }
             }
 
@@ -436,14 +437,14 @@ namespace _selraLio
                 long sum = 0;
                 foreach (DataRow row in grouptable[key])
                 {
-                    // The unboxing cast requires the column's values to be Int64 exactly. Int32 or
-                    // decimal values throw InvalidCastException.
-                    sum += (long)row[sumfield];
+                    // The column's values are converted to Int64, and DBNull values throw
+                    // InvalidCastException.
+                    sum += Convert.ToInt64(row[sumfield]);
                     sb.Append("<tr>");
 
                     foreach (DataColumn c in row.Table.Columns)
                     {
-                        sb.AppendFormat("<td>{0}</td>", row[c]);
+                        sb.AppendFormat("<td>{0}</td>", WebUtility.HtmlEncode(Convert.ToString(row[c])));
                     }
 
                     sb.Append("</tr>");
@@ -601,7 +602,7 @@ namespace _selraLio
 
             // Each kept row's sumColumn is overwritten with the running total, not its own value.
             // For example, values 3, 4, 5 with untilValue 8 store 3 and 7. The third row would
-            // make 12, so the loop stops with lastindex 1.
+            // make 12, so the loop stops with lastindex 2.
             for (int i = 0; i < result.GetRowCount(); i++)
             {
                 if (value <= untilValue)
@@ -611,7 +612,7 @@ namespace _selraLio
                     if (value > untilValue)
                     {
                         value -= ExtensionMethodsObject.NullDefaultInt(result.Table.Rows[i][sumColumn], 0);
-                        lastindex = i - 1;
+                        lastindex = i;
                         break;
                     }
 
