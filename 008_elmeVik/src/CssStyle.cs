@@ -18,10 +18,10 @@ namespace _elmeVik
     {
       Logger.Trace("CssStyle.Constructor(rule)");
       this.Name = rule.Value;
-      // ToDictionary throws ArgumentException if the rule declares the same property twice, and
-      // its keys are case-sensitive. Lookups below therefore scan the entries ignoring case rather
+      // A property declared more than once keeps its last value, and the
+      // keys are case-sensitive. Lookups below therefore scan the entries ignoring case rather
       // than indexing.
-      this.Properties = rule.Declarations.Properties.ToDictionary<Property, string, string>((Func<Property, string>) (p => p.Name), (Func<Property, string>) (p => p.Term.ToString()));
+      this.Properties = rule.Declarations.Properties.GroupBy<Property, string>((Func<Property, string>) (p => p.Name)).ToDictionary<IGrouping<string, Property>, string, string>((Func<IGrouping<string, Property>, string>) (g => g.Key), (Func<IGrouping<string, Property>, string>) (g => g.Last<Property>().Term.ToString()));
     }
 
     public bool HasProperty(string name)
