@@ -11,8 +11,8 @@ namespace _elmeVik.Mail
         Imap Imap { get; set; }
 
         /// <summary>
-        /// Secure mode opens an implicit SSL connection on the given port. StartTLS is sent only if
-        /// the server advertises it after that.
+        /// Secure mode opens an implicit SSL connection on the given port. Otherwise StartTLS is sent
+        /// if the server advertises it.
         /// </summary>
         public void Connect(bool secure, string server, int port, string userName, string password)
         {
@@ -28,7 +28,7 @@ namespace _elmeVik.Mail
                     Imap.Connect(server, port);
                 }
 
-                if (secure && Imap.SupportedExtensions().Contains(ImapExtension.StartTLS))
+                if (!secure && Imap.SupportedExtensions().Contains(ImapExtension.StartTLS))
                 {
                     Imap.StartTLS();
                 }
