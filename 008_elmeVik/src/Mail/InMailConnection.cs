@@ -138,17 +138,29 @@ namespace _elmeVik.Mail
 		}
 		
 		/// <summary>
-		/// A new anonymous handler is attached on every call and never detached, and logging is
-		/// left enabled. Repeated calls stack handlers, so each library line is traced once per
-		/// earlier call.
+		/// The Mail.dll log handler is attached for the search only and detached on return, when
+		/// logging is disabled again.
 		/// </summary>
 		public IEnumerable<InMail> GetUnseenMail(PGPKey key)
 		{
 			Limilabs.Mail.Log.Enabled = true;
-			Limilabs.Mail.Log.WriteLine += line => Logger.Trace(line);
-			Logger.Info("Getting email");
-			// The result is lazy; each message is fetched only when the caller enumerates it.
-			return MailProvider.Search((string)null, Flag.Unseen).Select(id => GetMail(id, key));
+			Limilabs.Mail.Log.WriteLine += Log_Trace;
+			try
+			{
+				Logger.Info("Getting email");
+				// The result is lazy; each message is fetched only when the caller enumerates it.
+				return MailProvider.Search((string)null, Flag.Unseen).Select(id => GetMail(id, key));
+			}
+			finally
+			{
+				Limilabs.Mail.Log.WriteLine -= Log_Trace;
+				Limilabs.Mail.Log.Enabled = false;
+			}
+		}
+
+		private void Log_Trace(string line)
+		{
+			Logger.Trace(line);
 		}
 
 		public List<MessageInfo> GetMessageInfo(long uid)
