@@ -357,9 +357,13 @@ namespace _elmeVik.Mail
                         catch (Exception ex2) { }
                     }
                 }
-                // Close is not guarded here, so a server error on Close propagates from this
+                // Close is guarded here, so a server error on Close does not propagate from this
                 // probe.
-                imap.Close();
+                try
+                {
+                    imap.Close();
+                }
+                catch (Exception ex) { }
             }
             return connected;
         }
@@ -409,7 +413,11 @@ namespace _elmeVik.Mail
                         return false;
                     }
                 }
-                imap.Close();
+                try
+                {
+                    imap.Close();
+                }
+                catch (Exception ex) { }
             }
             return connected;
         }
@@ -508,8 +516,12 @@ namespace _elmeVik.Mail
                         catch (Exception ex2) { }
                     }
                 }
-                // Close is unguarded here, unlike the secure POP3 probe.
-                pop3.Close();
+                // Close is guarded here, as in the secure POP3 probe.
+                try
+                {
+                    pop3.Close();
+                }
+                catch (Exception ex) { }
             }
             return connected;
         }
@@ -772,6 +784,11 @@ namespace _elmeVik.Mail
             }
             catch (System.Net.Sockets.SocketException ex)
             {
+                return false;
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex, "Error ConnectSSL for smtp server " + server);
                 return false;
             }
         }
