@@ -30,10 +30,12 @@ namespace _elmeVik
 		}
 
 		/// <summary>
-		/// Shared by every instance. Send throws until this is set, and signing always reads its
+		/// Shared by every instance. Send throws until this is set, and copies its signing
 		/// certificate from here.
 		/// </summary>
 		public static Settings Configuration { get; set; }
+
+		private X509Certificate2 signCertificate;
 
 		public bool RequestReadCallback { get; set; } = false;
 
@@ -123,10 +125,9 @@ namespace _elmeVik
 
 			if (sign)
 			{
-				// The certificate comes from the static Configuration, not from the settings
-				// passed to SendMailToSMTP.
-				if (Configuration.SignCertificate == null) { throw new ArgumentException($"Missing {nameof(Configuration.SignCertificate)} in Mail settings"); }
-				builder.SignWith(Configuration.SignCertificate);
+				// The certificate comes from the settings passed to SendMailToSMTP.
+				if (signCertificate == null) { throw new ArgumentException($"Missing {nameof(Settings.SignCertificate)} in Mail settings"); }
+				builder.SignWith(signCertificate);
 			}
 
 			return builder.Create();
@@ -138,6 +139,7 @@ namespace _elmeVik
 			// connection.
 			VerifyMail();
 
+			signCertificate = config.SignCertificate;
 			var email = ToIMail(sMime);
 
 			using (Smtp smtp = new Smtp())
@@ -148,14 +150,14 @@ namespace _elmeVik
 					if (config.Ssl)
 					{
 						smtp.ConnectSSL(config.Server, config.Port);
-						if (smtp.SupportedExtensions().Contains(SmtpExtension.StartTLS))
-						{
-							smtp.StartTLS();
-						}
 					}
 					else
 					{
 						smtp.Connect(config.Server, config.Port);
+						if (smtp.SupportedExtensions().Contains(SmtpExtension.StartTLS))
+						{
+							smtp.StartTLS();
+						}
 					}
 				}
 				else
@@ -163,14 +165,14 @@ namespace _elmeVik
 					if (config.Ssl)
 					{
 						smtp.ConnectSSL(config.Server);
-						if (smtp.SupportedExtensions().Contains(SmtpExtension.StartTLS))
-						{
-							smtp.StartTLS();
-						}
 					}
 					else
 					{
 						smtp.Connect(config.Server);
+						if (smtp.SupportedExtensions().Contains(SmtpExtension.StartTLS))
+						{
+							smtp.StartTLS();
+						}
 					}
 				}
 				// Logs in only when User is non-null. An empty user name would still attempt a
@@ -220,6 +222,10 @@ namespace _elmeVik
 						else
 						{
 							smtp.Connect(server);
+						}
+						if (smtp.SupportedExtensions().Contains(SmtpExtension.StartTLS))
+						{
+							smtp.StartTLS();
 						}
 					}
 					// Skips login for both null and empty user names.
