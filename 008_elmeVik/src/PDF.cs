@@ -124,7 +124,7 @@ namespace _elmeVik
 				// Each block is covered by '#' characters, the same number as the characters in
 				// its text.
 				var pdfTextContent = new PdfTextContent(new string('#', censorBlock.Text.Length)) { PositionMode = PdfTextPositionMode.Offset };
-				if (censorBlock.StartX < censorBlock.EndY && censorBlock.EndX < censorBlock.EndY)
+				if (censorBlock.StartX < censorBlock.EndX && censorBlock.StartY < censorBlock.EndY)
 				{
 					pdfTextContent.Offset = new PdfPoint((float)censorBlock.StartX, (float)censorBlock.StartY);
 				}
@@ -237,7 +237,9 @@ namespace _elmeVik
 						using (var strm = new FileStream(letterHeadFirstPagePath, FileMode.Open, FileAccess.Read))
 						{
 
-							letterHeadFirstPage = Image.FromStream(strm);
+							var ms = new MemoryStream();
+							strm.CopyTo(ms);
+							letterHeadFirstPage = Image.FromStream(ms);
 							strm?.Close();
 						}
 					}
@@ -254,9 +256,11 @@ namespace _elmeVik
 				{
 					try
 					{
-						using (var strm = new FileStream(letterHeadOtherPagesPath, FileMode.Open))
+						using (var strm = new FileStream(letterHeadOtherPagesPath, FileMode.Open, FileAccess.Read))
 						{
-							letterHeadOtherPages = Image.FromStream(strm);
+							var ms = new MemoryStream();
+							strm.CopyTo(ms);
+							letterHeadOtherPages = Image.FromStream(ms);
 							strm?.Close();
 						}
 					}
@@ -594,7 +598,8 @@ namespace _elmeVik
 			// pages. The inserted pages go after fromPage, not before it.
 			part1 = ExtractRange(1, fromPage);
 			part1.PdfDocument = PdfDocument.Merge(part1.PdfDocument, pdfToInsert.PdfDocument);
-			part1.PdfDocument = PdfDocument.Merge(part1.PdfDocument, ExtractRange(fromPage + 1, this.PdfDocument.Pages.Count).PdfDocument);
+			if (fromPage < this.PdfDocument.Pages.Count)
+				part1.PdfDocument = PdfDocument.Merge(part1.PdfDocument, ExtractRange(fromPage + 1, this.PdfDocument.Pages.Count).PdfDocument);
 
 			this.PdfDocument = part1.PdfDocument;
 		}
@@ -823,6 +828,8 @@ namespace _elmeVik
 		{
 			Logger.Trace("Pdf.ToImage({0},{1}, pageNumbers)", path, outputPrefix);
 			PDDocument doc = PDDocument.load(path);
+			try
+			{
 			org.apache.pdfbox.pdmodel.PDDocumentCatalog docCatalog = doc.getDocumentCatalog();
 			java.util.List pages = docCatalog.getAllPages();
 
@@ -845,6 +852,11 @@ namespace _elmeVik
 				{
 					bmp.Save(outputPrefix + i.ToString() + ".bmp");
 				}
+			}
+			}
+			finally
+			{
+				doc.close();
 			}
 		}
 
