@@ -86,6 +86,18 @@ public class TIFF : IDisposable
                     Image.SaveAdd(ep);
                 }
             }
+
+            //flush and close.
+            ep.Param = new EncoderParameter[1];
+            ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
+            try
+            {
+                Image.SaveAdd(ep);
+            }
+            catch (NotImplementedException)
+            {
+                // Mono's GDI+ (libgdiplus) has no SaveAdd: it writes the file whole in Save.
+            }
         }
     }
 
