@@ -185,7 +185,8 @@ public static class Zip
                     }
                 }
 
-                // The stream is left at its end, not rewound, unlike the streams from Unzip.
+                // The stream is rewound for the caller, as the streams from Unzip are.
+                ms.Seek(0, SeekOrigin.Begin);
                 streams.Add(entryName, ms);
 
             }
@@ -321,7 +322,7 @@ public static class Zip
     public static bool DeleteEntry(Stream zipStream, string entryName, string password = null)
     {
         Logger.Trace("Zip.DeleteEntry(stream, {0}, password)", entryName);
-        // The entry is removed only from the in-memory archive; nothing is written back to
+        // The entry is removed from the in-memory archive, which is then written back to
         // zipStream.
         var zip = ZipFile.Read(zipStream);
 
@@ -337,12 +338,25 @@ public static class Zip
 
             // The password is not needed to remove an entry; it is set after the existence check.
             zip.RemoveEntry(entryName);
+            SaveBack(zip, zipStream);
                     
             return true;
             }
             finally
             {
             }
+    }
+
+    private static void SaveBack(ZipFile zip, Stream zipStream)
+    {
+        using (var output = new MemoryStream())
+        {
+            zip.Save(output);
+            zipStream.Seek(0, SeekOrigin.Begin);
+            zipStream.SetLength(0);
+            output.WriteTo(zipStream);
+        }
+        zipStream.Seek(0, SeekOrigin.Begin);
     }
 
     /// <summary>
@@ -373,9 +387,10 @@ public static class Zip
 
             if (entry.UncompressedSize > 0)
             {
-                Stream stream = null;
+                Stream stream = new MemoryStream();
 
                 entry.Extract(stream);
+                stream.Seek(0, SeekOrigin.Begin);
                 int cnt;
                 do
                 {
@@ -385,6 +400,9 @@ public static class Zip
             }
 
             ms.Seek(0, SeekOrigin.Begin);
+            zip.RemoveEntry(entry);
+            zip.AddEntry(newEntryName, ms);
+            SaveBack(zip, zipStream);
         }
         finally
         {
