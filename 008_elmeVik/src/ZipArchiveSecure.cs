@@ -49,7 +49,7 @@ namespace _elmeVik
 
             //check if directory exists.
             var archivePath = Path.GetDirectoryName(archiveFileName);
-            if (!Directory.Exists(archivePath))
+            if (!string.IsNullOrEmpty(archivePath) && !Directory.Exists(archivePath))
             {
                 Directory.CreateDirectory(archivePath);
             }
