@@ -312,6 +312,7 @@ namespace _dalsaVio
 
 
                                             lines = WriteText(doc, table, row, lines, children.First().Column, children.First().ColumnEnd, "", tekst, children.First().Settings);
+                                            rowitemcount++;
 
 
 
@@ -404,11 +405,11 @@ namespace _dalsaVio
                                                     if (componentMemLine.TypeId == RubriekEnum.ImageUrl)
                                                     {
                                                         // Boolean-like image columns show a small tick image
-                                                        // chosen by whether the formatted text contains
-                                                        // "True". Because FormatText turns ImageUrl values
+                                                        // chosen by whether the formatted text is the
+                                                        // checked box. Because FormatText turns ImageUrl values
                                                         // into box characters, this rests on the text the
                                                         // formatter returns.
-                                                        image = Resources.GetImage("v" + (stext.Contains("True", StringComparison.OrdinalIgnoreCase) ? "1" : "0")).Resize(10, 10);
+                                                        image = Resources.GetImage("v" + (stext == "☑" ? "1" : "0")).Resize(10, 10);
 
                                                     }
 
@@ -460,7 +461,7 @@ namespace _dalsaVio
                                         if (c.TypeId == RubriekEnum.ImageUrl)
                                         {
 
-                                            image = Resources.GetImage("v" + (text.Contains("True", StringComparison.OrdinalIgnoreCase) ? "1" : "0")).Resize(10, 10);
+                                            image = Resources.GetImage("v" + (text == "☑" ? "1" : "0")).Resize(10, 10);
 
                                         }
                                         try
