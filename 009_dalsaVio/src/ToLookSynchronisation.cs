@@ -152,8 +152,19 @@ namespace _dalsaVio
 					}
 					else
 					{
-						var client = new WebClient();
-						var reply = client.DownloadString(website);
+						string reply;
+						try
+						{
+							using (var client = new WebClient())
+							{
+								reply = client.DownloadString(website);
+							}
+						}
+						catch (Exception e)
+						{
+							reply = string.Empty;
+							info.AppendLine("<font color='#FF0000'><b>Verbinding met " + website + " is mislukt.</b> " + e.Message + "</font>");
+						}
 						if (reply.Contains("zalvitor", StringComparison.CurrentCultureIgnoreCase) ||
 						    reply.Contains("2look", StringComparison.CurrentCultureIgnoreCase))
 						{
@@ -241,7 +252,7 @@ namespace _dalsaVio
 				}
 			}
 
-			var er = InitiateToLookDatabase(dossierid, velravexId, out var tolookcn, out var btolook, out var encryptStyle);
+			var er = InitiateToLookDatabase(bedrijfid, velravexId, out var tolookcn, out var btolook, out var encryptStyle);
 			if (!string.IsNullOrEmpty(er))
 			{
 				info.AppendLine("Geen connectie met 2look : " + er);
@@ -303,12 +314,12 @@ namespace _dalsaVio
 				{
 					return "Geen connectie met 2look : " + er;
 				}
-				tolookcn.ExecuteQuery($"truncate table {prefix}bewindvoerder");
-				tolookcn.ExecuteQuery($"truncate table {prefix}betaling");
-				tolookcn.ExecuteQuery($"truncate table {prefix}dossier");
-				tolookcn.ExecuteQuery($"truncate table {prefix}tabblad");
+				tolookcn.ExecuteQuery($"delete from {prefix}bewindvoerder where administratieid = {r.GetAs<int>("administratieid")}");
+				tolookcn.ExecuteQuery($"delete from {prefix}betaling where administratieid = {r.GetAs<int>("administratieid")}");
+				tolookcn.ExecuteQuery($"delete from {prefix}dossier where administratieid = {r.GetAs<int>("administratieid")}");
+				tolookcn.ExecuteQuery($"delete from {prefix}tabblad where administratieid = {r.GetAs<int>("administratieid")}");
 				tolookcn.ExecuteQuery($"truncate table {prefix}melding");
-				tolookcn.ExecuteQuery($"truncate table {prefix}meekijker");
+				tolookcn.ExecuteQuery($"delete from {prefix}meekijker where administratieid = {r.GetAs<int>("administratieid")}");
 				CreateBewindvoerder(r.GetAs<int>("administratieid"), velravexId, version, tolookcn);
 			}
 
@@ -316,7 +327,7 @@ namespace _dalsaVio
 			sqlBase.ExecuteQuery("update mglook set tosyncsub=0, syncmemo=''");
 			foreach (DataRow rel in reldossiers.Rows)
 			{
-				Sync2LookDossiers(taskId, environment, $"ask=nee&bedrijf={rel.GetAs<int>("administratieid")}");
+				Sync2LookDossiers(taskId, environment, $"ask=nee&bedrijfid={rel.GetAs<int>("administratieid")}&velravexId={velravexId}");
 			}
 
 			return "2look compleet gereset";
@@ -338,7 +349,7 @@ namespace _dalsaVio
 				                                        "a.administratie, a.administratieid " +
 				                                        "from gepaneeldata p " +
 				                                        "inner join iladministratie a on p.regel=a.administratieid " +
-				                                        "where p.gridid=22");
+				                                        "where p.gridid=22" + queryCondition.Replace("administratieid", "a.administratieid"));
 			}
 
 			return reldossiers;
@@ -462,6 +473,7 @@ namespace _dalsaVio
 			int i = 0;
 			foreach (DataRow row in syncDossiers.Rows)
 			{
+				countrows = 0;
 				var relid = row.GetAs<int>("werkzaamid") > 0 ? row.GetAs<int>("werkzaamid") * -1 : row.GetAs<int>("relatieid");
 				if (row.GetAs<int>("tosync") == 3)
 				{
@@ -596,7 +608,7 @@ namespace _dalsaVio
 			if (encryptStyle == 0)
 			{
 					r = tolookcn.ExecuteQuery("OPEN SYMMETRIC KEY Look_sensitive   DECRYPTION BY CERTIFICATE LookData ;update dossier set referentie=dbo.encrypt(Key_GUID('Look_sensitive'), convert(varbinary(max)," +
-						row.GetAs<int>("dossier").Quote() + ")), controle=0, bijgewerkt=" + Instance.WorkDate.Quote(null, 1) + " where bewindvoerderid=" + zworkid + " and administratieid=" +
+						row.GetAs<string>("dossier").Quote() + ")), controle=0, bijgewerkt=" + Instance.WorkDate.Quote(null, 1) + " where bewindvoerderid=" + zworkid + " and administratieid=" +
 						eigenaar + " and relatieid=" + relid + " and dossierid=" + row.GetAs<int>("dossierid") + " and mgcommunicatieid=" +
 						row.GetAs<int>("mgcommunicatieid"), out error);
 			}
@@ -1807,7 +1819,7 @@ namespace _dalsaVio
 				website = "";
 			}
 
-			if (!website.EndsWith("/"))
+			if (!string.IsNullOrEmpty(website) && !website.EndsWith("/"))
 			{
 				website += "/";
 			}

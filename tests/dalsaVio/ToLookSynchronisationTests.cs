@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using _dalsaVio;
@@ -120,7 +121,7 @@ namespace Tests.dalsaVio
         }
 
         [Fact]
-        public void Sync_WritesTheDossiersTabsAndPaymentsInto2look_AndWhipeClearsThem()
+        public void Sync_WritesTheDossiersTabsAndPaymentsInto2look_AndWhipeResetsThem()
         {
             var sync = new ToLookSynchronisation(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
             string account = $"bedrijfid=929&velravexId={velravexId}";
@@ -151,11 +152,11 @@ namespace Tests.dalsaVio
             Assert.Equal(-2500, sqlBase.RetrieveScalar<int>($"select bedrag from adprognose where verplichtingid = {verplichting}"));
             Assert.Equal($"Aangevraagd {verplichting}", look.RetrieveScalar<string>("select status || ' ' || verplichtingid from betaling where betaalid = 'B929'"));
 
+            // the wipe clears the administration's rows and syncs its dossiers again; the payment asked for is gone
             Assert.Equal("2look compleet gereset", sync.Whipe2Look(0, Env, account));
-            foreach (string table in new[] { "dossier", "meekijker", "tabblad", "betaling" })
-            {
-                Assert.Equal(0, look.RetrieveScalar<int>($"select count(*) from {table}", -1));
-            }
+            Assert.Equal("D-929001", look.RetrieveScalar<string>("select string_agg(referentie, ',') from dossier where administratieid = 929"));
+            Assert.Equal(new[] { 1, 2, 0 }, new[] { "meekijker", "tabblad", "betaling" }.Select(table => look.RetrieveScalar<int>($"select count(*) from {table} where administratieid = 929", -1)));
+            Assert.Equal(6, sqlBase.RetrieveScalar<int>("select tosync from mgcommunicatie where mgcommunicatieid = 929001"));
             Assert.Equal("Bewind 2look BV", look.RetrieveScalar<string>($"select naam from bewindvoerder where bewindvoerderid = {velravexId} and administratieid = 929"));
         }
     }
