@@ -72,12 +72,12 @@ namespace Tests.dalsaVio
         }
 
         [Fact]
-        public void And_StopsAfterAnUnequalsRuleThatHolds()
+        public void And_ChecksTheRulesAfterAnUnequalsRuleThatHolds()
         {
             var rules = new List<Conditional> { new ConditionalUnEqualsValue("veld", "nee"), new ConditionalHasValue("ander") };
 
-            // the has-value rule after it is not checked
-            Assert.True(new ConditionalAnd(rules).Execute(Data("ja")));
+            // the has-value rule after it is checked too
+            Assert.False(new ConditionalAnd(rules).Execute(Data("ja")));
             Assert.False(new ConditionalAnd(rules).Execute(Data("nee")));
         }
     }

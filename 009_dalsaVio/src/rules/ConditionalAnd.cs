@@ -22,12 +22,12 @@ namespace _dalsaVio.rules
 
                 if(conditional is ConditionalUnEquals conditionalUnEquals)
                 {
-                    break;
+                    continue;
                 }
 
                 if (conditional is ConditionalUnEqualsValue conditionalUnEqualsValue)
                 {
-                    break;
+                    continue;
                 }
             }
             return true;
