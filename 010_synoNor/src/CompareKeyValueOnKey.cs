@@ -12,9 +12,8 @@ namespace _synoNor
             return x.Key.Equals(y.Key, System.StringComparison.InvariantCultureIgnoreCase);
         }
         public int GetHashCode(KeyValuePair<string, int> obj) {
-            // The hash uses the value as well as the key, so pairs with the same key but different
-            // values usually land in different buckets.
-            return obj.Key.GetHashCode() + obj.Value; //key niet uniek dus ook de value opnemen
+            // The hash uses the key alone, ignoring case, to match Equals.
+            return System.StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.Key);
         }
     }
 
@@ -29,8 +28,8 @@ namespace _synoNor
         }
         public int GetHashCode(KeyValuePair<string, object> obj)
         {
-            // A null value adds 0, so pairs with a null value hash on their key alone.
-            return obj.Key.GetHashCode() + (obj.Value?.GetHashCode() ?? 0);   //key niet uniek meegeven, waarde is bijvoorbeeld pendingId
+            // The hash uses the key alone, ignoring case, to match Equals.
+            return System.StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.Key);
         }
     }
 }
