@@ -25,7 +25,10 @@ namespace _synoNor
             // databases break into an attached debugger and get none of the three procedures.
             if (!sqlBase.DBVersion.StartsWith("23"))
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                {
+                    System.Diagnostics.Debugger.Break();
+                }
                 return;
             }
 
