@@ -99,7 +99,7 @@ public static class Installation
                     {
                         new() { Extension = "doc", Kind = FileUsage.Document, Viewer = FileViewer.External, Mime = "application/msword", Description = "microsoft word"
                         },
-                        new() { Extension = "docx", Kind = FileUsage.WordXML, Viewer = FileViewer.External, Mime = "application/vnd.openxmlformats-officedocument.word", Description = "microsoft word (xml)"                         },
+                        new() { Extension = "docx", Kind = FileUsage.WordXML, Viewer = FileViewer.External, Mime = "application/vnd.openxmlformats-officedocument.wordprocessingml.document", Description = "microsoft word (xml)"                         },
                         new()
                             { Extension = "txt", Kind = FileUsage.Text, Viewer = FileViewer.External, Mime= "text/plain", Description = "tekst zonder opmaak"
                         },
