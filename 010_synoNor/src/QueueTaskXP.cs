@@ -174,7 +174,7 @@ namespace _synoNor
                                 new SqlParameter("@serverid", serverId),
                                 new SqlParameter("@taskId", queueTask.Id),
                             };
-                            if (queueTask.UitTeVoeren.Equals("ping", StringComparison.InvariantCultureIgnoreCase) || queueTask.Aanroep.StartsWith("ping", StringComparison.OrdinalIgnoreCase) || queueTask.FunctionId == 66)
+                            if (queueTask.UitTeVoeren.Equals("ping", StringComparison.InvariantCultureIgnoreCase) || (queueTask.Aanroep?.StartsWith("ping", StringComparison.OrdinalIgnoreCase) ?? false) || queueTask.FunctionId == 66)
                             {
                                 var serv = CheckRequestedServer(queueTask.Aanroep);
                                 bool recentlyAdded = queueTask.Moment.AddSeconds(10) > DateTime.Now;
@@ -304,7 +304,7 @@ namespace _synoNor
                 {
                     if (Instance.PracticeDB && functionRecord.GetAs<int>("maginoefen") == 0)
                     {
-                        Debugger.Break();
+                        if (Debugger.IsAttached) Debugger.Break();
                         Console.WriteLine("Mag niet in Oefendatabase:\r\n" + functionRecord.GetAs<string>("definitie"));
                         Logger.Info("Mag niet in oefendatabase:\r\n" + functionRecord.GetAs<string>("definitie"));
                         worked = false;
