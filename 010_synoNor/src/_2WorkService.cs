@@ -145,7 +145,16 @@ namespace _synoNor
                 CancellationSource.Cancel();
                 // Waits at most 8000 ms for all tasks. Task.WaitAll throws an AggregateException
                 // if a task ended faulted or cancelled.
-                if (Task.WaitAll(tasks.ToArray(), 8000))
+                bool stopped;
+                try
+                {
+                    stopped = Task.WaitAll(tasks.ToArray(), 8000);
+                }
+                catch (AggregateException)
+                {
+                    stopped = true;
+                }
+                if (stopped)
                 {
                     Logger.Info("Alle gestarte taken zijn gestopt.");
                 }
@@ -276,9 +285,9 @@ namespace _synoNor
                                 yield return "\tmapping voor " + drive + ": " + subst + " kan niet bereikt worden";
                             }
                         }
-                        // The ".bestanden" setting is required here. If it is missing, reading
-                        // .Value throws and the enumeration stops.
-                        initDict.Set("bestanden", _utility.MapToUncPath(config.AppSettings.Settings[env.Name + ".bestanden"].Value));
+                        // The ".bestanden" setting is required here. If it is missing, the path
+                        // is reported below as not reachable.
+                        initDict.Set("bestanden", _utility.MapToUncPath(config.AppSettings.Settings[env.Name + ".bestanden"]?.Value));
                         initDict.Set("zworkid", velravexId);
                         if (!Directory.Exists(initDict.GetAs<string>("bestanden")))
                         {
@@ -401,6 +410,7 @@ namespace _synoNor
 
                                 Logger.Info("bestandenmap " + _Instance.SystemDictionary.GetAs<string>("bestandenmap"));
                                 _Instance.SystemDictionary.Set("omgeving", env.Name);
+                                ServerId = 0;
                                 _Instance.SystemDictionary.Set("whoami", ServerId);
                                 _Instance.SystemDictionary.Set("ZwkPassWord", _utility.GetPasswordXP(velravexId)); // gebruik van zworkpasswordxp is login en in 2serve geen preference van de gebruiker
                                 _Instance.SystemDictionary.Set("bestanden", _Instance.SystemDictionary.GetAs<string>("bestandenmap")); // deze is gelijk aan 'bestanden'
@@ -410,8 +420,11 @@ namespace _synoNor
                                 _Instance.SystemDictionary.Set("downloadmap", downloadFolder);
 
                                 _Instance.SystemDictionary.Set("werkdatum", _Instance.WorkDate);
-                                CancellationSource = new System.Threading.CancellationTokenSource();
-                                tasks = new List<Task>();
+                                if (CancellationSource == null || CancellationSource.IsCancellationRequested)
+                                {
+                                    CancellationSource = new System.Threading.CancellationTokenSource();
+                                    tasks = new List<Task>();
+                                }
 
 
                                 Logger.Trace("Taken starten");
@@ -428,7 +441,7 @@ namespace _synoNor
                                 // It reports the server id through the callback, and the tasks
                                 // below depend on that id.
                                 if (allTasks.Contains("mailtask", StringComparer.OrdinalIgnoreCase) || allTasks.Contains("mailtaskxp", StringComparer.OrdinalIgnoreCase) ||
-                                        allTasks.Contains("queuetask", StringComparer.OrdinalIgnoreCase))
+                                        allTasks.Contains("queuetask", StringComparer.OrdinalIgnoreCase) || allTasks.Contains("queuetaskxp", StringComparer.OrdinalIgnoreCase))
                                 {
                                     tasks.Add(Task.Run(() => userTask.Start(CancellationSource.Token, new Action<int>(u => ServerId = u))));
                                     // wait for the previous task to start.
@@ -482,7 +495,7 @@ namespace _synoNor
                                     initDictTask.Set("dbconnection", env.ConnectionString);
                                     initDictTask.Set("sendmaildirect", config.AppSettings.Settings[env.Name + ".sendmaildirect"]?.Value ?? "");
                                     initDictTask.Set("removeservermail", config.AppSettings.Settings[env.Name + ".removeservermail"]?.Value ?? "ja");
-                                    initDictTask.Set("bestanden", _utility.MapToUncPath(config.AppSettings.Settings[env.Name + ".bestanden"].Value));
+                                    initDictTask.Set("bestanden", _utility.MapToUncPath(config.AppSettings.Settings[env.Name + ".bestanden"]?.Value));
                                     initDictTask.Set("intern", config.AppSettings.Settings[env.Name + ".intern"]?.Value ?? "");
                                     initDictTask.Set("within2work", config.AppSettings.Settings[env.Name + ".within2work"]?.Value ?? "missing");
 
@@ -528,7 +541,8 @@ namespace _synoNor
                                     {
                                         task.LogMessageEvent += (s, e) => { eventLog1.WriteEntry(e); };
 
-                                        tasks.Add(Task.Run(() => task.Start(CancellationSource.Token, ServerId, InstanceForTask.Destination, env.Name)));
+                                        int serverId = ServerId;
+                                        tasks.Add(Task.Run(() => task.Start(CancellationSource.Token, serverId, InstanceForTask.Destination, env.Name)));
                                         startedTasks.Add(taskName);
                                     }
                                     else
