@@ -382,9 +382,9 @@ namespace ServiceConfig
         {
             string folder = this.installFolder;
             {
-                // When isChanged is already true, SaveData is not called, because of short-circuit
-                // evaluation.
-                this.isChanged = this.isChanged || SaveData();
+                // SaveData is always called first, so the pending edits of the current
+                // environment are copied even when isChanged is already true.
+                this.isChanged = SaveData() || this.isChanged;
 
                 if (this.isChanged)
                 {
@@ -452,6 +452,7 @@ namespace ServiceConfig
                     catch (Exception)
                     {
                         MessageBox.Show("Kan de instellingen niet opslaan, mogelijk geen administrator rechten");
+                        return;
                     }
                 }
 
@@ -589,6 +590,7 @@ namespace ServiceConfig
         {
             lblTextEmail.Visible = chkPractice.Checked;
             txtTestEmail.Visible = chkPractice.Checked;
+            isDirty = true;
         }
 
         protected override void Dispose(bool disposing)
