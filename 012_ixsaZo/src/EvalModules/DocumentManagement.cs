@@ -705,7 +705,7 @@ namespace _ixsaZo.EvalModules
                     companyId = 0;
             
                 if (!test)
-                    sqlBase.ExecuteQuery($"UPDATE incode SET laatste={number} WHERE codenaam={name.Quote()} AND jaar = {year} AND administratieid={companyId}");
+                    sqlBase.ExecuteQuery($"UPDATE incode SET laatste={number} WHERE codenaam={name.Quote()} AND jaar = {year} AND isnull(administratieid,0)={companyId}");
             }
             string yearText;
             if (code.Length > 3 && code.ToUpper().Substring(0, 4) == "YYYY")
