@@ -480,7 +480,7 @@ namespace _ixsaZo.EvalModules
             VerwijderJournaliseringWhere("adjournaal.verplichtingid=" + verplichtingId.ToString(), userId, true);
             // All forecasts of this obligation not in toewijzen are dropped before new ones are
             // created.
-            sqlBase.ExecuteQuery("delete from adprognose where verplichtingid = " + verplichtingId.ToString() + " and adprognose.prognoseid not in (" + string.Join(", ", toewijzen) + ")");
+            sqlBase.ExecuteQuery("delete from adprognose where verplichtingid = " + verplichtingId.ToString() + " and adprognose.prognoseid not in (" + string.Join(", ", toewijzen.DefaultIfEmpty(0)) + ")");
 
             int prognoseid = 0;
             if (dr2.GetAs<int>("factuurid") == 0)
@@ -731,10 +731,10 @@ namespace _ixsaZo.EvalModules
                         {
                             balansCode = -220; // creditnota
                             // i is reused from the row loop above. If no open invoice (status 97
-                            // or 98) matches the negated amount, the loop ends with i ==
-                            // status.Length and a new forecast is inserted. With a single row the
-                            // loop never runs, and i = 1 triggers the insert.
-                            for (i = 1; i < status.Length; i++)
+                            // or 98) matches the negated amount, the loop ends with i >
+                            // status.Length and a new forecast is inserted. Every row, including
+                            // the last, is compared.
+                            for (i = 1; i <= status.Length; i++)
                             {
                                 if ((status[i - 1] == 97 || status[i - 1] == 98) && bdr[i - 1] == dr.GetAs<int>("l2") * -1)
                                 {
@@ -746,7 +746,7 @@ namespace _ixsaZo.EvalModules
                                     break;
                                 }
                             }
-                            if (i == status.Length)
+                            if (i > status.Length)
                                 sqlBase.ExecuteQuery("insert into adprognose(verplichtingid, dossierid, eigenaarid, datum, overmaken, plandatum, bedrag, basisbedrag, statusid, oormerk, betaalrunid, foutcode, verklaring, factuurid, betaalbaar, verwerken, betaalkenmerk, betaalwijzeid, prioriteit, tegenrekening,"
                             + "  pgbid, op, door, wasstatus1, wasstatus2,betaalomschrijvingkt1) values (" + verplichtingId.ToString() + "," + dossiernummer.ToString() + "," + administratienummer.ToString() + "," + datumjournaliseren + ",null," + datumjournaliseren + "," + (-1 * dr.GetAs<int>("l2")).ToString()
                                 + ", " + (-1 * dr.GetAs<int>("l2")).ToString() + ",0,''" + ",0,0,'',0,0,1,'',6,4,0,0, " + Instance.WorkDate.Werkmoment(0).Quote(null, 1) + ", " + userId.ToString() + ",0,0," + betaalkenmerk + ")");
@@ -765,7 +765,7 @@ namespace _ixsaZo.EvalModules
                 // Original forecasts that were not kept are removed once the posts have been
                 // rebuilt.
                 if (progid[j] > 0)
-                    sqlBase.ExecuteQuery("delete from adprognose where prognoseid=" + progid[j].ToString() + " and adprognose.prognoseid not in (" + string.Join(", ", toewijzen) + ")");
+                    sqlBase.ExecuteQuery("delete from adprognose where prognoseid=" + progid[j].ToString() + " and adprognose.prognoseid not in (" + string.Join(", ", toewijzen.DefaultIfEmpty(0)) + ")");
             }
         }
         /// <summary>
