@@ -38,7 +38,7 @@ namespace _ixsaZo.EvalModules
                     "Select aantaleerder, eenheideerder from intaak where taakid = " + intaakId, "", true).FirstOrDefault();
 
             // A lead time of zero means no earlier start, so the unit is not looked at.
-            if (actieKort.GetAs<int>("aantaleerder") == 0)
+            if ((actieKort?.GetAs<int>("aantaleerder") ?? 0) == 0)
                 return defaultDate;
 
             switch (actieKort?.GetAs<int>("eenheideerder") ?? 0)
@@ -171,6 +171,8 @@ namespace _ixsaZo.EvalModules
                     case (int)ERnType.Afspraak:
                         var retrie = sqlBase.RetrieveDataRow("select startdatum, starttijd, eindtijd, soortafspraak, afspraak, (select top 1 referentie from dossier inner join tkagenda on dossier.dossierid = tkagenda.dossierid where afspraakid=" + id + " order by volgnummer) as dossier from tkafspraak where afspraakid = " + id,
                             out _, 40, "", true);
+                        if (retrie == null)
+                            break;
                         zoomVeld = retrie.GetAs<string>("soortafspraak", "") + " op " + retrie.GetAs<DateTime>("startdatum").ToString("dd-MM-yyyy");
                         // When start and end time are equal, a single time is shown ("om").
                         // Otherwise the range is shown ("van … tot").
