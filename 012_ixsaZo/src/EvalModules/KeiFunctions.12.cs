@@ -89,7 +89,7 @@ namespace _ixsaZo.EvalModules
 
                         if (!CompareField(current[fieldValue], entityDetails[fieldValue], tableFields[fieldValue], relationTable))
                         {
-                            differences.Add(field);
+                            differences.Add(fieldValue);
                         }
                     }
 
@@ -234,7 +234,10 @@ namespace _ixsaZo.EvalModules
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                {
+                    Debugger.Break();
+                }
 
                 Console.WriteLine(ex.Message);
                 Logger.Error(ex, "addOrUpdate {0}", entity);
