@@ -38,7 +38,7 @@ namespace _ixsaZo.EvalModules
                     if (fieldRelation.FkTypeId == "310")
                     {
                         //combo
-                        string selectQuery = " select cid from a4combo where comboid = " + fieldRelation.Source.Quote() + " and replace(inhoud, ' ', '') = " + fieldValue.ToString().Quote();
+                        string selectQuery = " select cid from a4combo where comboid = " + fieldRelation.Source.Quote() + " and replace(inhoud, ' ', '') = " + fieldValue.ToString().Replace(" ", "").Quote();
                         int cid = sqlBase.RetrieveScalar<int>(selectQuery, -1);
                         if (cid == -1)
                         {
@@ -61,7 +61,8 @@ namespace _ixsaZo.EvalModules
                                 foreach (var item in (Dictionary<string, object>)fieldValue)
                                 {
                                     var fdr = Instance.FieldRelations.FirstOrDefault(x => x.TableName == fieldRelation.ToTable && x.FkField == item.Key);
-                                    insertData += (string.IsNullOrEmpty(insertData) ? "" : " and ") + item.Key + " = " + FormatFieldContent(item.Value, Instance.FieldDefinitions.First(x => x.Table == fieldRelation.ToTable && x.Field == item.Key), fdr);
+                                    var condition = FormatFieldContent(item.Value, Instance.FieldDefinitions.First(x => x.Table == fieldRelation.ToTable && x.Field == item.Key), fdr);
+                                    insertData += (string.IsNullOrEmpty(insertData) ? "" : " and ") + item.Key + (condition == "null" ? " is null" : " = " + condition);
                                 }
 
                                 if (insertData.Contains("System.Byte[]", StringComparison.OrdinalIgnoreCase))
