@@ -201,7 +201,7 @@ namespace _ixsaZo.EvalModules
 				}
 				else
 				{
-					Debugger.Break();
+					if (Debugger.IsAttached) Debugger.Break();
 				}
 			}
 			else
@@ -295,7 +295,7 @@ namespace _ixsaZo.EvalModules
 				}
 				else
 				{
-					Debugger.Break();
+					if (Debugger.IsAttached) Debugger.Break();
 				}
 			}
 			// actieid must be on the task before the letter is built, so the letter data and file

@@ -28,12 +28,12 @@ namespace _ixsaZo.EvalModules
 			Dictionary<string, object> args = openArgs.ToValueDictionary(false, true);
 			StringBuilder verzondenBericht = new StringBuilder();
 			// A server argument that does not match the database owner only logs and breaks into
-			// the debugger. Execution then continues against the current database.
+			// an attached debugger. Execution then continues against the current database.
 			if (!sqlBase.Owner.EndsWith(server, StringComparison.OrdinalIgnoreCase))
 			{
 				Logger.Info("wrong sqlbase link for this request");
 				Console.WriteLine("wrong sqlbase link for this request");
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 			}
 			// When no testomgeving argument is given, the test flag follows Instance.Within2work
 			// == 1.
@@ -141,11 +141,11 @@ namespace _ixsaZo.EvalModules
 					CreateOrUpdateWusObject(reportid, "bijlagen", content);
 				}
 
-				// For a new report, retrieved and failed count only this certificate. status
-				// becomes "4" as soon as any fetch in this certificate fails.
+				// For a new report, retrieved and failed count all certificates processed so far.
+				// status becomes "4" as soon as any fetch fails.
 				if (newCase && reportid > -1)
 				{
-					sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=1, l3={retrieved}, l8={failed}, l6= 0, l7=0, m1={messageLog.ToString().Quote()}, signaalids = '{status}' where verslagid={reportid}");
+					sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=1, l3={attachmentsRetrieved + retrieved}, l8={attachmentsFailed + failed}, l6= 0, l7=0, m1={messageLog.ToString().Quote()}, signaalids = '{(attachmentsFailed + failed > 0 ? "4" : status)}' where verslagid={reportid}");
 				}
 
 				attachmentsFailed += failed;
@@ -200,7 +200,7 @@ namespace _ixsaZo.EvalModules
 			{
 				returnMessage += "\r\ngemiste notificaties :" + string.Join<int>(",", retryNotifications);
 				Logger.Info("gemiste notificaties :" + string.Join<int>(",", retryNotifications));
-				Debugger.Break();
+				if (Debugger.IsAttached) Debugger.Break();
 			}
 
 			// Step results that are empty leave double line breaks behind. Those are collapsed,

@@ -48,7 +48,7 @@ namespace _ixsaZo.EvalModules
             {
                 Logger.Info("wrong sqlbase link for this request");
                 System.Console.WriteLine("wrong sqlbase link for this request");
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
             }
 
             var dict = openArgs.ToValueDictionary();
