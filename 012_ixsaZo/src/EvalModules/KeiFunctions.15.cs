@@ -46,12 +46,12 @@ namespace _ixsaZo.EvalModules
             var noReport = reportId == -1;
             string err = string.Empty;
             // The server argument must match the connected database owner. A mismatch is only
-            // logged and breaks into the debugger, so execution still continues.
+            // logged and breaks into an attached debugger, so execution still continues.
             if (!sqlBase.Owner.EndsWith(server, StringComparison.OrdinalIgnoreCase))
             {
                 Logger.Info("wrong sqlbase link for this request");
                 Console.WriteLine("wrong sqlbase link for this request");
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
             }
             bool alleTestomgeving = parameters.GetAs<bool>("testomgeving", Instance.Within2work == 1);
             string omgevingNaam = parameters.GetAs<string>("omgeving", "Acceptatie");
@@ -80,7 +80,7 @@ namespace _ixsaZo.EvalModules
             // every ilsysteemcertificaat row, because the update has no WHERE clause.
             if (alleTestomgeving && Instance.DbIs2Show != 1)
             {
-                Debugger.Break(); // dit is niet meer nodig
+                if (Debugger.IsAttached) Debugger.Break(); // dit is niet meer nodig
                 var lastNumber = sqlBase.RetrieveScalar<string>("select top 1 wordtidentificatie from " + Instance.InternDb + "a7wustranslate where databaseNaam = 'zalvitor' and kenmerk = 'lastnumber' order by translateId desc");
                 sqlBase.ExecuteQuery("update ilsysteemcertificaat set tznotificatiesvanaf = " + lastNumber + " ");
             }
@@ -107,6 +107,7 @@ namespace _ixsaZo.EvalModules
                     {
 
                         StringBuilder text = new StringBuilder();
+                        missingObjecten.Clear();
                         var keiSettings = KeiUtility.GetKeiSettings(pkio, alleTestomgeving, omgevingNaam);
                         tracePath = keiSettings.LogFolder.ReplaceVariables(Instance.SystemDictionary);
                         if (!tracePath.IsBlank())
@@ -152,7 +153,7 @@ namespace _ixsaZo.EvalModules
                         }
                         catch (KeiException ex)
                         {
-                            Debugger.Break();
+                            if (Debugger.IsAttached) Debugger.Break();
                             keistatus = "4";
                             var message = keiSettings.Name + ": " + ex.ExtraMessage;
                             // On a retrieval failure, a report is only created and closed when
@@ -168,9 +169,8 @@ namespace _ixsaZo.EvalModules
                             Logger.Error(ex, "Fout bij ophalen notificaties");
                             return "fout: " + message;
                         }
-                        // missingObjecten is declared outside the certificate loop and never
-                        // cleared. Later certificates therefore reprocess earlier certificates'
-                        // notifications, and the counts accumulate.
+                        // missingObjecten is cleared at the start of each certificate, so only
+                        // this certificate's notifications are processed and counted.
                         if (missingObjecten != null && missingObjecten.Count > 0)
                         {
                             if (reportId == -1)
@@ -244,10 +244,9 @@ namespace _ixsaZo.EvalModules
                                         var mess = string.Join(",", nex.Meldingen.Select(x => x.Identificatie + " " + x.Code + " : " + x.Omschrijving));
                                         var subMit = nex.Meldingen.First();
                                         // The object type is the first word of the first message's
-                                        // description. This assumes the description contains a
-                                        // space, because IndexOf returns -1 otherwise and
-                                        // Substring then throws.
-                                        var objecttype = subMit.Omschrijving.Substring(0, subMit.Omschrijving.IndexOf(' '));
+                                        // description. A description without a space is used
+                                        // whole.
+                                        var objecttype = subMit.Omschrijving.Split(' ')[0];
                                         // Each object type and identification pair is reported
                                         // only once per call, but werrors still counts every
                                         // occurrence.
@@ -273,7 +272,7 @@ namespace _ixsaZo.EvalModules
                                 }
                                 catch (AggregateException agg)
                                 {
-                                    Debugger.Break();
+                                    if (Debugger.IsAttached) Debugger.Break();
                                     keistatus = "2";
                                     if (agg.InnerExceptions != null && agg.InnerExceptions.Count > 0) LogException("GetAndProcessKeiNotifications", agg.InnerExceptions[0], objects);
                                     sb.Append((string.IsNullOrWhiteSpace(sb.ToString()) ? "" : "\n") + "AggregateException: " + agg.InnerExceptions[0].ToString());
@@ -284,7 +283,7 @@ namespace _ixsaZo.EvalModules
                                 }
                                 catch (Exception ex)
                                 {
-                                    Debugger.Break();
+                                    if (Debugger.IsAttached) Debugger.Break();
                                     keistatus = "2";
                                     LogException("GetAndProcessKeiNotifications", ex, objects);
                                     sb.Append((string.IsNullOrWhiteSpace(sb.ToString()) ? "" : "\n") + "Exception: " + ex.Message);
@@ -294,11 +293,11 @@ namespace _ixsaZo.EvalModules
                             totaalerr += werrors;
                             totaal += telle;
 
-                            // Only a report created here is closed with counts. l6 and l7 hold the
-                            // first and last volgnummer of the batch.
+                            // Only a report created here is closed with counts, those of all
+                            // certificates so far. l6 and l7 hold the first and last volgnummer of the batch.
                             if (noReport)
                             {
-                                sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=1, l3={telle}, l8={werrors}, l6={missingObjecten.FirstOrDefault()?.Data["volgnummer"] ?? 0}, l7={missingObjecten.LastOrDefault()?.Data["volgnummer"] ?? 0}, l10 = {tel}, m1={text.ToString().Quote()}, signaalids = '{keistatus}' where verslagid={reportId}");
+                                sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=1, l3={totaal}, l8={totaalerr}, l6={missingObjecten.FirstOrDefault()?.Data["volgnummer"] ?? 0}, l7={missingObjecten.LastOrDefault()?.Data["volgnummer"] ?? 0}, l10 = {totaalWarn}, m1={text.ToString().Quote()}, signaalids = '{keistatus}' where verslagid={reportId}");
                             }
                             try
                             {
