@@ -254,7 +254,7 @@ namespace _ixsaZo.EvalModules
                 case WusObjectType.Template:
                     currentNotification = "Template:" + element.GetAs<string>("identificatie");
                     Console.Write($"template type {trace} ");
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                     Logger.Warn("template type");
                     break;
                 case WusObjectType.Form:
@@ -277,7 +277,7 @@ namespace _ixsaZo.EvalModules
                     break;
                 case WusObjectType.Document:
 
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                     Logger.Warn("Document type");
                     Console.Write($"Document type {trace}");
                     break;
@@ -297,7 +297,7 @@ namespace _ixsaZo.EvalModules
                 case WusObjectType.Sitting:
 
                     currentNotification = "Sitting:" + element.GetAs<string>("identificatie");
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                     Console.Write($"Zitting type {trace}");
                     Logger.Warn("Zitting type");
                     break;
@@ -415,12 +415,11 @@ namespace _ixsaZo.EvalModules
                     // Only the first property of each item decides how the item is read; items of
                     // any other shape are printed and skipped.
                     if (((JProperty)item.First).Name.ToLower() == "type") {
-                        // Add throws on a duplicate key, which lands in the catch below and
-                        // reparses the source as an object.
-                        result.Add(item["type"].ToString().ToLower(), item["identificatie"].ToString());
+                        // A duplicate key overwrites the earlier entry, so the last item wins.
+                        result[item["type"].ToString().ToLower()] = item["identificatie"].ToString();
                     }
                     else if (((JProperty)item.First).Name.ToLower() == "naam") {
-                        result.Add(item["naam"].ToString().ToLower(), item["waarde"].ToString());
+                        result[item["naam"].ToString().ToLower()] = item["waarde"].ToString();
                     }
                     else {
                         Console.WriteLine(((JProperty)item.First).Name.ToLower());
