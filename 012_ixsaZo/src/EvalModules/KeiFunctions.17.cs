@@ -122,7 +122,7 @@ namespace _ixsaZo.EvalModules
                             else
                             {
                                 updatedTemplates++;
-                                sqlBase.ExecuteQuery($"update wussjabloon set begindatum = {(template.ValidFrom.HasValue ? template.ValidFrom.Quote() : "null")}, einddatum = {(template.ValidUntil.HasValue ? template.ValidUntil.Quote() : "null")} where sjabloonid = {sjabloonid} ");
+                                sqlBase.ExecuteQuery($"update {this.Instance.DesignDb}wussjabloon set begindatum = {(template.ValidFrom.HasValue ? template.ValidFrom.Quote() : "null")}, einddatum = {(template.ValidUntil.HasValue ? template.ValidUntil.Quote() : "null")} where sjabloonid = {sjabloonid} ");
                             }
                             valueModuleModel.UpdateDatabaseFromModel(sjabloonid, templateDetails.ToModelDescriptor(null));
                             UpdateTemplateRules(sjabloonid, templateDetails.Rules);
@@ -336,6 +336,11 @@ namespace _ixsaZo.EvalModules
                 var pkio = aanlevering.Key;
 
                 KeiSettings settingsWus = ConnectService(pkio, use2Show, "acceptatie");
+                if (settingsWus == null)
+                {
+                    Logger.Warn("geen werkend systeemcertificaat gevonden");
+                    continue;
+                }
 
                 // The report is created only while selectedReport is still -1. It is set to 0 at
                 // 399, so later certificate groups do not create one.
