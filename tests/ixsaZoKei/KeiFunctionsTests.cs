@@ -62,7 +62,9 @@ namespace Tests.ixsaZoKei
                 "delete from tkactie where actieid between 7401 and 7409",
                 "delete from tkactielog where actieid between 7401 and 7409",
                 "delete from tkactiedata where actieid between 7401 and 7409",
-                "delete from tkattachment where actieid between 7401 and 7409");
+                "delete from tkattachment where actieid between 7401 and 7409",
+                // no message of another test left for KEI
+                "update tkbericht set klaarop = now() where berichtwijzeid = 6 and klaarop is null");
             // the report of the round, as ToezichtTaskXP makes it
             reportId = sqlBase.RetrieveScalar<int>($"insert into geverslag (procedureid, dossierid, betreft, start, l1, l2, l4) values (201, 0, 'Toezicht voor Acceptatie', now(), {Pkio}, 0, {Pkio}) returning verslagid", 0);
 

@@ -124,6 +124,7 @@ namespace _ixsaZo.EvalModules
                     sqlBase.ExecuteQuery("insert into tkactielog(actielogid, actieid, toelichting, logmeldingid, door, op) values " +
                                      $"({logid}, {actieid}, 'Controleer gegevens', 202, {Instance.UserId}, getdate())");
                     sqlBase.ExecuteQuery($"update tkactie set actiestatus = 202, lastlogid = {logid}, signaalids = signaalids + '2', status__kl1 = (select inhoud from intaakstatus where cid = 202) where actieid = {actieid}");
+                    failCount++;
                     continue;
                 }
 
@@ -144,7 +145,7 @@ namespace _ixsaZo.EvalModules
 
                     // If no certificate key is found, the systeemcertificaat setting is used,
                     // which defaults to 1.
-                    pkio = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "pkioid")?.GetAs<int>("waarde", usesyscert) ?? usesyscert;
+                    pkio = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "pkio")?.GetAs<int>("waarde", usesyscert) ?? usesyscert;
 
                     var zaakid = values.FirstOrDefault(r => r.Field<String>("identificatie") == "zaakid")?.GetAs<int>("waarde");
                     var zaakinfo = sqlBase.RetrieveData($"select * from rlzaken where zaakid = {zaakid}").FirstOrDefault();
@@ -236,7 +237,7 @@ namespace _ixsaZo.EvalModules
                         }
                         // translate is only filled in translation mode. Otherwise the value is
                         // sent as stored.
-                        if (translate.ContainsKey(belongsToValue))
+                        if (belongsToValue != null && translate.ContainsKey(belongsToValue))
                         {
                             belongsToValue = translate.GetAs<string>(belongsToValue);
                         }
