@@ -128,7 +128,11 @@ namespace _ixsaZo.EvalModules
             var responseFormId = this.SendRequestToKei(999, 1, true, "NL:TZ:0000112474:B001", "TZ:f3fa096d1170413aa690d4a329a9edd3", 4, "", "0", request, progressId);
             if (responseFormId.StartsWith("fout", StringComparison.OrdinalIgnoreCase))
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                {
+                    System.Diagnostics.Debugger.Break();
+                }
+
                 return responseFormId;
             }
 
@@ -149,8 +153,8 @@ namespace _ixsaZo.EvalModules
                     }
                 }
 
-                // Thread.Sleep takes milliseconds, so this waits only 60 ms between polls.
-                Thread.Sleep(60);
+                // Waits 60 seconds between polls.
+                Thread.Sleep(TimeSpan.FromSeconds(60));
             }
 
             var newIds = this.sqlBase.RetrieveData("select identificatie from wuszaak").Select(x => x.GetAs<string>("identificatie")).Where(x => cases?.Contains(x) == false).ToList();
@@ -375,7 +379,11 @@ namespace _ixsaZo.EvalModules
             }
             catch (KeiException kke)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                {
+                    System.Diagnostics.Debugger.Break();
+                }
+
                 // Only the first message of the exception is reported; an exception with no
                 // messages would throw again here.
                 var cb = "fout: " + status + " " + kke.Meldingen[0].Code + " " + kke.Meldingen[0].Omschrijving;
