@@ -116,9 +116,8 @@ namespace _ixsaZo.EvalModules
 						
                             // The comparison ignores case, but the Contains check on form
                             // identifications below is case-sensitive. A row with a null case
-                            // identification would throw here and be counted as an error for that
-                            // case.
-                            var currentFormsIdentifications = currentFormsList.Where(x => x.GetAs<string>("zaakidentificatie", null).Equals(caseIdentification, StringComparison.OrdinalIgnoreCase)).Select(x => x.GetAs<string>("identificatie", null));
+                            // identification only matches a null case identification.
+                            var currentFormsIdentifications = currentFormsList.Where(x => string.Equals(x.GetAs<string>("zaakidentificatie", null), caseIdentification, StringComparison.OrdinalIgnoreCase)).Select(x => x.GetAs<string>("identificatie", null));
 
                             foreach (var form in availableForms)
                             {
@@ -185,7 +184,8 @@ namespace _ixsaZo.EvalModules
                                         Console.Write("-");
                                         Logger.Warn($"Problemen met formulier { checkIdentification}");
                                         errors++;
-                                        System.Diagnostics.Debugger.Break();
+                                        if (System.Diagnostics.Debugger.IsAttached)
+                                            System.Diagnostics.Debugger.Break();
                                     }
                                 }
                             }
