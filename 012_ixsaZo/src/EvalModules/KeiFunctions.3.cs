@@ -361,7 +361,7 @@ namespace _ixsaZo.EvalModules
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Logger.Error(e, "bij ProcessKeiNotifications - wusbeschikking");
                 trace.AppendLine("Fout bij verwerken verzoek beschikkingen: " + e.Message);
             }
@@ -390,7 +390,7 @@ namespace _ixsaZo.EvalModules
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Logger.Error(e, "bij ProcessKeiNotifications - zaken beeindigen");
                 trace.AppendLine("Fout bij verwerken zaken beeindigen: " + e.Message);
             }
@@ -420,7 +420,7 @@ namespace _ixsaZo.EvalModules
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Logger.Error(e, "bij ProcessKeiNotifications - zaken herstart");
                 trace.AppendLine("Fout bij verwerken zaken herstart: " + e.Message);
             }
@@ -448,7 +448,7 @@ namespace _ixsaZo.EvalModules
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Logger.Error(e, "bij ProcessKeiNotifications - taak/ formulieren/ beslissingen beeindiging");
                 trace.AppendLine("Fout bij verwerken taak/ formulieren/ beslissingen beeindigingen: " + e.Message);
             }
@@ -492,7 +492,7 @@ namespace _ixsaZo.EvalModules
             }
             catch (Exception e)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                 Logger.Error(e, "bij ProcessKeiNotifications - formulieren behandelstatus bijwerken");
                 trace.AppendLine("Fout bij : formulieren behandelstatus bijwerken" + e.Message);
             }
@@ -606,9 +606,9 @@ namespace _ixsaZo.EvalModules
                                           $"({logid}, {actieid}, {newStatusId},N{message.Quote(null, 0)}," + Instance.UserId + ", " + openCommand.GetAs<DateTime>("datumwijziging").Quote() + ")");
 
 
-                // If any tkactielog row is dated after this change, the existing lastlogid is
+                // If any tkactielog row of this action is dated after this change, the existing lastlogid is
                 // kept, so this older notification does not become the action's latest log.
-                if (sqlBase.RetrieveData("select * from tkactielog where op > " + openCommand.GetAs<DateTime>("datumwijziging").Quote()).Count > 0)
+                if (sqlBase.RetrieveScalar<int>($"select count(*) from tkactielog where actieid = {actieid} and op > " + openCommand.GetAs<DateTime>("datumwijziging").Quote()) > 0)
                 { 
                     logid = sqlBase.RetrieveScalar<int>($"select lastlogid from tkactie where actieid = {actieid}");
                 }
