@@ -203,6 +203,7 @@ namespace _ixsaZo.EvalModules
                                                 documentGenerator.MakeSafeFileName($"{openCommand.GetAs<string>("onderwerp")}_{openCommand.GetAs<DateTime>("beslissingsdatum"):yyyyMMdd}")
                                                 );
                     string ext = Path.GetExtension(pad);
+                    Directory.CreateDirectory(Path.GetDirectoryName(pad));
                     File.WriteAllBytes(pad, binaryData);
                     file = Path.GetFileName(pad);
                     pad = pad.Replace(Instance.SystemDictionary.GetAs<string>("archief"), "[&archief]");
