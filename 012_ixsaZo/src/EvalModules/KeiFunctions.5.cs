@@ -67,10 +67,11 @@ namespace _ixsaZo.EvalModules
                 openMsg.Set("reactieop", openMsg.GetAs<int>("inantwoordop", 0));
             }
             openMsg.Extend2Works();
+            openMsg.Set("identificatie.quote", openMsg.GetAs<string>("identificatie", null).Quote());
 
             var query = $@"insert into tkbericht (kenmerk, hunkenmerk, datumtijd, inuit,inberichtid, berichtwijzeid, onderwerp,reactieop, kopievan, toestand, door, op, stijl, stuurinfo, aan, afzender, mailaccountid, messageid, archiefid) 
                     output inserted.berichtid 
-                    values ( '', '', [&datumontvangen.quote],  [&inuit], [&inberichtid], 6, [&onderwerp.quote],[&reactieop], 0,1,{Instance.UserId}, [&datumontvangen.quote], [&bericht.stijl.quote], '', [&ontvanger.quote], [&auteur.quote], 0, '[&identificatie]', {rol} )";
+                    values ( '', '', [&datumontvangen.quote],  [&inuit], [&inberichtid], 6, [&onderwerp.quote],[&reactieop], 0,1,{Instance.UserId}, [&datumontvangen.quote], [&bericht.stijl.quote], '', [&ontvanger.quote], [&auteur.quote], 0, [&identificatie.quote], {rol} )";
 
             query = query.ReplaceVariables(openMsg);
             var berichtid = sqlBase.RetrieveScalar<int>(query, 0, "", true);
