@@ -54,22 +54,11 @@ namespace _ixsaZo.EvalModules
             else
             {
                 var sql =
-                    "select af.*, ag.agendaid, ag.actieId from tkafspraak af inner join tkagenda ag on af.afspraakid = ag.afspraakid where onderwerpid = 29 and startdatum > dbo.werkdatum() order by af.afspraakid desc";
+                    "select af.*, ag.agendaid, ag.actieId from tkafspraak af inner join tkagenda ag on af.afspraakid = ag.afspraakid where onderwerpid = 29 and ag.dossierid = [&dossierid] and startdatum > dbo.werkdatum() order by af.afspraakid desc";
+                sql = sql.ReplaceVariables(courtData);
                 var records = sqlBase.RetrieveData(sql, "", true);
-                if (records.Count > 1)
-                {
-                    records = records.Where(x => x.GetAs<string>("locatie")
-                        .Equals(locatieadres, StringComparison.OrdinalIgnoreCase)).ToList();
-                    if (records.Count > 1)
-                    {
-
-                    }
-                    else if (records.Count == 0)
-                    {
-                        afspraakId = InsertCourtMeeting(courtData, locatieadres);
-                    }
-                }
-                else if (records.Count == 0)
+                records = records.Where(x => string.Equals(x.GetAs<string>("locatie"), locatieadres, StringComparison.OrdinalIgnoreCase)).ToList();
+                if (records.Count == 0)
                 {
                     afspraakId = InsertCourtMeeting(courtData, locatieadres);
                 }
