@@ -482,6 +482,7 @@ namespace _ixsaZo.EvalModules
 			{
 				var wusFileName = string.Join("_", $"{wusKenmerk.UnQuote()}.brief {currentWusTask.GetAs<string>("sjabloon")}.pdf".Split(Path.GetInvalidFileNameChars()));
 				var htmlconverter = new Html2PdfConverter();
+				Directory.CreateDirectory(Path.Combine(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM")));
 				File.WriteAllBytes(Path.Combine(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM"), wusFileName), htmlconverter.ConvertHtmlToBytes(wusDocument));
 
 				keiMessageHelper.SaveFormAttachments(messageid, currentWusTask.GetAs<string>("identificatie"), currentWusTask.GetAs<string>("sjabloon"), Path.Combine(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM")), wusFileName);
@@ -532,7 +533,8 @@ namespace _ixsaZo.EvalModules
 					ProcessReportDecision(currentWusTask);
 					break;
 				default:
-					System.Diagnostics.Debugger.Break();
+					if (System.Diagnostics.Debugger.IsAttached)
+						System.Diagnostics.Debugger.Break();
 					break;
 			}
 
