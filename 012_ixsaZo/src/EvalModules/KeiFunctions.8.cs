@@ -154,7 +154,7 @@ where dossierid = {0}", currentWusTask.GetAs<int>("dossierid")));
         {
             if (int.TryParse(condition, out var maxLength))
             { 
-                return Tools.RandomString(rnd.Next(10, maxLength));
+                return Tools.RandomString(rnd.Next(Math.Min(10, maxLength), maxLength));
             }
             return Tools.RandomString(rnd.Next(10, 100));
 
