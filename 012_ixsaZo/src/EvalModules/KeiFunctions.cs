@@ -145,7 +145,7 @@ namespace _ixsaZo.EvalModules
             {
                 // Any failure ends the loop as a whole, so certificates after the failing one are
                 // not processed in this call.
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 Logger.Error(ex);
                 return "fout: " + ex.Message;
             }
@@ -217,6 +217,7 @@ namespace _ixsaZo.EvalModules
                     Instance.IncrementProgress?.Invoke(progressId, _selraLio.Enums.ProgressBarType.StatusStrip);
                     Instance.InformProgress?.Invoke(progressId, _selraLio.Enums.ProgressBarType.Main, 0, "zaken ophalen");
 
+                    notifications = new List<KeiObject>();
                     try
                     {
                         KeiService.RegisterClient(kSettings, is2Show);
@@ -228,9 +229,8 @@ namespace _ixsaZo.EvalModules
                         // Except also drops duplicates, so an identifier listed twice by the
                         // service is fetched once.
                         var filteredcases = allCases.Except(allKnownCases);
-                        // notifications is only reassigned when the fetch succeeds; after an
-                        // exception it still holds the cases of the previous certificate, and
-                        // those are processed and linked again under the current certificate.
+                        // notifications is emptied before each fetch, so after an exception no
+                        // cases are processed or linked for the current certificate.
                         notifications = Case.GetCases(filteredcases, kSettings.SystemCertificateId, tracePath, kSettings.ServiceId);
 
                     }
@@ -241,10 +241,8 @@ namespace _ixsaZo.EvalModules
                                 "INSERT INTO geverslag (procedureid, dossierid, betreft, start, l1, l2,t3, door,l4, l5, l9, t5) OUTPUT Inserted.verslagid " +
                                 $" VALUES(201, 0, 'Zaken ophalen / vernieuwen {kSettings.WusEnvironmentName}',getdate(),{kSettings.BedrijfId},0,{Environment.MachineName.Quote()}, " +
                                 $" {Instance.UserId},{kSettings.SystemCertificateId},{kSettings.WusEnvironment}, 0, {settings.Quote()})", out error, 0, "");
-                        // This closes the report given by reportId, not the row inserted just
-                        // above, so with the default -1 no row is closed and the new row stays
-                        // open.
-                        sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=2, l3=0, l8=0, m1={m.Quote()}, signaalids='4' where verslagid={reportId}");
+                        // This closes the report row inserted just above.
+                        sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=2, l3=0, l8=0, m1={m.Quote()}, signaalids='4' where verslagid={progId}");
                         Logger.Warn(m);
                         Logger.Error(kex,"Toezicht fout bij ophalen zaken");
                     }
@@ -255,7 +253,7 @@ namespace _ixsaZo.EvalModules
                                 "INSERT INTO geverslag (procedureid, dossierid, betreft, start, l1, l2,t3, door,l4, l5, l9, t5) OUTPUT Inserted.verslagid " +
                                 $" VALUES(201, 0, 'Zaken ophalen / vernieuwen {kSettings.WusEnvironmentName}',getdate(),{kSettings.BedrijfId},0,{Environment.MachineName.Quote()}, " +
                                 $" {Instance.UserId},{kSettings.SystemCertificateId},{kSettings.WusEnvironment}, 0, {settings.Quote()})", out error, 0, "");
-                        sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=2, l3=0, l8=0, m1={m.Quote()}, signaalids='4' where verslagid={reportId}");
+                        sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=2, l3=0, l8=0, m1={m.Quote()}, signaalids='4' where verslagid={progId}");
                         Logger.Warn(m);
                         Logger.Error(ex, "Fout bij ophalen zaken");
                     }
@@ -302,7 +300,7 @@ namespace _ixsaZo.EvalModules
                         }
                         catch (Exception ex)
                         {
-                            Debugger.Break();
+                            if (Debugger.IsAttached) Debugger.Break();
                             try
                             {
                                // A failure on one case is logged and the loop moves on; a failure
