@@ -99,6 +99,7 @@ namespace _ixsaZo.EvalModules
                                 }
                             }
                         }
+                        query.Append(FormatFieldContent(entityDetails[element], tableFields[element], lookupFields.FirstOrDefault(x => x.FkField == element)) + ", ");
                     }
                     else if (element.Equals("inantwoordop", StringComparison.InvariantCultureIgnoreCase))
                     {
@@ -277,6 +278,10 @@ namespace _ixsaZo.EvalModules
                 {
                     // query compose and save data
                     var query = ConstructSql(reportId, linked.ToTable, vdict, tableFields, lookupFields, linkField, excess, columnName, out List<SqlParameter> parameters);
+                    if (string.IsNullOrEmpty(query) || query == "-1")
+                    {
+                        return key;
+                    }
                     if (query.Contains("System.Byte[]", StringComparison.OrdinalIgnoreCase))
                     {
                         Console.Write(query);
@@ -388,7 +393,7 @@ namespace _ixsaZo.EvalModules
                 {
                     if (fieldRelation.FkTypeId == "310")
                     {
-                        string query = " select cid from a4combo where comboid = " + fieldRelation.Source.Quote() + " and replace(inhoud, ' ', '') = " + newValue.ToString().Quote();
+                        string query = " select cid from a4combo where comboid = " + fieldRelation.Source.Quote() + " and replace(inhoud, ' ', '') = " + newValue.ToString().Replace(" ", "").Quote();
                         var cid = sqlBase.RetrieveScalar<int>(query, -1, "", true);
                         return (int)currentValue == cid;
 
@@ -409,7 +414,7 @@ namespace _ixsaZo.EvalModules
                             var itemDefinition = Instance.FieldDefinitions.First(x => x.Table == fieldRelation.ToTable && x.Field == item.Key);
                             var y = FormatFieldContent(item.Value, itemDefinition, relationSrc);
 
-                            wherePart += (string.IsNullOrEmpty(wherePart) ? "" : " and ") + item.Key + " = " + y;
+                            wherePart += (string.IsNullOrEmpty(wherePart) ? "" : " and ") + item.Key + (y == "null" ? " is null" : " = " + y);
                         }
 
                         string query = $"select {fieldRelation.ToField} from {fieldRelation.ToTable} where {wherePart}";
