@@ -92,7 +92,7 @@ namespace _ixsaZo.EvalModules
                     DataTable sectionTbl = sqlBase.RetrieveDataTable($"Select * from {Instance.DesignDb}wusGegeven where sjabloonid = {row.GetAs<int>("sjabloonid")} and tiepe = 'sectie' order by volgnummer", out message);
                     var logicTbl = sqlBase.RetrieveDataTable($"select * from {Instance.DesignDb}wuslogica where sjabloonid = {row.GetAs<int>("sjabloonid")}", out message).Rows.Cast<DataRow>().ToList();
                     var forms = sqlBase.RetrieveScalar<string>("Select waarden from wusformulier where identificatie = " + Quote(formulierid), null, "", true);
-                    var formulierWaardes = Json.FromJson<KeiGegeven[]>(forms);
+                    var formulierWaardes = string.IsNullOrEmpty(forms) ? new KeiGegeven[0] : Json.FromJson<KeiGegeven[]>(forms) ?? new KeiGegeven[0];
                     // Prefills values stored for formulierid. A value that fails to parse or
                     // insert is logged and skipped, so one bad field does not stop the message.
                     foreach (var waarde in formulierWaardes)
@@ -211,9 +211,9 @@ namespace _ixsaZo.EvalModules
                     else
                     {
                         var compair = sqlBase.RetrieveDataTable($"select f.*, c.specificatie from tkformulierData f left join a4combo c on  c.comboid = 'wustiepen' and cid = f.tiepeid where (actieId = {newId} or berichtid = {berichtid}) and  identificatie = {Quote(testId)}").Rows.Cast<DataRow>().FirstOrDefault();
-                        if (compair != null)
+                        if (compair != null && compare != null)
                         {
-                            verplicht = CompareValues(compare.GetAs<string>("specificatie"), compare.GetAs<string>(compare.GetAs<string>("specificatie")), vergelijk);
+                            verplicht = CompareValues(compare.GetAs<string>(compare.GetAs<string>("specificatie")), compair.GetAs<string>(compair.GetAs<string>("specificatie")), vergelijk);
                             continue;
                         }
                         else if (vergelijk.Equals("Isongelijkaan", StringComparison.OrdinalIgnoreCase))
@@ -297,10 +297,17 @@ namespace _ixsaZo.EvalModules
                     }
                     break;
                 case "bijlagen":
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached)
+                    {
+                        System.Diagnostics.Debugger.Break();
+                    }
                     var bestand = "";
                     // Draws random file numbers 0 to 17 until an existing file is found. If none
-                    // of those files exists, this loop never ends.
+                    // of those files exists, the field is skipped.
+                    if (!Enumerable.Range(0, 18).Any(i => File.Exists($"D:\\zalvitorXK\\Images\\bijlage {i}.pdf")))
+                    {
+                        break;
+                    }
                     do
                     {
                         bestand = $"D:\\zalvitorXK\\Images\\bijlage {rnd.Next(18)}.pdf";
@@ -362,11 +369,11 @@ namespace _ixsaZo.EvalModules
             {
                 return 1;
             }
-            else if (Convert.ToInt32(testvalue) < Convert.ToInt32(compare) && condition.Equals("iskleinerdan", StringComparison.OrdinalIgnoreCase))
+            else if (condition.Equals("iskleinerdan", StringComparison.OrdinalIgnoreCase) && Convert.ToInt32(testvalue) < Convert.ToInt32(compare))
             {
                 return 1;
             }
-            else if (Convert.ToInt32(testvalue) >= Convert.ToInt32(compare) && condition.Equals("isgroterofgelijkaan", StringComparison.OrdinalIgnoreCase))
+            else if (condition.Equals("isgroterofgelijkaan", StringComparison.OrdinalIgnoreCase) && Convert.ToInt32(testvalue) >= Convert.ToInt32(compare))
             {
                 return 1;
             }
