@@ -73,13 +73,13 @@ namespace _ixsaZo.EvalModules
             // Fields
             List<IField> fields = ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
                 "SELECT * FROM ( " +
-                "SELECT veldkolom as kolom, veldspan as span, veldopmaak as opmaak, tiepe as tiepe, wusformgegevenid, identificatie, volgnummer, referentie, aansturing, alleenlezen, invoer, verplicht  FROM {velraVexSession.DesignDb}wusformuliergegeven " +
+                $"SELECT veldkolom as kolom, veldspan as span, veldopmaak as opmaak, tiepe as tiepe, wusformgegevenid, identificatie, volgnummer, referentie, aansturing, alleenlezen, invoer, verplicht, relevant, bron  FROM {Instance.DesignDb}wusformuliergegeven " +
                 $"WHERE wusformulierid = {formulierId} AND iswus IN ({string.Join(",", usage)}) " +
                 "AND parentgegevenid > 0 AND tiepe <> 'Label' " +
-                "UNION SELECT labelkolom as kolom, labelspan as span, veldopmaak as opmaak, tiepe as tiepe, wusformgegevenid, identificatie, volgnummer, referentie, aansturing, alleenlezen, invoer, verplicht  FROM {velraVexSession.DesignDb}wusformuliergegeven " +
+                $"UNION SELECT labelkolom as kolom, labelspan as span, veldopmaak as opmaak, tiepe as tiepe, wusformgegevenid, identificatie, volgnummer, referentie, aansturing, alleenlezen, invoer, verplicht, relevant, bron  FROM {Instance.DesignDb}wusformuliergegeven " +
                 $"WHERE wusformulierid = {formulierId} AND iswus IN ({string.Join(",", usage)}) " +
                 "AND parentgegevenid > 0 AND tiepe = 'Label' " +
-                "UNION SELECT labelkolom as kolom, labelspan as span, labelopmaak as opmaak, 'Label' as tiepe, wusformgegevenid, identificatie, volgnummer, referentie, aansturing, alleenlezen, invoer, verplicht  FROM {velraVexSession.DesignDb}wusformuliergegeven " +
+                $"UNION SELECT labelkolom as kolom, labelspan as span, labelopmaak as opmaak, 'Label' as tiepe, wusformgegevenid, identificatie, volgnummer, referentie, aansturing, alleenlezen, invoer, verplicht, relevant, bron  FROM {Instance.DesignDb}wusformuliergegeven " +
                 $"WHERE wusformulierid = {formulierId} AND iswus IN ({string.Join(",", usage)}) " +
                 "AND parentgegevenid > 0 AND tiepe <> 'Label' AND tiepe <> 'Image' AND NOT labelkolom IS NULL " +
                 ") X ORDER BY volgnummer, kolom ")).Select(f =>
@@ -404,7 +404,7 @@ namespace _ixsaZo.EvalModules
             // Add fields to groups (by parents).
             ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
                 "SELECT element.*, parent.referentie parentref, ISNULL(NULLIF(parent.identificatie, ''), parent.wusformgegevenid) parentid, " +
-                "parent.tiepe parenttiepe FROM wusformuliergegeven element INNER JOIN wusformuliergegeven parent ON " +
+                $"parent.tiepe parenttiepe FROM {Instance.DesignDb}wusformuliergegeven element INNER JOIN {Instance.DesignDb}wusformuliergegeven parent ON " +
                 "element.parentgegevenid = parent.wusformgegevenid " +
                 $"WHERE element.wusformulierid = {formulierId} AND element.iswus IN({string.Join(",", usage)}) " +
                 "ORDER BY parent.volgnummer, element.volgnummer")).
@@ -776,12 +776,12 @@ namespace _ixsaZo.EvalModules
                         f.TypeName != field2.TypeName ||
                         f.ValueObject != null && f.ValueObject.ToString() != field2.ValueObject.ToString())
                     {
-                        result.Add(f.ID, f.ValueObject.ToString());
+                        result.Add(f.ID, f.ValueObject?.ToString());
                     }
                 }
                 else
                 {
-                    result.Add(f.ID, f.ValueObject.ToString());
+                    result.Add(f.ID, f.ValueObject?.ToString());
                 }
             });
 
@@ -791,7 +791,7 @@ namespace _ixsaZo.EvalModules
                 var field1 = model1.GetFieldByID(f.ID);
                 if (field1 == null)
                 {
-                    result.Add(f.ID, f.ValueObject.ToString());
+                    result.Add(f.ID, f.ValueObject?.ToString());
                 }
             });
 
