@@ -78,6 +78,7 @@ namespace _ixsaZo.Helpers
             catch (Exception ex)
             {
                 Logger.Error(ex, "Error moving messages by UIDx");
+                throw;
             }
         }
         public static void DeleteMessageByUIDx(this Imap imap, List<long> uids)
