@@ -96,6 +96,7 @@ namespace _ixsaZo.Helpers
             {
                 // The PDF goes to archief\toezicht\<yyyyMM of the current clock>. FileMode.Create
                 // overwrites an existing file with the same subject in that month.
+                Directory.CreateDirectory(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",  DateTime.Now.ToString("yyyyMM")));
                 using (Stream docStream = this.keiDocument.GenerateDocument(0, formData, wusLogic, currentWusTask, $"username={Instance.UserName}", out pdfStream, true))
                 using (FileStream outputStream = new FileStream(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",  DateTime.Now.ToString("yyyyMM"), fileName), FileMode.Create, FileAccess.Write)
                 )
@@ -113,8 +114,8 @@ namespace _ixsaZo.Helpers
             }
             finally
             {
-                pdfStream.Close();
-                pdfStream.Dispose();
+                pdfStream?.Close();
+                pdfStream?.Dispose();
             } 
 
           
@@ -583,10 +584,13 @@ namespace _ixsaZo.Helpers
                     else
                     {
                         signers = signaturesByRole.Where(x => x.GetAs<int>("tekenwijze") == 1).ToList();
-                        dict.Set("2workgebruiker-officielenaam", signers.First().GetAs<string>("officielenaam"));
-                        dict.Set("2workgebruiker-referentie", signers.First().GetAs<string>("referentie"));
-                        dict.Set("2workgebruiker-telefoon", signers.First().GetAs<string>("Telefoon", ""));
-                        dict.Set("2workgebruiker-contactemail", signers.First().GetAs<string>("email", ""));
+                        if (signers.Count > 0)
+                        {
+                            dict.Set("2workgebruiker-officielenaam", signers.First().GetAs<string>("officielenaam"));
+                            dict.Set("2workgebruiker-referentie", signers.First().GetAs<string>("referentie"));
+                            dict.Set("2workgebruiker-telefoon", signers.First().GetAs<string>("Telefoon", ""));
+                            dict.Set("2workgebruiker-contactemail", signers.First().GetAs<string>("email", ""));
+                        }
                     }
 
                     // Dossier subject 608, or the house-style flag, adds a "Namens de <role>
@@ -724,6 +728,7 @@ namespace _ixsaZo.Helpers
 
                 var data = Convert.FromBase64String(attachRow.GetAs<string>("bijlage"));
                 short filenameCounter = 1;
+                Directory.CreateDirectory(basePath);
                 // Existing names get a counter suffix. For example, "verslag.pdf" becomes
                 // "verslag_1.pdf", then "verslag_2.pdf".
                 while (File.Exists(Path.Combine(basePath, newFilename + exten)))
@@ -731,8 +736,8 @@ namespace _ixsaZo.Helpers
                     newFilename = filename + string.Format("_{0}", filenameCounter++);
                 }
 
-                File.WriteAllBytes(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), newFilename + exten), data);
-                sqlBase.ExecuteQuery("insert into tkattachment (attachmentid,  berichtid, contenttype, id, naam, encoding, attachment, visual, statusid) values (" + attachmentId + ", " + newLetterId + ", 'file'," + attachOrder++ + " ," + attachRow.GetAs<string>("beschrijving").Quote() + ",''," + ("[&archief]" + newFilename + exten).Quote() + ",0,1)", "", true);
+                File.WriteAllBytes(Path.Combine(basePath, newFilename + exten), data);
+                sqlBase.ExecuteQuery("insert into tkattachment (attachmentid,  berichtid, contenttype, id, naam, encoding, attachment, visual, statusid) values (" + attachmentId + ", " + newLetterId + ", 'file'," + attachOrder++ + " ," + attachRow.GetAs<string>("beschrijving").Quote() + ",''," + Path.Combine(basePath.Replace(Instance.SystemDictionary.GetAs<string>("archief"), "[&archief]"), newFilename + exten).Quote() + ",0,1)", "", true);
                 return attachmentId;
             }
             catch (Exception)
