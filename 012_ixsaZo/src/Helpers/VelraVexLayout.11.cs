@@ -125,6 +125,10 @@ namespace _ixsaZo.Helpers
                                 {
                                     // Column 0 must hold an int key and column 1 the display name.
                                     keyId = (int)drow[0];
+                                    if (selectedTab == itm.LayoutId)
+                                    {
+                                        selectedKey = keyId;
+                                    }
                                 }
 
                                 if (dt.Columns.Contains("title"))
