@@ -94,11 +94,11 @@ namespace _ixsaZo.Helpers
                 }
                 if (!Instance.BookMarks.ContainsKey(item))
                 {
-                    // The new bookmark holds varDict itself, so later sets on varDict also show up
-                    // in the bookmark.
+                    // The new bookmark holds its own copy of varDict, so clearing varDict later
+                    // leaves the saved variables intact.
                     var bookMark = new BookMark
                     {
-                        Variables = varDict
+                        Variables = new Dictionary<string, object>(varDict, StringComparer.CurrentCultureIgnoreCase)
                     };
                     Instance.BookMarks.Add(item, bookMark);
                 }
