@@ -431,9 +431,9 @@ public partial class VelraVexLayout : IZWorkLayout
                            };
         string documentFilter = string.Empty;
         if (extraArgs.ContainsKey("notlayer"))
-            documentFilter = $" AND  c.layer NOT LIKE '%{extraArgs.GetAs<string>("notlayer", null)?.Replace("'", "''")}'";
+            documentFilter = $" AND  c.layer NOT LIKE '%{extraArgs.GetAs<string>("notlayer", null)?.Replace("'", "''")}%'";
         if (extraArgs.ContainsKey("layer"))
-            documentFilter += $" AND  c.layer LIKE '%{extraArgs.GetAs<string>("layer", null)?.Replace("'", "''")}'";
+            documentFilter += $" AND  c.layer LIKE '%{extraArgs.GetAs<string>("layer", null)?.Replace("'", "''")}%'";
 
         formData.FormName = sqlBase.RetrieveScalar<string>($"select scherm from {Instance.DesignDb}isscherm where schermId = {screenId}", null, "", true);
         formData.FormComponents.AddRange(sqlBase.RetrieveObjects<FormComponent>(
