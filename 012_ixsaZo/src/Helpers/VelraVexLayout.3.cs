@@ -207,11 +207,10 @@ sender.LayoutId, sender.OptionNumber), findString);
             // does not set the flag.
             if (Instance.Command.Contains(" ap ") || Instance.Command.Contains(" apart ") || Instance.Command.EndsWith(" ap") || Instance.Command.EndsWith(" apart") || Instance.Command.StartsWith("ap ")|| Instance.Command.StartsWith("apart "))
             {
-                // "apart" is stripped before "ap", otherwise removing "ap" first would leave a
-                // stray "art" behind. Both are plain substring replacements, so once the flag is
-                // set every "ap" in the command is removed, including ones inside other words.
-                Instance.Command = Instance.Command.Replace("apart", "").Trim();
-                Instance.Command = Instance.Command.Replace("ap", "").Trim();
+                // "apart" is stripped before "ap". Both remove only whole words, so other words
+                // that contain "ap" are left intact.
+                Instance.Command = string.Join(" ", Instance.Command.Split(' ').Where(w => w != "apart")).Trim();
+                Instance.Command = string.Join(" ", Instance.Command.Split(' ').Where(w => w != "ap")).Trim();
                 separate = true;
             }
             string objectCommand, option;
@@ -253,8 +252,9 @@ sender.LayoutId, sender.OptionNumber), findString);
                             // rebuilt. It walks up the parents to the nearest Standaard or Desktop
                             // layout, stopping early at a missing parent, and builds the menu from
                             // there with the requested layout as current. A layout id that is not
-                            // found at all leaves layout null here.
+                            // found at all leaves the switch, as no tab matched.
                             IsLayout layout = Instance.IsLayouts.FirstOrDefault(t => t.LayoutId.ToString() == option.Substring(1));
+                            if (layout == null) break;
                             int currentLayout = layout.LayoutId;
                             while (layout.GroupId != LayoutTypes.Standaard && layout.GroupId != LayoutTypes.Bureau)
                             {
