@@ -283,6 +283,11 @@ namespace _ixsaZo.Helpers
                 parameters += string.Format("&id={0}", variables.GetAs<int>(ToPanel(sender.Panel) + "cursorid"));
               }
               string editCommand = Instance.ReplaceVerbs(editLayout.Content, sender.hWnd, false, false);
+              if (!editLayout.ContentDictionary.ContainsKey("operation"))
+              {
+                parameters += "&operation=1";
+              }
+              ProcessCommand("SetBeheerForm(\"" + editCommand + parameters + "\")", out _, sender.hWnd, sender.Panel);
             }
           }
         }
