@@ -70,7 +70,7 @@ namespace _ixsaZo.Helpers
                     {
                         layout = int.Parse(Instance.ReplaceVerbs(zoomOverzicht.ContentDictionary.GetAs<string>("layoutid", null), sender.hWnd, false));
                     }
-                    key = Instance.ReplaceVerbs(zoomOverzicht.ContentDictionary.GetAs<string>("rootid", null), sender.hWnd, false);
+                    key = Instance.ReplaceVerbs(zoomOverzicht.ContentDictionary.GetAs<string>("rootid", key), sender.hWnd, false);
 
                 }
                 // "rootid" replaces the clicked key even when no "kindid" is present.
