@@ -430,7 +430,11 @@ namespace _ixsaZo.Helpers
                     option = "";
                     command = splittedCommand[0];
                     // A command with a space always has at least two words after splitting, unless
-                    // the spaces only trail, in which case index 1 is out of range.
+                    // the spaces only trail, in which case the word stands alone with no option.
+                    if (splittedCommand.Count() < 2)
+                    {
+                        break;
+                    }
                     if (splittedCommand[1].StartsWith("\""))
                     {
                         int p = 1;
@@ -457,7 +461,7 @@ namespace _ixsaZo.Helpers
                     {
                         break;
                     }
-                    splittedCommand = Instance.Command.Replace(command + " " + option, "").ToLower().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    splittedCommand = Instance.Command.ToLower().Replace(command + " " + option, "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     cycle++;
 
                 }
