@@ -269,7 +269,7 @@ namespace _ixsaZo.Helpers
                                     // password. Any exception becomes a red HTML message with the
                                     // exception text.
                                     memoryFile = Utility.ReadZipArchiveToMemory(fullfilename, Instance.SystemDictionary.GetAs<string>("ZwkPassWord"));
-                                    extension = Path.GetExtension(fileName).Replace(".", "");
+                                    extension = memoryFile.Extension;
                                 }
                                 catch (Exception e)
                                 {
@@ -279,16 +279,16 @@ namespace _ixsaZo.Helpers
 
                                 }
                             }
+                        }
 
-                            if (!string.IsNullOrWhiteSpace(txt))
+                        if (!string.IsNullOrWhiteSpace(txt))
+                        {
+                            ms = new MemoryStream();
+
+                            using (StreamWriter writer = new StreamWriter(ms))
                             {
-                                ms = new MemoryStream();
-
-                                using (StreamWriter writer = new StreamWriter(ms))
-                                {
-                                    writer.Write(extratext);
-                                    writer.Close();
-                                }
+                                writer.Write(txt);
+                                writer.Close();
                             }
                         }
                     }
@@ -520,6 +520,10 @@ namespace _ixsaZo.Helpers
             {
                 // With more than one row selected, only those rows are exported.
                 gridControl.GridView.OptionsPrint.PrintSelectedRowsOnly = true;
+            }
+            else
+            {
+                gridControl.GridView.OptionsPrint.PrintSelectedRowsOnly = false;
             }
 
             TextFormat format = TextFormat.XlsX;
