@@ -168,8 +168,8 @@ namespace _ixsaZo.Helpers {
             // as it is.
             if (Instance.Parents.ContainsKey(hWnd) && Instance.BookMarks.ContainsKey(Instance.Parents[hWnd]?.Tag as string ?? "")) {
                 BookMark bookmark = Instance.BookMarks[Instance.Parents[hWnd].Tag as string];
-                // A new bookmark holds the window's variables themselves (DesktopSelected): clearing
-                // them would empty both.
+                // A bookmark that holds the window's variables themselves: clearing them would empty
+                // both.
                 if (!ReferenceEquals(bookmark.Variables, Instance.RegisteredDictionaries[$"var{hWnd}"])) {
                     ((Dictionary<string, object>)bookmark.Variables).Clear();
                     ((Dictionary<string, object>)bookmark.Variables).AddRange(Instance.RegisteredDictionaries[$"var{hWnd}"], "");
@@ -293,14 +293,14 @@ namespace _ixsaZo.Helpers {
                     break;
                 case "addtoclipboard":
                     if (paramList.Count > 0) {
-                        // paramList[1] is read even when only one parameter is given; a numeric
+                        // A missing second or third parameter is read as null; a numeric
                         // second parameter is taken as a container id for the document viewer.
-                        bool isnumeric = int.TryParse((paramList[1] as string).Trim(new[] { '\"', '\'' }), out int containerId);
+                        bool isnumeric = int.TryParse((paramList.ElementAtOrDefault(1) as string)?.Trim(new[] { '\"', '\'' }), out int containerId);
                         if (isnumeric)
                             ToDocumentViewer(containerId, hWnd, paramList[0] as string,
-                                                paramList[2] as string);
+                                                paramList.ElementAtOrDefault(2) as string);
                         else
-                            AddToClipboard(hWnd, paramList[0] as string, paramList[1] as string, paramList[2] as string, "");
+                            AddToClipboard(hWnd, paramList[0] as string, paramList.ElementAtOrDefault(1) as string, paramList.ElementAtOrDefault(2) as string, "");
                     }
 
                     break;
