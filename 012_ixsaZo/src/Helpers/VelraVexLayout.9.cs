@@ -200,10 +200,10 @@ namespace _ixsaZo.Helpers
             }
             else
             {
-                // The value must contain a '.' with at least two digits after it, e.g. "12.50"
-                // gives 12 euro and 50 cent; "12" or "12.5" throw here.
+                // The part after the '.' gives the cents, e.g. "12.50" gives 12 euro and 50 cent;
+                // "12.5" gives 50 cent and "12" gives no cents.
                 int euros = int.Parse(value.Split('.')[0]);
-                int cents = int.Parse(value.Split('.')[1].Substring(0, 2));
+                int cents = value.Contains(".") ? int.Parse((value.Split('.')[1] + "00").Substring(0, 2)) : 0;
                 if (euros == 0 && cents == 0)
                 {
                     return aansturingsDictionary.GetAs<string>("nul");
