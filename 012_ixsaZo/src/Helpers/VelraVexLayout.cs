@@ -338,7 +338,7 @@ namespace _ixsaZo.Helpers
                             {
                                 int pktabel = dr.GetAs<int>("pktabelid");
                                 int pkveld = dr.GetAs<int>("pkveldid");
-                                int fkveld = dr.GetAs<int>("fkFilterFieldId",0);
+                                int fkveld = dr.GetAs<int>("fkfilterveldid",0);
                                 celbronaansturing = CreateSelect(pktabel,pkveld,fkveld,gridId);
                             }
                             break;
