@@ -28,7 +28,7 @@ namespace _ixsaZo.Helpers
                         {
                             var bInfo = new Limilabs.Mail.MailBuilder();
                             Limilabs.Mail.IMail bounceMail = bInfo.CreateFromEml(att.Data);
-                            messageId = bounceMail.MessageID;
+                            messageId = bounceMail.MessageID ?? "";
                             if (messageId.EndsWith("zalvitor.nl") || messageId.Contains("#"))
                             {
                                 int b;
