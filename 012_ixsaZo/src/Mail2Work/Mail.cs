@@ -186,7 +186,7 @@ namespace _ixsaZo.Mail2Work
             string body = EMail.Body;
             foreach (var a in Bijlagen.Where(a => a.Inline))
             {
-                body.Replace($"cid:{a.ContentId}", Convert.ToBase64String(a.AttachmentStream.ToArray()));
+                body = body.Replace($"cid:{a.ContentId}", $"data:{a.MimeType};base64,{Convert.ToBase64String(a.AttachmentStream.ToArray())}");
             }
 
             if (!EMail.IsHtml)
@@ -196,15 +196,15 @@ namespace _ixsaZo.Mail2Work
             MemoryStream richdocument = new MemoryStream();
             using (var richEdit = new RichEditDocumentServer())
             {
-                richEdit.HtmlText = mailContent;
+                richEdit.HtmlText = string.IsNullOrEmpty(EMail.Body) ? mailContent : mailContent.Replace(EMail.Body, body);
                 richEdit.ExportToPdf(richdocument);
 
                 richdocument.Seek(0, SeekOrigin.Begin);
                 ZipArchiveSecure.WriteToFile(richdocument, EncryptBestand, $"mail{BestandId}.pdf", MailInfo.velravexPassword, true);
 
                 int ocrId = sqlBase.GetPrimaryKey("dmocr");
-                sqlBase.ExecuteQuery("INSERT INTO dmocr(bestandid, pagina, regel, status, inhoud) VALUES (" +
-                    $"{BestandId},0,0,0, {richEdit.Text.Quote()})", out string err);
+                sqlBase.ExecuteQuery("INSERT INTO dmocr(ocrid, bestandid, pagina, regel, status, inhoud) VALUES (" +
+                    $"{ocrId}, {BestandId},0,0,0, {richEdit.Text.Quote()})", out string err);
             }
             using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(mailContent)))
             {
@@ -331,7 +331,7 @@ namespace _ixsaZo.Mail2Work
 
             var mailBody = new StringBuilder();
 
-            string cleanMessageId = mail.MessageID.TrimStart('<').TrimEnd('>');
+            string cleanMessageId = (mail.MessageID ?? "").TrimStart('<').TrimEnd('>');
             mailBody.Clear();
             mailBody.AppendLine("SELECT berichtid, toestand, op, datumtijd, mailuid, stuurinfo");
             mailBody.AppendLine("FROM tkbericht");
@@ -387,9 +387,9 @@ namespace _ixsaZo.Mail2Work
                     mailBody.Clear();
                     int Id;
                     Id = sqlBase.RetrieveScalar<int>("SELECT laatste + 1 FROM a8tabel WHERE tabelid=633", out string errmess).NullDefaultInt(0);
-                    sqlBase.ExecuteQuery($"UPDATE a8tabel SET laatste={Id} WHERE tabelid = 633");
+                    sqlBase.ExecuteQuery($"UPDATE a8tabel SET laatste={Id + mail.Attachments.Count - 1} WHERE tabelid = 633");
                     mailBody.AppendLine("INSERT INTO tkattachment (attachmentid, berichtid, volgnummer, contenttype, id, naam, contentid, encoding, attachment)");
-                    mailBody.AppendLine($"VALUES({Id.ToString()},");
+                    mailBody.AppendLine("VALUES({8},");
                     mailBody.AppendLine("{0},");
                     mailBody.AppendLine("{1},");
                     mailBody.AppendLine("{2},");
@@ -417,7 +417,7 @@ namespace _ixsaZo.Mail2Work
 
                             string filePath = Path.Combine(bestand, Path.GetFileName(att.FileName));
                             att.Save(Path.Combine(VelraVexSession.Instance.FileDir, filePath));
-                            bericht = bericht.Replace("cid:" + att.ContentId, "[&filedir]" + filePath);
+                            bericht = bericht.Replace("cid:" + att.ContentId, "[&filedir]" + filePath.Replace("'", "''"));
                             SQl = string.Format(mailBody.ToString()
                                                                 , berichtId
                                                                 , teller
@@ -427,6 +427,7 @@ namespace _ixsaZo.Mail2Work
                                                                 , att.ContentId.Quote("null")
                                                                 , "'file'"
                                                                 , Path.Combine(VelraVexSession.Instance.FileDir, filePath).Quote()
+                                                                , Id + teller - 1
                                                                 );
                         }
                         else
@@ -440,6 +441,7 @@ namespace _ixsaZo.Mail2Work
                                                                 , att.ContentId.Quote("null")
                                                                 , att.ContentTransferEncoding == null ? "'base64'" : att.ContentTransferEncoding.Name.Quote("null")
         , bijlage.Quote()
+                                                                , Id + teller - 1
                                                                 );
                         }
                         sqlBase.ExecuteQuery(SQl);
@@ -506,7 +508,7 @@ namespace _ixsaZo.Mail2Work
                         if ((att.ContentType == ContentType.MessageRfc822 || att.ContentType == ContentType.TextRfc822Headers))
                         {
                             var inMail = new MailBuilder().CreateFromEml(att.Data);
-                            string mailid = inMail.MessageID;
+                            string mailid = inMail.MessageID ?? "";
                             if (mailid.EndsWith("zalvitor.example") || mailid.Contains("#"))
                             {
                                 // Reply is probaly our message, try to find conversation
@@ -589,7 +591,7 @@ namespace _ixsaZo.Mail2Work
             int relatieId = 0;
             int werkzaamId = 0;
             int emailid = 0;
-            KnownEmail email = MailInfo.emails.FirstOrDefault(e => e.email.ToLower() == From[0].Address);
+            KnownEmail email = MailInfo.emails.FirstOrDefault(e => e.email.ToLower() == From[0].Address?.ToLower());
             if (email == null)
             {
                 naam = From[0].Address;
@@ -634,7 +636,7 @@ namespace _ixsaZo.Mail2Work
                 int werkzaamId = 0;
                 int emailid = 0;
                 int accountid = 0;
-                KnownEmail email = MailInfo.emails.FirstOrDefault(e => e.email.ToLower() == rol.Address);
+                KnownEmail email = MailInfo.emails.FirstOrDefault(e => e.email.ToLower() == rol.Address?.ToLower());
                 if (email != null)
                 {
                     relatieId = email.relatieid;
@@ -679,7 +681,7 @@ namespace _ixsaZo.Mail2Work
                     {
 
                         int brolid = sqlBase.GetPrimaryKey("dmberichtrol");
-                        sqlBase.ExecuteQuery($@"INSERT INTO dmberichtol (brolid, naam,  relatieid, rolid, statusid, mailaccountid, bestandid, berichtuid) VALUES
+                        sqlBase.ExecuteQuery($@"INSERT INTO dmberichtrol (brolid, naam,  relatieid, rolid, statusid, mailaccountid, bestandid, berichtuid) VALUES
                                                   ({brolid}, {name.Quote("", 255)}, {relatieId}, 
                                                    {rolid}, {(accountid > 0 ? 0 : 15)}, {accountid}, {BestandId}, {mailUid.Quote()})", out string err);
 

@@ -214,7 +214,7 @@ namespace _ixsaZo.Objects
         private List<Dictionary<string, object>> CheckExistingMail(IMail mail, int mailAccount, out string MessageId)
         {
             var sb = new System.Text.StringBuilder();
-            MessageId = mail.MessageID.TrimStart('<').TrimEnd('>');
+            MessageId = (mail.MessageID ?? "").TrimStart('<').TrimEnd('>');
             sb.Clear();
             sb.AppendLine("SELECT berichtid, toestand, op, datumtijd, stuurinfo, kenmerk");
             sb.AppendLine("FROM tkbericht");
@@ -1732,7 +1732,7 @@ namespace _ixsaZo.Objects
                         {
                             var attachmail = new MailBuilder().CreateFromEml(att.Data);
 
-                            string messageId = attachmail.MessageID;
+                            string messageId = attachmail.MessageID ?? "";
                             if (messageId.EndsWith("mailer.example") || messageId.Contains("#"))
                             {
                                 var id = messageId.Split("#")[0];
