@@ -46,6 +46,10 @@ namespace _ixsaZo.Modules
             try
             {
                 MakeRazorReport(razorId, parameterString, out string filename, out error, test, overrideTemplate);
+                if (!string.IsNullOrEmpty(error))
+                {
+                    return false;
+                }
             }
             catch (Exception ex)
             {
