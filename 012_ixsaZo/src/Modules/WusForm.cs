@@ -156,6 +156,9 @@ namespace _ixsaZo.Modules {
 
                 if (alleensecties) {
                     var markedIds = string.Join(",", (marked ?? "").Split(',').Select(x => x.Trim()).Where(x => int.TryParse(x, out _)));
+                    if (string.IsNullOrEmpty(markedIds)) {
+                        markedIds = "null";
+                    }
                     if (inkomend) {
                         subElements = sqlBase.RetrieveObjects<WusGegeven>("select gegevenid, identificatie, referentie, aansturing, "
                             + "volgnummer,als, dan, tiepe, lijstidentificatie, labelkolom2 as labelkolom, "
@@ -223,6 +226,7 @@ namespace _ixsaZo.Modules {
                 tt += "</tr>";
 
                 FirstPageRow = 1;                          // eerste kolom
+                intLijstAantal = 1;
             }
             else {
                 FirstPageRow = settingsDict.GetAs("startkolom", 1);
@@ -334,6 +338,7 @@ namespace _ixsaZo.Modules {
                             foreach (var y in SubSubElements) {
                                 var xx = y.Identificatie;
                                 var SpanKolom = y.WaardeSpan == 0 ? 11 - FirstPageRow : y.WaardeSpan;
+                                addStyle = string.Empty;
                                 if (y.Tiepe == "euro") {
                                     addStyle = "text-align:right;";
                                 }
@@ -382,6 +387,7 @@ namespace _ixsaZo.Modules {
                         }
 
                         foreach (var subSubElement in SubSubElements) {
+                            inhoud = "";
                             var boIsNietRelevant = subSubElement.InvoerId == 60 || subSubElement.InvoerId == 30;
                             var invoerId = subSubElement.InvoerId == 11;
                             var tekst1 = "";
@@ -405,12 +411,12 @@ namespace _ixsaZo.Modules {
                                         if (boisrelevant && wusbronnen.ContainsKey(dr.GetAs<string>("identificatie", null))) {
                                             switch (dr.GetAs<string>("tiepe", null).ToLower()) {
                                                 case "euro":
-                                                case "optie:":
+                                                case "optie":
                                                 case "totaal":
                                                     switch (dr.GetAs<string>("vergelijking", null)) {
                                                         case "isgelijkaan":
 
-                                                            if (wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) == (int)value) {
+                                                            if (wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) == Convert.ToInt32(value)) {
                                                                 tel++;
                                                             }
                                                             break;
@@ -418,34 +424,34 @@ namespace _ixsaZo.Modules {
                                                         case "isnietgelijkaan":
                                                         case "isongelijkaan":
 
-                                                            if (!(wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) == (int)value)) {
+                                                            if (!(wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) == Convert.ToInt32(value))) {
                                                                 tel++;
                                                             }
                                                             break;
 
                                                         case "isgroterdan":
 
-                                                            if (wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) > (int)value) {
+                                                            if (wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) > Convert.ToInt32(value)) {
                                                                 tel++;
                                                             }
                                                             break;
 
                                                         case "isgroterofgelijkaan":
 
-                                                            if (!(wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) < (int)value)) {
+                                                            if (!(wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) < Convert.ToInt32(value))) {
                                                                 tel++;
                                                             }
                                                             break;
 
                                                         case "iskleinerdan":
-                                                            if (wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) < (int)value) {
+                                                            if (wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) < Convert.ToInt32(value)) {
                                                                 tel++;
                                                             }
                                                             break;
 
                                                         case "iskleinerofgelijkaan":
 
-                                                            if (!(wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) > (int)value)) {
+                                                            if (!(wusbronnen.GetAs<int>(dr.GetAs<string>("Identificatie", null), 0) > Convert.ToInt32(value))) {
                                                                 tel++;
                                                             }
 
@@ -453,29 +459,29 @@ namespace _ixsaZo.Modules {
                                                     }
                                                     break;
 
-                                                case "JaNee":
+                                                case "janee":
                                                     switch (dr.GetAs<string>("vergelijking", null)) {
                                                         case "isgelijkaan":
-                                                            if (wusbronnen.GetAs(dr.GetAs<string>("Identificatie", null), false) == (bool)value) {
+                                                            if (wusbronnen.GetAs(dr.GetAs<string>("Identificatie", null), false) == value.ReturnValue(false)) {
                                                                 tel++;
                                                             }
                                                             break;
 
                                                         case "isnietgelijkaan":
-                                                            if (!(wusbronnen.GetAs(dr.GetAs<string>("Identificatie", null), false) == (bool)value)) {
+                                                            if (!(wusbronnen.GetAs(dr.GetAs<string>("Identificatie", null), false) == value.ReturnValue(false))) {
                                                                 tel++;
                                                             }
                                                             break;
 
                                                         case "isongelijkaan":
-                                                            if (!((wusbronnen.GetAs(dr.GetAs<string>("Identificatie", null), !(bool)value) == (bool)value))) {
+                                                            if (!((wusbronnen.GetAs(dr.GetAs<string>("Identificatie", null), !value.ReturnValue(false)) == value.ReturnValue(false)))) {
                                                                 tel++;
                                                             }
                                                             break;
                                                     }
                                                     break;
 
-                                                case "Lijst":
+                                                case "lijst":
 
                                                     if (wusbronnen.GetAs(dr.GetAs<string>("Identificatie", null), 0) != 0) {
                                                         tel++;
@@ -503,7 +509,7 @@ namespace _ixsaZo.Modules {
                                 index = 1;
                             }
 
-                            if (string.IsNullOrEmpty(subSubElement.Identificatie) && subSubElement.InvoerId != 60) {
+                            if (!string.IsNullOrEmpty(subSubElement.Identificatie) && subSubElement.InvoerId != 60) {
                                 var dictContainsKey = wusbronnen.ContainsKey($"{subSubElement.Identificatie}{addFix}");
                                 switch (subSubElement.Tiepe.ToLower()) {
                                     case "totaal":
@@ -530,7 +536,7 @@ namespace _ixsaZo.Modules {
                                             }
                                         }
 
-                                        if (inhoud is int lijstWaarde && lijstWaarde == 0) {
+                                        if (wusbronnen.GetAs($"{subSubElement.Identificatie}{addFix}", -1) == 0) {
                                             onvolledig.Append($"<li>{subSubElement.Referentie} is verplicht");
                                         }
                                         break;
@@ -546,7 +552,7 @@ namespace _ixsaZo.Modules {
                                                 wusbronnen.Set($"{subSubElement.Identificatie}{addFix}", -1);
                                             }
                                         }
-                                        if (subSubElement.InvoerId == 11 && inhoud is int optieWaarde && optieWaarde == -1) {
+                                        if (subSubElement.InvoerId == 11 && wusbronnen.GetAs($"{subSubElement.Identificatie}{addFix}", -1) == -1) {
                                             onvolledig.Append($"<li>{subSubElement.Referentie} is verplicht");
                                         }
                                         break;
@@ -562,7 +568,7 @@ namespace _ixsaZo.Modules {
                                                 wusbronnen.Set($"{subSubElement.Identificatie}{addFix}", -1);
                                             }
                                         }
-                                        if (subSubElement.InvoerId == 11 && inhoud is int janeeWaarde && janeeWaarde == -1) {
+                                        if (subSubElement.InvoerId == 11 && wusbronnen.GetAs($"{subSubElement.Identificatie}{addFix}", -1) == -1) {
                                             onvolledig.Append($"<li>{subSubElement.Referentie} is verplicht");
                                         }
                                         break;
@@ -589,9 +595,9 @@ namespace _ixsaZo.Modules {
                                                         wusbronnen.Set($"{subSubElement.Identificatie}{addFix}", 0);
                                                     }
 
-                                                    decimal xbedrag = Convert.ToDecimal(inhoud);
+                                                    decimal xbedrag = dictContainsKey ? Convert.ToDecimal(inhoud) : 0m;
                                                     inhoud = xbedrag.ToString("#,##0.00");
-                                                    if (subSubElement.InvoerId == 11 && inhoud is int euroWaarde && euroWaarde == 0) {
+                                                    if (subSubElement.InvoerId == 11 && xbedrag == 0) {
                                                         onvolledig.Append($"<li>{subSubElement.Referentie} is verplicht");
                                                     }
 
@@ -645,7 +651,7 @@ namespace _ixsaZo.Modules {
 
                                 if (!((subSubElement.Tiepe.ToLower() != "lijst" && subSubElement.Tiepe.ToLower() != "bestanden") || boIsNietRelevant)
                                                  || (boIsNietRelevant && donthide)) {
-                                    R = Convert.ToInt32(inhoud);
+                                    R = inhoud.ReturnValue(0);
                                     if (subSubElement.Tiepe.ToLower() == "bestanden") {
                                         R++;
                                     }
@@ -717,7 +723,7 @@ namespace _ixsaZo.Modules {
                                 result.AppendLine($"<td  class='{klasse}' style='border: 1px solid {cFontElement};{stijl1}' colspan=\"{intSpanKolom}\">");
                                 switch (subSubElement.Tiepe.ToLower()) {
                                     case "janee":
-                                        result.AppendLine(pretag + pre + (inhoud is bool janeeBool && janeeBool ? "Ja" : "Nee") + posttag);
+                                        result.AppendLine(pretag + pre + (inhoud.ToString() == "1" ? "Ja" : "Nee") + posttag);
                                         break;
 
                                     case "optie":
@@ -775,8 +781,10 @@ namespace _ixsaZo.Modules {
 
 
             if (parentId == 0) {
-                content.AppendLine("<p>&nbsp;</p><p>&nbsp;</p><p>&nbsp;</p><p>&nbsp;</p><p>&nbsp;</p><hr><p>Wusbronnen</p>" +
-                    wusbronnen.ToHtmlTable());
+                if (debuggen) {
+                    content.AppendLine("<p>&nbsp;</p><p>&nbsp;</p><p>&nbsp;</p><p>&nbsp;</p><p>&nbsp;</p><hr><p>Wusbronnen</p>" +
+                        wusbronnen.ToHtmlTable());
+                }
             }
             else {
                 content.AppendLine("</tr>" + tekst.ToString());
