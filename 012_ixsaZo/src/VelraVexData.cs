@@ -14,6 +14,7 @@ namespace _ixsaZo
         public VelraVexData(ISqlBase sqlBase, VelraVexSession velraVexSession)
         {
             this.sqlBase = sqlBase;
+            Sql = sqlBase;
             this.velraVexSession = velraVexSession;
         }   
     }
