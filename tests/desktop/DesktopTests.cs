@@ -277,7 +277,7 @@ namespace Tests.desktop
             string clip = Path.Combine(folder, "clip.txt");
             File.WriteAllText(clip, "inhoud van de clip");
 
-            // the actions of the grid's context menu (VelraVexLayout.5.cs): a clipboard entry on row 6399, then "Wis paperclip"
+            // the actions of the grid's context menu (VelraVexLayout.ZoomMenu.cs): a clipboard entry on row 6399, then "Wis paperclip"
             Assert.True(layout.ProcessCommand($"addpaperclip(0, 'cc', {clip}, 'koppelid=6399&klembordid=1')", out string errors), errors);
             var document = sqlBase.RetrieveData("select d.docid, b.referentie from dmdocument d inner join dmbestand b on b.bestandid = d.bestandid where d.koppelid = 6399").Single();
             Assert.Equal("clip", document["referentie"]);
