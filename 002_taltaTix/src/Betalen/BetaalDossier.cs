@@ -28,11 +28,11 @@ namespace _taltaTix.Betalen
 		private decimal _allesSamen;
 		private decimal _betaald;
 		private decimal _eindSaldo;
-		private int _fs;
+		private int _teFiatteren;
 		private decimal _gereserveerd;
 		private int _geselecteerd;
 		private DateTime? _horizon;
-		private bool _isaladz;
+		private bool _hasRunOrAdvice;
 		private bool _isReset;
 		private decimal _leefgeld;
 		private decimal _nodig;
@@ -54,7 +54,7 @@ namespace _taltaTix.Betalen
 		public string OvermakenCl;
 		public DateTime RunDatum, RunDat;
 		public int Runid;
-		private BetaalReservering _orm;
+		private BetaalReservering _reservering;
 		private AccountNumber _rekening;
 		private decimal _rekeningCourant;
 		private int _rekeningCourantFiat;
@@ -64,18 +64,18 @@ namespace _taltaTix.Betalen
 		private int _soortRekening;
 		private decimal _totPosten;
 		private bool _withSaldo;
-		private int _wl;
+		private int _prognoseFoutcode;
 		public List<BetaalbarePrognoses> BetaalbarePrognoses;
 		public VelraVexTable NietBetalen;
 		public bool WithInc;
-		public bool Withlg;
-		public bool WithOw;
+		public bool WithLeefgeld;
+		public bool WithOnderweg;
 		public bool WithPGB;
-		public bool WithRv;
+		public bool WithReserveringen;
 
 		/// <summary>
 		/// Setting this switches living allowance, direct debits, pending payments and reservations
-		/// on or off together; reading it returns only Withlg, so the four can differ if they were
+		/// on or off together; reading it returns only WithLeefgeld, so the four can differ if they were
 		/// set one by one.
 		/// </summary>
 		public bool SlimAdvies
@@ -83,11 +83,11 @@ namespace _taltaTix.Betalen
 			set
 			{
 				WithInc = value;
-				Withlg = value;
-				WithOw = value;
-				WithRv = value;
+				WithLeefgeld = value;
+				WithOnderweg = value;
+				WithReserveringen = value;
 			}
-			get { return Withlg; }
+			get { return WithLeefgeld; }
 		}
 
 		private bool _metIncassos;
@@ -102,13 +102,12 @@ namespace _taltaTix.Betalen
 		{
 			this.sqlBase = sqlBase;
 			Logger.Trace("BetaalDossier.Constructor()");
-            string logString;
 			// DossierId is still zero when the constructor runs, since fields are set after
 			// construction, so this lookup queries dossierid = 0 unless Eigenaar was given some
 			// other way.
 			Eigenaar = Eigenaar == 0
 				? sqlBase.RetrieveScalar<int>(
-					string.Format("SELECT bedrijfid FROM dossier WHERE dossierid ={0}", DossierId), out logString)
+					string.Format("SELECT bedrijfid FROM dossier WHERE dossierid ={0}", DossierId), out _)
 				: Eigenaar;
 		}
 
@@ -136,7 +135,7 @@ namespace _taltaTix.Betalen
 			if (IsIncassoRun == true)
 			{
 				Runid = ActueleIncassoRun();
-				_isaladz = sqlBase.HasRecords(string.Format("SELECT dossierid FROM adzincassorun WHERE rekdogid = {0}",
+				_hasRunOrAdvice = sqlBase.HasRecords(string.Format("SELECT dossierid FROM adzincassorun WHERE rekdogid = {0}",
 					BankRekeningId));
 				// Direct-debit runs never apply the age check in CheckBetaling, because
 				// NietOuderDan stays zero for them.
@@ -146,7 +145,7 @@ namespace _taltaTix.Betalen
 			{
 				// Runid can also come back as -1 from ActueleBetaalRun; only zero stops the run.
 				Runid = Runid == 0 ? ActueleBetaalRun() : Runid;
-				_isaladz =
+				_hasRunOrAdvice =
 					sqlBase.HasRecords(string.Format("SELECT dossierid FROM adzbetaaladvies WHERE bankrekeningid= {0}",
 						BankRekeningId));
 			}
@@ -157,9 +156,9 @@ namespace _taltaTix.Betalen
 			{
 				return false;
 			}
-			_metLeefgeld = Withlg;
-			_metOnderweg = WithOw;
-			_metReserveringen = WithRv;
+			_metLeefgeld = WithLeefgeld;
+			_metOnderweg = WithOnderweg;
+			_metReserveringen = WithReserveringen;
 			_metIncassos = WithInc;
 			_metPgb = WithPGB;
 			// On a reset, rows already marked in this run get error code 0 again before they are
@@ -414,7 +413,7 @@ namespace _taltaTix.Betalen
 					var res = new BetaalReservering
 					{
 						Naam = oorm["oormerk"].NullDefaultString(""),
-						Som = ((int)oorm["somvanbedrag"].NullDefaultInt(0)).Minimaal(0),
+						Som = oorm["somvanbedrag"].NullDefaultInt(0).Minimaal(0),
 						ViaBedRek = oorm["viabedrrek"].NullDefaultInt(0)
 					};
 
@@ -465,7 +464,7 @@ namespace _taltaTix.Betalen
 				_rest = _rest - _nogIncassos;
 			}
 			_rest = _rest + _rekeningCourant;
-			_fs = 0;
+			_teFiatteren = 0;
 			_nodig = 0;
 			_geselecteerd = 0;
 			var allBetalingen = new StringBuilder();
@@ -482,7 +481,7 @@ namespace _taltaTix.Betalen
 			int iRecordcount;
 			if (IsIncassoRun == true)
 			{
-				if (_isaladz)
+				if (_hasRunOrAdvice)
 				{
 					iRecordcount = sqlBase.ExecuteQuery(String.Format(
 						@"UPDATE adzincassorun SET eindsaldo = {0}
@@ -530,7 +529,7 @@ namespace _taltaTix.Betalen
 				}
 				string reserveringen;
 				reserveringen = string.Empty;
-				if (_isaladz)
+				if (_hasRunOrAdvice)
 				{
 					// The reservation JSON is added only when there are reservations, so an update
 					// without any keeps the reserveringjson that was stored before.
@@ -558,7 +557,7 @@ namespace _taltaTix.Betalen
 						_horizon.GetValueOrDefault().Quote(), _leefgeld.ToString(CultureInfo.InvariantCulture), _geselecteerd,
 						_totPosten.ToString(CultureInfo.InvariantCulture), _betaald.ToString(CultureInfo.InvariantCulture),
 						_gereserveerd.ToString(CultureInfo.InvariantCulture), _nogIncassos.ToString(CultureInfo.InvariantCulture),
-						_fs, HasChecked == true ? 0 : -1, reserveringen, BankRekeningId));
+						_teFiatteren, HasChecked == true ? 0 : -1, reserveringen, BankRekeningId));
 				}
 				else
 				{
@@ -581,7 +580,7 @@ namespace _taltaTix.Betalen
                                                   {12}, {13})", DossierId,
 						_rekening.RekeningNummer.Quote(), Eigenaar, BankRekeningId,
 						_eindSaldo.ToString(CultureInfo.InvariantCulture), _allePosten, _allesSamen.ToString(CultureInfo.InvariantCulture), _horizon.GetValueOrDefault().Quote(),
-						_geselecteerd, _totPosten.ToString(CultureInfo.InvariantCulture), _rekeningCourant.ToString(CultureInfo.InvariantCulture), _fs, HasChecked == true ? 0 : -1, reserveringen));
+						_geselecteerd, _totPosten.ToString(CultureInfo.InvariantCulture), _rekeningCourant.ToString(CultureInfo.InvariantCulture), _teFiatteren, HasChecked == true ? 0 : -1, reserveringen));
 				}
 			}
 
@@ -647,7 +646,7 @@ namespace _taltaTix.Betalen
 
 		/// <summary>
 		/// Weighs one forecast against the remaining balance and returns its UPDATE statement. It
-		/// changes the running totals (_rest, _nodig, _leefgeld, _fs, _geselecteerd, _totPosten)
+		/// changes the running totals (_rest, _nodig, _leefgeld, _teFiatteren, _geselecteerd, _totPosten)
 		/// and the reservation sums, so rows must be passed in priority order.
 		/// </summary>
 		private string CheckBetaling(BetaalbarePrognoses betaling)
@@ -661,7 +660,7 @@ namespace _taltaTix.Betalen
 			// Every row is counted in the overall totals, whether or not it gets selected.
 			_allePosten++;
 			_allesSamen = _allesSamen + bedrag;
-			_orm = null;
+			_reservering = null;
 
 			if (!string.IsNullOrEmpty(betaling.BetaalOmschrijving) && betaling.BetaalOmschrijving.Contains("[&"))
 			{
@@ -708,7 +707,7 @@ namespace _taltaTix.Betalen
 				{
 					if (betaling.Oormerk == oorm.Naam)
 					{
-						_orm = oorm;
+						_reservering = oorm;
 						break;
 					}
 				}
@@ -802,95 +801,95 @@ namespace _taltaTix.Betalen
 				{
 					if (Fiateringen.GetAs("FiatBetaal", 0) > 0 && bedrag > Fiateringen.GetAs("FiatBetaal", 0))
 					{
-						_wl = -4;
-						_fs++;
+						_prognoseFoutcode = -4;
+						_teFiatteren++;
 					}
 					else if (Fiateringen.GetAs("FiatBetaalNohuur", 0) > 0 &&
 					         bedrag > Fiateringen.GetAs("FiatBetaalNohuur", 0) &&
 					         (betaling.VSoortID != 1040 || !(betaling.RekSoortID == 12)))
 					{
-						_wl = -4;
-						_fs++;
+						_prognoseFoutcode = -4;
+						_teFiatteren++;
 					}
 					else if (betaling.VSoortID == 2070 && bedrag > Fiateringen.GetAs("FiatEenmPlan", 0) &&
 					         Fiateringen.GetAs("FiatIntern", 0) > 0 &&
 					         ((betaling.RekSoortID == 5 || betaling.RekSoortID == 13) && betaling.Bedrag < 0))
 					{
-						_wl = -4;
-						_fs++;
+						_prognoseFoutcode = -4;
+						_teFiatteren++;
 					}
 					else if (betaling.VSoortID != 1040 && bedrag >= Fiateringen.GetAs("FiatEenmPlan", 0) && betaling.StatusID == 0 &&
 					         Fiateringen.GetAs("FiatEenm", 0) > 0)
 					{
-						_wl = -3;
-						_fs++;
+						_prognoseFoutcode = -3;
+						_teFiatteren++;
 					}
 					else if (betaling.VSoortID != 1040 && bedrag >= Fiateringen.GetAs("FiatEenm", 0) && Fiateringen.GetAs("FiatEenm", 0) > 0)
 					{
-						_wl = -4;
-						_fs++;
+						_prognoseFoutcode = -4;
+						_teFiatteren++;
 					}
 					else if (NietOuderDan != 0 &&
 					         ((VelraVexSession.Instance.WorkDate - betaling.Datum).TotalDays > NietOuderDan) && _rest - _nodig > 0)
 					{
-						_wl = -3;
-						_fs++;
+						_prognoseFoutcode = -3;
+						_teFiatteren++;
 					}
 					else if (betaling.VSoortID == 4280 && betaling.Aantal == 1)
 					{
-						_wl = -4;
-						_fs++;
+						_prognoseFoutcode = -4;
+						_teFiatteren++;
 					}
 					else
 					{
-						_wl = -2;
+						_prognoseFoutcode = -2;
 					}
 
 					// Priority 0 is never paid. It is marked -1, whatever approval code was
 					// decided above.
 					if (betaling.Prioriteit == 0)
 					{
-						_wl = -1;
-						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _wl,
+						_prognoseFoutcode = -1;
+						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _prognoseFoutcode,
 						                      p,
 						                      Runid,
 						                      betaling.PrognoseID);
 					}
-					else if (_wl == -4 || _wl == -3)
+					else if (_prognoseFoutcode == -4 || _prognoseFoutcode == -3)
 					{
 						// A payment that needs approval does not reduce _rest. It only claims its
 						// amount in _nodig, which later rows must leave free.
-						if (_orm == null && bedrag <= _rest - _nodig)
+						if (_reservering == null && bedrag <= _rest - _nodig)
 						{
 							query = string.Format("UPDATE adprognose SET foutcode = {0} {1} , betaalrunid = {2} WHERE prognoseid= {3}",
-							                      _wl, p, Runid, betaling.PrognoseID);
+							                      _prognoseFoutcode, p, Runid, betaling.PrognoseID);
 							_nodig += bedrag;
 						}
 						else
 						{
-							if (_orm != null)
+							if (_reservering != null)
 							{
 								// When an earmark does not cover the amount, the row becomes -14
 								// and is taken out of the approval count. The sum is lowered
 								// anyway and can go negative.
-								if (_orm.Som < bedrag)
+								if (_reservering.Som < bedrag)
 								{
-									_wl = -14;
-									_fs--;
-									_orm.Som -= bedrag;
+									_prognoseFoutcode = -14;
+									_teFiatteren--;
+									_reservering.Som -= bedrag;
 								}
 								query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}",
-								                      _wl,
+								                      _prognoseFoutcode,
 								                      p, Runid, betaling.PrognoseID);
 							}
 							else
 							{
-								_wl = -14;
-								_fs--;
+								_prognoseFoutcode = -14;
+								_teFiatteren--;
 								_nodig += bedrag;
 								query =
 									string.Format(
-										"UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _wl, p,
+										"UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _prognoseFoutcode, p,
 										Runid,
 										betaling.PrognoseID);
 							}
@@ -901,16 +900,16 @@ namespace _taltaTix.Betalen
 						_geselecteerd++;
 						_totPosten = _totPosten + bedrag;
 						_rest = _rest - bedrag;
-						if (_orm != null)
+						if (_reservering != null)
 						{
-							_orm.Som -= bedrag;
+							_reservering.Som -= bedrag;
 							_gereserveerd -= bedrag;
 						}
 						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}",
-						                      _wl,
+						                      _prognoseFoutcode,
 						                      p, Runid, betaling.PrognoseID);
 					}
-					else if (_orm == null && betaling.Oormerk != string.Empty)
+					else if (_reservering == null && betaling.Oormerk != string.Empty)
 					{
 						query = string.Format("UPDATE adprognose SET foutcode = 0 {0}, betaalrunid = {1} WHERE prognoseid= {2}", p,
 						                      Runid,
@@ -920,7 +919,7 @@ namespace _taltaTix.Betalen
 					{
 						_totPosten = _totPosten + bedrag;
 						_geselecteerd++;
-						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _wl,
+						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _prognoseFoutcode,
 						                      p,
 						                      Runid,
 						                      betaling.PrognoseID);
@@ -937,18 +936,18 @@ namespace _taltaTix.Betalen
 							_leefgeld = (_leefgeld - bedrag).DecimalMinimaal(0.00M);
 						}
 						_rest = _rest - bedrag;
-						if (_orm != null)
+						if (_reservering != null)
 						{
-							_orm.Som -= bedrag;
+							_reservering.Som -= bedrag;
 							_gereserveerd -= bedrag;
 						}
 						// If the payment dips into the overdraft and overdraft use needs approval,
 						// it is marked -4. It has already been counted as selected at this point.
 						if ((_rest - _nodig < _rekeningCourant) && (_rekeningCourant != 0) && _rekeningCourantFiat == 1)
 						{
-							_wl = -4;
+							_prognoseFoutcode = -4;
 						}
-						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _wl,
+						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _prognoseFoutcode,
 						                      p,
 						                      Runid, betaling.PrognoseID);
 					}
@@ -961,29 +960,29 @@ namespace _taltaTix.Betalen
 						{
 							_leefgeld = (_leefgeld - bedrag).DecimalMinimaal(0.00M);
 						}
-						if (_orm != null)
+						if (_reservering != null)
 						{
-							_orm.Som -= bedrag;
+							_reservering.Som -= bedrag;
 							_gereserveerd -= bedrag;
 						}
 						_rest = _rest - bedrag;
-						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _wl,
+						query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}", _prognoseFoutcode,
 						                      p,
 						                      Runid, betaling.PrognoseID);
 					}
 					else
 					{
-						if (_orm != null)
+						if (_reservering != null)
 						{
-							if (_orm.Som >= bedrag && bedrag <= _rest - _nodig + _gereserveerd &&
+							if (_reservering.Som >= bedrag && bedrag <= _rest - _nodig + _gereserveerd &&
 							    bedrag < _rest + _gereserveerd + _rekeningCourant - _leefgeld)
 							{
 								_geselecteerd++;
 								_totPosten = _totPosten + bedrag;
 								_gereserveerd -= bedrag;
-								_orm.Som -= bedrag;
+								_reservering.Som -= bedrag;
 								query = string.Format("UPDATE adprognose SET foutcode = {0} {1}, betaalrunid = {2} WHERE prognoseid= {3}",
-								                      _wl, p,
+								                      _prognoseFoutcode, p,
 								                      Runid, betaling.PrognoseID);
 							}
 							else
@@ -1002,9 +1001,9 @@ namespace _taltaTix.Betalen
 							                      Runid,
 							                      betaling.PrognoseID);
 							_rest = 0;
-							if (_wl == -3 || _wl == -4)
+							if (_prognoseFoutcode == -3 || _prognoseFoutcode == -4)
 							{
-								_fs--;
+								_teFiatteren--;
 							}
 						}
 					}
