@@ -104,7 +104,7 @@ namespace _taltaTix
             // ImportBank later passes as verslag.
             int id = sqlBase.RetrieveScalar<int>("insert into geverslag(dossierid, procedureid,  betreft, door, start, klaar, resultaat) " +
             "output inserted.verslagid " +
-            " values (0,@procedureid,@bestand, @userid, @StartTime, null, 3)",sqlparams, out string error);
+            " values (0,@procedureid,@bestand, @userid, @StartTime, null, 3)",sqlparams, out _);
             return id;
 		}	
 		
@@ -117,7 +117,6 @@ namespace _taltaTix
             int mBankdossierid = args.GetAs<int>("bankdossierid", 0);
             int mBedrijf       = args.GetAs<int>("bedrijfid", 1);
             string bestand = args.GetAs<string>("bestand", "");            
-            DateTime dt = DateTime.Now;
 
 			// A leading "and" is stripped so that a clause written for appending can be used on
 			// its own, e.g. "and datum > x" becomes "datum > x".
@@ -128,13 +127,13 @@ namespace _taltaTix
 
             if (!string.IsNullOrEmpty(mmWhere))
 			{
-                var args1 = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+                var bankArgs = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
 				{
                     { "bankdossierid", mBankdossierid },
                     { "bedrijf", mBedrijf}
 				};
 
-                Bank mBank    = new Bank(args1, sqlBase, Instance, velravexLayout, evalManager, velraVexHandler, utility, Instance.Destination);
+                Bank mBank    = new Bank(bankArgs, sqlBase, Instance, velravexLayout, evalManager, velraVexHandler, utility, Instance.Destination);
                 
             	mResult = mBank.ExportBankFile(taskId, mmWhere, bestand, mBedrijf);
 			}
@@ -149,7 +148,6 @@ namespace _taltaTix
 		public string ImportBank(int taskId, string Environment, string openArgs)
 		{
             var args = openArgs.ToValueDictionary(false, true);
-            DateTime tyds = DateTime.Now;
 
             int procedureId          = args.GetAs<int>("procedureid", 2210);
 			bool repareren           = args.GetAs<bool>("repareren", false);
@@ -159,7 +157,7 @@ namespace _taltaTix
 			// int.Parse throws on any non-numeric id, so "verslagen" must be a clean
 			// comma-separated list of integers.
 			List<int> verslagen = mVerslagen.Split(new [] {','}, StringSplitOptions.RemoveEmptyEntries).Select(x => int.Parse(x)).ToList();
-			var args1 =  new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+			var bankArgs =  new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
 				{
                     { "verwerken", true },
                     { "repair", repareren },
@@ -168,7 +166,7 @@ namespace _taltaTix
                     { "bedrijf" , args.GetAs<int>("bedrijfid",1)}
 				};
 
-            var bank    = new Bank(args1, sqlBase, Instance, velravexLayout, evalManager, velraVexHandler, utility, Instance.Destination);
+            var bank    = new Bank(bankArgs, sqlBase, Instance, velravexLayout, evalManager, velraVexHandler, utility, Instance.Destination);
 			int totalImported = 0;
 
 			
@@ -555,7 +553,6 @@ namespace _taltaTix
 		[EvalMethod("QueueImportBankHandler", null, null, false, 0, 0)]
 		public void QueueImportBankHandler(Dictionary<string, object> dialogData)
 		{
-			DateTime startTime = DateTime.Now;
 			List<string> files = dialogData["files"].ToString().Split(',').ToList();
 			velravexLayout.Ask2Service(parent.hWnd, "functieid=65&wacht=0&respons=0&blobs=" + String.Join(";", files), Array.Empty<string>());
 		}
@@ -683,7 +680,6 @@ namespace _taltaTix
 					if (mposten.Count > 0)
 					{
                     	DateTime vorigeDag = DateTime.MinValue;
-                    	int beginSaldo = 0; 
                     	foreach (var dag in mposten.GroupBy(x => x.datum))
                     	{
                     		DateTime datum = dag.Key;
@@ -718,20 +714,20 @@ namespace _taltaTix
 			 " outer apply (select top 1 afschriftid, beginsaldo from adbank l where b.rekdogid=l.rekdogid and l.boekdatum >b.boekdatum and l.probleemid not in (5,15) order by boekdatum asc) l "+
 			 " where probleemid = @problemId and boekdatum >=@MinDate";
 			string error;
-			var p1 = sqlBase.RetrieveDataTable(mSql, new List<SqlParameter>(2){ new SqlParameter("@problemId", 5),  new SqlParameter("@MinDate", new DateTime(2022,1,1))}, out error);
-			var p2 = sqlBase.RetrieveDataTable(mSql, new List<SqlParameter>(2){ new SqlParameter("@problemId", 15),  new SqlParameter("@MinDate", new DateTime(2022,1,1))}, out error);
-			var p3 = sqlBase.RetrieveDataTable(mSql, new List<SqlParameter>(2){ new SqlParameter("@problemId", 12),  new SqlParameter("@MinDate", new DateTime(2022,1,1))}, out error);
+			var problem5Rows = sqlBase.RetrieveDataTable(mSql, new List<SqlParameter>(2){ new SqlParameter("@problemId", 5),  new SqlParameter("@MinDate", new DateTime(2022,1,1))}, out error);
+			var problem15Rows = sqlBase.RetrieveDataTable(mSql, new List<SqlParameter>(2){ new SqlParameter("@problemId", 15),  new SqlParameter("@MinDate", new DateTime(2022,1,1))}, out error);
+			sqlBase.RetrieveDataTable(mSql, new List<SqlParameter>(2){ new SqlParameter("@problemId", 12),  new SqlParameter("@MinDate", new DateTime(2022,1,1))}, out error);
 			
 			// Each problem-5 statement is paired with a problem-15 statement of the same account,
 			// either on the same day or with the same nonzero number in the same year. A pair is
 			// merged only when exactly one such candidate exists.
-			foreach (DataRow row in p1.Rows)
+			foreach (DataRow row in problem5Rows.Rows)
 			{
-				DataRow[] drs = p2.Select($"(rekdogid={row.GetAs<int>("rekdogid", 0)} and dag={row.GetAs("boekdatum",DateTime.MinValue).Quote()}) " +
+				DataRow[] drs = problem15Rows.Select($"(rekdogid={row.GetAs<int>("rekdogid", 0)} and dag={row.GetAs("boekdatum",DateTime.MinValue).Quote()}) " +
 				                          $"or (rekdogid={row.GetAs<int>("rekdogid", 0)} and jaar={row.GetAs("boekdatum",DateTime.MinValue).Year}" +
 				                          $"  and nummer > 0 and nummer={row.GetAs<int>("nummer",0)})" );
 				
-				DataRow[] drs1 = p2.Select($"(rekdogid={row.GetAs<int>("rekdogid", 0)} and dag={row.GetAs("boekdatum",DateTime.MinValue).Quote()}) " +
+				DataRow[] drs1 = problem15Rows.Select($"(rekdogid={row.GetAs<int>("rekdogid", 0)} and dag={row.GetAs("boekdatum",DateTime.MinValue).Quote()}) " +
 				                          $"or (rekdogid={row.GetAs<int>("rekdogid", 0)} and jaar={row.GetAs("boekdatum",DateTime.MinValue).Year}" +
 				                          $"  and nummer > 0 and nummer={row.GetAs<int>("nummer",0)})" );
 				if (drs1.Count() == 1 && drs.Count() == 1)
