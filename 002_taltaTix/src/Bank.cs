@@ -123,7 +123,6 @@ namespace _taltaTix
         {
             int i = 0;
             int pass = 0;
-            string origXml = testXml;
             testXml = testXml.ReplaceCaseInsensitive("utf-16", "UTF-8");
             while (testXml.IndexOf("</Sum>", i, StringComparison.OrdinalIgnoreCase) > 0)
             {
@@ -934,10 +933,10 @@ namespace _taltaTix
             var totPosts = statements.Accounts.Sum(x =>
                  x.Statements.Sum(y => y.Posts.Count));
 
-            var tempBank = statements.Accounts.FirstOrDefault().Bank;
-            if (string.IsNullOrEmpty(tempBank))
+            var bankCode = statements.Accounts.FirstOrDefault().Bank;
+            if (string.IsNullOrEmpty(bankCode))
             {
-                tempBank = statements.Accounts.FirstOrDefault(x => !string.IsNullOrEmpty(x.BIC))?.BIC;
+                bankCode = statements.Accounts.FirstOrDefault(x => !string.IsNullOrEmpty(x.BIC))?.BIC;
             }
 
             List<Task<BankResultStatistics>> tasks = new List<Task<BankResultStatistics>>();
@@ -972,7 +971,7 @@ namespace _taltaTix
                                 count++;
                                 Instance.InformProgress?.Invoke(processId, _selraLio.Enums.ProgressBarType.Main,
                                     Convert.ToInt32(count / prog), "");
-                                totPosts += ProcessAccount(account, verslagId, statements.Format, tempBank, processId,
+                                totPosts += ProcessAccount(account, verslagId, statements.Format, bankCode, processId,
                                     existingStatements, existingPosts,  bankPostBulk, bankAccountBulk);
                             }
                         }
@@ -1002,7 +1001,7 @@ from adBoekRegel where rekendatum between @firstDate and @lastDate",new List<Sql
                 {
                     new SqlParameter("@firstDate",firstDate),
                     new SqlParameter("@lastDate",lastDate)
-                },out var result);
+                },out _);
                 }
             return new List<BankPostInfo>();
         }
