@@ -37,11 +37,8 @@ namespace _taltaTix.Database
         public int Soort { get; set; }
         [Column("methode")]
         public int Methode { get; set; }
-        /// <summary>
-        /// This maps the rekeningnummer column even though the property is named Text1.
-        /// </summary>
         [Column("rekeningnummer")]
-        public string Text1 { get; set; }
+        public string RekeningNummer { get; set; }
         [Column("id2")]
         public int Identifier2 { get; set; }
     }
