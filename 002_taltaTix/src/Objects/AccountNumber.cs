@@ -190,7 +190,7 @@ namespace _taltaTix.Objects
         {
             Logger.Trace("Accountnumber.Constructor()");
 
-            AccountNumber accountNumber = new AccountNumber(string.Empty);
+            new AccountNumber(string.Empty);
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace _taltaTix.Objects
                 ShortRekening = rekening.Substring(rekening.Length - 10);
             }
 
-            var sProef = ElfProof(ShortRekening ?? rekening);
+            ElfProof(ShortRekening ?? rekening);
 
             return rekening;
         }
@@ -283,20 +283,19 @@ namespace _taltaTix.Objects
                 return "<li>Bankrekening bevat ongeldige tekens</li>";
             else
             {
-                int test;
-                if (!int.TryParse(rekeningnummer.Substring(rekeningnummer.Length - 1), out test) && rekeningnummer.Length <= 11)
+                if (!int.TryParse(rekeningnummer.Substring(rekeningnummer.Length - 1), out _) && rekeningnummer.Length <= 11)
                 {
-                    if (!int.TryParse(rekeningnummer.Remove(rekeningnummer.Length - 1, 1), out test))
+                    if (!int.TryParse(rekeningnummer.Remove(rekeningnummer.Length - 1, 1), out _))
                         return "<li>Mag maar een letter op het einde bevatten</li>";
                     else
                         rekeningnummer = rekeningnummer.Substring(0, rekeningnummer.Length - 1);
                 }
-                else if (!int.TryParse(rekeningnummer, out test) && (!(rekeningnummer.Length >= 4 && rekeningnummer.Length <= 10) || int.TryParse(rekeningnummer.Remove(rekeningnummer.Length - 1, 1), out test)))
+                else if (!int.TryParse(rekeningnummer, out _) && (!(rekeningnummer.Length >= 4 && rekeningnummer.Length <= 10) || int.TryParse(rekeningnummer.Remove(rekeningnummer.Length - 1, 1), out _)))
                     return "<li>Moet alleen cijfers bevatten</li>";
 
                 rekeningnummer = int.Parse(rekeningnummer).ToString();
 
-                if (rekeningnummer.Length < 8 || (rekeningnummer.Length == 8 && int.TryParse(rekeningnummer.Remove(rekeningnummer.Length - 1, 1), out test))) // Luxemburgse rekeningen worden uitgesloten
+                if (rekeningnummer.Length < 8 || (rekeningnummer.Length == 8 && int.TryParse(rekeningnummer.Remove(rekeningnummer.Length - 1, 1), out _))) // Luxemburgse rekeningen worden uitgesloten
                 {
                     IsElfProef = true;
                     return "";
@@ -360,12 +359,10 @@ namespace _taltaTix.Objects
             RekeningNummer = RekeningNummer.Replace("'", "");
             RekeningNummer = RekeningNummer.Replace("\"", "");
 
-            int test;
-
             if (IsSepa)
             {
 
-                if (int.TryParse(RekeningNummer.Substring(RekeningNummer.Length - 1), out test))
+                if (int.TryParse(RekeningNummer.Substring(RekeningNummer.Length - 1), out _))
                 {
                     PbSpaar = Convert.ToChar(RekeningNummer.Substring(RekeningNummer.Length - 1));
                     RekeningNummer = RekeningNummer.Substring(0, RekeningNummer.Length - 1); // eerst postbussspaar verwijderen i.v.m. elfproef
@@ -383,7 +380,7 @@ namespace _taltaTix.Objects
             }
             RekeningNummer = int.Parse(IsSepa ? RekeningNummer.Substring(RekeningNummer.Length - 10) : RekeningNummer).ToString();
 
-            if (RekeningNummer.Length <= 11 && (int.TryParse(RekeningNummer.Substring(RekeningNummer.Length - 1), out test)))
+            if (RekeningNummer.Length <= 11 && (int.TryParse(RekeningNummer.Substring(RekeningNummer.Length - 1), out _)))
                 PbSpaar = Convert.ToChar(RekeningNummer.Substring(RekeningNummer.Length - 1));
             else
                 PbSpaar = '\0';
@@ -424,7 +421,7 @@ namespace _taltaTix.Objects
             if (IsSepa && !opnieuw || RekeningNummer == string.Empty)
                 return RekeningNummer;
             
-            if (int.TryParse(RekeningNummer.Substring(RekeningNummer.Length - 1), out int test) || RekeningNummer == string.Empty)
+            if (int.TryParse(RekeningNummer.Substring(RekeningNummer.Length - 1), out _) || RekeningNummer == string.Empty)
                 return RekeningNummer;
 
             string foundRekening = string.Empty;
