@@ -219,6 +219,17 @@ namespace Tests.ralveTia
         }
 
         [Fact]
+        public void GetPrimaryKeyCountsOnInTheCounterTable()
+        {
+            sqlBase.ExecuteQuery("delete from a8teller where tabelid = 4799");
+            sqlBase.ExecuteQuery("insert into a8teller (tabelid, laatste) values (4799, 5)");
+
+            Assert.Equal(6, sqlBase.GetPrimaryKey(4799));
+            Assert.Equal(7, sqlBase.GetPrimaryKey(4799));
+            Assert.Equal(7, sqlBase.RetrieveScalar<int>("select laatste from a8teller where tabelid = 4799"));
+        }
+
+        [Fact]
         public void VersionInfoForTheLicence()
         {
             // Initialization takes the major version from Version and parses Creation as a date.

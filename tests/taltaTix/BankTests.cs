@@ -153,6 +153,8 @@ namespace Tests.taltaTix
             Assert.Equal(new[] { 98, 0 }, prognoses.Select(p => p.GetAs<int>("statusid")));
             Assert.Equal(new[] { 0, 1 }, prognoses.Select(p => p.GetAs<int>("verwerken")));
             Assert.Equal(april, prognoses[1].GetAs<int>("prognoseid"));
+            // the dossier of the match is signalled, also when the run stays under a batch of 900
+            Assert.Contains("%", sqlBase.RetrieveScalar<string>($"select signaalids from dossier where dossierid = {Dossier}"));
         }
 
         [Fact]

@@ -46,8 +46,7 @@ namespace Tests.velneRel
         public void Camt053ExportReadsBackTheSame()
         {
             var document = CAMTDocument.Parse(Mt940Tests.Data("camt053.xml"));
-            // the exported text declares utf-16; the caller (002 FixSum) writes it as UTF-8
-            var again = CAMTDocument.Parse(CAMTDocument.Export(document).Replace("utf-16", "UTF-8"));
+            var again = CAMTDocument.Parse(CAMTDocument.Export(document));
 
             var before = BankStatementCollection.FromCAMT(document).Accounts.Single().Statements.Single();
             var after = BankStatementCollection.FromCAMT(again).Accounts.Single().Statements.Single();

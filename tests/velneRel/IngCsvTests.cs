@@ -31,6 +31,20 @@ namespace Tests.velneRel
         }
 
         [Fact]
+        public void IngCsvWithCommasKeepsASpaceInAnUnquotedValue()
+        {
+            var rows = INGStatement.Parse(
+                "\"Datum\",\"Naam / Omschrijving\",\"Rekening\",\"Tegenrekening\",\"Code\",\"Af Bij\",\"Bedrag (EUR)\",\"MutatieSoort\",\"Mededelingen\",\"Saldo na mutatie\",\"Tag\"\r\n" +
+                "20240305,J. Jansen,NL20INGB0001234567,NL91ABNA0417164300,OV,Bij,\"1250,00\",Overschrijving,Huur maart,\"2250,00\",\r\n");
+
+            var row = Assert.Single(rows);
+            Assert.Equal("J. Jansen", row.Name);
+            Assert.Equal("NL91ABNA0417164300", row.ToIBAN);
+            Assert.Equal(1250.00m, row.Mutation);
+            Assert.Equal("Huur maart", row.Description);
+        }
+
+        [Fact]
         public void TextWithoutHeaderIsRefused()
         {
             var error = Assert.Throws<Exception>(() => INGStatement.Parse(""));
