@@ -104,7 +104,7 @@ namespace _ixsaZo.EvalModules
             var cases = this.sqlBase.RetrieveData("select identificatie from wuszaak")?.Select(x => x.GetAs<string>("identificatie")).ToList() ?? new List<string>();
             var forms = this.sqlBase.RetrieveData("select identificatie from wusformulier").Select(x => x.GetAs<string>("identificatie")).ToList();
             var caseRow = this.sqlBase.RetrieveDataRow("select  distinct  d.onderwerpid, z.dossierid, relatieid, grondid, z.beoordelen, z. handelen, isnull( gb.inhoud, 0), o.onderwerp from rlzaak z join dossier d on z.dossierid = d.dossierid left join inonderwerp o on d.onderwerpid = o.onderwerpid" +
-                                                       $" left join a4combo gb on gb.cid=grondid  and gb.comboid='grondbeschikking' where z.zaakid = {caseId}", out var onderwerpSoort);
+                                                       $" left join a4combo gb on gb.cid=grondid  and gb.comboid='grondbeschikking' where z.zaakid = {caseId}", out _);
             var subjectId = caseRow.GetAs<int>("onderwerpId");
 
             // For subjects 600 and 604 a suffix is added by template; unknown templates fall back
@@ -174,18 +174,18 @@ namespace _ixsaZo.EvalModules
                 newIds.Add(this.sqlBase.RetrieveScalar<string>("select bb.identificatie from wusformulier f join wusbehoortbij bb on f.formulierid = bb.formulierid where f.identificatie  = " + formMap.Keys.FirstOrDefault().Quote()));
             }
 
-            var belastingId = this.sqlBase.RetrieveScalar<string>("Select  betrokkeneidentificatie from wuszaak where identificatie = " + newIds.First().Quote() + " ");
+            var betrokkeneIdentificatie = this.sqlBase.RetrieveScalar<string>("Select  betrokkeneidentificatie from wuszaak where identificatie = " + newIds.First().Quote() + " ");
             // Keeps one category-54 number per relation: the old one is deleted before the new
             // case's betrokkene identification is stored with an open-ended validity.
             this.sqlBase.ExecuteQuery($"delete from rlnummer where relatieid = {caseRow.GetAs<int>("relatieid")} and categorieid = 54");
             var nummerId = this.sqlBase.GetPrimaryKey("rlnummer");
             this.sqlBase.ExecuteQuery("insert into rlnummer (nummerid,relatieid,werkzaamid,rolid,categorieid,kenmerk,nummer,bijrelatieid,geldigvan,geldigtot) values  " +
-                                 $"( {nummerId}, {caseRow.GetAs<int>("relatieid")},0,0,54, 'Register rechtspraak', {(belastingId).Quote()}, 0, '1753-01-01', '3000-01-01')");
+                                 $"( {nummerId}, {caseRow.GetAs<int>("relatieid")},0,0,54, 'Register rechtspraak', {(betrokkeneIdentificatie).Quote()}, 0, '1753-01-01', '3000-01-01')");
 
             if (!formIdentification.IsBlank())
             {
                 var databaseName = this.sqlBase.RetrieveScalar<string>("select db_name()");
-                var cig = this.sqlBase.RetrieveData("select f.identificatie, sjabloonidentificatie from wusformulier f join wusbehoortbij bf" +
+                var oldForms = this.sqlBase.RetrieveData("select f.identificatie, sjabloonidentificatie from wusformulier f join wusbehoortbij bf" +
                                                      $" on f.formulierid = bf.formulierid where bf.identificatie = {caseIdentification.Quote()}" +
                                                      " order by sjabloonidentificatie, sjabloonversie desc,  volgnummer desc");
                 // Each hunidentificatie maps to a single row, so any earlier mapping for it is
@@ -197,9 +197,9 @@ namespace _ixsaZo.EvalModules
 
                 // If the old case has no forms, the given form and template stand in, so a single
                 // new form can still be mapped.
-                if (cig.Count == 0)
+                if (oldForms.Count == 0)
                 {
-                    cig.Add(new Dictionary<string, object> { { "sjabloonidentificatie", templateIdentification }, { "identificatie", formIdentification } });
+                    oldForms.Add(new Dictionary<string, object> { { "sjabloonidentificatie", templateIdentification }, { "identificatie", formIdentification } });
                 }
 
                 // Each new form is matched to an old form by template identification,
@@ -207,12 +207,12 @@ namespace _ixsaZo.EvalModules
                 // picked first. A form with no match is mapped to itself.
                 foreach (var form in formMap)
                 {
-                    var acc = cig.FirstOrDefault(x => x.GetAs<string>("sjabloonidentificatie").Equals(form.Value, StringComparison.OrdinalIgnoreCase));
-                    var @do = acc?.GetAs<string>("identificatie") ?? "";
-                    if (!@do.IsBlank())
+                    var oldForm = oldForms.FirstOrDefault(x => x.GetAs<string>("sjabloonidentificatie").Equals(form.Value, StringComparison.OrdinalIgnoreCase));
+                    var oldFormId = oldForm?.GetAs<string>("identificatie") ?? "";
+                    if (!oldFormId.IsBlank())
                     {
-                        this.sqlBase.ExecuteQuery($"delete from {Instance.InternDb}a7wustranslate where hunidentificatie = " + @do.Quote());
-                        this.sqlBase.ExecuteQuery($"insert into {Instance.InternDb}a7wustranslate( databasenaam, hunidentificatie, wordtidentificatie, kenmerk) values ({databaseName.Quote()}, {@do.Quote()}, {form.Key.Quote()}, {caseId.Quote()})");
+                        this.sqlBase.ExecuteQuery($"delete from {Instance.InternDb}a7wustranslate where hunidentificatie = " + oldFormId.Quote());
+                        this.sqlBase.ExecuteQuery($"insert into {Instance.InternDb}a7wustranslate( databasenaam, hunidentificatie, wordtidentificatie, kenmerk) values ({databaseName.Quote()}, {oldFormId.Quote()}, {form.Key.Quote()}, {caseId.Quote()})");
                     }
                     else
                     {
@@ -234,8 +234,8 @@ namespace _ixsaZo.EvalModules
         {
             var values = new Dictionary<string, object>() { { "zaakidentificatie", CaseIdentification }, { "sjabloonid", sjabloonId } };
             var parent = this.sqlBase.RetrieveScalar<int>($"select gegevenid from wusgegeven where sjabloonid = {sjabloonId} and parentgegevenid = 0");
-            var izak = this.sqlBase.RetrieveData($"select * from wusgegeven where sjabloonid = {sjabloonId} and parentgegevenid = {parent} and alleenlezen = 0 and verplicht = 1");
-            foreach (var row in izak)
+            var mandatoryFields = this.sqlBase.RetrieveData($"select * from wusgegeven where sjabloonid = {sjabloonId} and parentgegevenid = {parent} and alleenlezen = 0 and verplicht = 1");
+            foreach (var row in mandatoryFields)
             {
                 var name = row.GetAs<string>("identificatie");
                 switch (row.GetAs<string>("tiepe"))
@@ -263,7 +263,7 @@ namespace _ixsaZo.EvalModules
         private Dictionary<string, object> GetTranslateDict()
         {
             var databaseName = this.sqlBase.RetrieveScalar<string>("select db_name()");
-            var translateIds = this.sqlBase.RetrieveDataTable($"select * from {Instance.InternDb}a7wustranslate where databasenaam = " + databaseName.Quote(), out var cigIds);
+            var translateIds = this.sqlBase.RetrieveDataTable($"select * from {Instance.InternDb}a7wustranslate where databasenaam = " + databaseName.Quote(), out _);
             return translateIds.RowsToDictionary("hunidentificatie", "wordtidentificatie");
         }
 
@@ -279,7 +279,7 @@ namespace _ixsaZo.EvalModules
             var errs = document.ToValueDictionary();
             var lines = new StringBuilder();
             lines.Append("Het indienen is mislukt, om de volgende redenen: <br>");
-            if (errs.TryGetAs<int>("errors", out var cig) && !errs.TryGetAs<string>("field_0", out var cb))
+            if (errs.TryGetAs<int>("errors", out _) && !errs.TryGetAs<string>("field_0", out _))
             {
                 lines.Append("<ul>");
                 for (var i = 0; i < errs.GetAs<int>("errors"); i++)
@@ -289,7 +289,7 @@ namespace _ixsaZo.EvalModules
 
                 lines.Append("</ul>");
             }
-            else if (errs.TryGetAs<int>("errors", out cig))
+            else if (errs.TryGetAs<int>("errors", out _))
             {
                 lines.Append("<table> <tr><th>gegeven</th><th>melding</th></tr>");
                 for (var i = 0; i < errs.GetAs<int>("errors"); i++)
@@ -328,19 +328,19 @@ namespace _ixsaZo.EvalModules
             var actieId = onder.GetAs<int>("actieid", -1);
             var pkioid = onder.GetAs<int>("pkioid", 1);
             // Holds the status and log message id used on success; it defaults to 9.
-            var blank = onder.GetAs<int>("status", 9);
+            var successStatus = onder.GetAs<int>("status", 9);
             var testOmgeving = Instance.DbIs2Show == 1;
             var formId = string.Empty;
-            var rolId = string.Empty;
+            var sequenceNumber = string.Empty;
             var status = string.Empty;
-            KeiSettings cigId;
+            KeiSettings keiSettings;
             if (actieId > 0)
             {
-                var group = this.sqlBase.RetrieveData($"Select * from wusformulier where actieid = {actieId}").FirstOrDefault();
-                if (group != null)
+                var form = this.sqlBase.RetrieveData($"Select * from wusformulier where actieid = {actieId}").FirstOrDefault();
+                if (form != null)
                 {
-                    formId = group.GetAs<string>("identificatie");
-                    rolId = group.GetAs<string>("volgnummer");
+                    formId = form.GetAs<string>("identificatie");
+                    sequenceNumber = form.GetAs<string>("volgnummer");
                     status = this.sqlBase.RetrieveScalar<string>($"select actie from tkactie where actieid = {actieId}");
                 }
             }
@@ -349,35 +349,35 @@ namespace _ixsaZo.EvalModules
                 // Without an action, the form identification and version come straight from the
                 // settings, and "status" is only a placeholder in the message text.
                 formId = onder.GetAs<string>("formulierIdentificatie");
-                rolId = onder.GetAs<string>("formulierversie");
+                sequenceNumber = onder.GetAs<string>("formulierversie");
                 status = "..";
             }
 
             // The connection is made before the empty check, so it is also made when nothing is
             // cancelled.
-            cigId = this.ConnectService(pkioid, testOmgeving, "acceptatie");
+            keiSettings = this.ConnectService(pkioid, testOmgeving, "acceptatie");
 
-            if (string.IsNullOrEmpty(formId) || string.IsNullOrEmpty(rolId))
+            if (string.IsNullOrEmpty(formId) || string.IsNullOrEmpty(sequenceNumber))
             {
                 return "fout: " + status + " is nog niet ingediend of nog niet verwerkt";
             }
 
             try
             {
-                FormService.GetService(cigId.ServiceId, tracePath).CancelForm(formId, rolId);
-                var cb = status + " successvol ingetrokken";
+                FormService.GetService(keiSettings.ServiceId, tracePath).CancelForm(formId, sequenceNumber);
+                var message = status + " successvol ingetrokken";
 
                 if (actieId > 0)
                 {
-                    var corNo = this.sqlBase.GetPrimaryKey("tkactielog");
+                    var logId = this.sqlBase.GetPrimaryKey("tkactielog");
                     this.sqlBase.ExecuteQuery("insert into tkactielog(actielogid, actieid, toelichting, logmeldingid, door, op) values " +
-                                         $"({corNo}, {actieId}, {cb.Quote()},{blank},0,getdate())");
-                    this.sqlBase.ExecuteQuery($"update tkactie set actiestatus={blank}, status__kl1='Ingetrokken/vervallen', lastlogid={corNo} where actieid = {actieId}");
+                                         $"({logId}, {actieId}, {message.Quote()},{successStatus},0,getdate())");
+                    this.sqlBase.ExecuteQuery($"update tkactie set actiestatus={successStatus}, status__kl1='Ingetrokken/vervallen', lastlogid={logId} where actieid = {actieId}");
                 }
 
-                return cb;
+                return message;
             }
-            catch (KeiException kke)
+            catch (KeiException keiException)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
                 {
@@ -386,19 +386,19 @@ namespace _ixsaZo.EvalModules
 
                 // Only the first message of the exception is reported; an exception with no
                 // messages would throw again here.
-                var cb = "fout: " + status + " " + kke.Meldingen[0].Code + " " + kke.Meldingen[0].Omschrijving;
+                var message = "fout: " + status + " " + keiException.Meldingen[0].Code + " " + keiException.Meldingen[0].Omschrijving;
                 if (actieId > 0)
                 {
                     // On failure the action keeps its current status; the log row reuses that
                     // status as its message id, and only lastlogid is moved.
-                    var delta = this.sqlBase.RetrieveScalar<int>($"select actiestatus from tkactie where actieid = {actieId}");
+                    var currentStatus = this.sqlBase.RetrieveScalar<int>($"select actiestatus from tkactie where actieid = {actieId}");
                     var actieLogId = this.sqlBase.GetPrimaryKey("tkactielog");
                     this.sqlBase.ExecuteQuery($"insert into tkactielog(actielogid, actieid, toelichting, logmeldingid, door, op) values ({actieLogId}, {actieId}, " +
-                                         $"{cb.Quote()},{delta},0,getdate())");
+                                         $"{message.Quote()},{currentStatus},0,getdate())");
                     this.sqlBase.ExecuteQuery($"update tkactie set lastlogid={actieLogId} where actieid = {actieId}");
                 }
 
-                return cb;
+                return message;
             }
         }
     }
