@@ -215,10 +215,9 @@ namespace _velneRel.BankStatement
         }
         private string BbanToNumber(string bban)
         {
-            long y;
             // A BBAN made only of digits is returned unchanged. Only mixed input is converted
             // character by character.
-            if (long.TryParse(bban, out y))
+            if (long.TryParse(bban, out _))
             {
                 return bban;
             }
@@ -227,7 +226,7 @@ namespace _velneRel.BankStatement
                 var temp = string.Empty;
                 for (var i = 0; i < bban.Length; i++)
                 {
-                    if ((long.TryParse(bban[i].ToString(), out y)))
+                    if ((long.TryParse(bban[i].ToString(), out _)))
                     {
                         temp += bban[i].ToString();
                     }

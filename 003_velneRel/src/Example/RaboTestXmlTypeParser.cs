@@ -37,10 +37,10 @@ namespace _velneRel.Example
         {
             var yourType = new YourType();
             yourType.BSN = walker.FindDescendant(x => x.Name == "Bsn").Value;
-            decimal p1;
+            decimal balance;
             // Decimal parse: "100.23" is read with its cents.
-            if (decimal.TryParse(walker.FindDescendant(x => x.Name == "Balance").Value, NumberStyles.Number, CultureInfo.InvariantCulture, out p1))
-                yourType.Balance = p1;
+            if (decimal.TryParse(walker.FindDescendant(x => x.Name == "Balance").Value, NumberStyles.Number, CultureInfo.InvariantCulture, out balance))
+                yourType.Balance = balance;
             yourType.IBAN = walker.FindDescendant(x => x.Name == "IBAN").Value;
             yourType.Name = walker.FindDescendant(x => x.Name == "Name").Value;
             return yourType;

@@ -70,7 +70,6 @@ namespace _velneRel.MT940
 				parts.Add(sb.ToString());
 			}
 
-			var header = parts.FirstOrDefault();
 			var result = new Mt940Document();
 			// The header block is skipped, so input without any ":25:" line produces no statements
 			// and the method returns null.
