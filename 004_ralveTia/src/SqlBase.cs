@@ -454,7 +454,7 @@ namespace _ralveTia
                 additionalClause = string.Format(" where vi.tabelid={0}", tabelId);
             }
             DataTable indexes = RetrieveDataTable("select vi.indexid, indexnummer, uniek, geclusterd, velden, t.tabel from " + Instance.DesignDb + "a8index vi inner join " + Instance.DesignDb + "a8tabel t on vi.tabelid=t.tabelid " +
-                            $" {additionalClause} order by vi.indexnummer", out string err);
+                            $" {additionalClause} order by vi.indexnummer", out _);
             if (indexes != null)
             {
                 foreach (DataRow indexrow in indexes.Rows)
@@ -484,7 +484,7 @@ namespace _ralveTia
             queryBuilder.AppendLine("END");
             queryBuilder.AppendLine("CLOSE cursorname");
             queryBuilder.AppendLine("DEALLOCATE cursorname");
-            int result = ExecuteQuery(queryBuilder.ToString(), out string error, location, debugBreak);
+            ExecuteQuery(queryBuilder.ToString(), out string error, location, debugBreak);
             return error;
         }
 
@@ -1664,7 +1664,7 @@ namespace _ralveTia
 
         public int GetPrimaryKey(string table, int LowestFrom = 0)
         {
-            int returnValue = RetrieveScalar<int>("SELECT laatste + 1 FROM a8tabel WHERE tabel = " + table.Quote(), out string t, 0).NullDefaultInt(LowestFrom);
+            int returnValue = RetrieveScalar<int>("SELECT laatste + 1 FROM a8tabel WHERE tabel = " + table.Quote(), out _, 0).NullDefaultInt(LowestFrom);
             _ = ExecuteQuery($"UPDATE a8tabel SET laatste={returnValue} WHERE tabel = {table.Quote()}");
             return returnValue;
         }
