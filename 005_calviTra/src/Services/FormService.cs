@@ -11,7 +11,6 @@ using _calviTra.Kei.FormulierService;
 using _selraLio;
 using _selraLio.Kei;
 using Newtonsoft.Json;
-using _calviTra.Objects;
 
 namespace _calviTra.Services
 {

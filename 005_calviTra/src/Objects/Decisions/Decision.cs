@@ -34,7 +34,7 @@ namespace _calviTra.Objects.Decisions
         {
             var decisionService = DecisionService.GetService(serviceId, tracePath);
             var result = new Decision(decisionService.GetDecision(id, out jSon)).FromService("beslissing", pkioId, id, tracePath,
-                serviceId, "") as KeiObject;
+                serviceId, "");
             result.Identificatie = id;
             return result;
         }

@@ -49,10 +49,10 @@ namespace _calviTra.Objects.Form
                 keiObject.Entity = entity;
                 keiObject.Data = ToDictionary(examineForm.Data, entity, ignore);
 
-                var tmp1 = ToDictionary(examineForm.Sjabloon, entity, ignore);
+                var templateValues = ToDictionary(examineForm.Sjabloon, entity, ignore);
                 // Template fields get the prefix "sjabloon" so they cannot clash with data fields
                 // of the same name, e.g. "titel" becomes "sjabloontitel".
-                keiObject.Data.AddRange(tmp1.ToDictionary(x => "sjabloon" + x.Key, v => v.Value), "");
+                keiObject.Data.AddRange(templateValues.ToDictionary(x => "sjabloon" + x.Key, v => v.Value), "");
 
                 if (!string.IsNullOrEmpty(identification))
                 {
@@ -122,7 +122,7 @@ namespace _calviTra.Objects.Form
                                         };
                                         bijlagenList.Add(bijlageObject);
                                     }
-                                    catch (KeiException ex)
+                                    catch (KeiException)
                                     {
                                         var bijlageObject = new Dictionary<string, object>
                                         {
@@ -154,8 +154,6 @@ namespace _calviTra.Objects.Form
             var result = this.Original.Waarden.Where(x => x.GetType() == typeof(Lijst));
             foreach (Gegeven listdata in result)
             {
-                int line = 1;
-
                 yield return new WusAttachment();
             }
         }
