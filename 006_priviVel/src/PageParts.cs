@@ -150,7 +150,7 @@ namespace _priviVel
         {
             var kop = new StringBuilder();
 
-            foreach (var soort in ((List<Dictionary<string, object>>)sqlBase.RetrieveData(query, "", true)).GroupBy(l => l["kop"]))
+            foreach (var soort in sqlBase.RetrieveData(query, "", true).GroupBy(l => l["kop"]))
             {
                 // Headers (Groupings)
                 kop.Append($"<tr><td class='nk' colspan='2'>{soort.Key}</td></tr>");
@@ -271,7 +271,7 @@ namespace _priviVel
         /// <returns>string</returns>
         private string ResultList(string query, string separator)
         {
-            return string.Join(separator, ((List<Dictionary<string, object>>)sqlBase.RetrieveData(query, out _, "", true)).Select(r => r.FirstOrDefault().Value as string));
+            return string.Join(separator, sqlBase.RetrieveData(query, out _, "", true).Select(r => r.FirstOrDefault().Value as string));
         }
         #endregion private methods
 

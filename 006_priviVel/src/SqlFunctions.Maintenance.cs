@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using _selraLio;
+using _selraLio.Enums;
 using _selraLio.General;
 
 namespace _priviVel
@@ -35,7 +36,7 @@ namespace _priviVel
         string[] valArr = (f.Validations ?? "").Split(',');
         bool notNull = (valArr.Contains("5") || valArr.Contains("7") || valArr.Contains("3")) && !valArr.Contains("18") || f.Sequence == 1 && f.RegieId == 0;
         string defaultValue = f.Default.NullDefaultString();
-        string column = $"[{f.Field}] {f.SqlType}" + (f.TypeId == 397 && !alter ? " IDENTITY(1,1)" : "") + (notNull ? " NOT NULL" : " NULL");
+        string column = $"[{f.Field}] {f.SqlType}" + (f.Type == RubriekEnum.AutoIncrement && !alter ? " IDENTITY(1,1)" : "") + (notNull ? " NOT NULL" : " NULL");
         if (!string.IsNullOrEmpty(defaultValue) && !defaultValue.Contains("[&") && !alter)
         {
           column += " DEFAULT " + (f.SqlType.Contains("CHAR", StringComparison.OrdinalIgnoreCase) ? defaultValue.Quote() : defaultValue);
@@ -50,7 +51,7 @@ namespace _priviVel
       result["createstatement"] = $"CREATE TABLE {target}{tabel.Table} ({string.Join(", ", columns)})";
       result["deletestatement"] = $"DELETE FROM {target}{tabel.Table}";
       string insert = $"INSERT INTO {target}{targetPrefix}{tabel.Table} ({veldlijst}) SELECT {veldlijst} FROM {source}{tabel.Table}";
-      if (fields.Any(f => f.TypeId == 397))
+      if (fields.Any(f => f.Type == RubriekEnum.AutoIncrement))
       {
         insert = $"SET IDENTITY_INSERT {target}{targetPrefix}{tabel.Table} ON; {insert}; SET IDENTITY_INSERT {target}{targetPrefix}{tabel.Table} OFF";
       }

@@ -245,12 +245,12 @@ namespace _priviVel
       StringBuilder errors = new StringBuilder();
       try
       {
-        if ((int)zworkfield.Type == 397 && sqlField.IsIdentity.NullDefaultInt() == 0)
+        if (zworkfield.Type == RubriekEnum.AutoIncrement && sqlField.IsIdentity.NullDefaultInt() == 0)
         {
           errors.Append("moet autoincrement veld zijn; ");
         }
 
-        if ((int)zworkfield.Type != 397 && sqlField.IsIdentity.NullDefaultInt() == 1)
+        if (zworkfield.Type != RubriekEnum.AutoIncrement && sqlField.IsIdentity.NullDefaultInt() == 1)
         {
           errors.Append("staat als autoincrement veld; ");
         }
@@ -590,8 +590,7 @@ namespace _priviVel
         identSql = "select bestandid from " + bestSql.Split(new string[] { "from " }, 2, StringSplitOptions.None)[1];
       }
 
-      string errors = string.Empty;
-      DataTable dt = sqlBase.RetrieveDataTable(bestSql, out errors, 40);
+      DataTable dt = sqlBase.RetrieveDataTable(bestSql, out _, 40);
       if (dt == null || dt.Rows.Count == 0)
       {
         return;
@@ -599,7 +598,7 @@ namespace _priviVel
 
       foreach (DataRow r in dt.Rows)
       {
-        if (r.GetAs<int>("bron", 0) == 0 || r.GetAs<string>("identificatie").ToLower().StartsWith(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief", "xxx")))
+        if (r.GetAs<int>("bron", 0) == 0 || r.GetAs<string>("identificatie").ToLower().StartsWith(Instance.SystemDictionary.GetAs<string>("archief", "xxx")))
         {
           File.Delete(r.GetAs<string>("identificatie"));
         }
@@ -670,9 +669,9 @@ namespace _priviVel
         }
       }
       Instance.IncrementProgress?.Invoke(taskIdworks, ProgressBarType.Marquee, "");
-      utility.KillFolder((string)((Dictionary<string, object>)Instance.SystemDictionary)["archiefmap"]);
+      utility.KillFolder((string)Instance.SystemDictionary["archiefmap"]);
       Instance.IncrementProgress?.Invoke(taskIdworks, ProgressBarType.Marquee, "");
-      utility.KillFolder(Path.Combine((string)((Dictionary<string, object>)Instance.SystemDictionary)["testmap"], "gegenereerd"));
+      utility.KillFolder(Path.Combine((string)Instance.SystemDictionary["testmap"], "gegenereerd"));
       Instance.IncrementProgress?.Invoke(taskIdworks, ProgressBarType.Marquee, "");
 
       if (!noresettellers)
@@ -1420,7 +1419,7 @@ namespace _priviVel
                   foreach (KeyValuePair<string, object> oneKeyValuePair in resultNames)
                   {
                     string veldnaam = (string)br["prefix"] + "-" + oneKeyValuePair.Key;
-                    string resultString = (oneKeyValuePair.Value ?? (object)br["alsleeg"]).ToString();
+                    string resultString = (oneKeyValuePair.Value ?? br["alsleeg"]).ToString();
                     if (!string.IsNullOrWhiteSpace(resultString))
                     {
                       derivedVars.Add(veldnaam, resultString);
@@ -1497,9 +1496,8 @@ namespace _priviVel
       {
         return "error: geen klantkenmerken";
       }
-      string errors;
       DataTable checklist = sqlBase.RetrieveDataTable("select cl.checklistid, cl.checklistvanid as dossierid, cp.rubriekid, cp.kennisvariabele, cl.voortgangsmelding, cl.resultaat, cl.statusid, cp.onderhandenvariabele, cp.onderhandenrubriekid  from tkchecklist cl inner join " + Instance.DesignDb + "inprocesstap cp on cl.processtapid=cp.processtapid where "
-                                                      + (processtapid == 0 ? "" : $"cp.processtapid={processtapid} and ") + "  listid=2 and cp.kennisvariabele  > '' and resultaat='' order by cl.checklistid", out errors, 40);
+                                                      + (processtapid == 0 ? "" : $"cp.processtapid={processtapid} and ") + "  listid=2 and cp.kennisvariabele  > '' and resultaat='' order by cl.checklistid", out _, 40);
 
       foreach (DataRow r in dt.Rows)
       {
@@ -1684,7 +1682,6 @@ namespace _priviVel
                               " left join " + sourcedb + "adboekregel on jrn.boekregelid = pst.boekregelid " +
                               $" where adprognose.factuurid={uitgaveId} or adprognose.verplichtingid={uitgaveId}", 40);
       List<int> prognoses = new List<int>();
-      int prognoseDone = 0;
       foreach (DataRow r in routes.Rows)
       {
         if (r.GetAs<int>("statusid") > 22)
@@ -1793,7 +1790,7 @@ namespace _priviVel
     [EvalMethod("whipeAllandMakeDbEmpty", null, null, false, 0, 0)]
     public void WhipeAllandMakeDbEmpty()
     {
-      string sourceDb = ((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("xpdatabase", "");
+      string sourceDb = Instance.SystemDictionary.GetAs<string>("xpdatabase", "");
       if (string.IsNullOrEmpty(sourceDb))
       {
         utility.AlertShow("Brondatabase is niet gedefinieerd", "whipeAllandMakeDbEmpty", "", "error");
@@ -1904,7 +1901,7 @@ namespace _priviVel
     [EvalMethod]
     public string InvoiceAsHtml(IsLayout isLayout, int hWnd, string panel, string tekst = "")
     {
-      return InvoiceAsHtml((int)Instance.GetRegisteredDictionary($"var{parent.hWnd}").GetAs<int>("cursorid", 0));
+      return InvoiceAsHtml(Instance.GetRegisteredDictionary($"var{parent.hWnd}").GetAs<int>("cursorid", 0));
     }
     [EvalMethod]
     public string InvoiceAsHtml(int id)
@@ -2160,7 +2157,7 @@ namespace _priviVel
     public string XpImportDossiers(int oldModelId)
     {
       // mapping old > new
-      string sourceDb=((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("xpdatabase","");
+      string sourceDb=Instance.SystemDictionary.GetAs<string>("xpdatabase","");
       int modelId = 0;
       int onderwerpId = 0;
       string errors = string.Empty;
@@ -2360,7 +2357,7 @@ namespace _priviVel
     {
       // zaken overschrijven
       int effectedrows = 0;
-      string sourceDb = ((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("xpdatabase", "");
+      string sourceDb = Instance.SystemDictionary.GetAs<string>("xpdatabase", "");
       DataTable dt = sqlBase.RetrieveDataTable($"select * from(select distinct z.kantonid, (select kanton from {sourceDb}rlxkanton where kantonid = z.kantonid) as was from rlzaak z " +
                        $"left join {Instance.DesignDb}a5kanton kn on z.kantonid = kn.kantonid where z.kantonid > 0) k", 40);
       foreach (DataRow r in dt.Rows)
@@ -2383,7 +2380,7 @@ namespace _priviVel
     [EvalMethod]
     public void XpAddMissingBankAccounts()
     {
-      string sourceDb = ((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("xpdatabase", "");
+      string sourceDb = Instance.SystemDictionary.GetAs<string>("xpdatabase", "");
       string notice = string.Empty;
       if (string.IsNullOrWhiteSpace(sourceDb))
       {
@@ -2432,7 +2429,7 @@ namespace _priviVel
     [EvalMethod]
     public DataTable ComDifferences(IsLayout layout, int hwnd, string panel)
     {
-      int vergelijkId = ((Dictionary<string, object>)Instance.GetRegisteredDictionary($"var{hwnd}")).GetAs<int>("rootid", 0);
+      int vergelijkId = Instance.GetRegisteredDictionary($"var{hwnd}").GetAs<int>("rootid", 0);
 
       DataRow compaSql = sqlBase.RetrieveDataTable($"select * from {Instance.DesignDb}a2comvergelijk where vergelijkid={vergelijkId}", 40).Rows[0];
 
@@ -2451,9 +2448,7 @@ namespace _priviVel
       List<int> equals = new List<int>();
       List<int> notequals = new List<int>();
       List<int> notTestable = new List<int>();
-      Dictionary<string, object> persReg = Instance.GetRegisteredDictionary($"var{parent.hWnd}");
-      bool toClip = persReg.GetAs<string>("result2clipboard") == "wel";
-      bool q2clip = persReg.GetAs<string>("query2clipboard") == "wel";
+      Instance.GetRegisteredDictionary($"var{parent.hWnd}");
       foreach (DataRow drc in recs.Rows)
       {
         string statementOne = drc.GetAs<string>("voor");
