@@ -485,15 +485,15 @@ namespace _selraLio.General {
 			if (returnString.Contains("[&")) {
 				// GetRegisteredDictionary creates and stores an empty dictionary when none exists,
 				// so it never returns null here.
-				var dctKnow1 = GetRegisteredDictionary($"kennis{hwnd}");
-				if (dctKnow1 != null) {
-					returnString = returnString.ReplaceVariables(dctKnow1.ToCaseInsensitiveDictionary(), false);
+				var knowledge = GetRegisteredDictionary($"kennis{hwnd}");
+				if (knowledge != null) {
+					returnString = returnString.ReplaceVariables(knowledge.ToCaseInsensitiveDictionary(), false);
 				}
 			}
 			if (returnString.Contains("[&")) {
-				var dctVars1 = GetRegisteredDictionary($"var{hwnd}");
-				if (dctVars1 != null) {
-					returnString = returnString.ReplaceVariables(dctVars1.ToCaseInsensitiveDictionary(), false);
+				var variables = GetRegisteredDictionary($"var{hwnd}");
+				if (variables != null) {
+					returnString = returnString.ReplaceVariables(variables.ToCaseInsensitiveDictionary(), false);
 				}
 			}
 			if (returnString.Contains("[&") && UserDictionary !=null) {
@@ -524,11 +524,11 @@ namespace _selraLio.General {
 			return returnString;
 		}
 
-		public string FillWithDictionarie(Dictionary<string, string> wrds, string inputString) {
+		public string FillWithDictionarie(Dictionary<string, string> words, string inputString) {
 			string returnString = inputString;
 			if (returnString.Contains("[&")) {
-				if (wrds != null) {
-					returnString = returnString.ReplaceVariables(wrds, false);
+				if (words != null) {
+					returnString = returnString.ReplaceVariables(words, false);
 				} 
 			}
 			return returnString;
