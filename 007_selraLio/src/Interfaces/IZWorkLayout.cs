@@ -13,8 +13,8 @@ namespace _selraLio.Interfaces
         string Owner { get; set; }
 
         bool ProcessCommand(string commandLine, out string errors, int hWnd = 0, string panel = "", object senderObject = null, params object[] extraParams);
-        bool ProcessCommand(int hWnd, string panel, string commandLine, MenuObject menuItem = null, DesktopKinds kindId = (DesktopKinds)(-1), object senderObject = null, params object[] extraParams);
-        bool ProcessCommand(int hWnd, string panel, string commandLine, ref Dictionary<string, string> Tellers, out Dictionary<string, object> Processed, MenuObject menuItem = null, DesktopKinds kindId = (DesktopKinds)(-1), object SenderObject = null, int progressTaskId = 0, params object[] extraParams);
+        bool ProcessCommand(int hWnd, string panel, string commandLine, MenuObject menuItem = null, DesktopKinds kindId = DesktopKinds.unknown, object senderObject = null, params object[] extraParams);
+        bool ProcessCommand(int hWnd, string panel, string commandLine, ref Dictionary<string, string> Tellers, out Dictionary<string, object> Processed, MenuObject menuItem = null, DesktopKinds kindId = DesktopKinds.unknown, object SenderObject = null, int progressTaskId = 0, params object[] extraParams);
 
         void EchoResponse(int hwnd, string what, string report, string title, int done, bool onlySoundAsGood = false);
 
