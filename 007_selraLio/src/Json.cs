@@ -24,7 +24,7 @@ namespace _selraLio
 
         public static T FromJson<T>(this string json, bool referenceLoopHandling = false)
         {
-            return JsonConvert.DeserializeObject<T>((string)json, new JsonSerializerSettings()
+            return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings()
             {
                 TypeNameHandling = TypeNameHandling.None,
                 NullValueHandling = NullValueHandling.Ignore,

@@ -140,7 +140,7 @@ namespace _selraLio
 				// A container with no tag, or an empty one, is searched recursively. A tagged
 				// container counts as one field and its children are not visited. Controls whose
 				// tag is not a string are skipped.
-				if (item.HasChildren && string.IsNullOrEmpty((string)item.Tag?.ToString()))
+				if (item.HasChildren && string.IsNullOrEmpty(item.Tag?.ToString()))
 				{
 					controls.AddRange(CollectControls(item));
 				}

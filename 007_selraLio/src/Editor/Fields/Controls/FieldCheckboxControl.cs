@@ -23,7 +23,7 @@ namespace _selraLio.Editor.Fields.Controls
             }
             set
             {
-                ((FieldCheckbox)Field).Value = !string.IsNullOrEmpty(value) && new string[] { "ja", "j", "true", "1", "waar" }.Contains(value.ToLower());
+                Field.Value = !string.IsNullOrEmpty(value) && new string[] { "ja", "j", "true", "1", "waar" }.Contains(value.ToLower());
             }
         }
 

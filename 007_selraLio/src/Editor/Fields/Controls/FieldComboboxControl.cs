@@ -23,11 +23,11 @@ namespace _selraLio.Editor.Fields.Controls
         {
             get
             {
-                return ((FieldCombobox)Field).Value?.ToString();
+                return Field.Value?.ToString();
             }
             set
             {
-                ((FieldCombobox)Field).Value = value;
+                Field.Value = value;
             }
         }
 

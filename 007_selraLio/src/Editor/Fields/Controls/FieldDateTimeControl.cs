@@ -30,7 +30,7 @@ namespace _selraLio.Editor.Fields.Controls
         {
             get
             {
-                var val = ((FieldDateTime)Field).Value;
+                var val = Field.Value;
                 if (val < InternalControl.MinDate || val > InternalControl.MaxDate)
                     return ValueToString(DateTime.Now);
                 else
@@ -38,7 +38,7 @@ namespace _selraLio.Editor.Fields.Controls
             }
             set
             {
-                ((FieldDateTime)Field).Value = value.ParseDateTime(((FieldDateTime)Field).HasTime);
+                Field.Value = value.ParseDateTime(Field.HasTime);
             }
         }
 
@@ -46,7 +46,7 @@ namespace _selraLio.Editor.Fields.Controls
         {
             if (value is DateTime)
             {
-                if (((FieldDateTime)Field).HasTime)
+                if (Field.HasTime)
                     return ((DateTime)value).ToString("dd MMMM yyyy HH:mm");
                 else
                     return ((DateTime)value).ToString("dd MMMM yyyy");

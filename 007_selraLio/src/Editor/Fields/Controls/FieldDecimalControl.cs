@@ -19,18 +19,18 @@ namespace _selraLio.Editor.Fields.Controls
         {
             get
             {
-                return ValueToString(((FieldDecimal)Field).Value);
+                return ValueToString(Field.Value);
             }
             set
             {
-                ((FieldDecimal)Field).Value = value.ParseDecimal();
+                Field.Value = value.ParseDecimal();
             }
         }
 
         internal override string ValueToString(object value)
         {
             if (value is decimal)
-                return FieldUtils.FormatDecimal((decimal)value, ((FieldDecimal)Field).Type, ((FieldDecimal)Field).MaxDecimals);
+                return FieldUtils.FormatDecimal((decimal)value, Field.Type, Field.MaxDecimals);
             else
                 return string.Empty;
         }
