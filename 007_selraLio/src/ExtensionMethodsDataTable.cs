@@ -279,7 +279,7 @@ namespace _selraLio
             else if (typeof(T) == typeof(Boolean))
             {
                 Boolean value = false;
-                if (Boolean.TryParse(sourceValue.ToString(), out Boolean result))
+                if (Boolean.TryParse(sourceValue.ToString(), out _))
                 {
                     value = Convert.ToBoolean(sourceValue);
                 }

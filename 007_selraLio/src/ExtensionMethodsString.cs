@@ -1161,7 +1161,7 @@ namespace _selraLio
 
             phrase = alpha.Replace((phrase ?? string.Empty).ToUpper(), string.Empty);
 
-            if (string.IsNullOrEmpty(phrase) || decimal.TryParse(phrase, out decimal numVal))
+            if (string.IsNullOrEmpty(phrase) || decimal.TryParse(phrase, out _))
             {
                 return Soundex;
             }

@@ -145,7 +145,7 @@ namespace _selraLio
         /// </summary>
         public void CleanupLocks(int userId)
         {
-            sqlBase.ExecuteQuery(string.Format("DELETE FROM {0} WHERE gebruikerid = {1}", lockTable, userId), out string error, "", true);
+            sqlBase.ExecuteQuery(string.Format("DELETE FROM {0} WHERE gebruikerid = {1}", lockTable, userId), out _, "", true);
         }
 
         public void Dispose()

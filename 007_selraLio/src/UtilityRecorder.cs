@@ -311,7 +311,7 @@ namespace _selraLio
 				if (pci.flags == 1)
 				{
 					IntPtr hicon = Win32Stuff.CopyIcon(pci.hCursor);
-					if (Win32Stuff.GetIconInfo(hicon, out Win32Stuff.ICONINFO info))
+					if (Win32Stuff.GetIconInfo(hicon, out _))
 					{
 						Icon ic = Icon.FromHandle(hicon);
 						try

@@ -189,7 +189,7 @@ namespace _selraLio.Objects {
                     parameters = new List<SqlParameter>() { new SqlParameter("@jobnaam", jobName), new SqlParameter("@bezig", caption), new SqlParameter("@voortgang", progress) };
                     query = @"update udagentlog set bezig = @bezig, voortgang = @voortgang where jobnaam = @jobnaam";
                 }
-                sqlBase.ExecuteQuery(query, parameters, out string ret, "UpdateQueueStatus");
+                sqlBase.ExecuteQuery(query, parameters, out _, "UpdateQueueStatus");
             }
         }
     }
