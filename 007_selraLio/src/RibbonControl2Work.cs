@@ -282,7 +282,7 @@ namespace _selraLio
         }
         #endregion
 
-        #region Customer "Minimize status bug"
+        #region Minimized ribbon
         #region Overrides
         protected override void ShowMinimizedRibbon(bool activateKeyboardNavigation)
         {
