@@ -86,6 +86,19 @@ namespace Tests.ServiceConfig
         }
 
         [Fact]
+        public void TickedPracticeBox_IsSavedToTheEnvironment()
+        {
+            var form = Open("<add name=\"productie\" connectionString=\"server=127.0.0.1,5432;Database=zalvitor;\" />",
+                "<add key=\"productie.bestanden\" value=\"/data/2work\" />");
+
+            // only the practice box is changed
+            Field<CheckBox>(form, "chkPractice").Checked = true;
+            Field<Button>(form, "Save").PerformClick();
+
+            Assert.Equal("ja", Setting(Saved(), "productie.oefendatabase"));
+        }
+
+        [Fact]
         public void ImportFrom2WorkIni_AddsProductionAndPracticeEnvironments()
         {
             Directory.CreateDirectory(folder);

@@ -45,6 +45,19 @@ namespace Tests.elmeVik
         }
 
         [Fact]
+        public void DeletedAttachmentIsGoneFromTheArchive()
+        {
+            var archive = NewArchivePath();
+            ZipArchiveSecure.WriteToFile(new MemoryStream(Encoding.UTF8.GetBytes("brief")), archive, "brief.pdf", "geheim");
+            ZipArchiveSecure.AddToFile(new MemoryStream(Encoding.UTF8.GetBytes("bijlage")), archive, "Attachment/bon.txt", "geheim");
+
+            Assert.True(ZipArchiveSecure.DeleteAttachmentFromFile(archive, "geheim", "bon.txt"));
+
+            Assert.Empty(ZipArchiveSecure.GetAttachmentNames(archive));
+            Assert.Equal("brief", Encoding.UTF8.GetString(ZipArchiveSecure.ReadAllBytes(archive, "geheim")));
+        }
+
+        [Fact]
         public void ArchiveWithTwoRootEntriesHasNoOriginal()
         {
             var archive = new MemoryStream();

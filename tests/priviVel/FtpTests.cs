@@ -37,6 +37,8 @@ namespace Tests.priviVel
                 Assert.Equal("regel 1", File.ReadAllText(Path.Combine(folder, "overzicht.txt")));
                 Assert.False(File.Exists(Path.Combine(folder, "overzicht.txt.2wk")));
                 ftp.DeleteFile($"{remoteFolder}/overzicht.txt.2wk");
+                // once the remote file is gone, nothing is downloaded
+                Assert.False(ftp.DownloadFile(0, $"{remoteFolder}/overzicht.txt.2wk", Path.Combine(folder, "overzicht.txt.2wk")));
             }
         }
     }

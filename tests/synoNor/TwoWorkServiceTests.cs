@@ -91,6 +91,9 @@ namespace Tests.synoNor
             // no berichten folder: reported as a "fout" line, and the tasks start with errors
             Assert.Contains(lines, l => l == $"\tFout: Berichten: {Path.Combine(folder, "berichten")} bestanden pad niet bereikbaar.");
             Assert.Equal($"Fout: \tqueuetaskxp voor omgeving {Env} is/zijn gestart met fouten", lines.Last());
+            // the queue task brings the user task with it: the service runs as the user of this computer's name
+            Assert.NotEqual(0, service.ServerId);
+            Assert.Equal(sqlBase.RetrieveScalar<int>($"select gebruikerid from ilgebruiker where aanmeldnaam = {Environment.MachineName.Quote()}", 0), service.ServerId);
         }
 
         [Fact]
