@@ -175,6 +175,38 @@ namespace Tests.calviTra
             Assert.True(template.IsRelevant("inkomen", template.ToModelDescriptor()));
         }
 
+        [Fact]
+        public void TemplateRuleOnAnIntegerFieldHoldsUpToItsLimit()
+        {
+            kei.Templates.Add(new KeiTemplate
+            {
+                Identificatie = new FormulierSjabloonIdentificatie { Identificatie = "TZ-KINDEREN", ModelVersie = 1, Titel = "Kinderen" },
+                Specificatie = new FormulierSjabloonSpecificatie
+                {
+                    Titel = "Kinderen",
+                    SoortFormulier = "Verantwoording",
+                    Gegevens = new Gegeven1[] { new GeheelGetal1 { Identificatie = "aantal", IndicatieRelevant = true, Maximum = 20 }, new Tekst1 { Identificatie = "toelichting", IndicatieVerplicht = true } },
+                    // toelichting is asked for up to 3 children
+                    Relevantieregels = new[]
+                    {
+                        new Relevantieregel
+                        {
+                            RelevantGegevenIdentificatie = "toelichting",
+                            LinkerOperand = new GegevenOperand { GegevenIdentificatie = "aantal" },
+                            Operator = SoortVergelijking.Iskleinerofgelijkaan,
+                            RechterOperand = new WaardeOperand { Waarde = new GeheelGetal { Getal = 3 } }
+                        }
+                    },
+                    Secties = new[] { new Sectie { Titel = "Gezin", Elementen = new Element[] { new Vraag { GegevenIdentificatie = "aantal", Tekst = "Aantal kinderen" } } } }
+                }
+            });
+
+            var template = FormTemplate.GetTemplate("TZ-KINDEREN", 1, null, out _, settings.ServiceId);
+
+            Assert.True(template.IsRelevant("toelichting", template.ToModelDescriptor(new List<FormValue> { new FormValue("aantal", FieldType.GeheelGetal, 3) })));
+            Assert.False(template.IsRelevant("toelichting", template.ToModelDescriptor(new List<FormValue> { new FormValue("aantal", FieldType.GeheelGetal, 4) })));
+        }
+
         private void Notify(int count)
         {
             for (int i = 1; i <= count; i++)

@@ -104,6 +104,11 @@ namespace Tests.desktop
                 Assert.True(layout.ProcessCommand("createmytables()", out string errors), errors);
                 Assert.Equal("Pieters", sqlBase.RetrieveScalar<string>("select dossier from #dossiers where dossierid = 639102", ""));
             }
+
+            // with no focus list the user's own dossiers still load
+            instance.UserDictionary.Set("focus.allids", "");
+            instance.ReloadDossiers(false);
+            Assert.Equal("1~Eigen", instance.Dossiers.Single(d => d.dossierid == 639101).afstand);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using _selraLio;
 using _selraLio.Enums;
+using _selraLio.General;
 using Xunit;
 
 namespace Tests.selraLio
@@ -162,6 +163,23 @@ namespace Tests.selraLio
             Assert.Equal(workDate, moment.Date);
             Assert.InRange((DateTime.Now.TimeOfDay - moment.TimeOfDay).Duration(), TimeSpan.Zero, TimeSpan.FromMinutes(1));
             Assert.Equal(workDate, new DateTime(2024, 3, 5, 9, 0, 0).Werkmoment(1));
+        }
+
+        [Fact]
+        public void GetWorkingDayGivesTheNextWorkingDayAfterTheDate()
+        {
+            if (VelraVexSession.Instance == null) VelraVexSession.CreateInstance(null);
+            var sqlBase = FakeSqlBase.Create(""); // no holidays
+
+            Assert.Equal(new DateTime(2026, 12, 14), new DateTime(2026, 12, 11).GetWorkingDay(1, sqlBase)); // Friday
+            Assert.Equal(new DateTime(2026, 12, 14), new DateTime(2026, 12, 12).GetWorkingDay(1, sqlBase)); // Saturday
+        }
+
+        [Fact]
+        public void DetermineDateTimeReadsDutchDatesDayFirst()
+        {
+            Assert.Equal(new DateTime(2024, 5, 3), "03-05-2024".DetermineDateTime());
+            Assert.Equal(new DateTime(2024, 5, 3), "3-5-2024".DetermineDateTime());
         }
 
         [Fact]
