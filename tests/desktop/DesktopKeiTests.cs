@@ -297,6 +297,16 @@ namespace Tests.desktop
             Assert.Equal(new object[] { "19-01-2099 14:00", "14:45", 45 }, new object[] { $"{moved["startdatum"]:dd-MM-yyyy} {moved["starttijd"]:HH:mm}", $"{moved["eindtijd"]:HH:mm}", moved["duur"] });
             // the change is logged under a key of its own
             Assert.NotEqual(0, Row("select actielogid from tkactielog where toelichting = 'Wijziging' and navberichtid = (select berichtid from tkbericht where messageid = 'BERICHT-755')")["actielogid"]);
+
+            // another dossier's future sitting at the same location: the next change moves this dossier's sitting only
+            int other = sqlBase.GetPrimaryKey("tkafspraak");
+            Sql($"insert into tkafspraak (afspraakid, startdatum, starttijd, locatie, onderwerpid) values ({other}, '2099-02-02', '2099-02-02 10:00', '{sitting["locatie"]}', 29)",
+                $"insert into tkagenda (afspraakid, dossierid) values ({other}, 7599)");
+            AddMessage("BERICHT-756", "C/75/1", 0, "Wijziging in zitting op 26 januari 2099 in de procedure met nummer 200123, over ontslag (Op de rechtbank)", Sitting("26 januari", "09:00", 60));
+            Command($"GetAndProcessKeiNotifications(0, {environment}, systeemcertificaat={Pkio})");
+
+            Assert.Equal("26-01-2099 09:00", $"{Row($"select * from tkafspraak where afspraakid = {sitting["afspraakid"]}")["starttijd"]:dd-MM-yyyy HH:mm}");
+            Assert.Equal("02-02-2099 10:00", $"{Row($"select * from tkafspraak where afspraakid = {other}")["starttijd"]:dd-MM-yyyy HH:mm}");
         }
 
         private void AddDecision(string identification, string belongsTo, Beslissing.SoortObject type, decimal? amount = null, byte[] document = null)

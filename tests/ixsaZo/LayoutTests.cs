@@ -114,6 +114,18 @@ namespace Tests.ixsaZo
         }
 
         [Fact]
+        public void DetermineCommand_TakesACommandWithOnlyTrailingSpacesAsTheCommandWithoutAnOption()
+        {
+            instance.Command = "Dossier  ";
+
+            CommandEnum found = layout.DetermineCommand(out string command, out string option);
+
+            Assert.Equal(CommandEnum.Dossier, found);
+            Assert.Equal("dossier", command);
+            Assert.Equal("", option);
+        }
+
+        [Fact]
         public void CreateButtonMenu_ShowsTheButtonsOfTheLayoutThatAreAllowed()
         {
             sqlBase.ExecuteQuery("delete from islayout where layoutid between 6210 and 6219");

@@ -234,6 +234,23 @@ namespace Tests.ixsaZoMail
         }
 
         [Fact]
+        public void GetMailForAccounts_StoresABounceWhoseReturnedMessageHasNoMessageId()
+        {
+            var status = new MessageDeliveryStatus();
+            status.StatusGroups.Add(new HeaderList { { "Reporting-MTA", "dns; mx.elders.test" } });
+            status.StatusGroups.Add(new HeaderList { { "Final-Recipient", "rfc822; onbekend@elders.test" }, { "Action", "failed" }, { "Status", "5.1.1" } });
+            var original = NewMail("zonder-id@zalvitor.test", ImapUser, "Uw aanvraag", "<p>Uw aanvraag</p>");
+            original.Headers.Remove(HeaderId.MessageId);
+            var bounce = NewMail("bounce-2@mx.elders.test", "MAILER-DAEMON@mx.elders.test", "Undelivered Mail Returned to Sender", "");
+            bounce.Body = new MultipartReport("delivery-status") { new TextPart("plain") { Text = "Het bericht kon niet worden afgeleverd." }, status, new MessagePart { Message = original } };
+            Deliver(bounce);
+
+            Assert.Null(Fetch());
+
+            Assert.Single(Rows("select berichtid from tkbericht where messageid = 'bounce-2@mx.elders.test'"));
+        }
+
+        [Fact]
         public void GetMailForAccounts_MovesMailTheServerFlaggedAsSpamToJunk()
         {
             var message = NewMail("spam-1@ergens.test", "iemand@ergens.test", "***SPAM*** Gratis geld", "<p>Klik hier</p>");
