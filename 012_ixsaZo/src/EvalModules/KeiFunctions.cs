@@ -88,7 +88,7 @@ namespace _ixsaZo.EvalModules
 
             string err = string.Empty;
 
-            DataTable dtPkio = null;
+            DataTable dtPkio;
             if (pkioId > 0)
             {
                 dtPkio = GetPkiosByID(pkioId);
@@ -108,7 +108,7 @@ namespace _ixsaZo.EvalModules
 
             try
             {
-                var x = Instance.SetProgress?.Invoke(taskId, _selraLio.Enums.ProgressBarType.StatusStrip, dtPkio.Rows.Count + 1, "certificaat", true);
+                Instance.SetProgress?.Invoke(taskId, _selraLio.Enums.ProgressBarType.StatusStrip, dtPkio.Rows.Count + 1, "certificaat", true);
                 foreach (DataRow dr in dtPkio.Rows)
                 {
                     var sb = new StringBuilder();
@@ -126,19 +126,19 @@ namespace _ixsaZo.EvalModules
 
                     // One report row is written per certificate before any persons are fetched, so
                     // a certificate whose fetch fails still leaves a started report behind.
-                    var progId = sqlBase.RetrieveScalar<int>(
+                    var reportId = sqlBase.RetrieveScalar<int>(
                         "INSERT INTO geverslag (procedureid, dossierid, betreft, start, l1, l2,t3, door,l4, l5, l9, t5) OUTPUT Inserted.verslagid " +
                         $" VALUES(201, 0, 'personen ophalen {kSettings.WusEnvironmentName}',getdate(),{kSettings.BedrijfId},0,{Environment.MachineName.Quote()}, " +
                         $" {Instance.UserId},{kSettings.SystemCertificateId},{kSettings.WusEnvironment}, 0, {settings.Quote()})", out err, 0, "");
 
-                    Console.WriteLine("  Verslag: " + progId);
+                    Console.WriteLine("  Verslag: " + reportId);
 
                     // pas bij dit niveau de omgeving aan
                     KeiService.RegisterClient(kSettings, is2Show);
 
                     // The person fetch is given the report id just inserted, so each certificate's
                     // persons are logged under its own report.
-                    RetrieveMissingPersons(taskId, kSettings, progId, ids);
+                    RetrieveMissingPersons(taskId, kSettings, reportId, ids);
                 }
             }
             catch (Exception ex)
@@ -236,25 +236,25 @@ namespace _ixsaZo.EvalModules
                     }
                     catch (KeiException kex)
                     {
-                        var m = kSettings.Name + ": " + kex.ExtraMessage;
-                        var progId = sqlBase.RetrieveScalar<int>(
+                        var message = kSettings.Name + ": " + kex.ExtraMessage;
+                        var errorReportId = sqlBase.RetrieveScalar<int>(
                                 "INSERT INTO geverslag (procedureid, dossierid, betreft, start, l1, l2,t3, door,l4, l5, l9, t5) OUTPUT Inserted.verslagid " +
                                 $" VALUES(201, 0, 'Zaken ophalen / vernieuwen {kSettings.WusEnvironmentName}',getdate(),{kSettings.BedrijfId},0,{Environment.MachineName.Quote()}, " +
                                 $" {Instance.UserId},{kSettings.SystemCertificateId},{kSettings.WusEnvironment}, 0, {settings.Quote()})", out error, 0, "");
                         // This closes the report row inserted just above.
-                        sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=2, l3=0, l8=0, m1={m.Quote()}, signaalids='4' where verslagid={progId}");
-                        Logger.Warn(m);
+                        sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=2, l3=0, l8=0, m1={message.Quote()}, signaalids='4' where verslagid={errorReportId}");
+                        Logger.Warn(message);
                         Logger.Error(kex,"Toezicht fout bij ophalen zaken");
                     }
                     catch (Exception ex)
                     {
-                        var m = kSettings.Name + ": " + ex.Message;
-                        var progId = sqlBase.RetrieveScalar<int>(
+                        var message = kSettings.Name + ": " + ex.Message;
+                        var errorReportId = sqlBase.RetrieveScalar<int>(
                                 "INSERT INTO geverslag (procedureid, dossierid, betreft, start, l1, l2,t3, door,l4, l5, l9, t5) OUTPUT Inserted.verslagid " +
                                 $" VALUES(201, 0, 'Zaken ophalen / vernieuwen {kSettings.WusEnvironmentName}',getdate(),{kSettings.BedrijfId},0,{Environment.MachineName.Quote()}, " +
                                 $" {Instance.UserId},{kSettings.SystemCertificateId},{kSettings.WusEnvironment}, 0, {settings.Quote()})", out error, 0, "");
-                        sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=2, l3=0, l8=0, m1={m.Quote()}, signaalids='4' where verslagid={progId}");
-                        Logger.Warn(m);
+                        sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=2, l3=0, l8=0, m1={message.Quote()}, signaalids='4' where verslagid={errorReportId}");
+                        Logger.Warn(message);
                         Logger.Error(ex, "Fout bij ophalen zaken");
                     }
 
@@ -332,13 +332,13 @@ namespace _ixsaZo.EvalModules
                     // cases give three updates of 1000, 1000 and 500.
                     for (int c = 0; c < notifications.Count; c += itemCount)
                     {
-                        var bl = notifications.Skip(c).Take(itemCount).ToList();
-                        string sNotifications = string.Join(",", bl.Select(x => x.Identificatie.Quote()));
+                        var batch = notifications.Skip(c).Take(itemCount).ToList();
+                        string sNotifications = string.Join(",", batch.Select(x => x.Identificatie.Quote()));
 
                         // Every case in the batch is linked to the current certificate, including
                         // cases that were skipped or marked as failed above.
-                        var sql2 = $"UPDATE wuszaak SET pkioid = {kSettings.SystemCertificateId} WHERE identificatie IN ({sNotifications})";
-                        sqlBase.ExecuteQuery(sql2);
+                        var linkQuery = $"UPDATE wuszaak SET pkioid = {kSettings.SystemCertificateId} WHERE identificatie IN ({sNotifications})";
+                        sqlBase.ExecuteQuery(linkQuery);
                     }
                     sw.Stop();
                     // Only the seconds part of the elapsed time is shown, so runs over a minute
