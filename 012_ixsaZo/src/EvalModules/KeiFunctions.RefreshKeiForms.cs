@@ -30,7 +30,7 @@ namespace _ixsaZo.EvalModules
             var bedrijfId = valueDictionary.GetAs("bedrijfid", 0);
             var systeemCertificaat = valueDictionary.GetAs("systeemcertificaat", 0);
             var omgeving = valueDictionary.GetAs("omgeving", "Acceptatie");
-            var is2 = Instance.DbIs2Show == 1;
+            var is2Show = Instance.DbIs2Show == 1;
 
             var checkIds = string.Empty;
             var signId = string.Empty;
@@ -74,7 +74,7 @@ namespace _ixsaZo.EvalModules
                 //We doen het per certificaat
                 foreach (DataRow row in table.Rows)
                 {
-                    var keiSettings = KeiUtility.GetKeiSettings(row, is2, omgeving);
+                    var keiSettings = KeiUtility.GetKeiSettings(row, is2Show, omgeving);
 
                     // The trace folder may contain system variables. It is created on demand and
                     // passed to every service call for this certificate.
@@ -90,7 +90,7 @@ namespace _ixsaZo.EvalModules
 
                     // The client must be registered with this certificate's settings before any
                     // form or task service call is made.
-                    KeiService.RegisterClient(keiSettings, is2);
+                    KeiService.RegisterClient(keiSettings, is2Show);
 
                     /*  Eerst (formulieren) */
                     var checkIdentification = string.Empty;
@@ -133,16 +133,16 @@ namespace _ixsaZo.EvalModules
 
 									CreateOrUpdateWusObject(reportId, keiForm.Entity, keiForm.Data, progressId);
 
-									var taak = keiForm.Data.GetAs<int>("sjabloonmodelversie", 0);
-                                    string sj = keiForm.Data.GetAs<string>("sjabloonidentificatie", null);
+									var modelVersion = keiForm.Data.GetAs<int>("sjabloonmodelversie", 0);
+                                    string sjabloonIdentificatie = keiForm.Data.GetAs<string>("sjabloonidentificatie", null);
 
 									// When the form carries no template model version, the highest
 									// version of the template with formstatusid 40 is used
 									// instead.
-									if (taak == 0)
-                                        taak = sqlBase.RetrieveScalar<int>("select max(versiemodel) from wussjabloon where sjabloonidentificatie = " + sj.Quote() + " and formstatusid = 40");
+									if (modelVersion == 0)
+                                        modelVersion = sqlBase.RetrieveScalar<int>("select max(versiemodel) from wussjabloon where sjabloonidentificatie = " + sjabloonIdentificatie.Quote() + " and formstatusid = 40");
 
-                                    var updatedForm = new FormDetails(FormService.GetService(keiSettings.ServiceId, tracePath).GetForm(form.Data.Identificatie, taak)).FromService("formulier", keiSettings.SystemCertificateId, form.Data.Identificatie, keiSettings.ServiceId);
+                                    var updatedForm = new FormDetails(FormService.GetService(keiSettings.ServiceId, tracePath).GetForm(form.Data.Identificatie, modelVersion)).FromService("formulier", keiSettings.SystemCertificateId, form.Data.Identificatie, keiSettings.ServiceId);
 
                                     if (updatedForm is not null)
                                     {
@@ -154,8 +154,8 @@ namespace _ixsaZo.EvalModules
                                         // the save so they are stored with the form. Add would
                                         // throw if the service data already held these keys, and
                                         // the form would count as an error.
-                                        updatedForm.Data.Add("sjabloonversie", taak);
-										updatedForm.Data.Add("sjabloonidentificatie", sj);
+                                        updatedForm.Data.Add("sjabloonversie", modelVersion);
+										updatedForm.Data.Add("sjabloonidentificatie", sjabloonIdentificatie);
 
 										CreateOrUpdateWusObject(reportId, updatedForm.Entity, updatedForm.Data, progressId);
 
