@@ -139,62 +139,62 @@ namespace _ixsaZo.EvalModules
                         // tktaak rows rather than tkactie rows.
                         if (Int32.Parse(soortId.ToString().Substring(0, 2)) == 34)
                         {
-                            var ret2 = sqlBase.RetrieveDataRow("select taak, d.referentie from tktaak t left join dossier d on t.dossierid = d.dossierid where taakid = " + id, out _, 40, "", true);
-                            if (ret2 != null)
+                            var taskRow = sqlBase.RetrieveDataRow("select taak, d.referentie from tktaak t left join dossier d on t.dossierid = d.dossierid where taakid = " + id, out _, 40, "", true);
+                            if (taskRow != null)
                             {
-                                zoomVeld = ret2.GetAs<string>("taak", "") + " voor " + ret2.GetAs<string>("referentie", "");
+                                zoomVeld = taskRow.GetAs<string>("taak", "") + " voor " + taskRow.GetAs<string>("referentie", "");
                                 if (string.IsNullOrEmpty(toelichting))
-                                    toelichting = AddBrLines(ret2.GetAs<string>("taak", ""),
-                                        string.IsNullOrEmpty(ret2.GetAs<string>("referentie"))
+                                    toelichting = AddBrLines(taskRow.GetAs<string>("taak", ""),
+                                        string.IsNullOrEmpty(taskRow.GetAs<string>("referentie"))
                                             ? ""
-                                            : "Dossier : " + ret2.GetAs<string>("referentie"));
+                                            : "Dossier : " + taskRow.GetAs<string>("referentie"));
                             }
                         }
                         else
                         {
-                            var ret = sqlBase.RetrieveDataRow("select actiekort, streefeind, l.toelichting, d.referentie from tkactie a inner join tkactielog l on a.lastlogid = l.actielogid " +
+                            var actionRow = sqlBase.RetrieveDataRow("select actiekort, streefeind, l.toelichting, d.referentie from tkactie a inner join tkactielog l on a.lastlogid = l.actielogid " +
                                                        " left join dossier d on a.dossierid = d.dossierid where a.actieid = " + id,
                                                        out _, 40, "", true);
 
-                            if (ret != null)
+                            if (actionRow != null)
                             {
-                                zoomVeld = ret.GetAs<string>("actiekort", "");
+                                zoomVeld = actionRow.GetAs<string>("actiekort", "");
                                 if (string.IsNullOrEmpty(toelichting))
-                                    toelichting = AddBrLines(ret.GetAs<string>("toelichting", ""),
-                                        "Uiterlijk " + ret.GetAs<DateTime>("streefeind").ToString("d MMMM yyyy"),
-                                        string.IsNullOrEmpty(ret.GetAs<string>("referentie"))
+                                    toelichting = AddBrLines(actionRow.GetAs<string>("toelichting", ""),
+                                        "Uiterlijk " + actionRow.GetAs<DateTime>("streefeind").ToString("d MMMM yyyy"),
+                                        string.IsNullOrEmpty(actionRow.GetAs<string>("referentie"))
                                             ? ""
-                                            : "Dossier : " + ret.GetAs<string>("referentie"));
+                                            : "Dossier : " + actionRow.GetAs<string>("referentie"));
                             }
                         }
                         break;
                     case (int)ERnType.Afspraak:
-                        var retrie = sqlBase.RetrieveDataRow("select startdatum, starttijd, eindtijd, soortafspraak, afspraak, (select top 1 referentie from dossier inner join tkagenda on dossier.dossierid = tkagenda.dossierid where afspraakid=" + id + " order by volgnummer) as dossier from tkafspraak where afspraakid = " + id,
+                        var appointmentRow = sqlBase.RetrieveDataRow("select startdatum, starttijd, eindtijd, soortafspraak, afspraak, (select top 1 referentie from dossier inner join tkagenda on dossier.dossierid = tkagenda.dossierid where afspraakid=" + id + " order by volgnummer) as dossier from tkafspraak where afspraakid = " + id,
                             out _, 40, "", true);
-                        if (retrie == null)
+                        if (appointmentRow == null)
                             break;
-                        zoomVeld = retrie.GetAs<string>("soortafspraak", "") + " op " + retrie.GetAs<DateTime>("startdatum").ToString("dd-MM-yyyy");
+                        zoomVeld = appointmentRow.GetAs<string>("soortafspraak", "") + " op " + appointmentRow.GetAs<DateTime>("startdatum").ToString("dd-MM-yyyy");
                         // When start and end time are equal, a single time is shown ("om").
                         // Otherwise the range is shown ("van … tot").
-                        zoomVeld += (retrie.GetAs<DateTime>("eindtijd").ToString("HH:mm") ==
-                                     retrie.GetAs<DateTime>("starttijd").ToString("HH:mm")
-                            ? " om " + retrie.GetAs<DateTime>("starttijd").ToString("HH:mm")
-                            : " van " + retrie.GetAs<DateTime>("starttijd").ToString("HH:mm") + " tot " +
-                              retrie.GetAs<DateTime>("eindtijd").ToString("HH:mm"));
-                        toelichting = AddBrLines(retrie.GetAs<string>("afspraak", ""),
-                            string.IsNullOrEmpty(retrie.GetAs<string>("dossier"))
+                        zoomVeld += (appointmentRow.GetAs<DateTime>("eindtijd").ToString("HH:mm") ==
+                                     appointmentRow.GetAs<DateTime>("starttijd").ToString("HH:mm")
+                            ? " om " + appointmentRow.GetAs<DateTime>("starttijd").ToString("HH:mm")
+                            : " van " + appointmentRow.GetAs<DateTime>("starttijd").ToString("HH:mm") + " tot " +
+                              appointmentRow.GetAs<DateTime>("eindtijd").ToString("HH:mm"));
+                        toelichting = AddBrLines(appointmentRow.GetAs<string>("afspraak", ""),
+                            string.IsNullOrEmpty(appointmentRow.GetAs<string>("dossier"))
                                 ? ""
-                                : "Dossier : " + retrie.GetAs<string>("dossier"));
+                                : "Dossier : " + appointmentRow.GetAs<string>("dossier"));
                         break;
                     case (int)ERnType.Dossier:
-                        var ret3 = sqlBase.RetrieveDataRow("select d.referentie, d.kenmerk, i.onderwerp from dossier d inner join inonderwerp i on d.onderwerpid=i.onderwerpid where d.dossierid = " + id,
+                        var dossierRow = sqlBase.RetrieveDataRow("select d.referentie, d.kenmerk, i.onderwerp from dossier d inner join inonderwerp i on d.onderwerpid=i.onderwerpid where d.dossierid = " + id,
                             out _, 40, "", true);
 
-                        if (ret3 != null)
+                        if (dossierRow != null)
                         {
-                            zoomVeld = ret3.GetAs<string>("referentie", "");
-                            toelichting = AddBrLines(toelichting, "Dossier " + ret3.GetAs<string>("onderwerp", "") + " met kenmerk " +
-                                                ret3.GetAs<string>("kenmerk", ""));
+                            zoomVeld = dossierRow.GetAs<string>("referentie", "");
+                            toelichting = AddBrLines(toelichting, "Dossier " + dossierRow.GetAs<string>("onderwerp", "") + " met kenmerk " +
+                                                dossierRow.GetAs<string>("kenmerk", ""));
                         }
                         break;
                 }
@@ -203,8 +203,8 @@ namespace _ixsaZo.EvalModules
             //voor gebruiker 0 lopen we alle betrokkenen af
             if (knop == 3 && userId == 0 && id != 1)
             {
-                var retr = sqlBase.RetrieveDataTable("select gebruikerid from tkbetrokken where  gebruikerid > 0 and (rolid='x' or rolid='w') and actieid = " + id, 40, "", true);
-                foreach (DataRow dr in retr.Rows)
+                var involvedUsers = sqlBase.RetrieveDataTable("select gebruikerid from tkbetrokken where  gebruikerid > 0 and (rolid='x' or rolid='w') and actieid = " + id, 40, "", true);
+                foreach (DataRow dr in involvedUsers.Rows)
                 {
                     ReportNewInfo(soortId, dr.Field<int>("gebruikerid"), beheerform, id, toelichting, zoomVeld, anker, isGeenGroep, "-1", andereids);
 
@@ -234,13 +234,13 @@ namespace _ixsaZo.EvalModules
                 if (!isGeenGroep)
                 {
                     //subgroepen kijken:
-                    var res = sqlBase.RetrieveDataTable("select gebruikerid from ilgebruiker where groepid = " + userId, 40, "", true);
+                    var groupMembers = sqlBase.RetrieveDataTable("select gebruikerid from ilgebruiker where groepid = " + userId, 40, "", true);
                     // A userId that has members is treated as a group. Each member is notified and
                     // nothing is stored for the group itself. Members get isGeenGroep true, so the
                     // fan-out goes only one level deep.
-                    if (res.Rows.Count > 0)
+                    if (groupMembers.Rows.Count > 0)
                     {
-                        foreach (DataRow dr in res.Rows)
+                        foreach (DataRow dr in groupMembers.Rows)
                         {
                             ReportNewInfo(soortId, dr.Field<int>("gebruikerid"), beheerform, id, toelichting, zoomVeld, false, true, tenzijNieuw, andereids);
                         }
@@ -248,13 +248,13 @@ namespace _ixsaZo.EvalModules
                     } 
                     // Users listed with a certificate for this user's name receive the notice in
                     // its place. The first certificate name is added to the explanation.
-                    var res3 = sqlBase.RetrieveDataTable("SELECT DISTINCT ilcertificaat.gebruikerid, ilcertificaat.certificaat FROM ilcertificaat "+
+                    var certificateHolders = sqlBase.RetrieveDataTable("SELECT DISTINCT ilcertificaat.gebruikerid, ilcertificaat.certificaat FROM ilcertificaat "+
                                                          "INNER JOIN ilgebruiker ON ilcertificaat.certificaat = ilgebruiker.gebruiker " +
                                                          " WHERE ilgebruiker.gebruikerid=" + userId, 40, "", true);
-                    if (res3.Rows.Count > 0)
+                    if (certificateHolders.Rows.Count > 0)
                     {
-                        toelichting += " door " + res3.Rows[0].Field<string>("certificaat");
-                        foreach (DataRow dr in res3.Rows)
+                        toelichting += " door " + certificateHolders.Rows[0].Field<string>("certificaat");
+                        foreach (DataRow dr in certificateHolders.Rows)
                         {
                             ReportNewInfo(soortId, dr.Field<int>("gebruikerid"), beheerform, id, toelichting, zoomVeld, false, true, tenzijNieuw, andereids);
                         }
