@@ -98,14 +98,14 @@ namespace _ixsaZo.EvalModules
 
                 if (refWus != null)
                 {
-                    var dbo = documentGenerator.CollectReportData(refWus.GetAs<int>("formulierId", 0), refWus.GetAs<int>("sjabloonid", 0), true).ToDictionary(k => k.GetAs<string>("identificatie", null), v => v.GetAs<object>("waarde", null));
+                    var reportValues = documentGenerator.CollectReportData(refWus.GetAs<int>("formulierId", 0), refWus.GetAs<int>("sjabloonid", 0), true).ToDictionary(k => k.GetAs<string>("identificatie", null), v => v.GetAs<object>("waarde", null));
 
                     betreftVV = $"<p>Inzake: {WebUtility.HtmlEncode(refWus.GetAs<string>("sjabloon", null))}";
 
-                    if (dbo.ContainsKey("e3ef43ca2a474ded80dc06e1f52c10e5"))  // periode
-                        betreftVV += $" van {dbo.GetAs<DateTime>("e3ef43ca2a474ded80dc06e1f52c10e5", new DateTime()):dd-MM-yyyy} tot {dbo.GetAs<DateTime>("15d27af911b340e786a0e73a66e50967", new DateTime()):dd-MM-yyyy}";
+                    if (reportValues.ContainsKey("e3ef43ca2a474ded80dc06e1f52c10e5"))  // periode
+                        betreftVV += $" van {reportValues.GetAs<DateTime>("e3ef43ca2a474ded80dc06e1f52c10e5", new DateTime()):dd-MM-yyyy} tot {reportValues.GetAs<DateTime>("15d27af911b340e786a0e73a66e50967", new DateTime()):dd-MM-yyyy}";
                     else
-                        betreftVV += $" op {dbo.GetAs<DateTime>("2655c79870fb46318fdb23ee6820b0a7,4ab2f8e19e8049f993359a0daee0d144,b36435b0932544dbae21d4481d89486b", new DateTime()):dd-MM-yyyy}";    // verslagdatum
+                        betreftVV += $" op {reportValues.GetAs<DateTime>("2655c79870fb46318fdb23ee6820b0a7,4ab2f8e19e8049f993359a0daee0d144,b36435b0932544dbae21d4481d89486b", new DateTime()):dd-MM-yyyy}";    // verslagdatum
 
                     inhoud = betreftVV + "</p><p>&nbsp;</p><p>" + inhoud + "</p>";
                 }
@@ -127,9 +127,9 @@ namespace _ixsaZo.EvalModules
             content = content.Replace("[&toezicht.gif]", "data:image/gif;base64," + Resources.GetImage("toezicht.gif").ToBase64());
 
 
-            var query3 = @"insert into tkberichtContent (berichtid, inhoud) values ([&berichtid], " + content.Quote() + " )";
-            query3 = query3.ReplaceVariables(openMsg);
-            sqlBase.ExecuteQuery(query3, "", true);
+            var contentQuery = @"insert into tkberichtContent (berichtid, inhoud) values ([&berichtid], " + content.Quote() + " )";
+            contentQuery = contentQuery.ReplaceVariables(openMsg);
+            sqlBase.ExecuteQuery(contentQuery, "", true);
 
 
             if (openMsg.GetAs<int>("inuit", 0) == 1)
@@ -163,9 +163,9 @@ namespace _ixsaZo.EvalModules
                 keiMessageHelper.SaveAttachment(berichtid, folder, ref counter, row);
             }
 
-            var query2 = @"update tkbericht set messageid=" + openMsg.GetAs<string>("identificatie", null).Quote() + ",kenmerk = [&kenmerk.Quote] where berichtid=" + berichtid.ToString();
-            query2 = query2.ReplaceVariables(openMsg);
-            sqlBase.ExecuteQuery(query2, "", true);
+            var messageIdQuery = @"update tkbericht set messageid=" + openMsg.GetAs<string>("identificatie", null).Quote() + ",kenmerk = [&kenmerk.Quote] where berichtid=" + berichtid.ToString();
+            messageIdQuery = messageIdQuery.ReplaceVariables(openMsg);
+            sqlBase.ExecuteQuery(messageIdQuery, "", true);
 
 
 
@@ -174,11 +174,11 @@ namespace _ixsaZo.EvalModules
             openMsg.Set("actieid", actieid);
 
             var berichtdossierid = sqlBase.GetPrimaryKey("tkberichtdossier", 0);
-            var query4 = @"insert into tkberichtDossier (bdid, dossierid, berichtid, onderwerpid, dosid, schuldid, verplichtingid, relatieid, afspraakid, toelichting, aktieid ) " +
+            var berichtDossierQuery = @"insert into tkberichtDossier (bdid, dossierid, berichtid, onderwerpid, dosid, schuldid, verplichtingid, relatieid, afspraakid, toelichting, aktieid ) " +
                 string.Format("values ( {0}, [&dossierid], [&berichtid], 0,0,0,0, [&relatieid],0,[&onderwerp.quote], [&actieid] )", berichtdossierid);
 
 
-            sqlBase.ExecuteQuery(query4.ReplaceVariables(openMsg), "", true);
+            sqlBase.ExecuteQuery(berichtDossierQuery.ReplaceVariables(openMsg), "", true);
 
             //zittingenanalyse
             if (AnalyseCourtSitting(openMsg.GetAs<string>("onderwerp", null), openMsg.GetAs<string>("inhoud", null), out var courtData))
