@@ -147,8 +147,8 @@ namespace _ixsaZo.EvalModules
                             {
                                 // Each part goes through ToInt, so whitespace or non-numeric parts
                                 // depend on that conversion.
-                                var ords = orders.Split(',').Select(x => x.ToInt()).ToList();
-                                missingObjecten.AddRange(Notification.GetNotifications(ords, keiSettings.SystemCertificateId, tracePath, keiSettings.ServiceId, typen));
+                                var sequenceNumbers = orders.Split(',').Select(x => x.ToInt()).ToList();
+                                missingObjecten.AddRange(Notification.GetNotifications(sequenceNumbers, keiSettings.SystemCertificateId, tracePath, keiSettings.ServiceId, typen));
                             }
                         }
                         catch (KeiException ex)
@@ -242,15 +242,15 @@ namespace _ixsaZo.EvalModules
                                         retryNotifications.Add(obj.Data.GetAs<int>("volgnummer"));
                                         keistatus = "4";
                                         var mess = string.Join(",", nex.Meldingen.Select(x => x.Identificatie + " " + x.Code + " : " + x.Omschrijving));
-                                        var subMit = nex.Meldingen.First();
+                                        var firstMelding = nex.Meldingen.First();
                                         // The object type is the first word of the first message's
                                         // description. A description without a space is used
                                         // whole.
-                                        var objecttype = subMit.Omschrijving.Split(' ')[0];
+                                        var objecttype = firstMelding.Omschrijving.Split(' ')[0];
                                         // Each object type and identification pair is reported
                                         // only once per call, but werrors still counts every
                                         // occurrence.
-                                        if (!(missingObjects.ContainsKey(objecttype) && missingObjects[objecttype].Contains(subMit.Identificatie)))
+                                        if (!(missingObjects.ContainsKey(objecttype) && missingObjects[objecttype].Contains(firstMelding.Identificatie)))
                                         {
                                             // When the last message has no identification, the
                                             // identification of the notification's own object is
@@ -261,7 +261,7 @@ namespace _ixsaZo.EvalModules
                                                 mess = dataObj.GetAs<string>("identificatie") + mess;
                                             }
                                             if (!missingObjects.ContainsKey(objecttype)) { missingObjects.Add(objecttype, new List<string>()); }
-                                            missingObjects[objecttype].Add(subMit.Identificatie);
+                                            missingObjects[objecttype].Add(firstMelding.Identificatie);
                                             Console.WriteLine(mess);
                                             Logger.Warn(mess);
                                             Logger.Error(nex);
@@ -306,18 +306,18 @@ namespace _ixsaZo.EvalModules
                                 // batch's last item, so the batch is assumed to be ordered.
                                 if (string.IsNullOrEmpty(orders) && missingObjecten.Count > 0)
                                 {
-                                    var vng = missingObjecten.LastOrDefault().Data.GetAs<int>("volgnummer");
+                                    var lastVolgnummer = missingObjecten.LastOrDefault().Data.GetAs<int>("volgnummer");
                                     // In the test environment the number goes to every certificate
                                     // row, and it is also logged to a7wustranslate for the reset
                                     // at the top.
                                     if (alleTestomgeving)
                                     {
-                                        sqlBase.ExecuteQuery($"UPDATE ilsysteemcertificaat SET tznotificatiesvanaf = {vng}");
-                                        sqlBase.ExecuteQuery("insert into " + Instance.InternDb + "a7wustranslate ( databaseNaam, kenmerk, wordtIdentificatie) values ('zalvitor', 'lastnumber', " + vng.Quote() + ")");
+                                        sqlBase.ExecuteQuery($"UPDATE ilsysteemcertificaat SET tznotificatiesvanaf = {lastVolgnummer}");
+                                        sqlBase.ExecuteQuery("insert into " + Instance.InternDb + "a7wustranslate ( databaseNaam, kenmerk, wordtIdentificatie) values ('zalvitor', 'lastnumber', " + lastVolgnummer.Quote() + ")");
                                     }
                                     else
                                     {
-                                        sqlBase.ExecuteQuery($"UPDATE ilsysteemcertificaat SET tznotificatiesvanaf = {vng} WHERE systeemcertificaatid = {keiSettings.SystemCertificateId}");
+                                        sqlBase.ExecuteQuery($"UPDATE ilsysteemcertificaat SET tznotificatiesvanaf = {lastVolgnummer} WHERE systeemcertificaatid = {keiSettings.SystemCertificateId}");
                                     }
                                 }
                             }
