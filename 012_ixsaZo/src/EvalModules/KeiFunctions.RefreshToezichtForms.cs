@@ -47,8 +47,8 @@ namespace _ixsaZo.EvalModules
 
             var systeemDT = GetPkioCerificates(systeemCertificaat, bedrijfsId);
 
-            foreach (DataRow rows in systeemDT.Rows) {
-                var wusSettings = _calviTra.Utilities.KeiUtility.GetKeiSettings(rows, testomgeving, omgeving);
+            foreach (DataRow certificateRow in systeemDT.Rows) {
+                var wusSettings = _calviTra.Utilities.KeiUtility.GetKeiSettings(certificateRow, testomgeving, omgeving);
                 tracePath = wusSettings.LogFolder.ReplaceVariables(Instance.SystemDictionary);
                 _calviTra.Services.KeiService.RegisterClient(wusSettings, testomgeving);
                 var caseCounter = 0;
@@ -73,8 +73,8 @@ namespace _ixsaZo.EvalModules
                     if (avFormsList != null && avFormsList.Count() > 0) {
                         foreach (var groupedForms in avFormsList.GroupBy(x => x.Data.Identificatie)) {
                             foreach (var avForms in groupedForms) {
-                                var thisForm1 = new FormDetails(avForms);
-                                KeiObject formobject = thisForm1.FromExamineService("raadpleeg", avForms.Data.Identificatie, wusSettings.SystemCertificateId);
+                                var formDetails = new FormDetails(avForms);
+                                KeiObject formobject = formDetails.FromExamineService("raadpleeg", avForms.Data.Identificatie, wusSettings.SystemCertificateId);
                                 CreateOrUpdateWusObject(reportId, formobject.Entity, formobject.Data);
                             }
 
@@ -205,19 +205,19 @@ namespace _ixsaZo.EvalModules
                         Logger.Info(currentNotification + " is niet meer beschikbaar");
                     }
                     else {
-                        var KeiCase = new Case(CaseService
+                        var keiCase = new Case(CaseService
                                 .GetService(wusSettings.ServiceId, tracePath)
                                 .GetCase(element.GetAs<string>("identificatie"), out var caseRequest))
                             .FromService(element.GetAs<string>("typeTxt"), wusSettings.SystemCertificateId,
                                 element.GetAs<string>("identificatie"), tracePath);
-                        if (KeiCase != null) {
+                        if (keiCase != null) {
                             // The service can return a case whose rekestnummer holds an access or
                             // not-found text; such cases are not stored.
-                            if (!KeiCase.Data.GetAs<string>("rekestnummer").Contains("Geen toegang",
+                            if (!keiCase.Data.GetAs<string>("rekestnummer").Contains("Geen toegang",
                                     StringComparison.OrdinalIgnoreCase) &&
-                                !KeiCase.Data.GetAs<string>("rekestnummer").Contains("Zaak niet gevonden",
+                                !keiCase.Data.GetAs<string>("rekestnummer").Contains("Zaak niet gevonden",
                                     StringComparison.OrdinalIgnoreCase)) {
-                                CreateOrUpdateWusObject(reportId, KeiCase.Entity, KeiCase.Data, trace);
+                                CreateOrUpdateWusObject(reportId, keiCase.Entity, keiCase.Data, trace);
                             }
                         }
                         else {
@@ -367,11 +367,11 @@ namespace _ixsaZo.EvalModules
             }
 
             // The form is fetched by template version, not model version.
-            var thisForm1 = new FormDetails(FormService.GetService(wusSettings.ServiceId, tracePath).GetForm(formulierId, sjabloonversie)).FromService(element.GetAs<string>("TypeTxt"), wusSettings.SystemCertificateId, formulierId, wusSettings.ServiceId);
-            if (thisForm1 != null) {
-                thisForm1.Data.Add("sjabloonversie", sjabloonversie);
-                thisForm1.Data.Add("sjabloonidentificatie", sjablonenId);
-                CreateOrUpdateWusObject(reportId, thisForm1.Entity, thisForm1.Data, traceId);
+            var form = new FormDetails(FormService.GetService(wusSettings.ServiceId, tracePath).GetForm(formulierId, sjabloonversie)).FromService(element.GetAs<string>("TypeTxt"), wusSettings.SystemCertificateId, formulierId, wusSettings.ServiceId);
+            if (form != null) {
+                form.Data.Add("sjabloonversie", sjabloonversie);
+                form.Data.Add("sjabloonidentificatie", sjablonenId);
+                CreateOrUpdateWusObject(reportId, form.Entity, form.Data, traceId);
             }
             else {
                 Logger.Info("formulier {formulierId}, versie {modelversie} bestaat niet.", formulierId, modelversie);
