@@ -63,10 +63,10 @@ namespace _ixsaZo.EvalModules
 
             var availableTemplates = new List<FormTemplate>();
 
-            var aanlevering = ConnectService(1, true, "acceptatie");
-            if (aanlevering != null)
+            var keiSettings = ConnectService(1, true, "acceptatie");
+            if (keiSettings != null)
             {
-                availableTemplates = FormTemplate.GetAvailableTemplates(tracePath, aanlevering.ServiceId);
+                availableTemplates = FormTemplate.GetAvailableTemplates(tracePath, keiSettings.ServiceId);
                 time.Stop();
                 this.Instance.InformProgress?.Invoke(progressId, ProgressBarType.Processing, 0, $"templates synchronisatie");
                 int total = availableTemplates.Count;
@@ -95,12 +95,12 @@ namespace _ixsaZo.EvalModules
                         // versions are always added even during a filtered refresh.
                         if (!(idsList.Any() && !idsList.Contains(sjabloonid)) || sjabloonid == 0)
                         {
-                            var templateDetails = FormTemplate.GetTemplate(template.ID, template.ModelVersion, tracePath, out json, aanlevering.ServiceId);
-                            if (!string.IsNullOrEmpty(aanlevering.LogFolder))
+                            var templateDetails = FormTemplate.GetTemplate(template.ID, template.ModelVersion, tracePath, out json, keiSettings.ServiceId);
+                            if (!string.IsNullOrEmpty(keiSettings.LogFolder))
                             {
-                                if (Directory.Exists(aanlevering.LogFolder))
+                                if (Directory.Exists(keiSettings.LogFolder))
                                 {
-                                    var logFile = Path.Combine(aanlevering.LogFolder, $"templ_{template.ID.Substring(3)}_V{template.ModelVersion}.json");
+                                    var logFile = Path.Combine(keiSettings.LogFolder, $"templ_{template.ID.Substring(3)}_V{template.ModelVersion}.json");
                                     File.WriteAllText(logFile, json);
                                 }
                             }
@@ -206,37 +206,37 @@ namespace _ixsaZo.EvalModules
             return elements;
         }
 
-        private int UpdateTemplateRules(int formulierId, List<FormTemplateRule> rules)
+        private int UpdateTemplateRules(int sjabloonId, List<FormTemplateRule> rules)
         {
             // Only rules with eigen 0 or null are removed. Locally added rules survive the sync,
             // while the rules inserted below get eigen 0 and are replaced on the next run.
-            sqlBase.ExecuteQuery($"delete from {Instance.DesignDb}wuslogica where sjabloonid = {formulierId} and isnull(eigen, 0) = 0");
+            sqlBase.ExecuteQuery($"delete from {Instance.DesignDb}wuslogica where sjabloonid = {sjabloonId} and isnull(eigen, 0) = 0");
             var sqlString = "INSERT INTO " + this.Instance.DesignDb + "wuslogica (sjabloonid, danidentificatie, alsidentificatie, vergelijking, testwaarde, eigen, testidentificatie) VALUES ";
             StringBuilder sb = new StringBuilder(sqlString);
-            int max = 0;
+            int rowsInBatch = 0;
             int inserted = 0;
             foreach (var rule in rules)
             {
 
                 // The test value is written as a literal with its apostrophes doubled, so a value
                 // such as O'Neil stays inside its quotes.
-                sb.AppendLine((max == 0 ? "" : ",") + $"({formulierId}, {rule.RuleFieldID.Quote()}, {rule.TestFieldID1.Quote()}, {rule.TestComparison.Quote()},'{Convert.ToString(rule.TestValue)?.Replace("'", "''")}', 0, {rule.TestFieldID2.Quote()}  )");
-                max++;
+                sb.AppendLine((rowsInBatch == 0 ? "" : ",") + $"({sjabloonId}, {rule.RuleFieldID.Quote()}, {rule.TestFieldID1.Quote()}, {rule.TestComparison.Quote()},'{Convert.ToString(rule.TestValue)?.Replace("'", "''")}', 0, {rule.TestFieldID2.Quote()}  )");
+                rowsInBatch++;
                 // The rows are flushed once 901 have been collected, which keeps each INSERT under
                 // the SQL Server limit of 1000 row constructors per VALUES list.
-                if (max > 900)
+                if (rowsInBatch > 900)
                 {
                     inserted += sqlBase.ExecuteQuery(sb.ToString(), out _);
                     sb = new StringBuilder(sqlString);
-                    max = 0;
+                    rowsInBatch = 0;
                 }
             }
             // These are the rows left over after the last full batch. Only this final statement's
             // error text is reported.
-            if (max > 0)
+            if (rowsInBatch > 0)
             {
                 inserted += sqlBase.ExecuteQuery(sb.ToString(), out string error);
-                if (inserted != max)
+                if (inserted != rowsInBatch)
                 {
                     Console.WriteLine("ohoh");
                     Console.WriteLine(error);
@@ -258,10 +258,10 @@ namespace _ixsaZo.EvalModules
                 $"  VALUES " +
                 $"  ({this.Instance.SystemDictionary.GetAs<int>("whoami")}, GETDATE(), NULL, '{location?.Replace("'", "''")}', {ex.Message.Quote()}, '', {(currentNotification + "\r\n" + ex.ToString()).Quote()}, 0) ");
             }
-            catch (Exception inex)
+            catch (Exception logException)
             {
-                Logger.Error(inex);
-                Console.WriteLine(inex.Message);
+                Logger.Error(logException);
+                Console.WriteLine(logException.Message);
             }
         }
 
@@ -428,12 +428,12 @@ namespace _ixsaZo.EvalModules
                             var result = this.UpdateAttachmentstatus((int)AttachStatus.Fout, attachment.GetAs<int>("attachmentid", 0));
                             resultLine.AppendLine($"fout bij {attachment.GetAs<string>("memo", null)} {kex.Meldingen[0].Omschrijving}");
                         }
-                        catch (Exception kex)
+                        catch (Exception ex)
                         {
                             attachmentAllDone++;
                             var result = this.UpdateAttachmentstatus((int)AttachStatus.Fout, attachment.GetAs<int>("attachmentid", 0));
-                            Logger.Error(kex, $"fout bij {attachment.GetAs<string>("memo", null)} {kex.Message}");
-                            resultLine.AppendLine($"fout bij {attachment.GetAs<string>("memo", null)} {kex.Message}");
+                            Logger.Error(ex, $"fout bij {attachment.GetAs<string>("memo", null)} {ex.Message}");
+                            resultLine.AppendLine($"fout bij {attachment.GetAs<string>("memo", null)} {ex.Message}");
                         }
                     }
 
