@@ -35,9 +35,9 @@ namespace _ixsaZo.EvalModules
             var formulier = string.Empty;
 
             var versie = 0;
-            var sjabloonid = String.Empty;
-            var sjabloonversie = String.Empty;
-            var megacasusid = 0;
+            var sjabloonIdentificatie = String.Empty;
+            var formulierVersie = String.Empty;
+            var sjabloonId = 0;
             var pkio = 0;
 
             var attachments = new List<int>();
@@ -78,8 +78,8 @@ namespace _ixsaZo.EvalModules
             Console.Write($" berichten: {string.Join(",", rows.Cast<DataRow>().Select(x => x.Field<int>("berichtid")))}");
 
             var all = rows.Count;
-            var reden = 0;
-            var reden1 = -1;
+            var processed = 0;
+            var archiveSystem = -1;
 
             // The password is fetched once and reused for every attachment in the run.
             var password = utility.GetPasswordXP(Instance.VelravexId);
@@ -97,7 +97,7 @@ namespace _ixsaZo.EvalModules
                 string res;
                 // Attachments linked by berichtid are only used on the FS109 message path. Forms
                 // load theirs by actieid.
-                List<Dictionary<String, object>> attachs2 = sqlBase.RetrieveData($"select * from tkattachment where berichtid = {berichtid}");
+                List<Dictionary<String, object>> messageAttachments = sqlBase.RetrieveData($"select * from tkattachment where berichtid = {berichtid}");
 
                 IEnumerable<DataRow> values;
                 // Gather data
@@ -130,22 +130,22 @@ namespace _ixsaZo.EvalModules
 
                 if (values.Where(x => x.GetAs<String>("identificatie").Equals("sjabloonid", StringComparison.OrdinalIgnoreCase)).Any())
                 {
-                    var something = sqlBase.RetrieveData($"select sleutel as identificatie, waarde from tkactiedata where (actieid = {actieid} or actieid = {berichtid * -1}) and sleutel in ( 'zaakidentificatie','sjabloonidentificatie','sjabloonversie', 'versiemodel', 'wusgroepid', 'zaakid','sjabloonid','formulieridentificatie','formulierversie','pkio' )");
+                    var actieData = sqlBase.RetrieveData($"select sleutel as identificatie, waarde from tkactiedata where (actieid = {actieid} or actieid = {berichtid * -1}) and sleutel in ( 'zaakidentificatie','sjabloonidentificatie','sjabloonversie', 'versiemodel', 'wusgroepid', 'zaakid','sjabloonid','formulieridentificatie','formulierversie','pkio' )");
 
-                    zaak = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "zaakidentificatie")?.GetAs<string>("waarde");
+                    zaak = actieData.FirstOrDefault(r => r.GetAs<string>("identificatie") == "zaakidentificatie")?.GetAs<string>("waarde");
 
-                    sjabloonid = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "sjabloonidentificatie")?.GetAs<string>("waarde");
+                    sjabloonIdentificatie = actieData.FirstOrDefault(r => r.GetAs<string>("identificatie") == "sjabloonidentificatie")?.GetAs<string>("waarde");
 
                     // The version falls back from sjabloonversie to versiemodel, then to 0.
-                    versie = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "sjabloonversie")?.GetAs<int>("waarde") ?? something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "versiemodel")?.GetAs<int>("waarde") ?? 0;
-                    megacasusid = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "sjabloonid")?.GetAs<int>("waarde") ?? 0;
-                    formulier = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "formulieridentificatie")?.GetAs<string>("waarde");
+                    versie = actieData.FirstOrDefault(r => r.GetAs<string>("identificatie") == "sjabloonversie")?.GetAs<int>("waarde") ?? actieData.FirstOrDefault(r => r.GetAs<string>("identificatie") == "versiemodel")?.GetAs<int>("waarde") ?? 0;
+                    sjabloonId = actieData.FirstOrDefault(r => r.GetAs<string>("identificatie") == "sjabloonid")?.GetAs<int>("waarde") ?? 0;
+                    formulier = actieData.FirstOrDefault(r => r.GetAs<string>("identificatie") == "formulieridentificatie")?.GetAs<string>("waarde");
 
-                    sjabloonversie = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "formulierversie")?.GetAs<string>("waarde");
+                    formulierVersie = actieData.FirstOrDefault(r => r.GetAs<string>("identificatie") == "formulierversie")?.GetAs<string>("waarde");
 
                     // If no certificate key is found, the systeemcertificaat setting is used,
                     // which defaults to 1.
-                    pkio = something.FirstOrDefault(r => r.GetAs<string>("identificatie") == "pkio")?.GetAs<int>("waarde", usesyscert) ?? usesyscert;
+                    pkio = actieData.FirstOrDefault(r => r.GetAs<string>("identificatie") == "pkio")?.GetAs<int>("waarde", usesyscert) ?? usesyscert;
 
                     var zaakid = values.FirstOrDefault(r => r.Field<String>("identificatie") == "zaakid")?.GetAs<int>("waarde");
                     var zaakinfo = sqlBase.RetrieveData($"select * from rlzaken where zaakid = {zaakid}").FirstOrDefault();
@@ -157,21 +157,21 @@ namespace _ixsaZo.EvalModules
                         zaak = zaakinfo.GetAs<string>("zaakidentificatie");
                     }
 
-                    var template = sqlBase.RetrieveData($"Select * from wussjabloon where sjabloonid = {megacasusid}").FirstOrDefault();
+                    var template = sqlBase.RetrieveData($"Select * from wussjabloon where sjabloonid = {sjabloonId}").FirstOrDefault();
 
                     var wusgroupid = template.GetAs<int>("wusgroupid");
 
                     // If the action data has no template identifier, the identifier and version
                     // model come from the template row.
-                    if (string.IsNullOrEmpty(sjabloonid))
+                    if (string.IsNullOrEmpty(sjabloonIdentificatie))
                     {
-                        sjabloonid = template.GetAs<string>("sjabloonidentificatie");
+                        sjabloonIdentificatie = template.GetAs<string>("sjabloonidentificatie");
                         versie = template.GetAs<int>("versieModel");
                     }
 
-                    // Progress percentage equals reden / (all / 100). For example, 3 of 12 done
+                    // Progress percentage equals processed / (all / 100). For example, 3 of 12 done
                     // gives 25.
-                    Instance.InformProgress?.Invoke(progressId, ProgressBarType.NoBar, Convert.ToInt32(reden / (all / 100d)), "formulier verzenden");
+                    Instance.InformProgress?.Invoke(progressId, ProgressBarType.NoBar, Convert.ToInt32(processed / (all / 100d)), "formulier verzenden");
 
                     var translate = new Dictionary<string, object>();
 
@@ -185,7 +185,7 @@ namespace _ixsaZo.EvalModules
                         if (sqlBase.RetrieveScalar<string>($"select wordtidentificatie from {Instance.InternDb}a7wustranslate where hunidentificatie = {zaak.Quote()}").IsBlank() ||
                             sqlBase.RetrieveScalar<string>($"select wordtidentificatie from {Instance.InternDb}a7wustranslate where hunidentificatie = {formulier.Quote()}").IsBlank())
                         {
-                            GenerateWusCase(zaakid, zaak, formulier, sjabloonid, progressId, serverName);
+                            GenerateWusCase(zaakid, zaak, formulier, sjabloonIdentificatie, progressId, serverName);
                         }
 
                         translate = GetTranslateDict();
@@ -194,18 +194,18 @@ namespace _ixsaZo.EvalModules
                         formulier = translate.GetAs<string>(formulier, "");
 
                         // If no sequence number is found, "1" is used.
-                        sjabloonversie = sqlBase.RetrieveScalar<string>(@" select f.volgnummer from wusformulier f " +
+                        formulierVersie = sqlBase.RetrieveScalar<string>(@" select f.volgnummer from wusformulier f " +
                             $" left join wusbehoortbij bb on f.formulierid = bb.formulierid " +
                             $" inner join wusformulier sf on sf.sjabloonidentificatie = f.sjabloonidentificatie " +
                             $" where sf.identificatie = {formulier.Quote()} and bb.identificatie = {zaak.Quote()}", "1");
                     }
 
                     // send message to KEI
-                    if (sjabloonid.Equals("FS109", StringComparison.OrdinalIgnoreCase))
+                    if (sjabloonIdentificatie.Equals("FS109", StringComparison.OrdinalIgnoreCase))
                     {
                         Logger.Trace("zaak inhoudelijk bericht");
 
-                        string cntref = null;
+                        string responseTo = null;
                         string beheerderreferentie = zaakinfo.GetAs<string>("beheerderreferentie");
                         string contactreferentie = values.FirstOrDefault(r => r.Field<String>("identificatie") == "referentie")?.GetAs<string>("waarde");
                         string header = values.FirstOrDefault(r => r.Field<String>("identificatie") == "berichtbody")?.GetAs<string>("waarde");
@@ -215,7 +215,7 @@ namespace _ixsaZo.EvalModules
 
                         // belongsTo 0 means the message belongs to the case (portal type 1004). A
                         // positive value means it belongs to a form (type 3). A negative value
-                        // also means type 1004, with the referenced message passed as cntref.
+                        // also means type 1004, with the referenced message passed as responseTo.
                         if (belongsTo == 0)
                         {
                             Logger.Trace("bericht hoort bij zaak");
@@ -231,7 +231,7 @@ namespace _ixsaZo.EvalModules
                         else if (belongsTo < 0)
                         {
                             Logger.Trace("bericht hoort bij bericht");
-                            cntref = values.FirstOrDefault(r => r.Field<String>("identificatie") == "berichtidentificatie")?.GetAs<string>("waarde");
+                            responseTo = values.FirstOrDefault(r => r.Field<String>("identificatie") == "berichtidentificatie")?.GetAs<string>("waarde");
                             belongsTo = 1004;
                             belongsToValue = values.FirstOrDefault(r => r.Field<String>("identificatie") == "zaakidentificatie")?.GetAs<string>("waarde");
                         }
@@ -249,7 +249,7 @@ namespace _ixsaZo.EvalModules
 
                         // Any attachment error replaces the result text. That result then fails
                         // the check below and is counted as a failure.
-                        attachs = utility.CollectAttachments(password, attachs2, "", ref reden1);
+                        attachs = utility.CollectAttachments(password, messageAttachments, "", ref archiveSystem);
 
                         foreach (var localAttachment in attachs)
                         {
@@ -264,7 +264,7 @@ namespace _ixsaZo.EvalModules
                         else
                         {
 
-                            res = SendMessage(pkio, is2show, beheerderreferentie, contactreferentie, header, belongsTo, belongsToValue, cntref, out String rich,
+                            res = SendMessage(pkio, is2show, beheerderreferentie, contactreferentie, header, belongsTo, belongsToValue, responseTo, out _,
                             spoed, vertrouwelijk, localAttachments, null);
                         }
 
@@ -277,16 +277,16 @@ namespace _ixsaZo.EvalModules
 
                         var attachmentData = sqlBase.RetrieveData($"SELECT *, -1 as archiefid, '' as archiefdatabase FROM tkattachment where actieid = {actieid}");
 
-                        var attchs = attachmentData.Count;
+                        var attachmentCount = attachmentData.Count;
 
                         // Content goes inline when the setting asks for it or there are fewer than
                         // 4 attachments. For example, 3 attachments go inline. The flag only turns
                         // on, so once it is true it stays true for all later rows.
-                        sendAttach = sendAttach || (attchs < 4);
+                        sendAttach = sendAttach || (attachmentCount < 4);
 
-                        if (attchs > 0)
+                        if (attachmentCount > 0)
                         {
-                            attachs = utility.CollectAttachments(password, attachmentData, "", ref reden1);
+                            attachs = utility.CollectAttachments(password, attachmentData, "", ref archiveSystem);
 
                             // notification 1 means at least one attachment was collected. It
                             // decides below whether a message counts as complete.
@@ -311,7 +311,7 @@ namespace _ixsaZo.EvalModules
                             continue;
                         }
 
-                        Instance.InformProgress?.Invoke(progressId, ProgressBarType.NoBar, Convert.ToInt32(reden / (all / 100d)), "verzoek voorbereiden");
+                        Instance.InformProgress?.Invoke(progressId, ProgressBarType.NoBar, Convert.ToInt32(processed / (all / 100d)), "verzoek voorbereiden");
 
                         //Split values into form parts
                         formData = sqlBase.RetrieveData($"Select distinct sleutel, waarde from tkactieData where actieid = {actieid} ")
@@ -325,7 +325,7 @@ namespace _ixsaZo.EvalModules
                             var cnt = 0;
 
                             var sleutel = sqlBase.RetrieveScalar<string>($"select g.identificatie from wusgegeven g inner join wusgegeven p on g.parentgegevenid = p.gegevenid " +
-                                                                $" where p.identificatie = {attachmentGroup.Key.Quote()} and g.sjabloonid = {megacasusid}");
+                                                                $" where p.identificatie = {attachmentGroup.Key.Quote()} and g.sjabloonid = {sjabloonId}");
 
                             foreach (var localAttachment in attachmentGroup)
                             {
@@ -342,17 +342,17 @@ namespace _ixsaZo.EvalModules
 
                         // Add missing ids
 
-                        var formulirIds = sqlBase.RetrieveData($"select identificatie from wusgegeven where sjabloonid = {megacasusid} and tiepe = 'BESTANDEN'")
+                        var fileFieldIds = sqlBase.RetrieveData($"select identificatie from wusgegeven where sjabloonid = {sjabloonId} and tiepe = 'BESTANDEN'")
                                             .Select(x => x.GetAs<string>("identificatie")).ToList<string>();
 
                         // File fields of the template that have no attachments are sent with a
                         // count of 0.
-                        formulirIds.Except(attachs.Select(x => x.Identificatie)).ToList().ForEach(x =>
+                        fileFieldIds.Except(attachs.Select(x => x.Identificatie)).ToList().ForEach(x =>
                         {
                             formData.Set(x, 0, false);
                         });
 
-                        res = SendRequestToKei(berichtid, pkio, is2show, zaak, sjabloonid, versie, formulier, sjabloonversie, formData, progressId);
+                        res = SendRequestToKei(berichtid, pkio, is2show, zaak, sjabloonIdentificatie, versie, formulier, formulierVersie, formData, progressId);
 
 
                         // Any non-blank result that does not start with "fout:" is treated as the
@@ -364,8 +364,8 @@ namespace _ixsaZo.EvalModules
 
                     }
 
-                    reden++;
-                    Instance.InformProgress?.Invoke(progressId, ProgressBarType.NoBar, Convert.ToInt32(reden / (all / 100d)), "formulier verzonden");
+                    processed++;
+                    Instance.InformProgress?.Invoke(progressId, ProgressBarType.NoBar, Convert.ToInt32(processed / (all / 100d)), "formulier verzonden");
 
                     // Success means a non-blank result that does not start with "fout:", compared
                     // case-insensitively.
@@ -375,9 +375,9 @@ namespace _ixsaZo.EvalModules
 
                         // Mark attachmets as being sent
 
-                        foreach (var A in attachs.Where(x => x.IsSend))
+                        foreach (var attachment in attachs.Where(x => x.IsSend))
                         {
-                            sqlBase.ExecuteQuery($"update tkattachment set statusid = 10 where attachmentid = {A.AttachmentId}");
+                            sqlBase.ExecuteQuery($"update tkattachment set statusid = 10 where attachmentid = {attachment.AttachmentId}");
                         }
 
                         // The message is complete when attachments went inline or none were
@@ -404,11 +404,11 @@ namespace _ixsaZo.EvalModules
                     }
                     else
                     {
-                        Logger.Info($"bezig met {zaak}, formulier {formulier} versie {sjabloonversie} ");
+                        Logger.Info($"bezig met {zaak}, formulier {formulier} versie {formulierVersie} ");
                         Logger.Info(res);
 
                         // Mark as unsendable
-                        var errorMessage = CreateFailureMessage(res, megacasusid);
+                        var errorMessage = CreateFailureMessage(res, sjabloonId);
 
                         // For messages without an action, only the message row records the
                         // failure.
