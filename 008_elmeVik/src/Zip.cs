@@ -8,7 +8,7 @@ using Ionic.Zip;
 
 namespace _elmeVik;
 
-public class Helper 
+public class FileNameHelper 
 {
     public static string CleanFileName(string fileName)
     {
@@ -294,9 +294,6 @@ public static class Zip
                 {
                     continue;
                 }
-                string entryName = ze.FileName;
-                byte[] buf = new byte[4096];
-
                 MemoryStream tst = new MemoryStream();
                 // The whole entry is held in memory, and the stream is rewound for the caller.
                 ze.Extract(tst);

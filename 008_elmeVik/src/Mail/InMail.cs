@@ -260,7 +260,7 @@ public class InMail : MailBase
 
     public void Export(string path)
     {
-        Original.Save(Helper.CleanFileName(path));
+        Original.Save(FileNameHelper.CleanFileName(path));
     }
 
 
@@ -283,18 +283,15 @@ public class InMail : MailBase
     private static IMail Decrypt(IMail encrypted, PGPKey key)
     {
         var message = (MimeMultipart)encrypted.Document.Root;
-        MimeBase type;
         MimeData data = null;
         // The encrypted payload is taken by position: with 2 parts it is the second, with 3 parts
         // the third. Any other part count leaves data null and the message is returned unchanged.
         if (message.Parts.Count == 2)
         {
-            type = message.Parts[0];
             data = (MimeData)message.Parts[1];
         }
         else if (message.Parts.Count == 3)
         {
-            type = message.Parts[1];
             data = (MimeData)message.Parts[2];
         }
 
@@ -585,7 +582,7 @@ public class InMail : MailBase
         // add duplicate handlers.
         Log.Enabled = true;
         Log.WriteLine += line => Logger.Trace(line);
-        path = Helper.CleanFileName(path);
+        path = FileNameHelper.CleanFileName(path);
         var att = File.GetAttributes(path);
         string[] files;
 
