@@ -79,9 +79,8 @@ namespace _elmeVik.Mail
             SelectFolder("Inbox");
             // Only the Inbox is searched. The range includes uid itself.
             var ids = Imap.Search().Where(Expression.UID(Range.From(uid)));
-            // The cast assumes the search returns a List<long>. UIDs are fetched in batches of 500
-            // to keep each request bounded.
-            var splittedIds = Split((List<long>)ids, 500);
+            // UIDs are fetched in batches of 500 to keep each request bounded.
+            var splittedIds = Split(ids, 500);
 
             var test = new List<MessageInfo>();
             foreach (var id in splittedIds)
