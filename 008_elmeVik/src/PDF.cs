@@ -243,11 +243,11 @@ namespace _elmeVik
 							strm?.Close();
 						}
 					}
-					catch (OutOfMemoryException ex)
+					catch (OutOfMemoryException)
 					{
 						letterHeadFirstPage = null;
 					}
-					catch (IOException ex)
+					catch (IOException)
 					{
 						letterHeadFirstPage = null;
 					}
@@ -264,11 +264,11 @@ namespace _elmeVik
 							strm?.Close();
 						}
 					}
-					catch (OutOfMemoryException ex)
+					catch (OutOfMemoryException)
 					{
 						letterHeadOtherPages = null;
 					}
-					catch (IOException ex)
+					catch (IOException)
 					{
 						letterHeadOtherPages = null;
 					}

@@ -347,14 +347,14 @@ namespace _elmeVik.Mail
                         imap.EndConnect(handler);
                     }
                     catch
-                            (Exception ex)
+                            (Exception)
                     {
                         try
                         {
                             imap.Close();
                             return false;
                         }
-                        catch (Exception ex2) { }
+                        catch (Exception) { }
                     }
                 }
                 // Close is guarded here, so a server error on Close does not propagate from this
@@ -363,7 +363,7 @@ namespace _elmeVik.Mail
                 {
                     imap.Close();
                 }
-                catch (Exception ex) { }
+                catch (Exception) { }
             }
             return connected;
         }
@@ -403,13 +403,13 @@ namespace _elmeVik.Mail
                         imap.EndConnect(handler);
                     }
                     catch
-                            (Exception ex)
+                            (Exception)
                     {
                         try
                         {
                             imap.Close();
                         }
-                        catch (Exception ex2) { }
+                        catch (Exception) { }
                         return false;
                     }
                 }
@@ -417,7 +417,7 @@ namespace _elmeVik.Mail
                 {
                     imap.Close();
                 }
-                catch (Exception ex) { }
+                catch (Exception) { }
             }
             return connected;
         }
@@ -453,13 +453,13 @@ namespace _elmeVik.Mail
                         pop3.EndConnect(handler);
                     }
                     catch
-                            (Exception ex)
+                            (Exception)
                     {
                         try
                         {
                             pop3.Close();
                         }
-                        catch (Exception ex2) { }
+                        catch (Exception) { }
                         return false;
                     }
                 }
@@ -469,7 +469,7 @@ namespace _elmeVik.Mail
                 {
                     pop3.Close();
                 }
-                catch (Exception ex) { }
+                catch (Exception) { }
             }
             return connected;
         }
@@ -506,14 +506,14 @@ namespace _elmeVik.Mail
                         pop3.EndConnect(handler);
                     }
                     catch
-                            (Exception ex)
+                            (Exception)
                     {
                         try
                         {
                             pop3.Close();
                             return false;
                         }
-                        catch (Exception ex2) { }
+                        catch (Exception) { }
                     }
                 }
                 // Close is guarded here, as in the secure POP3 probe.
@@ -521,7 +521,7 @@ namespace _elmeVik.Mail
                 {
                     pop3.Close();
                 }
-                catch (Exception ex) { }
+                catch (Exception) { }
             }
             return connected;
         }
@@ -539,15 +539,15 @@ namespace _elmeVik.Mail
 
                 return true;
             }
-            catch (System.Net.Sockets.SocketException ex)
+            catch (System.Net.Sockets.SocketException)
             {
                 return false;
             }
-            catch (ImapResponseException ex)
+            catch (ImapResponseException)
             {
                 return false;
             }
-            catch (Limilabs.Client.ServerException ex)
+            catch (Limilabs.Client.ServerException)
             {
                 return false;
             }
@@ -559,11 +559,11 @@ namespace _elmeVik.Mail
                 imap.ConnectSSL(server, port);
                 return true;
             }
-            catch (Limilabs.Client.ServerException ex)
+            catch (Limilabs.Client.ServerException)
             {
                 return false;
             }
-            catch (System.Net.Sockets.SocketException ex)
+            catch (System.Net.Sockets.SocketException)
             {
                 return false;
             }
@@ -622,7 +622,7 @@ namespace _elmeVik.Mail
                 {
                     imap.Close();
                 }
-                catch (Limilabs.Client.ServerException ex)
+                catch (Limilabs.Client.ServerException)
                 {
                     //meestal crashed het hier als de login not allowed is geweest
                 }
@@ -646,7 +646,7 @@ namespace _elmeVik.Mail
                 imap.StartTLS();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -659,7 +659,7 @@ namespace _elmeVik.Mail
                 imap.UseBestLogin(user, password);
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -674,7 +674,7 @@ namespace _elmeVik.Mail
                 pop3.ConnectSSL(server, port);
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
@@ -687,7 +687,7 @@ namespace _elmeVik.Mail
                 pop3.Connect(server, port);
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
@@ -699,7 +699,7 @@ namespace _elmeVik.Mail
                 pop3.StartTLS();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -711,7 +711,7 @@ namespace _elmeVik.Mail
                 pop3.UseBestLogin(gebruiker, wachtwoord);
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -761,11 +761,11 @@ namespace _elmeVik.Mail
                 smtp.Connect(server, port);
                 return true;
             }
-            catch (Limilabs.Client.ServerException ex)
+            catch (Limilabs.Client.ServerException)
             {
                 return false;
             }
-            catch (System.Net.Sockets.SocketException ex)
+            catch (System.Net.Sockets.SocketException)
             {
                 return false;
             }
@@ -778,11 +778,11 @@ namespace _elmeVik.Mail
                 smtp.ConnectSSL(server, port);
                 return true;
             }
-            catch (Limilabs.Client.ServerException ex)
+            catch (Limilabs.Client.ServerException)
             {
                 return false;
             }
-            catch (System.Net.Sockets.SocketException ex)
+            catch (System.Net.Sockets.SocketException)
             {
                 return false;
             }
@@ -838,7 +838,7 @@ namespace _elmeVik.Mail
                 smtp.StartTLS();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
