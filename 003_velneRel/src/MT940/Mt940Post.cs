@@ -410,7 +410,7 @@ namespace _velneRel.MT940
                         r.Description += format.TrimStart('.', '0');
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     Console.Write("invalid kenmerk");
                 }
