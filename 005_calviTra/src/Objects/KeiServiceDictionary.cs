@@ -228,7 +228,7 @@ namespace _calviTra.Objects
                             }
                             
                         }
-                        catch (Exception e)
+                        catch (Exception)
                         {
                             if (item.Value.GetValue(source) is FormulierService.SoortVerwerking[] st)
                             {
