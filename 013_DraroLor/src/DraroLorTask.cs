@@ -847,7 +847,7 @@ namespace DraroLor
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
             return string.Empty;
