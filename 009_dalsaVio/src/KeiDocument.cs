@@ -284,7 +284,7 @@ namespace _dalsaVio
 
                                 }
                             }
-                            else if ((int)c.TypeId == 850)
+                            else if (c.TypeId == RubriekEnum.BestandenLijst)
                             {
                                 // This kind collects all repeated values of its first child (_#1,
                                 // _#2, … up to the first missing key). It prints them as one
@@ -321,7 +321,7 @@ namespace _dalsaVio
 
 
                                         }
-                                        catch (Exception ex)
+                                        catch (Exception)
                                         {
                                             Debugger.Break();
                                         }
@@ -417,7 +417,7 @@ namespace _dalsaVio
                                                     {
                                                         lines = WriteText(doc, table, row, lines, componentMemLine.Column, componentMemLine.ColumnEnd, cnt==1 ? memoPrefix : (string.IsNullOrEmpty(memoPrefix) ? "" : "  "), stext, componentMemLine.Settings, image);
                                                     }
-                                                    catch (Exception ex)
+                                                    catch (Exception)
                                                     {
                                                         Logger.Warn("Layoutfout in leden van " + c.Identification + " -> " + componentMemLine.Identification + " " + string.Join(",", children.Select(x=> x.Identification)) + " ") ;
                                                         Console.WriteLine("Layoutfout in leden van " + c.Identification + " -> "+componentMemLine.Identification + " " + string.Join(",",children.Select(x => x.Identification)) +" ");
@@ -428,7 +428,7 @@ namespace _dalsaVio
                                                 rowitemcount++;
                                             }
                                         }
-                                        catch (Exception ex)
+                                        catch (Exception)
                                         {
                                             
                                             Debugger.Break();
@@ -468,7 +468,7 @@ namespace _dalsaVio
                                         {
                                             lines = WriteText(doc, table, row, lines, c.Column, c.ColumnEnd, "",text , c.Settings, image);
                                         }
-                                        catch (Exception ex)
+                                        catch (Exception)
                                         {
                                             Logger.Warn("Layoutfout in Component " + c.Identification + " ");
                                             Console.WriteLine("Layoutfout in Component " + c.Identification + " ");
@@ -483,7 +483,7 @@ namespace _dalsaVio
                                         rowitemcount++;
                                     }
                                 }
-                                catch (Exception ex)
+                                catch (Exception)
                                 {
                                     
                                     Debugger.Break();
@@ -1007,7 +1007,7 @@ namespace _dalsaVio
 
 
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     Debugger.Break();
                     Logger.Warn($"Possible layout error in  {identification}");
@@ -1237,14 +1237,14 @@ namespace _dalsaVio
             {
                 case RubriekEnum.Datum:
                     try { datetime = value.DetermineDateTime().Value; }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
 						Debugger.Break();
 						// Fallback format for dates stored as text in dd-MM-yy HH:mm:ss (Dutch
 						// culture). Text that fits neither parse is printed with an "invalid date"
 						// prefix instead of throwing.
 						try { datetime = DateTime.ParseExact(value.ToString(), "dd-MM-yy HH:mm:ss", culture); }
-						catch (Exception ex2)
+						catch (Exception)
 						{
 							return $"ongeldige datum : {value}";
 						}
@@ -1254,11 +1254,11 @@ namespace _dalsaVio
 
                 case RubriekEnum.Tijd:
                     try { datetime = value.DetermineDateTime().Value; }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
 						Debugger.Break();
 						try { datetime = DateTime.ParseExact(value.ToString(), "dd-MM-yy HH:mm:ss", culture); }
-						catch (Exception ex2)
+						catch (Exception)
 						{
 							return $"ongeldige datum : {value}";
 						}
