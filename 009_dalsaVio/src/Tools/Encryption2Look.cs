@@ -4,19 +4,19 @@ namespace _dalsaVio.Tools
 {
     public class Encryption2Look
     {
-        private string clsClave;
-        public string Clave { get => clsClave; set => clsClave = value; }
+        private string clave;
+        public string Clave { get => clave; set => clave = value; }
         public string Cifrar(string Frase)
         {
             if (!string.IsNullOrEmpty(Frase))
             {
                 byte[] Text = Encoding.Default.GetBytes(Frase);
-                byte[] VarClave = Encoding.Default.GetBytes(clsClave);
+                byte[] keyBytes = Encoding.Default.GetBytes(clave);
                 int i, n;
-                n = clsClave.Length;
+                n = clave.Length;
                 for (i = 0; i < Text.Length; i++)
                 {
-                    Text[i] = (byte)((Text[i] ^ VarClave[i % n]) + 34);
+                    Text[i] = (byte)((Text[i] ^ keyBytes[i % n]) + 34);
                 }
                 return Encoding.Default.GetString(Text);
             }
@@ -30,13 +30,13 @@ namespace _dalsaVio.Tools
             if (!string.IsNullOrEmpty(Frase))
             {
                 byte[] Text = Encoding.Default.GetBytes(Frase);
-                byte[] VarClave = Encoding.Default.GetBytes(clsClave);
+                byte[] keyBytes = Encoding.Default.GetBytes(clave);
                 int i, shifted, n;
-                n = clsClave.Length;
+                n = clave.Length;
                 for (i = 0; i < Text.Length; i++)
                 {
                     shifted = Text[i] - 34;
-                    shifted ^=  VarClave[i % n];
+                    shifted ^=  keyBytes[i % n];
                     Text[i] = (byte)shifted;
                 }
                 return Encoding.Default.GetString(Text);
