@@ -94,7 +94,7 @@ namespace _dalsaVio
                 $@"  left join wusgegeven se on g.parentgegevenid = se.gegevenid  and se.tiepe = 'Sectie'   join wussjabloon s on g.sjabloonid = s.sjabloonid " +
                 $@" where s.sjabloonid = {sjabloonId}" + (IncludeReadonly ? "" : " and g.alleenlezen = 0 ") + " order by se.Volgnummer, g.volgnummer ";
 
-            var records = sqlBase.RetrieveData(query);
+            sqlBase.RetrieveData(query);
             // The components returned come from wusformelementen, ordered by path. The client flag
             // is passed to it as 1 or 0.
             var retval = sqlBase.RetrieveObjects<FormComponent>($"select * from wusformelementen( {sjabloonId}, {(clientVersion ? 1 : 0)} ) order by path", false);

@@ -52,7 +52,7 @@ namespace _dalsaVio
 				info.AppendLine("<br><font color='blue'><i>Dit is een oefendatabase</i></font><br>");
 			}
 
-			var tolookconstring =  Get2LookConString(bedrijfId, dontEncrypt, out var websitelook);
+			var tolookconstring =  Get2LookConString(bedrijfId, dontEncrypt, out _);
 			var database = tolookconstring.Replace(";", "&").ToValueDictionary().GetAs("database", (string)null);
 			if (string.IsNullOrEmpty(tolookconstring))
 			{
