@@ -45,8 +45,8 @@ public static class Installation
             }
             else
             {
-                var value11 = string.Empty;
-                var value12 = string.Empty;
+                var server = string.Empty;
+                var database = string.Empty;
                 var skinColor = "rood";
                 var errorsvalue = string.Empty;
                 mySqlBase = sqlBase;
@@ -201,23 +201,23 @@ public static class Installation
                         StringSplitOptions.RemoveEmptyEntries)
                     .ToDictionary(k => k.Split('=').First().ToLower(), v => v.Split('=').Last());
                 
-                value11 = splitDict.GetAs<string>("server");
-                value12 = splitDict.GetAs<string>("database");
+                server = splitDict.GetAs<string>("server");
+                database = splitDict.GetAs<string>("database");
 
-                Instance.SqlServer = value11;
+                Instance.SqlServer = server;
                 Instance.DesignCatalog = "";
 
-                Instance.DataCatalog = value12;
+                Instance.DataCatalog = database;
 
                 Instance.DesignDb = "";
                 Instance.DataDb = "";
-                Instance.DataCatalog = value12;
+                Instance.DataCatalog = database;
 
                 // With no "intern" setting, only a within2work session falls back to the intern
                 // catalog, reached through the linked server unless this server is SQL\DEVELOP.
                 if (initdict.GetAs("intern", "").IsBlank() && Instance.Within2work == 1)
                 {
-                    Instance.InternDb = $"{(value11.ToUpper() == "SQL\\DEVELOP" ? "" : "[SQL\\DEVELOP].")}intern.dbo.";
+                    Instance.InternDb = $"{(server.ToUpper() == "SQL\\DEVELOP" ? "" : "[SQL\\DEVELOP].")}intern.dbo.";
                 }
                 else
                 {
