@@ -279,7 +279,6 @@ namespace _synoNor
         private void ExecuteTask(QueueRecord queueTask, string environment)
         {
             object result = null;
-            StringBuilder errorMessage = null;
             Console.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {destination}_{environment}| {queueTask.definition} {queueTask.UitTeVoeren}");
             Logger.Info($"{destination}_{environment}| {queueTask.definition} {queueTask.UitTeVoeren}");
 

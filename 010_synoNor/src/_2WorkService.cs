@@ -39,7 +39,7 @@ namespace _synoNor
         Configuration config;
         #endregion
 
-        #region interface I2workService
+        #region interface I2WorkService
 
         [DllImport("advapi32.dll", SetLastError = true)]
         private static extern bool SetServiceStatus(IntPtr handle, ref ServiceStatus serviceStatus);
