@@ -129,16 +129,12 @@ namespace ServiceConfig
 
         private void LoadConfig(object sender, EventArgs e)
         {
-            String registryVersion = "";
-
             lblTextEmail.Visible = false;
             txtTestEmail.Visible = false;
             configFileName = "2serve.exe.config";
             if (File.Exists(Path.Combine(installFolder, "Test2workService.exe")))
             {
                 configFileName = "Test2workService.exe.config";
-
-                registryVersion = ("missing");
             }
             else if (args.Count() > 1 && args[0] == "-add")
             {
