@@ -237,7 +237,7 @@ namespace _ixsaZo.EvalModules
                     return new Tuple<int, int>(0, 0);
 
                 }
-                else if (cdVeldenDmDocument.ContainsKey("actueel") && ((int)cdVeldenDmDocument.GetAs<int>("actueel")).NullDefaultInt() == 1)
+                else if (cdVeldenDmDocument.ContainsKey("actueel") && cdVeldenDmDocument.GetAs<int>("actueel").NullDefaultInt() == 1)
                     sqlBase.ExecuteQuery(string.Format(@"update dmdocument set actueel=0 where docid<>{0}
                                                                               and dmsoortid={1}
                                                                               and koppelid={2}", docid, cdVeldenDmDocument["dmsoortid"], cdVeldenDmDocument["koppelid"]));
@@ -647,7 +647,7 @@ namespace _ixsaZo.EvalModules
 
             DateTime today;
             if (date == null)
-                today = ((DateTime)Instance.SystemDictionary.GetAs<DateTime>("werkdatum"));
+                today = Instance.SystemDictionary.GetAs<DateTime>("werkdatum");
             else
                 today = (DateTime)date;
 
@@ -678,7 +678,7 @@ namespace _ixsaZo.EvalModules
         string GetCodeNumber(string name, int year, int companyId, bool test, bool lastgiven = false)
         {
 
-            Dictionary<string, object> row = ((List<Dictionary<string, object>>)sqlBase.RetrieveData($"SELECT * FROM incode WHERE codenaam = {name.Quote()} AND jaar = {year} AND (administratieid={companyId} OR isnull(Administratieid,0)=0)")).FirstOrDefault();
+            Dictionary<string, object> row = sqlBase.RetrieveData($"SELECT * FROM incode WHERE codenaam = {name.Quote()} AND jaar = {year} AND (administratieid={companyId} OR isnull(Administratieid,0)=0)").FirstOrDefault();
             int count = row?.Count ?? 0;
             string code;
             int number = 0;

@@ -57,12 +57,12 @@ namespace _ixsaZo.EvalModules
             }
 
             model.Groups.AddRange(
-                ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
+                sqlBase.RetrieveData(
                     $"SELECT referentie, invoer, labelkolom FROM {Instance.DesignDb}wusformuliergegeven " + 
                     $"WHERE wusformulierid = {formulierId} " +
                     "AND COALESCE(parentgegevenid, 0) = 0 " +
                     $"AND iswus IN ({string.Join(",", usage)}) " +
-                    "ORDER BY volgnummer")).Select(s => new Group
+                    "ORDER BY volgnummer").Select(s => new Group
                     {
                         Name = Convert.ToString(s["referentie"]),
                         HideName = s["invoer"].NullDefaultInt(0) == (int)WusgegevenInvoer.VerbergenIndienLeeg ||
@@ -71,7 +71,7 @@ namespace _ixsaZo.EvalModules
                     }));
 
             // Fields
-            List<IField> fields = ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
+            List<IField> fields = sqlBase.RetrieveData(
                 "SELECT * FROM ( " +
                 $"SELECT veldkolom as kolom, veldspan as span, veldopmaak as opmaak, tiepe as tiepe, wusformgegevenid, identificatie, volgnummer, referentie, aansturing, alleenlezen, invoer, verplicht, relevant, bron  FROM {Instance.DesignDb}wusformuliergegeven " +
                 $"WHERE wusformulierid = {formulierId} AND iswus IN ({string.Join(",", usage)}) " +
@@ -82,7 +82,7 @@ namespace _ixsaZo.EvalModules
                 $"UNION SELECT labelkolom as kolom, labelspan as span, labelopmaak as opmaak, 'Label' as tiepe, wusformgegevenid, identificatie, volgnummer, referentie, aansturing, alleenlezen, invoer, verplicht, relevant, bron  FROM {Instance.DesignDb}wusformuliergegeven " +
                 $"WHERE wusformulierid = {formulierId} AND iswus IN ({string.Join(",", usage)}) " +
                 "AND parentgegevenid > 0 AND tiepe <> 'Label' AND tiepe <> 'Image' AND NOT labelkolom IS NULL " +
-                ") X ORDER BY volgnummer, kolom ")).Select(f =>
+                ") X ORDER BY volgnummer, kolom ").Select(f =>
             {
                 string aansturing = Convert.ToString(f["aansturing"]) ?? string.Empty;
                 var addition = aansturing.ToValueDictionary().ToCaseInsensitive();
@@ -385,7 +385,7 @@ namespace _ixsaZo.EvalModules
                 }
 
                 field.StartColumn = f["kolom"].NullDefaultInt(1);
-                field.ColumnWidth = (int) f["span"].NullDefaultInt(0);
+                field.ColumnWidth = f["span"].NullDefaultInt(0);
                 field.LineNumber = f["volgnummer"].NullDefault<int>(1);
 
                 return field;
@@ -402,12 +402,12 @@ namespace _ixsaZo.EvalModules
 
 
             // Add fields to groups (by parents).
-            ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
+            sqlBase.RetrieveData(
                 "SELECT element.*, parent.referentie parentref, ISNULL(NULLIF(parent.identificatie, ''), parent.wusformgegevenid) parentid, " +
                 $"parent.tiepe parenttiepe FROM {Instance.DesignDb}wusformuliergegeven element INNER JOIN {Instance.DesignDb}wusformuliergegeven parent ON " +
                 "element.parentgegevenid = parent.wusformgegevenid " +
                 $"WHERE element.wusformulierid = {formulierId} AND element.iswus IN({string.Join(",", usage)}) " +
-                "ORDER BY parent.volgnummer, element.volgnummer")).
+                "ORDER BY parent.volgnummer, element.volgnummer").
                     ForEach(e =>
                     {
                         string identificatie = Convert.ToString(e["identificatie"]);
@@ -462,8 +462,8 @@ namespace _ixsaZo.EvalModules
                     });            
 
             // Logic
-            ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
-                    $"SELECT * FROM wusformulierlogica WHERE wusformulierid = {formulierId}")).ForEach(l =>
+            sqlBase.RetrieveData(
+                    $"SELECT * FROM wusformulierlogica WHERE wusformulierid = {formulierId}").ForEach(l =>
             {
                 if (Convert.ToString(l["tiepe"]).ToLower() != "interactief")
                 {
@@ -526,8 +526,8 @@ namespace _ixsaZo.EvalModules
                 new Dictionary<string, List<KeyValuePair<string, SumType>>>();
             List<string> initializedLists = new List<string>();
 
-            ((List<Dictionary<string, object>>) sqlBase.RetrieveData(
-                $"SELECT bronstatement FROM {formulierbron} WHERE volgnummer > 0 ORDER BY volgnummer")).ForEach(
+            sqlBase.RetrieveData(
+                $"SELECT bronstatement FROM {formulierbron} WHERE volgnummer > 0 ORDER BY volgnummer").ForEach(
                 q =>
                 {
                     string query = null;
@@ -616,7 +616,7 @@ namespace _ixsaZo.EvalModules
             });
 
             // Sum
-            foreach (var sum in ((List<IField>) model.Fields).Where(f => f is FieldSum))
+            foreach (var sum in model.Fields.Where(f => f is FieldSum))
             {
                 if (sumFields.ContainsKey(sum.ID))
                 {

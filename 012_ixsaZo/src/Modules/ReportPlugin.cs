@@ -116,7 +116,7 @@ namespace _ixsaZo.Modules
             foreach (RazorSourceRecord source in razorSources)
             {
                 source.Source = source.Source.ReplaceVariables(dataSet).ReplaceVariables(systemConstants);
-                source.Data = (List<Dictionary<string, object>>)sqlBase.RetrieveData(source.Source, out error);
+                source.Data = sqlBase.RetrieveData(source.Source, out error);
                 if (source.Data.Count() == 1)
                 {
                     dataSet.AddRange(source.Data.First());
