@@ -69,9 +69,9 @@ namespace _ixsaZo {
       Instance.Destination = VelravexVersions.VELRAVEX;
       Dictionary<string, object> systemDictionary = Instance.SystemDictionary;
       Dictionary<string, object> initDictionary = Instance.GetRegisteredDictionary("init");
-      string inifile = ((Dictionary<string, object>)initDictionary).GetAs<String>("inifile", string.Empty);
-      string configfile = ((Dictionary<string, object>)initDictionary).GetAs<String>("configfile", string.Empty);
-      string environment = ((Dictionary<string, object>)initDictionary).GetAs<String>("environment", string.Empty);
+      string inifile = initDictionary.GetAs<String>("inifile", string.Empty);
+      string configfile = initDictionary.GetAs<String>("configfile", string.Empty);
+      string environment = initDictionary.GetAs<String>("environment", string.Empty);
 
       string clipKarakter = string.Empty;
       string appfullpath = AppDomain.CurrentDomain.BaseDirectory;
@@ -95,7 +95,7 @@ namespace _ixsaZo {
         // "klembord" is the drive letter for the clipboard folder. Line 201 drops anything that is
         // not exactly one letter.
         clipKarakter = configsettings.GetValue("klembord", "", "B");
-        ((Dictionary<string, object>)systemDictionary).Set<Object>("altijdinloggen", configsettings.GetValue("altijdinloggen", ""));
+        systemDictionary.Set<Object>("altijdinloggen", configsettings.GetValue("altijdinloggen", ""));
         if (string.IsNullOrEmpty(inifile)) {
           // The ini file is looked up in the folder named by the "ini" key. If that key is empty,
           // "zalvitor.ini" is looked for relative to the current directory.
@@ -146,9 +146,9 @@ namespace _ixsaZo {
         // Splits "key=value;key=value" into a dictionary with lower-cased keys, so "Server" and
         // "server" both match the lookups below. The same key given twice makes ToDictionary
         // throw.
-        var conStringItems = ((Dictionary<string, object>)initDictionary).GetAs<String>("dbconnection", null).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToDictionary(k => k.Split('=').First().ToLower(), v => v.Split('=').Last());
-        sqlServer = ((Dictionary<string, string>)conStringItems).GetAs<String>("server", null);
-        sqlDatabase = ((Dictionary<string, string>)conStringItems).GetAs<String>("database", null);
+        var conStringItems = initDictionary.GetAs<String>("dbconnection", null).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToDictionary(k => k.Split('=').First().ToLower(), v => v.Split('=').Last());
+        sqlServer = conStringItems.GetAs<String>("server", null);
+        sqlDatabase = conStringItems.GetAs<String>("database", null);
       } else {
         sqlServer = datacontrol.GetValue("sqlserver", environment);
         sqlDatabase = datacontrol.GetValue("database", environment);
@@ -213,13 +213,13 @@ namespace _ixsaZo {
           // The "within2work" entry must be present, because .Equals is called on the result. The
           // text "missing" means it was not supplied, so the value is worked out by comparing the
           // computed system code with a fixed hash.
-          if (((Dictionary<string, object>)initDictionary).GetAs<String>("within2work", null).Equals("missing")) {
+          if (initDictionary.GetAs<String>("within2work", null).Equals("missing")) {
             // The comparison is case-sensitive. It relies on StringSha256Hash returning upper-case
             // hex.
             Instance.Within2work = (VelravexId == "3DF753D091C9F2243CFFF6A6694164FBBB95085C1C2BF310053EC5910F2D4D5E" ? 1 : 0);
           } else {
 
-            Instance.Within2work = (((Dictionary<string, object>)initDictionary).GetAs<bool>("within2work") ? 1 : 0);
+            Instance.Within2work = (initDictionary.GetAs<bool>("within2work") ? 1 : 0);
           }
 
           Instance.ConcurrentUsers = 0;
@@ -603,7 +603,7 @@ namespace _ixsaZo {
         reasonNoLogin = "";
         // On the first call, "altijdinloggen" set to "ja" returns 0 with no reason. Automatic
         // login is then skipped.
-        if (((Dictionary<string, object>)Instance.SystemDictionary)["altijdinloggen"] as String == "ja" & firstTime) {
+        if (Instance.SystemDictionary["altijdinloggen"] as String == "ja" & firstTime) {
           return 0;
         }
         informProgress?.Invoke($"Inloggen als {inlogName}");
@@ -622,7 +622,7 @@ namespace _ixsaZo {
           throw new VelraVexException($"{inlogName} is onbekend", 1);
         }
 
-        var user = new { userId = ((DataRow)row).GetAs<Int32>("gebruikerid", 0), userName = ((DataRow)row).GetAs<string>("gebruiker"), companyId = ((DataRow)row).GetAs<Int32>("bedrijfid", 0), blocked = (((DataRow)row).GetAs<Int32>("geblokkeerd", 0) == 1) };
+        var user = new { userId = row.GetAs<Int32>("gebruikerid", 0), userName = row.GetAs<string>("gebruiker"), companyId = row.GetAs<Int32>("bedrijfid", 0), blocked = (row.GetAs<Int32>("geblokkeerd", 0) == 1) };
 
         if (user.blocked) {
           reasonNoLogin = ($"{user.userName} is geblokkeerd");
@@ -635,9 +635,9 @@ namespace _ixsaZo {
         string computer = Environment.MachineName.Trim();
         string fullname = computer + (terminal != "" ? " vanaf " + terminal : "");
 
-        ((Dictionary<string, object>)Instance.SystemDictionary).Set("computerName", computer);
-        ((Dictionary<string, object>)Instance.SystemDictionary).Set("terminal", terminal);
-        ((Dictionary<string, object>)Instance.SystemDictionary).Set("zalvitorHwnd", WindowHandle);
+        Instance.SystemDictionary.Set("computerName", computer);
+        Instance.SystemDictionary.Set("terminal", terminal);
+        Instance.SystemDictionary.Set("zalvitorHwnd", WindowHandle);
         Instance.FullSystemName = fullname;
 
         // Gives "niet" for a row with no computer, and "nooit" when there is no row at all.
@@ -797,7 +797,7 @@ namespace _ixsaZo {
 
       // The current user is added once at the top level. The fixed list below skips that id, so no
       // one appears twice.
-      Instance.Collaborations.Add(new Collaboration() { id = (int)userId, parentid = 0, naam = Instance.ShortName });
+      Instance.Collaborations.Add(new Collaboration() { id = userId, parentid = 0, naam = Instance.ShortName });
 
       // Negative ids are group headers. Colleagues point to them through parentid.
       Instance.Collaborations.Add(new Collaboration() { id = -1, parentid = 0, naam = "Samenwerking" });
