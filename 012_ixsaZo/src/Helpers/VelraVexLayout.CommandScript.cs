@@ -171,8 +171,8 @@ namespace _ixsaZo.Helpers {
                 // A bookmark that holds the window's variables themselves: clearing them would empty
                 // both.
                 if (!ReferenceEquals(bookmark.Variables, Instance.RegisteredDictionaries[$"var{hWnd}"])) {
-                    ((Dictionary<string, object>)bookmark.Variables).Clear();
-                    ((Dictionary<string, object>)bookmark.Variables).AddRange(Instance.RegisteredDictionaries[$"var{hWnd}"], "");
+                    bookmark.Variables.Clear();
+                    bookmark.Variables.AddRange(Instance.RegisteredDictionaries[$"var{hWnd}"], "");
                 }
             }
         }

@@ -164,7 +164,7 @@ namespace _ixsaZo.Helpers
 
             string[] marked = selected.Split(',');
 
-            int menuLayoutId = ((Dictionary<string, object>)Instance.GetRegisteredDictionary(string.Format("var{0}", sender.hWnd))).GetAs<int>("tabmenulayoutid");
+            int menuLayoutId = Instance.GetRegisteredDictionary(string.Format("var{0}", sender.hWnd)).GetAs<int>("tabmenulayoutid");
             // The bookmark is keyed by the parent form's Tag and is created on first use, so the
             // variable copy below always has a target.
             if (!Instance.BookMarks.ContainsKey((string)Instance.Parents[sender.hWnd].Tag))
@@ -173,16 +173,16 @@ namespace _ixsaZo.Helpers
 
             }
             BookMark currentopenItem = Instance.BookMarks[(string)Instance.Parents[sender.hWnd].Tag];
-            ((Dictionary<string, Dictionary<string, object>>)Instance.RegisteredDictionaries)[string.Format("var{0}", sender.hWnd)].ToList().ForEach(x => currentopenItem.Variables.Set(x.Key, x.Value));
+            Instance.RegisteredDictionaries[string.Format("var{0}", sender.hWnd)].ToList().ForEach(x => currentopenItem.Variables.Set(x.Key, x.Value));
             // Cursor state is stored only for numeric keys, under panel-prefixed names, for
             // example "<panel>cursorid", "<panel>marked" and "<panel>markedcount". A key "12" with
             // selected "12,15" stores cursorid 12, marked "12,15" and markedcount 2. A non-numeric
             // key leaves the previous values in place.
             if (int.TryParse(key, out int cursorId))
             {
-                ((Dictionary<string, Dictionary<string, object>>)Instance.RegisteredDictionaries)[string.Format("var{0}", sender.hWnd)].Set(ToPanel(sender.Panel) + "cursorid", cursorId);
-                ((Dictionary<string, Dictionary<string, object>>)Instance.RegisteredDictionaries)[string.Format("var{0}", sender.hWnd)].Set(ToPanel(sender.Panel) + "marked", selected);
-                ((Dictionary<string, Dictionary<string, object>>)Instance.RegisteredDictionaries)[string.Format("var{0}", sender.hWnd)].Set(ToPanel(sender.Panel) + "markedcount", marked.Length);
+                Instance.RegisteredDictionaries[string.Format("var{0}", sender.hWnd)].Set(ToPanel(sender.Panel) + "cursorid", cursorId);
+                Instance.RegisteredDictionaries[string.Format("var{0}", sender.hWnd)].Set(ToPanel(sender.Panel) + "marked", selected);
+                Instance.RegisteredDictionaries[string.Format("var{0}", sender.hWnd)].Set(ToPanel(sender.Panel) + "markedcount", marked.Length);
             }
 
             // The single "|" evaluates both sides. With force set, processing reruns even when
@@ -244,7 +244,7 @@ namespace _ixsaZo.Helpers
                     {
                         using (FileStream ins = new FileStream(fileName, FileMode.Open))
                         {
-                            var files = Zip.Unzip(ins, ((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("zwkpassWord"));
+                            var files = Zip.Unzip(ins, Instance.SystemDictionary.GetAs<string>("zwkpassWord"));
                             if (Instance.DocumentViewerStatus)
                             {
                                 var documentViewer = Instance.DocumentViewers.FirstOrDefault(dv => dv.Follow);
@@ -509,7 +509,7 @@ namespace _ixsaZo.Helpers
         public async Task<Control> CreateScreen(int hWnd, string panel, int layoutId, IsLayout currentLayout, bool initial, int panelWidth, Control parentControl, CancellationToken cancellationToken)
         {
 
-            int pageDelta = ((Dictionary<string, object>)currentLayout.ContentDictionary).GetAs<int>("delta");
+            int pageDelta = currentLayout.ContentDictionary.GetAs<int>("delta");
             string busy = string.Empty;
             // Panels whose name ends in "c" switch the ribbon to the menu named by the layout's
             // Formatting, lowercased.
@@ -523,11 +523,11 @@ namespace _ixsaZo.Helpers
             BookMark activeItem = null;
             if (Instance.Parents.ContainsKey(hWnd) && Instance.Parents[hWnd].Tag != null && Instance.BookMarks.ContainsKey((string)Instance.Parents[hWnd].Tag))
             {
-                activeItem = (BookMark)Instance.BookMarks[(string)Instance.Parents[hWnd].Tag];
+                activeItem = Instance.BookMarks[(string)Instance.Parents[hWnd].Tag];
 
             }
             string nameCaption = currentLayout.Text + "," + activeItem?.ItemName;
-            VelraVexInfo info = new VelraVexInfo() { hWnd = hWnd, LayoutId = layoutId, Panel = panel, TabMenuLayoutId = ((Dictionary<string, object>)Instance.GetRegisteredDictionary(string.Format("var{0}", hWnd))).GetAs<int>("tabmenulayoutid"), OptionNumber = activeItem != null ? activeItem.OptionNumber : 0 };
+            VelraVexInfo info = new VelraVexInfo() { hWnd = hWnd, LayoutId = layoutId, Panel = panel, TabMenuLayoutId = Instance.GetRegisteredDictionary(string.Format("var{0}", hWnd)).GetAs<int>("tabmenulayoutid"), OptionNumber = activeItem != null ? activeItem.OptionNumber : 0 };
             PreScreenInit(info);
             return null;
         }
@@ -659,12 +659,12 @@ namespace _ixsaZo.Helpers
         /// </summary>
         public void ClearDictionary(int hWnd, string panel)
         {
-            ((Dictionary<string, Dictionary<string, object>>)Instance.RegisteredDictionaries)[string.Format("var{0}", hWnd)].RemoveAll(d => d.Key.StartsWith("row" + ToPanel(panel) + ".", StringComparison.CurrentCultureIgnoreCase));
+            Instance.RegisteredDictionaries[string.Format("var{0}", hWnd)].RemoveAll(d => d.Key.StartsWith("row" + ToPanel(panel) + ".", StringComparison.CurrentCultureIgnoreCase));
             if (panel == "cc")
             {
-                if (((Dictionary<string, Dictionary<string, object>>)Instance.RegisteredDictionaries)[string.Format("var{0}", hWnd)].ContainsKey("cursorid"))
+                if (Instance.RegisteredDictionaries[string.Format("var{0}", hWnd)].ContainsKey("cursorid"))
                 {
-                    ((Dictionary<string, Dictionary<string, object>>)Instance.RegisteredDictionaries)[string.Format("var{0}", hWnd)].Remove("cursorid");
+                    Instance.RegisteredDictionaries[string.Format("var{0}", hWnd)].Remove("cursorid");
                 }
             }
 

@@ -225,7 +225,7 @@ namespace _ixsaZo.Helpers
       BookMark book = Instance.BookMarks[uniqueId];
       // This takes a copy of the variables so that later changes to the window variables do not
       // alter the bookmark.
-      book.Variables = ((Dictionary<string, object>)Instance.GetRegisteredDictionary(string.Format("var{0}", hWnd))).ToDictionary(k => k.Key, v => v.Value);
+      book.Variables = Instance.GetRegisteredDictionary(string.Format("var{0}", hWnd)).ToDictionary(k => k.Key, v => v.Value);
       book.CurrentLayoutId = layoutId;
       // The cursor is stored per key column and panel, so the same column in two panels keeps two
       // cursors.
@@ -313,7 +313,7 @@ namespace _ixsaZo.Helpers
             if (layout == null)
             {
               // if not there then search in the parent to this grid
-              int menuLayoutId = ((Dictionary<string, object>)Instance.GetRegisteredDictionary(string.Format("var{0}", sender.hWnd))).GetAs<int>("tabmenulayoutid");
+              int menuLayoutId = Instance.GetRegisteredDictionary(string.Format("var{0}", sender.hWnd)).GetAs<int>("tabmenulayoutid");
               layout = Instance.IsLayouts.FirstOrDefault
               (isl => isl.ParentId == menuLayoutId && isl.Text.ToLower().Contains(fieldName.ToLower()) && isl.GroupId == LayoutTypes.Instruction && isl.Formatting == "OnCelDoubleClick");
             }

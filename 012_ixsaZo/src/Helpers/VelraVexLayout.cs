@@ -279,7 +279,7 @@ public partial class VelraVexLayout : IZWorkLayout
                                                       Mask = field.Mask,
                                                       ExtraHeight = field.Type == RubriekEnum.x ? 300 : 0,
                                                       ValidationsString = field.Validations,
-                                                      InitialHeight = (int)field.initielehoogte.GetValueOrDefault(),
+                                                      InitialHeight = field.initielehoogte.GetValueOrDefault(),
                                                       RegieId = field.RegieId,
                                                       Source = source,
                                                       Formatting = field.Formatting,
