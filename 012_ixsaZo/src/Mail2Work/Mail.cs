@@ -280,22 +280,22 @@ namespace _ixsaZo.Mail2Work
             string bccName = SaveIncomingMailRol(4, Original.Bcc, mailUid, ref RelatieGevonden);
             if (isKnownRelation)
             {
-                EMail.SpamRule = (int)SpamRule.OK;
+                EMail.SpamRule = SpamRule.OK;
             }
             else if (EMail.Headers.ContainsKey("x-spam-flag"))
             {
                 if (EMail.Headers["x-spam-flag"].ToLower() == "yes")
                 {
-                    EMail.SpamRule = (int)SpamRule.POSSIBLE_SPAM;
+                    EMail.SpamRule = SpamRule.POSSIBLE_SPAM;
                 }
             }
             else if (!RelatieGevonden)
             {
-                EMail.SpamRule = (int)SpamRule.UNKNOWN;
+                EMail.SpamRule = SpamRule.UNKNOWN;
             }
             else
             {
-                EMail.SpamRule = (int)SpamRule.OK;
+                EMail.SpamRule = SpamRule.OK;
             }
             string mailIdentification = "todopietspagettiwwwasikmaar een italisaan, nee denk lasagne, mooie laagjes";
             if (this.MailInfo.destination == VelravexVersions.Velravex2)
@@ -467,14 +467,14 @@ namespace _ixsaZo.Mail2Work
                 var mailsubject = mail.Subject;
                 //Subjects worden vaak in spam voorzien door verzenders, dit dan even afhalen
                 //voor gebruiksgemak.
-                if (PossibleSpam && EMail.SpamRule == (int)SpamRule.OK &&
+                if (PossibleSpam && EMail.SpamRule == SpamRule.OK &&
                     mailsubject.StartsWith(prefix, StringComparison.InvariantCultureIgnoreCase))
                 {
                     mailsubject = mailsubject.Remove(0, prefix.Length).Trim();
                 }
                 sqlBase.ExecuteQuery($@"UPDATE tkbericht SET toestand=99, klaardoor=door, klaarop=datumtijd FROM tkbericht INNER JOIN tkberichtrol on tkbericht.berichtid=tkberichtrol.berichtid WHERE tkbericht.berichtid={berichtId} AND ISNULL(klaardoor,0) = 0 AND ((rolid <> 2 AND inuit = 2 AND statusid = 15) OR (inuit = 1 and statusid = 2))");
 
-                if (EMail.SpamRule != (int)SpamRule.OK)
+                if (EMail.SpamRule != SpamRule.OK)
                 {
                     sqlBase.ExecuteQuery($@"UPDATE tkberichtrol SET statusid=8 WHERE tkberichtrol.berichtid={berichtId} AND tkberichtrol.rolid in (1,3,4)");
                 }
@@ -531,12 +531,12 @@ namespace _ixsaZo.Mail2Work
                                    {Environment.MachineName.Quote()},'',0,'',{VelraVexSession.Instance.SystemDictionary.GetAs<int>("bedrijfid").NullDefaultInt(0)})");
         }
         int SaveBericht(int berichtId, int inUit, int gebruikerid, string knmrk, int bid = 0,
-            int spamRule = (int)SpamRule.OK, string fromName = "", string toName = "", string ccName = "")
+            int spamRule = SpamRule.OK, string fromName = "", string toName = "", string ccName = "")
         {
             string onderwerp = string.IsNullOrWhiteSpace(EMail.Subject) ? "geen onderwerp" : EMail.Subject;
             int effect = sqlBase.ExecuteQuery($@"INSERT INTO dmbericht (berichtid,reactieop, kenmerk, datumtijd, inuit, toestand, inberichtid, berichtwijzeid,onderwerp, door, 
                                                  messageid, stuurinfo, attachments, ondertekend, versleuteld, prioriteit, leesbevestiging, bestandid, afzender, aan, cc) values(
-                                                {berichtId}, {bid},LEFT({knmrk.Quote()},50),{EMail.Date.ToString("yyy-MM-dd HH:mm:ss").Quote()}, {inUit}, {(spamRule == (int)SpamRule.OK ? 1 : 8)}, 
+                                                {berichtId}, {bid},LEFT({knmrk.Quote()},50),{EMail.Date.ToString("yyy-MM-dd HH:mm:ss").Quote()}, {inUit}, {(spamRule == SpamRule.OK ? 1 : 8)}, 
 {inUit}, 1,
 {onderwerp.Quote()}, 
                                                 {gebruikerid}, {EMail.MessageId.NullDefaultString("").Quote()},{EMail.ConcatHeaders().Quote()},{(EMail.NonVisuals.Count == 0 ? null : EMail.NonVisuals.Count.ToString()).Quote()},
