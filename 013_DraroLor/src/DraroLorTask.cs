@@ -552,7 +552,7 @@ namespace DraroLor
                 ")";
                 sqlBase.ExecuteQuery(sql);
                 System.Diagnostics.Debugger.Break();
-                HttpResponseMessage done = await httpClient.GetAsync($"/api/VelravexMessage/Processed/{velravexMessage.Identifier}");
+                await httpClient.GetAsync($"/api/VelravexMessage/Processed/{velravexMessage.Identifier}");
             }
             return true;
         }
@@ -656,7 +656,7 @@ namespace DraroLor
                         }
                         break;
                 }
-                HttpResponseMessage done = await httpClient.GetAsync($"/api/VelravexMessage/Processed/{velravexMessage.Identifier}");
+                await httpClient.GetAsync($"/api/VelravexMessage/Processed/{velravexMessage.Identifier}");
             }
             catch (Exception e)
             {
@@ -719,7 +719,7 @@ namespace DraroLor
             HttpResponseMessage response = await httpClient.GetAsync($"/weatherForecast");
             if (response.IsSuccessStatusCode)
             {
-                string data = await response.Content.ReadAsStringAsync();
+                await response.Content.ReadAsStringAsync();
                 return true;
             }
             else
