@@ -219,16 +219,16 @@ where dossierid = {0}", currentWusTask.GetAs<int>("dossierid")));
             int actieId = currentWusTask.GetAs<int>("actieid");
             if (actieId > 0)
             {
-                    int actielogId1 = sqlBase.GetPrimaryKey("tkactielog");
+                    int actieLogId = sqlBase.GetPrimaryKey("tkactielog");
                 if (sqlBase.DBVersion.Substring(0,2).ToInt() < 25)
                 {
                         sqlBase.ExecuteQuery("insert into tkactielog(actielogid, actieid, logmeldingid, toelichting, door, op, navberichtid) values (" +
-                            actielogId1 + "," + actieId.ToString() + "," + currentWusTask.GetAs<int>("wusstatus") + ", " + currentWusTask.GetAs<string>("vraag,toelichting").Quote() + ", " +
+                            actieLogId + "," + actieId.ToString() + "," + currentWusTask.GetAs<int>("wusstatus") + ", " + currentWusTask.GetAs<string>("vraag,toelichting").Quote() + ", " +
                             Instance.UserId.ToString() + ", " + currentWusTask.GetAs<DateTime>("datumwijziging").Quote(null, 1) + " ," + currentWusTask.GetAs<int>("wusbrief") + ")"
                             );
                     sqlBase.ExecuteQuery("update tkactie set actiestatus = " + currentWusTask.GetAs<int>("wusstatus").ToString() + ", streefeind = " + currentWusTask.GetAs<DateTime>("datumgereed").Quote(null, 1) + ",telaatdatum = " + currentWusTask.GetAs<DateTime>("datumgereed").AddDays(1).Quote() +
                         ", streefeindformat = " + currentWusTask.GetAs<DateTime>("datumgereed").ToString("dd-MM-yyyy").Quote() + ", streefeindsort = " + currentWusTask.GetAs<DateTime>("datumgereed").ToString("yyyyMMdd0000").Quote() +
-                        ", lastlogid = " + actielogId1.ToString() + ", status__kl1  = " + currentWusTask.GetAs<string>("wusstatus.quote") + ", signaalids = signaalids + " + (currentWusTask.GetAs<string>("signaalids") ?? string.Empty).Quote() + "  where actieid = " + actieId.ToString()
+                        ", lastlogid = " + actieLogId.ToString() + ", status__kl1  = " + currentWusTask.GetAs<string>("wusstatus.quote") + ", signaalids = signaalids + " + (currentWusTask.GetAs<string>("signaalids") ?? string.Empty).Quote() + "  where actieid = " + actieId.ToString()
                         );
 		    ReportNewInfo(301, currentWusTask.GetAs<int>("bhrdr_gebruikerid"), "", actieId, currentWusTask.GetAs<string>("onderwerp"), "", true, false, "", "");
 
