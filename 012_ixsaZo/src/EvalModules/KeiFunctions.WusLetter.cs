@@ -320,9 +320,9 @@ namespace _ixsaZo.EvalModules
 					var formid =
 						sqlBase.RetrieveScalar<int>("select formulierid from wusformulier where identificatie = " +
 							currentWusTask.GetAs<string>("identificatie").Quote(), 0);
-					var ident = sqlBase.RetrieveScalar<string>("select sjabloonidentificatie from wusformulier where identificatie = " + currentWusTask.GetAs<string>("identificatie").Quote());
+					var sjabloonIdentificatie = sqlBase.RetrieveScalar<string>("select sjabloonidentificatie from wusformulier where identificatie = " + currentWusTask.GetAs<string>("identificatie").Quote());
 
-					var result = ident switch
+					var result = sjabloonIdentificatie switch
 					{
 						"TZ:59fa87e421ab4d5e9536d8208129ff77" => "937375c2317f4aeaa48361443afe9f75",
 						"TZ:a931c3bf0c094dc88e1236e08910877a" => "e030877ada6e4c7b9c2d50d396fa7004",
@@ -391,14 +391,14 @@ namespace _ixsaZo.EvalModules
 						var wusPeriod = GetWusPeriod(currentWusTask.GetAs<DateTime>("peildatum"),
 							currentWusTask.GetAs<DateTime>("periodevanaf"), currentWusTask.GetAs<DateTime>("periodetotmet"));
 						
-						var ws = "Toezicht verzoekt u een ";
-						var count = sqlBase.RetrieveScalar<int>($"select taakid from wustaak where formulier = {currentWusTask.GetAs<string>("identificatie").Quote()} and taakid < {currentWusTask.GetAs<int>("taakid")} and statusid <> 3", 0);
-						if (count > 0)
+						var opening = "Toezicht verzoekt u een ";
+						var earlierTaskId = sqlBase.RetrieveScalar<int>($"select taakid from wustaak where formulier = {currentWusTask.GetAs<string>("identificatie").Quote()} and taakid < {currentWusTask.GetAs<int>("taakid")} and statusid <> 3", 0);
+						if (earlierTaskId > 0)
 						{
-							ws = "Toezicht heeft een wijziging aangebracht in de taak en verzoek u nu de ";
+							opening = "Toezicht heeft een wijziging aangebracht in de taak en verzoek u nu de ";
 						}
 						bijlage.AppendLine(
-							$"<p>{ws}{currentWusTask.GetAs<string>("sjabloon")}{wusPeriod}<br>" +
+							$"<p>{opening}{currentWusTask.GetAs<string>("sjabloon")}{wusPeriod}<br>" +
 							$"van {currentWusTask.GetAs<string>("klant")} in te dienen.</p><p>&nbsp;</p>");
 						bijlage.AppendLine(
 							$"Het verslag dient uiterlijk {currentWusTask.GetAs<DateTime>("indienen").ToString("d MMMM yyyy")} " +
