@@ -122,11 +122,11 @@ namespace _ixsaZo.EvalModules
 			}
 
 			int berichtId = wusTask.GetAs("wusbrief", 0);
-			var wusstatus = sqlBase.RetrieveData("select gebruiker, aanmeldnaam, afkorting, handtekening, "
+			var gebruiker = sqlBase.RetrieveData("select gebruiker, aanmeldnaam, afkorting, handtekening, "
 				 + "toestel from ilgebruiker where gebruikerid = "
 				 + wusTask.GetAs("bhrdr_gebruikerid", 0).ToString()
 				 ).FirstOrDefault();
-			wusTask.AddRange( wusstatus );
+			wusTask.AddRange( gebruiker );
 			DateTime indienen = wusTask.GetAs("indienen", new DateTime());
 			// begindatum is set to three months before the submission date, for example indienen
 			// 2024-06-30 gives 2024-03-30.
@@ -158,7 +158,7 @@ namespace _ixsaZo.EvalModules
 				// 25; otherwise execution stops in the debugger and nothing is written.
 				if (sqlBase.DBVersion.Substring(0, 2).ToInt() < 25)
 				{
-					var sql1 = "insert into tkactie(actieid, lastlogid, actiesoortid, stapid, procstapid, procid, actiestatus"
+					var actieSql = "insert into tkactie(actieid, lastlogid, actiesoortid, stapid, procstapid, procid, actiestatus"
 						 + ", dossierid, klantid, actie, start, streefeind, bijnietid, pagina"
 						 + ", onderwerpid, telaatdatum, streefeindformat, streefeindsort"
 						 + ", actiekort, status__kl1, zaakid,taakid,periodevan,periodetot,indienenvanaf,sjabloonid, signaalids) "
@@ -172,15 +172,15 @@ namespace _ixsaZo.EvalModules
 						 + "[&periodevanaf.quote],[&periodetotmet.quote],[&indienenvanaf.quote], [&sjabloonid], 'J[&signaalids]')";
 					// Placeholders are filled twice with different flags; the second pass resolves
 					// what the first pass left.
-					sql1 = sql1.ReplaceVariables(wusTask, false, false);
-					sql1 = sql1.ReplaceVariables(wusTask, true, true);
-					sqlBase.ExecuteQuery(sql1);
+					actieSql = actieSql.ReplaceVariables(wusTask, false, false);
+					actieSql = actieSql.ReplaceVariables(wusTask, true, true);
+					sqlBase.ExecuteQuery(actieSql);
 					// wusstatus is bij het begin nog niet belangrijk.
-					var sqlbet = "insert into tkbetrokken(stapid, actieid, naam, relatieid, werkzaamid, "
+					var betrokkenSql = "insert into tkbetrokken(stapid, actieid, naam, relatieid, werkzaamid, "
 						 + "gebruikerid,rolid, statusid) values "
 						 + $"(1, {vgnActieId},  [&beheerdernaam.quote], [&bhrdr_relatieid],0,[&bhrdr_gebruikerid], 'x', 6 )";
-					sqlbet = sqlbet.ReplaceVariables(wusTask, false, false);
-					sqlBase.ExecuteQuery(sqlbet);
+					betrokkenSql = betrokkenSql.ReplaceVariables(wusTask, false, false);
+					sqlBase.ExecuteQuery(betrokkenSql);
 					sqlBase.ExecuteQuery("insert into tkactielog(actielogid, actieid, logmeldingid, toelichting, door, op, navberichtid) values ("
 						 + vgnactielogid.ToString()
 						 + "," + vgnActieId.ToString()
@@ -219,11 +219,11 @@ namespace _ixsaZo.EvalModules
 					// An older, not yet closed task for the same form (lower taakid, status not 3)
 					// is closed and detached from its action, so only the newest task points at
 					// this action.
-					var oldActionId = sqlBase.RetrieveScalar<int>($"select taakid from wustaak where formulier = {wusTask.GetAs("identificatie", (string)null).Quote()} and taakid < {wusTask.GetAs("taakid", 0)} and statusid <> 3");
-					if (oldActionId > 0)
+					var oldTaskId = sqlBase.RetrieveScalar<int>($"select taakid from wustaak where formulier = {wusTask.GetAs("identificatie", (string)null).Quote()} and taakid < {wusTask.GetAs("taakid", 0)} and statusid <> 3");
+					if (oldTaskId > 0)
 					{
 						toelichting = "Opdracht door Toezicht aangepast";
-						sqlBase.ExecuteQuery($"update wustaak set actieid = null, statusid = 3 where taakid = {oldActionId} ");
+						sqlBase.ExecuteQuery($"update wustaak set actieid = null, statusid = 3 where taakid = {oldTaskId} ");
 					}
 					sqlBase.ExecuteQuery("insert into tkactielog(actielogid, actieid, logmeldingid, toelichting, door, op, navberichtid) values ("
 						 + vgnactielogid.ToString().ToString()
@@ -236,15 +236,15 @@ namespace _ixsaZo.EvalModules
 						 + ", "
 						 + wusTask.GetAs("wusbrief", 0).ToString()
 						 + ")");
-					var sql1 = $"update tkactie set lastlogid={vgnactielogid}, actiestatus=[&wusstatus],actie =[&actie.quote], start=[&start.quote],"
+					var actieSql = $"update tkactie set lastlogid={vgnactielogid}, actiestatus=[&wusstatus],actie =[&actie.quote], start=[&start.quote],"
 						 + "streefeind=[&indienen.quote],indienenvanaf = [&indienenvanaf.quote] "
 						 + ",telaatdatum=[&telaatdatum],streefeindformat=[&streefeindformat],streefeindsort=[&streefeindsort],"
 						 + "actiekort=[&actiekort.quote], periodetot = [&periodetotmet.quote], sjabloonid = [&sjabloonid], "
 						 + $" status__kl1 = (select inhoud from intaakstatus where cid = [&wusstatus]), taakid = [&intaakid],"
 						 + $" signaalids = [&signaalids.quote] "
 						 + $" where actieid = {vgnActieId}";
-					sql1 = sql1.ReplaceVariables(wusTask, false, false);
-					sqlBase.ExecuteQuery(sql1);
+					actieSql = actieSql.ReplaceVariables(wusTask, false, false);
+					sqlBase.ExecuteQuery(actieSql);
 					// Finds actions in the same dossier that this action supersedes: the same task
 					// type, or type 1 under 6, 7 and 8, or type 25 under 10. For 6, 7 and 8 a
 					// child may end after this action; a 25 under a 10 is taken regardless of its
@@ -276,20 +276,20 @@ namespace _ixsaZo.EvalModules
 						// Every consumed action gets its own log id and a log row with melding 9,
 						// and its status is set to 9 with the text 'vervangen', so each replaced
 						// action shows why it closed.
-						foreach (int acid in replaced.First().GetAs<string>("consumedactieids").Split(',').Select(x => x.ToInt()))
+						foreach (int consumedActieId in replaced.First().GetAs<string>("consumedactieids").Split(',').Select(x => x.ToInt()))
 						{
 							vgnactielogid = sqlBase.GetPrimaryKey("tkactielog");
 							toelichting = "vervangen, hoeft niet meer";
 							sqlBase.ExecuteQuery("insert into tkactielog(actielogid, actieid, logmeldingid, toelichting, door, op ) values ("
 							 + vgnactielogid.ToString()
-							 + "," + acid.ToString()
+							 + "," + consumedActieId.ToString()
 							 + ",9 , " + toelichting.Quote()
 							 + ", "
 							 + Instance.UserId.ToString()
 							 + ", "
 							 + wusTask.GetAs("datumwijziging", new DateTime()).Quote(null, 1)
 							 + ")");
-							sqlBase.ExecuteQuery($"update tkactie set lastlogid={vgnactielogid},actiestatus=9, status__kl1 = 'vervangen' where actieid = {acid}");
+							sqlBase.ExecuteQuery($"update tkactie set lastlogid={vgnactielogid},actiestatus=9, status__kl1 = 'vervangen' where actieid = {consumedActieId}");
 						}
 					}
 				}
@@ -305,38 +305,38 @@ namespace _ixsaZo.EvalModules
 			if (!string.IsNullOrEmpty(wusTask.GetAs("behoordbijIdentificatie", string.Empty)))
 			{
 				Dictionary<string, object> wusData = null;
-				var servicename = sqlBase.RetrieveScalar<string>("select sjabloon from wusSjabloon where sjabloonid = " + wusTask.GetAs("behoordbij.sjabloonid", 0).ToString()
+				var sjabloonNaam = sqlBase.RetrieveScalar<string>("select sjabloon from wusSjabloon where sjabloonid = " + wusTask.GetAs("behoordbij.sjabloonid", 0).ToString()
 					);
 				// File name: dossier reference, action id, report topic, then start date as
 				// yyMMdd. It goes into a toezicht folder per month (yyyyMM) under the archive
 				// root.
-				var id = wusTask.GetAs("dossier.kenmerk", (string)null) + "_" + vgnActieId.ToString()
+				var filePath = wusTask.GetAs("dossier.kenmerk", (string)null) + "_" + vgnActieId.ToString()
 					 + "_" + 
 					 GetReportTopic(intaakId) + "_"
 					 + wusTask.GetAs("periodevanaf,peildatum,datumvanaf", new DateTime()).ToString("yyMMdd");
 				var archief = ((Dictionary<string, object>)Instance.SystemDictionary).GetAs("archief", (string)null);
 				archief = Path.Combine(archief, "toezicht", DateTime.Now.ToString("yyyyMM"));
 				if (!Directory.Exists(archief)) { Directory.CreateDirectory(archief); }
-				id = Path.Combine(archief, id);
-				var fid = sqlBase.RetrieveScalar<int>("select formulierid from wusformulier where identificatie = " + wusTask.GetAs("behoordbijIdentificatie", (string)null).Quote()
+				filePath = Path.Combine(archief, filePath);
+				var formulierId = sqlBase.RetrieveScalar<int>("select formulierid from wusformulier where identificatie = " + wusTask.GetAs("behoordbijIdentificatie", (string)null).Quote()
 					 );
-				wusData = documentGenerator.CollectReportData(fid, wusTask.GetAs("behoordbij.sjabloonid", 0), true).
+				wusData = documentGenerator.CollectReportData(formulierId, wusTask.GetAs("behoordbij.sjabloonid", 0), true).
 					ToDictionary(k => k.GetAs("identificatie", (string)null), v => v.GetAs("waarde", (object)null));
 				wusData.AddRange(wusTask.Where(x => x.Key.StartsWith("kanton", StringComparison.OrdinalIgnoreCase))
 					.ToDictionary(k => k.Key, v => v.Value));
 				wusData.AddRange(wusTask.Where(x => x.Key.StartsWith("dossier.", StringComparison.OrdinalIgnoreCase))
 					.ToDictionary(k => k.Key, v => v.Value));
-				id = documentGenerator.GenerateWUSFormulier(wusTask.GetAs("behoordbij.sjabloonid", 0)
+				filePath = documentGenerator.GenerateWUSFormulier(wusTask.GetAs("behoordbij.sjabloonid", 0)
 					 , wusTask.GetAs("behoordbijIdentificatie", (string)null), wusData, "username=" + Instance.UserName,
-					 id, 0, true
+					 filePath, 0, true
 					 );
 				Console.Write(",");
 				// The archive root is stored as the [&archief] placeholder, so the saved path does
 				// not depend on the root's actual location.
-				id = id.Replace(((Dictionary<string, object>)Instance.SystemDictionary).GetAs("archief", (string)null), "[&archief]");
-				sqlBase.ExecuteQuery($"insert into gebestand ( bestandsnaam, toelichting, tabelid, keyid, soortid) values ( {id.Quote()}, {servicename.Quote()}, 586, {vgnActieId}, 0 )"
+				filePath = filePath.Replace(((Dictionary<string, object>)Instance.SystemDictionary).GetAs("archief", (string)null), "[&archief]");
+				sqlBase.ExecuteQuery($"insert into gebestand ( bestandsnaam, toelichting, tabelid, keyid, soortid) values ( {filePath.Quote()}, {sjabloonNaam.Quote()}, 586, {vgnActieId}, 0 )"
 					 );
-				var bijlagen = sqlBase.RetrieveData("select * from wusbijlagen where formulierid = " + fid.ToString()
+				var bijlagen = sqlBase.RetrieveData("select * from wusbijlagen where formulierid = " + formulierId.ToString()
 					 );
 				foreach (var item in bijlagen)
 				{
