@@ -151,12 +151,12 @@ namespace _ixsaZo.EvalModules
                             Directory.CreateDirectory(path);   
                         }
 
-                        string id = filename + "_" + entityDetails.GetAs<int>("bijlagid,beschikkingid", rnd.Next());
-                        int nd = 0;
+                        string baseName = filename + "_" + entityDetails.GetAs<int>("bijlagid,beschikkingid", rnd.Next());
+                        int suffixNumber = 0;
                         do
                         {
-                            filename = Path.Combine(path, $"{id}{(nd > 0 ? $"_{nd}" : "")}{GetExtension(entityDetails.GetAs<string>("contexttype,contenttype"))}");
-                            nd++;
+                            filename = Path.Combine(path, $"{baseName}{(suffixNumber > 0 ? $"_{suffixNumber}" : "")}{GetExtension(entityDetails.GetAs<string>("contexttype,contenttype"))}");
+                            suffixNumber++;
                         }
                         while (File.Exists(filename));
 
@@ -249,9 +249,9 @@ namespace _ixsaZo.EvalModules
                     return ".txt";
             }
         }
-        private int WusAddLinkedRecord(int reportId, FieldRelation linked, object v)
+        private int WusAddLinkedRecord(int reportId, FieldRelation linked, object value)
         {
-            if (v is Dictionary<string, object> vdict && vdict.Any())
+            if (value is Dictionary<string, object> vdict && vdict.Any())
             {
                 var dictKeys = vdict.Keys;
                 var tableFields = Instance.FieldDefinitions.Where(x => x.Table == (linked.ToTable.ToLower() ?? "")).ToDictionary(k => k.Field);
@@ -300,7 +300,7 @@ namespace _ixsaZo.EvalModules
                 }
                 return key;
             }
-            else if (v is int i)
+            else if (value is int i)
             {
                 return i;
             }
@@ -349,12 +349,12 @@ namespace _ixsaZo.EvalModules
                             }
                         }
 
-                        var thevalue = new Dictionary<string, object>();
-                        thevalue.Set(keyField, keyvalue);
-                        thevalue.Set("identificatie", dictValue.GetAs<string>("identificatie"));
-                        thevalue.Set("waarde", frames.Count);
-                        id = CheckWusWaardeExisting(columnName, related.TableName, keyField, keyvalue, thevalue.GetAs<string>("identificatie"));
-                        AddOrUpdate(reportId, related.TableName, thevalue, fields, traceId, excludeTables, id);
+                        var frameCountValue = new Dictionary<string, object>();
+                        frameCountValue.Set(keyField, keyvalue);
+                        frameCountValue.Set("identificatie", dictValue.GetAs<string>("identificatie"));
+                        frameCountValue.Set("waarde", frames.Count);
+                        id = CheckWusWaardeExisting(columnName, related.TableName, keyField, keyvalue, frameCountValue.GetAs<string>("identificatie"));
+                        AddOrUpdate(reportId, related.TableName, frameCountValue, fields, traceId, excludeTables, id);
                     }
                     else if(related.TableName.Equals("wuswaarden", StringComparison.OrdinalIgnoreCase))
                     {
@@ -412,9 +412,9 @@ namespace _ixsaZo.EvalModules
                             }
 
                             var itemDefinition = Instance.FieldDefinitions.First(x => x.Table == fieldRelation.ToTable && x.Field == item.Key);
-                            var y = FormatFieldContent(item.Value, itemDefinition, relationSrc);
+                            var formattedValue = FormatFieldContent(item.Value, itemDefinition, relationSrc);
 
-                            wherePart += (string.IsNullOrEmpty(wherePart) ? "" : " and ") + item.Key + (y == "null" ? " is null" : " = " + y);
+                            wherePart += (string.IsNullOrEmpty(wherePart) ? "" : " and ") + item.Key + (formattedValue == "null" ? " is null" : " = " + formattedValue);
                         }
 
                         string query = $"select {fieldRelation.ToField} from {fieldRelation.ToTable} where {wherePart}";
