@@ -55,13 +55,13 @@ namespace _ixsaZo.EvalModules
                         if (fieldValue is Dictionary<string, object>)
                         {
                             var dictToTable = Instance.FieldDefinitions.Where(x => x.Table == fieldRelation.ToTable).ToDictionary(k => k.Field);
-                            var autoincrementField = dictToTable.Values.FirstOrDefault(x => x.TypeId == 832);
-                            if (autoincrementField is null)
+                            var identificationField = dictToTable.Values.FirstOrDefault(x => x.TypeId == 832);
+                            if (identificationField is null)
                             {
                                 foreach (var item in (Dictionary<string, object>)fieldValue)
                                 {
-                                    var fdr = Instance.FieldRelations.FirstOrDefault(x => x.TableName == fieldRelation.ToTable && x.FkField == item.Key);
-                                    var condition = FormatFieldContent(item.Value, Instance.FieldDefinitions.First(x => x.Table == fieldRelation.ToTable && x.Field == item.Key), fdr);
+                                    var itemRelation = Instance.FieldRelations.FirstOrDefault(x => x.TableName == fieldRelation.ToTable && x.FkField == item.Key);
+                                    var condition = FormatFieldContent(item.Value, Instance.FieldDefinitions.First(x => x.Table == fieldRelation.ToTable && x.Field == item.Key), itemRelation);
                                     insertData += (string.IsNullOrEmpty(insertData) ? "" : " and ") + item.Key + (condition == "null" ? " is null" : " = " + condition);
                                 }
 
@@ -72,8 +72,8 @@ namespace _ixsaZo.EvalModules
                                 else
                                 {
                                     var selectQuery = "select " + fieldRelation.ToField + " from " + fieldRelation.ToTable + " where " + insertData;
-                                    var result1 = sqlBase.RetrieveScalar<int>(selectQuery, -1);
-                                    if (result1 == -1)
+                                    var objectId = sqlBase.RetrieveScalar<int>(selectQuery, -1);
+                                    if (objectId == -1)
                                     {
                                         var insertQuery = new StringBuilder("insert into " + fieldRelation.ToTable + " (");
                                         foreach (var item in (Dictionary<string, object>)fieldValue)
@@ -84,24 +84,24 @@ namespace _ixsaZo.EvalModules
                                         insertQuery.Append(" ) output inserted." + fieldRelation.ToField + " values ( ");
                                         foreach (var item in (Dictionary<string, object>)fieldValue)
                                         {
-                                            string fv = FormatFieldContent(item.Value, dictToTable[item.Key], null);
-                                            insertQuery.Append(fv + (item.Key== ((Dictionary<string,object>)fieldValue).Last().Key? "" : ", "));
+                                            string formattedValue = FormatFieldContent(item.Value, dictToTable[item.Key], null);
+                                            insertQuery.Append(formattedValue + (item.Key== ((Dictionary<string,object>)fieldValue).Last().Key? "" : ", "));
                                         }
 
                                         insertQuery.Append(")");
-                                        result1 = Convert.ToInt32(sqlBase.RetrieveScalar<int>(insertQuery.ToString()));
+                                        objectId = Convert.ToInt32(sqlBase.RetrieveScalar<int>(insertQuery.ToString()));
                                     }
 
-                                    result = result1.ToString();
+                                    result = objectId.ToString();
                                     return result;
                                 }
                             }
 
-                            if (((Dictionary<string, object>)fieldValue).ContainsKey(autoincrementField.Field))
+                            if (((Dictionary<string, object>)fieldValue).ContainsKey(identificationField.Field))
                             {
-                                var selectQuery = "select " + fieldRelation.ToField + " from " + fieldRelation.ToTable + " where " + autoincrementField.Field + " = " + ((Dictionary<string, object>)fieldValue).GetAs<string>(autoincrementField.Field).Quote();
-                                var result1 = sqlBase.RetrieveScalar<int>(selectQuery, -1);
-                                result = result1.ToString();
+                                var selectQuery = "select " + fieldRelation.ToField + " from " + fieldRelation.ToTable + " where " + identificationField.Field + " = " + ((Dictionary<string, object>)fieldValue).GetAs<string>(identificationField.Field).Quote();
+                                var objectId = sqlBase.RetrieveScalar<int>(selectQuery, -1);
+                                result = objectId.ToString();
                                 return result;
                             }
                         }
@@ -115,52 +115,52 @@ namespace _ixsaZo.EvalModules
                 else if (fieldDefinition.TypeId == 834 || fieldDefinition.TypeId == 807)
                 {
                     // List or Keuzelijst
-                    if (fieldValue is Dictionary<string, object> v)
+                    if (fieldValue is Dictionary<string, object> valueDictionary)
                     {
-                        if (v.ContainsKey("waarde"))
+                        if (valueDictionary.ContainsKey("waarde"))
                         {
-                            result = v["waarde"].Quote();
+                            result = valueDictionary["waarde"].Quote();
                             return result;
                         }
 
-                        if (v.ContainsKey("datum"))
+                        if (valueDictionary.ContainsKey("datum"))
                         {
-                            result = v["datum"].Quote();
+                            result = valueDictionary["datum"].Quote();
                             return result;
                         }
 
-                        if (v.ContainsKey("getal"))
+                        if (valueDictionary.ContainsKey("getal"))
                         {
-                            result = v["getal"].ToString().Quote();
+                            result = valueDictionary["getal"].ToString().Quote();
                             return result;
                         }
 
-                        if (!v.ContainsKey("regels"))
+                        if (!valueDictionary.ContainsKey("regels"))
                         {
-                            if (v.ContainsKey("indicatie"))
+                            if (valueDictionary.ContainsKey("indicatie"))
                             {
-                                if (v["indicatie"] is bool b)
+                                if (valueDictionary["indicatie"] is bool b)
                                 {
                                     result = (b ? "1" : "0").Quote();
                                     return result;
                                 }
 
-                                result = v["indicatie"].Quote();
+                                result = valueDictionary["indicatie"].Quote();
                                 return result;
                             }
 
-                            if (!new[] { "zaaktype", "kenmerken", "sjabloon" }.Contains(v.First().Key.ToLower()))
+                            if (!new[] { "zaaktype", "kenmerken", "sjabloon" }.Contains(valueDictionary.First().Key.ToLower()))
                             {
-                                if (!v.First().Key.Contains("[1]"))
+                                if (!valueDictionary.First().Key.Contains("[1]"))
                                 {
-                                    Console.WriteLine("Missed " + string.Join(", ", v.Keys));
+                                    Console.WriteLine("Missed " + string.Join(", ", valueDictionary.Keys));
                                 }
                             }
                         }
                     }
 
-                    var fv = Json.ToJson(fieldValue);
-                    result = fv.Trim('"').Quote();
+                    var jsonText = Json.ToJson(fieldValue);
+                    result = jsonText.Trim('"').Quote();
                 }
                 else if (fieldDefinition.TypeId >= 800 && fieldDefinition.TypeId <= 899)
                 {
@@ -193,13 +193,13 @@ namespace _ixsaZo.EvalModules
                 }
                 else if (fieldDefinition.Field.Equals("inantwoordop", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    if (fieldValue is Dictionary<string, object> dr && !dr.GetAs<string>("identificatie").IsBlank())
+                    if (fieldValue is Dictionary<string, object> inAntwoordOp && !inAntwoordOp.GetAs<string>("identificatie").IsBlank())
                     {
-                        var selectQuery = "select berichtid from wusbericht where identificatie = " + dr.GetAs<string>("identificatie").Quote();
-                        var result1 = sqlBase.RetrieveScalar<int>(selectQuery);
-                        if (result1 != 0)
+                        var selectQuery = "select berichtid from wusbericht where identificatie = " + inAntwoordOp.GetAs<string>("identificatie").Quote();
+                        var berichtId = sqlBase.RetrieveScalar<int>(selectQuery);
+                        if (berichtId != 0)
                         {
-                            result = string.Format("{0}", result1);
+                            result = string.Format("{0}", berichtId);
                         }
                         else
                         {
@@ -232,15 +232,15 @@ namespace _ixsaZo.EvalModules
 
                 var sjablonen = ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
                     "select sjabloonIdentificatie, max( versiemodel) as modelversie from wussjabloon where formstatusid = 40 and (begindatum is null or begindatum < Getdate()) group by sjabloonidentificatie ")).ToDictionary(k => (string)k.First().Value, v => v.Last().Value);
-                var connList = sqlBase.RetrieveData("select * from wusontbrekendeobjecten");
-                foreach (var wusData in connList)
+                var missingObjectRows = sqlBase.RetrieveData("select * from wusontbrekendeobjecten");
+                foreach (var wusData in missingObjectRows)
                 {
-                    var wusDataTable = GetPkios(wusData.GetAs("bedrijfid", 0), 11).Rows;
-                    foreach (DataRow wusRow in wusDataTable)
+                    var certificateRows = GetPkios(wusData.GetAs("bedrijfid", 0), 11).Rows;
+                    foreach (DataRow certificateRow in certificateRows)
                     {
                         try
                         {
-                            var wusSettings = wusRow.GetKeiSettings(testOmgeving, omgeving);
+                            var wusSettings = certificateRow.GetKeiSettings(testOmgeving, omgeving);
                             tracePath = wusSettings.LogFolder.ReplaceVariables(Instance.SystemDictionary);
                             if (!tracePath.IsBlank() && !Directory.Exists(tracePath))
                             {
@@ -253,13 +253,13 @@ namespace _ixsaZo.EvalModules
                         }
                         catch (Exception e)
                         {
-                            string ex = e.Message;
+                            string message = e.Message;
                             if (e is KeiException keiException)
                             {
-                                ex = string.Join("\r\n", keiException.Meldingen.Select(x => x.Code + " " + x.Identificatie + " " + x.Omschrijving));
+                                message = string.Join("\r\n", keiException.Meldingen.Select(x => x.Code + " " + x.Identificatie + " " + x.Omschrijving));
                             }
 
-                            Logger.Warn("probleem met ophalen " + wusData.GetAs<string>("typetxt") + " identificatie " + wusData.GetAs<string>("identificatie") + " -> " + ex);
+                            Logger.Warn("probleem met ophalen " + wusData.GetAs<string>("typetxt") + " identificatie " + wusData.GetAs<string>("identificatie") + " -> " + message);
                         }
                     }
                 }
@@ -345,7 +345,7 @@ namespace _ixsaZo.EvalModules
 
                 Console.WriteLine("");
                 Console.WriteLine("personen ophalen/aanpassen");
-                var vermeld = 0;
+                var processed = 0;
                 var traceId = 0;
                 var progCount = dataTable.Rows.Count;
 
@@ -355,13 +355,13 @@ namespace _ixsaZo.EvalModules
                     {
                         var personId = row.GetAs<string>("betrokkeneidentificatie");
                         GetWusPerson(wusSettings, personId, reportId, traceId);
-                        vermeld++;
-                        Instance.InformProgress?.Invoke(progressId,ProgressBarType.Marquee, (vermeld * 100) / progCount,"ontbrekende personen ophalen");
+                        processed++;
+                        Instance.InformProgress?.Invoke(progressId,ProgressBarType.Marquee, (processed * 100) / progCount,"ontbrekende personen ophalen");
                     }
-                    catch (KeiException k)
+                    catch (KeiException keiException)
                     {
-                        Console.WriteLine(row.GetAs<string>("betrokkeneidentificatie") + "  " + row.GetAs<string>("zaakidentificatie") + " -> " + string.Join("\r\n", k.Meldingen.Select(x => x.Code + " " + x.Identificatie + " " + x.Omschrijving)));
-                        Logger.Info(string.Join("\r\n", k.Meldingen.Select(x => x.Code + " " + x.Identificatie + " " + x.Omschrijving)));
+                        Console.WriteLine(row.GetAs<string>("betrokkeneidentificatie") + "  " + row.GetAs<string>("zaakidentificatie") + " -> " + string.Join("\r\n", keiException.Meldingen.Select(x => x.Code + " " + x.Identificatie + " " + x.Omschrijving)));
+                        Logger.Info(string.Join("\r\n", keiException.Meldingen.Select(x => x.Code + " " + x.Identificatie + " " + x.Omschrijving)));
                     }
                 }
 
