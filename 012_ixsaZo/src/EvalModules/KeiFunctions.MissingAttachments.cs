@@ -48,7 +48,7 @@ namespace _ixsaZo.EvalModules
 			// A report id passed in the arguments means the caller owns an existing report:
 			// attachments are added to it and it is never closed here. With -1, a report is
 			// created and closed in this method.
-			bool newCase = reportid == -1;
+			bool newReport = reportid == -1;
 			string result = string.Empty;
 			List<Dictionary<string, object>> results = new List<Dictionary<string, object>>();
 			DataTable certificates = null;
@@ -86,8 +86,8 @@ namespace _ixsaZo.EvalModules
 				// Only attachments whose content is still null on forms in status 1 or 2 are
 				// queried, and only for the reports of this certificate (l4), so attachments
 				// already stored are never fetched again.
-				List<Dictionary<string, object>> mis = sqlBase.RetrieveData(@"select f.formulierid, f.identificatie as formulieridentificatie, f.sjabloonversie, b.identificatie as sublineidentificatie, b.volgnummer as regelnummer, b.beschrijving, bijlageid  from wusformulier f inner join wusbijlagen b on f.formulierid = b.formulierid inner join geverslag v on v.verslagid = f.verslagid  where statusid in (1,2) and b.bijlage is null and v.l4 = " + settings.SystemCertificateId.ToString());
-				if (mis.Count > 0)
+				List<Dictionary<string, object>> missingAttachments = sqlBase.RetrieveData(@"select f.formulierid, f.identificatie as formulieridentificatie, f.sjabloonversie, b.identificatie as sublineidentificatie, b.volgnummer as regelnummer, b.beschrijving, bijlageid  from wusformulier f inner join wusbijlagen b on f.formulierid = b.formulierid inner join geverslag v on v.verslagid = f.verslagid  where statusid in (1,2) and b.bijlage is null and v.l4 = " + settings.SystemCertificateId.ToString());
+				if (missingAttachments.Count > 0)
 				{
 					Logger.Trace("connect Toezicht");
 					KeiService.RegisterClient(settings, testEnvironment);
@@ -100,26 +100,26 @@ namespace _ixsaZo.EvalModules
 
 						Console.WriteLine("  Verslag: " + reportid.ToString());
 
-						Logger.Trace("Verslag: " + reportid.ToString() + " missing bijlages " + mis.Count.ToString());
+						Logger.Trace("Verslag: " + reportid.ToString() + " missing bijlages " + missingAttachments.Count.ToString());
 					}
 
-					Instance.SetProgress?.Invoke(taskId, ProgressBarType.Main, mis.Count, "bijlages ophalen", true);
+					Instance.SetProgress?.Invoke(taskId, ProgressBarType.Main, missingAttachments.Count, "bijlages ophalen", true);
 
-					foreach (Dictionary<string, object> attachmentKeys in mis)
+					foreach (Dictionary<string, object> attachmentKeys in missingAttachments)
 					{
 						try
 						{
-							var att = FormService.GetService(settings.ServiceId, tracePath).RequestAttachment(attachmentKeys.GetAs<string>("formulieridentificatie"), attachmentKeys.GetAs<int>("sjabloonversie"), attachmentKeys.GetAs<string>("sublineidentificatie"), attachmentKeys.GetAs<int>("regelnummer"));
-							Dictionary<string, object> results2 = new Dictionary<string, object>
+							var attachment = FormService.GetService(settings.ServiceId, tracePath).RequestAttachment(attachmentKeys.GetAs<string>("formulieridentificatie"), attachmentKeys.GetAs<int>("sjabloonversie"), attachmentKeys.GetAs<string>("sublineidentificatie"), attachmentKeys.GetAs<int>("regelnummer"));
+							Dictionary<string, object> attachmentRow = new Dictionary<string, object>
 							{
 								{"bijlageid",  attachmentKeys.GetAs<int>("bijlageid")},
 								{"formulierid",  attachmentKeys.GetAs<int>("formulierid")},
 								{"volgnummer",  attachmentKeys.GetAs<int>("Regelnummer")},
 								{"identificatie",  attachmentKeys.GetAs<string>("sublineidentificatie")},
 								{"beschrijving",  attachmentKeys.GetAs<string>("beschrijving")},
-								{"contexttype",  att.ContextType},
-								{"bijlage",  att.Content}};
-							results.Add(results2);
+								{"contexttype",  attachment.ContextType},
+								{"bijlage",  attachment.Content}};
+							results.Add(attachmentRow);
 
 							retrieved++;
 						}
@@ -143,7 +143,7 @@ namespace _ixsaZo.EvalModules
 
 				// For a new report, retrieved and failed count all certificates processed so far.
 				// status becomes "4" as soon as any fetch fails.
-				if (newCase && reportid > -1)
+				if (newReport && reportid > -1)
 				{
 					sqlBase.ExecuteQuery($"update geverslag set klaar=getdate(), l2=1, l3={attachmentsRetrieved + retrieved}, l8={attachmentsFailed + failed}, l6= 0, l7=0, m1={messageLog.ToString().Quote()}, signaalids = '{(attachmentsFailed + failed > 0 ? "4" : status)}' where verslagid={reportid}");
 				}
