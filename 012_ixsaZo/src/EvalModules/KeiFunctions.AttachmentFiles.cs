@@ -234,12 +234,12 @@ namespace _ixsaZo.EvalModules
             else
             {
                 Console.Write("'");
-                var formid  = sqlBase.RetrieveScalar<int>("select f.actieid from wusbeslissing b inner join wusbehoortbij bb on b.beslissingid = bb.beslissingid " +
+                var actieId  = sqlBase.RetrieveScalar<int>("select f.actieid from wusbeslissing b inner join wusbehoortbij bb on b.beslissingid = bb.beslissingid " +
                                                                "inner join wusformulier f on bb.identificatie = f.identificatie and bb.type = 3 " +
                                                                "where beschikking = " + openCommand.GetAs<int>("beschikkingid", 0).ToString(), 0, "", true);
                 var newDocID = sqlBase.RetrieveScalar<int>($"insert into gebestand ( bestandsnaam, toelichting, tabelid, keyid, soortid) " +
                                                             $"output inserted.gebestandid " +
-                                                            $"values ( {openCommand.GetAs<string>("inhoud").Quote()}, null, 586, {formid}, 0 )", 0, "", true);
+                                                            $"values ( {openCommand.GetAs<string>("inhoud").Quote()}, null, 586, {actieId}, 0 )", 0, "", true);
                 sqlBase.ExecuteQuery($"update wusbeschikking set bestandid = {newDocID} where beschikkingid = {openCommand.GetAs<int>("beschikkingid", 0)}", "", true);
             }
         }
