@@ -38,7 +38,7 @@ namespace _ixsaZo.EvalModules
 
                 List<FieldRelation> relatedField = Instance.FieldRelations.Where(x => x.PkTableId == tableFields.Values.First().TableId).ToList();
                 List<FieldRelation> linkField = Instance.FieldRelations.Where(x => x.FkTableId == tableFields.Values.First().TableId && x.FkTypeId == "308" && x.ToTable != entity && !excludeTables.ToLower().Split(",").Contains(x.ToTable)).ToList();
-                List<FieldRelation> DocField = Instance.FieldRelations.Where(x => x.FkTableId == tableFields.Values.First().TableId && x.FkTypeId == "310" && !excludeTables.Split(",").Contains(x.TableName)).ToList();
+                List<FieldRelation> lookupFields = Instance.FieldRelations.Where(x => x.FkTableId == tableFields.Values.First().TableId && x.FkTypeId == "310" && !excludeTables.Split(",").Contains(x.TableName)).ToList();
 
                 IEnumerable<string> missingFields = allFields.Where(x => !tableFields.Values.Any(y => y.Field.ToLower() == x.ToLower()));
                 missingFields = missingFields.Where(x => !linkField.Any(y => y.FkField.ToLower() == x.ToLower()));
@@ -65,7 +65,7 @@ namespace _ixsaZo.EvalModules
 
                 if (existing == -1)
                 {
-                    existing = CheckExisting(entity, entityDetails, tableFields, DocField, primaryKey, identification);
+                    existing = CheckExisting(entity, entityDetails, tableFields, lookupFields, primaryKey, identification);
                 }
 
                 if (existing != -1)
@@ -75,21 +75,21 @@ namespace _ixsaZo.EvalModules
 
                     foreach (var field in usefulFields.Where(x => !x.Equals("original", StringComparison.OrdinalIgnoreCase)))
                     {
-                        string fieldValue = field.ToLower();
-                        FieldRelation relationTable = DocField.FirstOrDefault(x => x.FkField == fieldValue) ?? linkField.FirstOrDefault(x => x.FkField == fieldValue) ?? relatedField.FirstOrDefault(x => x.FkField == fieldValue);
+                        string fieldName = field.ToLower();
+                        FieldRelation relationTable = lookupFields.FirstOrDefault(x => x.FkField == fieldName) ?? linkField.FirstOrDefault(x => x.FkField == fieldName) ?? relatedField.FirstOrDefault(x => x.FkField == fieldName);
 
-                        if (!entityDetails.ContainsKey(fieldValue))
+                        if (!entityDetails.ContainsKey(fieldName))
                         {
-                            if (current[field] != null && !(current[fieldValue] is DBNull))
+                            if (current[field] != null && !(current[fieldName] is DBNull))
                             {
-                                differences.Add(fieldValue);
+                                differences.Add(fieldName);
                             }
                             continue;
                         }
 
-                        if (!CompareField(current[fieldValue], entityDetails[fieldValue], tableFields[fieldValue], relationTable))
+                        if (!CompareField(current[fieldName], entityDetails[fieldName], tableFields[fieldName], relationTable))
                         {
-                            differences.Add(fieldValue);
+                            differences.Add(fieldName);
                         }
                     }
 
@@ -126,7 +126,7 @@ namespace _ixsaZo.EvalModules
                                 }
                                 else
                                 {
-                                    FieldRelation relationTable = DocField.FirstOrDefault(x => x.FkField == change) ?? linkField.FirstOrDefault(x => x.FkField == change);
+                                    FieldRelation relationTable = lookupFields.FirstOrDefault(x => x.FkField == change) ?? linkField.FirstOrDefault(x => x.FkField == change);
                                     updateValue = FormatFieldContent(entityDetails[change], tableFields[change], relationTable);
 
                                     if (updateValue == "-1")
@@ -205,7 +205,7 @@ namespace _ixsaZo.EvalModules
                 }
                 else
                 {
-                    string sqlCreateInsert = ConstructSql(reportId, entity, entityDetails, tableFields, DocField, linkField, usefulFields, primaryKey, out List<SqlParameter> parameters);
+                    string sqlCreateInsert = ConstructSql(reportId, entity, entityDetails, tableFields, lookupFields, linkField, usefulFields, primaryKey, out List<SqlParameter> parameters);
 
                     if (!sqlCreateInsert.IsBlank())
                     {
