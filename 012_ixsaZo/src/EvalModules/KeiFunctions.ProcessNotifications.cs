@@ -49,7 +49,7 @@ namespace _ixsaZo.EvalModules
 
             Console.WriteLine("Notificaties verwerken " + server);
             Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, 0, "Verwerking notificaties");
-            int numDone = 0;
+            int stageRows = 0;
             int count = 0;
 
             // The translate views are used only when the internal database has an a7wustranslate
@@ -70,7 +70,7 @@ namespace _ixsaZo.EvalModules
                     //nieuwe taken
                     data = sqlBase.RetrieveData("select * from wusnewTaskbase where berichtid is null");
                 }
-                numDone = data?.Count ?? 0;
+                stageRows = data?.Count ?? 0;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -91,7 +91,7 @@ namespace _ixsaZo.EvalModules
                     Console.Write(".");
                     // This is in-stage progress. With 3 of 6 rows done, 0.5 * 100 / 12 = 4.17,
                     // which rounds to 4 and is added to pCount.
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "Opdrachten");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "Opdrachten");
                 }
                 // The stage share is added only after the loop. An exception skips it, so the bar
                 // lags by one share for each failed stage.
@@ -122,7 +122,7 @@ namespace _ixsaZo.EvalModules
                 }
                 // The non-translate view filters on berichtid, but the translate view is read
                 // without that filter.
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -136,7 +136,7 @@ namespace _ixsaZo.EvalModules
 
                     count++;
                     Console.Write(".");
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "Taken");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "Taken");
                 }
 
                 pCount += 100 / (int)pTotalItems;
@@ -165,7 +165,7 @@ namespace _ixsaZo.EvalModules
                     // is made (tkbericht.messageid).
                     data = sqlBase.RetrieveData("select * from wusreportdecisionbase");
                 }
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -175,7 +175,7 @@ namespace _ixsaZo.EvalModules
                     // The returned id is not used in this stage.
                     count++;
                     Console.Write(".");
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "verslag besluiten");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "verslag besluiten");
                 }
 
                 if (count > 0)
@@ -203,7 +203,7 @@ namespace _ixsaZo.EvalModules
                 {
                     data = sqlBase.RetrieveData("select * from wusdecisionbase where berichtid is null");
                 }
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -216,7 +216,7 @@ namespace _ixsaZo.EvalModules
                     }
                     count++;
                     Console.Write(".");
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "Beslissingen");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "Beslissingen");
                 }
                 pCount += 100 / (int)pTotalItems;
                 Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount, "Beslissingen");
@@ -242,7 +242,7 @@ namespace _ixsaZo.EvalModules
                 {
                     data = sqlBase.RetrieveData("select * from wuscasedecisionbase where berichtid is null");
                 }
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -255,7 +255,7 @@ namespace _ixsaZo.EvalModules
                     }
                     count++;
                     Console.Write(".");
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "Beslissingen");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "Beslissingen");
                 }
                 pCount += 100 / (int)pTotalItems;
                 Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount, "Beslissingen");
@@ -275,7 +275,7 @@ namespace _ixsaZo.EvalModules
             {
                 //nieuwe kei formulieren
                 data = sqlBase.RetrieveData("select * from wusmissingbase");
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -284,7 +284,7 @@ namespace _ixsaZo.EvalModules
                     CreateWusLetter(row);
                     Console.Write(",");
                     count++;
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * (100 / pTotalItems)), "missing");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * (100 / pTotalItems)), "missing");
                 }
 
                 pCount += 100 / (int)pTotalItems;
@@ -313,7 +313,7 @@ namespace _ixsaZo.EvalModules
                 {
                     data = sqlBase.RetrieveData("select * from wusberichtenbase where tkberichtid is null order by datumontvangen");
                 }
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -322,7 +322,7 @@ namespace _ixsaZo.EvalModules
                     CreateWusMessage(row);
                     Console.Write(".");
                     count++;
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "Berichten");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "Berichten");
                 }
 
                 pCount += 100 / (int)pTotalItems;
@@ -342,14 +342,14 @@ namespace _ixsaZo.EvalModules
             {
                 //beschikkingen opslaan als documenten bestand
                 data = sqlBase.RetrieveData("select * from wusbeschikking where bestandid is null");
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
                     LinkDecisionFile(row);
                     count++;
                     Console.Write(".");
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "Beslissingen");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "Beslissingen");
                 }
 
                 pCount += 100 / (int)pTotalItems;
@@ -371,7 +371,7 @@ namespace _ixsaZo.EvalModules
                 //eind zaak
                 data = sqlBase.RetrieveData("select rlz.*, z.identificatie, z.soortmaatregel, n.gebeurtenis as statusid, 3900 as inberichtid, ge.inhoud as onderwerp, ge.specificatie, n.datumwijziging from wuszaak z inner join rlzaak rlz on rlz.zaakidentificatie = z.identificatie inner join wusobject o on z.identificatie = o.identificatie inner join wusnotificatie n on o.objectid = n.object inner join a4combo ge on ge.cid = n.gebeurtenis and ge.comboid = 'wusgebeurtenis' outer apply ( select max( volgnummer) as maxnr from wusnotificatie wn where wn.object = n.object ) wnmax where n.volgnummer = wnmax.maxnr and n.gebeurtenis in ( 5,6, 7, 3) and z.statusid <> n.gebeurtenis and z.datumeinde is null and keistatusid = 1");
 
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -379,7 +379,7 @@ namespace _ixsaZo.EvalModules
                     CreateWusLetter(row);
                     count++;
                     Console.Write(".");
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "eind zaak");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "eind zaak");
                 }
                 pCount += 100 / (int)pTotalItems;
                 Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount, "beeindigingen");
@@ -399,7 +399,7 @@ namespace _ixsaZo.EvalModules
                 //wederom behandelen zaak
                 data = sqlBase.RetrieveData("select rlz.*, z.identificatie, z.soortmaatregel, 3910 as inberichtid, ge.inhoud as onderwerp, ge.specificatie, n.datumwijziging from wuszaak z inner join rlzaak rlz on rlz.zaakidentificatie = z.identificatie inner join wusobject o on z.identificatie = o.identificatie inner join wusnotificatie n on o.objectid = n.object inner join a4combo ge on ge.cid = n.gebeurtenis and ge.comboid = 'wusgebeurtenis' outer apply ( select max( volgnummer) as maxnr from wusnotificatie wn where wn.object = n.object ) wnmax  where n.volgnummer = wnmax.maxnr and n.gebeurtenis = 8 and keistatusid = 0");
 
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
@@ -409,7 +409,7 @@ namespace _ixsaZo.EvalModules
                     Console.Write(".");
                     // The in-loop label is reused from the end-case stage. Only the closing report
                     // says "herstart".
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "eind zaak");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "eind zaak");
                 }
                 pCount += 100 / (int)pTotalItems;
                 Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount, "herstart");
@@ -430,14 +430,14 @@ namespace _ixsaZo.EvalModules
                 //wusendobjects is een samensmelting van taak/ beslissing/ formulier
                 data = sqlBase.RetrieveData("select * from wusendobjects where actieid is not null order by elementid");
 
-                numDone = data.Count;
+                stageRows = data.Count;
                 count = 0;
                 foreach (var row in data)
                 {
                     EndRegistration(row);
                     count++;
                     Console.Write(".");
-                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / numDone) * 100 / pTotalItems), "eind taak");
+                    Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32((count * 1d / stageRows) * 100 / pTotalItems), "eind taak");
                 }
                 pCount += 100 / (int)pTotalItems;
                 Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount, "beeindiging");
@@ -460,7 +460,7 @@ namespace _ixsaZo.EvalModules
                 {
                     data = sqlBase.RetrieveData("select * from wusFormulierbehandelStatus where actieid is not null");
 
-                    numDone = data.Count;
+                    stageRows = data.Count;
                     // Rows that EndRegistration did not process are counted separately. Progress
                     // advances on both counts, while the summary reports only the processed rows.
                     var numFailed = 0;
@@ -476,7 +476,7 @@ namespace _ixsaZo.EvalModules
                             numFailed++;
                         }
                         Console.Write(".");
-                        Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32(((numFailed + count) * 1d / numDone) * 100 / pTotalItems), "eind taak");
+                        Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount + Convert.ToInt32(((numFailed + count) * 1d / stageRows) * 100 / pTotalItems), "eind taak");
                     }
                     pCount += 100 / (int)pTotalItems;
                     Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, pCount, "behandelstatus");
@@ -552,14 +552,14 @@ namespace _ixsaZo.EvalModules
             int statusid = sqlBase.RetrieveScalar<int>($"select actiestatus from tkactie where actieid = {actieid}");
             // klaar is read for the action's current status. A value of 2 means the action counts
             // as finished.
-            int valid = sqlBase.RetrieveScalar<int>($"select klaar from intaakstatus where cid = {statusid}");
+            int klaar = sqlBase.RetrieveScalar<int>($"select klaar from intaakstatus where cid = {statusid}");
 
             // The specificatie values of all klaar = 2 statuses are joined with commas and parsed
             // into a list of status ids. Empty entries are dropped, so "4,,7" gives [4, 7].
             var halfKlaar = sqlBase.RetrieveScalar<string>("select STRING_AGG(specificatie, ',') from intaakstatus where klaar = 2").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.ToInt()).ToList();
             // The form statusid is updated only in this branch. For a finished action the form
             // keeps its status.
-            if (!(valid == 2 || halfKlaar.Contains(statusid)))
+            if (!(klaar == 2 || halfKlaar.Contains(statusid)))
             {
                 // The log id is reserved before the insert so that the same id can be stored as
                 // lastlogid on the action.
