@@ -32,7 +32,7 @@ namespace _ixsaZo.EvalModules
             FormTemplate template;
             List<FormValue> wusElements;
             List<FormValue> customElements;
-            string oepsMissingfields;
+            string missingFields;
             FormService service;
             String errorMessage;
             string responseId;
@@ -114,7 +114,7 @@ namespace _ixsaZo.EvalModules
             wusElements = new List<FormValue>();
             customElements = new List<FormValue>();
 
-            oepsMissingfields = String.Empty;
+            missingFields = String.Empty;
             Console.WriteLine(".");
             foreach (var wusElement in template.Fields)
             {
@@ -154,7 +154,7 @@ namespace _ixsaZo.EvalModules
                      && !screenData.Keys.Any(s => s.StartsWith($"{wusElement.Key}_"))
                      && wusElement.Value.parentMandatory && wusElement.Value.parentRelevant)
                {
-                  oepsMissingfields += (String.IsNullOrEmpty(oepsMissingfields) ? "" : ", ") + wusElement.Key;
+                  missingFields += (String.IsNullOrEmpty(missingFields) ? "" : ", ") + wusElement.Key;
                   Console.WriteLine($"\t\t\toeps missing {wusElement.Key}");
                }
                else if (screenData.ContainsKey(wusElement.Key ?? ""))
@@ -195,7 +195,7 @@ namespace _ixsaZo.EvalModules
             // The quoted request and missing-field list are stored for use in later SQL; "null" is
             // a literal SQL null when nothing is missing.
             screenData.Set( "request.quote", request.Quote());
-            screenData.Set( "missingfields", !String.IsNullOrEmpty(oepsMissingfields) ? oepsMissingfields.Quote(): "null");
+            screenData.Set( "missingfields", !String.IsNullOrEmpty(missingFields) ? missingFields.Quote(): "null");
             result = responseId;
          }
          catch (Exception ex)
@@ -244,14 +244,14 @@ namespace _ixsaZo.EvalModules
       {
          var parameters = arguments.ToValueDictionary();
          int id = parameters.GetAs<int>("id");
-         var within2Work = this.Instance.DbIs2Show == 1;
+         var is2Show = this.Instance.DbIs2Show == 1;
          string tryTestResult = "Geinstalleerd op deze computer";
          string warning = "";
 
          int tryTestState = 1;
          // Environment 60 is reported as the test environment and any other positive value as
          // acceptance; outside 2Show it is 0 and the first test result line decides.
-         int testEnvironment = within2Work ? parameters.GetAs<int>("Environment", 70) : 0;
+         int testEnvironment = is2Show ? parameters.GetAs<int>("Environment", 70) : 0;
          bool defaultTestEnvironment = parameters.GetAs<bool>("testomgeving", Instance.Within2work == 1);
          String defaultEnvironment = parameters.GetAs<String>("omgeving", "Acceptatie");
 
@@ -276,7 +276,7 @@ from ilsysteemcertificaat c where systeemcertificaatid={id}", out String status)
          try
          {
             // Inside 2Show a fixed certificate name and number replace the stored ones.
-            if (within2Work)
+            if (is2Show)
             {
                certificateName = "zalviTor Software B.V.";
                certificateNumber = "12345678";
@@ -302,7 +302,7 @@ from ilsysteemcertificaat c where systeemcertificaatid={id}", out String status)
          // -------------------------------------------------------  toezicht ----------
          if (settings.GetAs<int>("toezicht", 0) == 1 && tryTestState == 1)
          {
-            var usedSettings = KeiUtility.GetKeiSettings(settings, within2Work, "Acceptatie");
+            var usedSettings = KeiUtility.GetKeiSettings(settings, is2Show, "Acceptatie");
             tracePath = usedSettings.LogFolder.ReplaceVariables(Instance.SystemDictionary);
             if (!tracePath.IsBlank() && !Directory.Exists(tracePath))
             {
