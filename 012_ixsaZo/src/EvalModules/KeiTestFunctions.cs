@@ -38,16 +38,16 @@ namespace _ixsaZo.EvalModules
             Instance.SetProgress?.Invoke(progressId);
             var dict = setting.ToValueDictionary();
             string message = null;
-            string sjabloonId = "";
+            string sjabloonFilter = "";
             string zaakid = dict.GetAs<string>("zaakid");
             var formulierid = dict.GetAs<string>("formulierid");
             var inberichtId = dict.GetAs<int>("inberichtId", 3502);
             var rsm = dict.GetAs<string>("rsm");
             if (!string.IsNullOrEmpty(dict.GetAs<string>("sjabloonid", "")))
             {
-                sjabloonId = "where sjabloonid = " + Quote(dict.GetAs<string>("sjabloonid", ""));
+                sjabloonFilter = "where sjabloonid = " + Quote(dict.GetAs<string>("sjabloonid", ""));
             }
-            DataTable sjabloonDt = sqlBase.RetrieveDataTable("select * from wussjabloon " + sjabloonId + " ", out message, 40, "", true);
+            DataTable sjabloonDt = sqlBase.RetrieveDataTable("select * from wussjabloon " + sjabloonFilter + " ", out message, 40, "", true);
             if (!(sjabloonDt == null) && (sjabloonDt.Rows.Count > 0))
             {
                 foreach (DataRow row in sjabloonDt.Rows)
@@ -67,8 +67,8 @@ namespace _ixsaZo.EvalModules
                     // The role row is created first and is reset to status 0 only after all field
                     // data is written, so the message is held at status 15 while it is being
                     // filled.
-                    int berolId = sqlBase.GetPrimaryKey("tkberichtrol");
-                    sqlBase.ExecuteQuery($"insert into tkberichtrol (brolid, rolid, berichtid, statusId, naam, gebruikerId) values ({berolId}, 1, {newId}, 15, 'test message', 18)", "", true);
+                    int berichtRolId = sqlBase.GetPrimaryKey("tkberichtrol");
+                    sqlBase.ExecuteQuery($"insert into tkberichtrol (brolid, rolid, berichtid, statusId, naam, gebruikerId) values ({berichtRolId}, 1, {newId}, 15, 'test message', 18)", "", true);
                     // The link fields (zaakid, identifiers, version, pkio) are written before any
                     // form field. This lets the duplicate check and the logic lookups further down
                     // already see them.
@@ -123,7 +123,7 @@ namespace _ixsaZo.EvalModules
                             }
                         }
                     }
-                    sqlBase.ExecuteQuery($"update tkberichtrol set statusId=0 where brolid = {berolId}");
+                    sqlBase.ExecuteQuery($"update tkberichtrol set statusId=0 where brolid = {berichtRolId}");
 
                     Console.WriteLine();
                 }
@@ -162,7 +162,7 @@ namespace _ixsaZo.EvalModules
         /// for it. A field that is not required may still be made required by the template's logic
         /// rules whose target is this field.
         /// </summary>
-        private void CreateTestData(int newId, int berichtid, int wusGroepId, DataRow dataItem, List<DataRow> logics, string autoRsm, int line = 0)
+        private void CreateTestData(int actieId, int berichtid, int wusGroepId, DataRow dataItem, List<DataRow> logics, string autoRsm, int line = 0)
         {
             string identification = dataItem.GetAs<string>("identificatie");
             string message = null;
@@ -178,7 +178,7 @@ namespace _ixsaZo.EvalModules
                     // Looks up the stored value of the rule's source field for this message. The
                     // joined specificatie names the column (tekst, getal and so on) in which that
                     // value sits.
-                    var compare = sqlBase.RetrieveDataTable($"select f.*, c.specificatie from tkformulierData f left join a4combo c on  c.comboid = 'wustiepen' and cid = f.tiepeid where (actieId = {newId} or berichtid = {berichtid}) and  identificatie = {Quote(row.GetAs<string>("alsidentificatie"))}").Rows.Cast<DataRow>().FirstOrDefault();
+                    var compare = sqlBase.RetrieveDataTable($"select f.*, c.specificatie from tkformulierData f left join a4combo c on  c.comboid = 'wustiepen' and cid = f.tiepeid where (actieId = {actieId} or berichtid = {berichtid}) and  identificatie = {Quote(row.GetAs<string>("alsidentificatie"))}").Rows.Cast<DataRow>().FirstOrDefault();
                     var testId = row.GetAs<string>("testidentificatie");
                     var testwaarde = row.GetAs<string>("testwaarde");
                     var vergelijk = row.GetAs<string>("vergelijking");
@@ -210,10 +210,10 @@ namespace _ixsaZo.EvalModules
                     }
                     else
                     {
-                        var compair = sqlBase.RetrieveDataTable($"select f.*, c.specificatie from tkformulierData f left join a4combo c on  c.comboid = 'wustiepen' and cid = f.tiepeid where (actieId = {newId} or berichtid = {berichtid}) and  identificatie = {Quote(testId)}").Rows.Cast<DataRow>().FirstOrDefault();
-                        if (compair != null && compare != null)
+                        var testFieldRow = sqlBase.RetrieveDataTable($"select f.*, c.specificatie from tkformulierData f left join a4combo c on  c.comboid = 'wustiepen' and cid = f.tiepeid where (actieId = {actieId} or berichtid = {berichtid}) and  identificatie = {Quote(testId)}").Rows.Cast<DataRow>().FirstOrDefault();
+                        if (testFieldRow != null && compare != null)
                         {
-                            verplicht = CompareValues(compare.GetAs<string>(compare.GetAs<string>("specificatie")), compair.GetAs<string>(compair.GetAs<string>("specificatie")), vergelijk);
+                            verplicht = CompareValues(compare.GetAs<string>(compare.GetAs<string>("specificatie")), testFieldRow.GetAs<string>(testFieldRow.GetAs<string>("specificatie")), vergelijk);
                             continue;
                         }
                         else if (vergelijk.Equals("Isongelijkaan", StringComparison.OrdinalIgnoreCase))
@@ -230,20 +230,20 @@ namespace _ixsaZo.EvalModules
             switch (dataItem.GetAs<string>("tiepe").ToLower())
             {
                 case "tekst":
-                    string Data;
+                    string text;
                     // aansturing holds the maximum length for text fields. The sample sentence is
                     // cut to that length only when it is numeric and shorter than the sentence, so
                     // a limit of 10 stores "Dit is een".
                     if (dataItem.GetAs<string>("aansturing").IsNumeric() && newData.Length > dataItem.GetAs<int>("aansturing"))
                     {
-                        Data = newData.Substring(0, dataItem.GetAs<int>("aansturing"));
+                        text = newData.Substring(0, dataItem.GetAs<int>("aansturing"));
                     }
                     else
                     {
-                        Data = newData;
+                        text = newData;
                     }
                     sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                        $"( {newId}, {berichtid}, 4, {Quote(identification)}, {line}, {Quote(Data)}  )", out message);
+                        $"( {actieId}, {berichtid}, 4, {Quote(identification)}, {line}, {Quote(text)}  )", out message);
                     break;
                 case "memo":
                     // When an rsm value is supplied, this one memo field gets that value instead
@@ -251,26 +251,26 @@ namespace _ixsaZo.EvalModules
                     if (identification== "3fd72499dd2446aca6a14a7547828821" && !string.IsNullOrEmpty(autoRsm))
                     {
                         sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                            $"( {newId}, {berichtid}, 7, {Quote(identification)}, {line}, {Quote(autoRsm)}  )", out message);
+                            $"( {actieId}, {berichtid}, 7, {Quote(identification)}, {line}, {Quote(autoRsm)}  )", out message);
                     }
                     else
                     {
                         sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                            $"( {newId}, {berichtid}, 7, {Quote(identification)}, {line}, {Quote(newData)}   )", out message);
+                            $"( {actieId}, {berichtid}, 7, {Quote(identification)}, {line}, {Quote(newData)}   )", out message);
                     }
                     break;
                 case "euro":
                     // A fixed amount is written to the bedrag column.
                     sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                        $"( {newId}, {berichtid}, 8, {Quote(identification)}, {line}, 10050 )", out message);
+                        $"( {actieId}, {berichtid}, 8, {Quote(identification)}, {line}, 10050 )", out message);
                     break;
                 case "datum":
                     sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                        $"( {newId}, {berichtid}, 5, {Quote(identification)}, {line}, {Quote(new DateTime(DateTime.Now.Year - 1, 6, 27))} )", out message);
+                        $"( {actieId}, {berichtid}, 5, {Quote(identification)}, {line}, {Quote(new DateTime(DateTime.Now.Year - 1, 6, 27))} )", out message);
                     break;
                 case "getal":
                     sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                        $"( {newId}, {berichtid}, 9, {Quote(identification)}, {line}, {rnd.Next(10)} )", out message);
+                        $"( {actieId}, {berichtid}, 9, {Quote(identification)}, {line}, {rnd.Next(10)} )", out message);
                     break;
                 case "optie":
                     Dictionary<int, string> oplossingen = ExpandToDictionary(dataItem.GetAs<string>("aansturing"));
@@ -282,18 +282,18 @@ namespace _ixsaZo.EvalModules
                         selectie = rnd.Next(oplossingen.Count());
                     }
                     sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                        $"( {newId}, {berichtid}, 6, {Quote(identification)}, {line}, {oplossingen.Skip(selectie).First().Key} )", out message);
+                        $"( {actieId}, {berichtid}, 6, {Quote(identification)}, {line}, {oplossingen.Skip(selectie).First().Key} )", out message);
                     break;
                 case "janee":
                     if (rnd.Next(100) > 50)
                     {
                         sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                            $"( {newId}, {berichtid}, 9, {Quote(identification)}, {line}, 1 )", out message);
+                            $"( {actieId}, {berichtid}, 9, {Quote(identification)}, {line}, 1 )", out message);
                     }
                     else
                     {
                         sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                            $"( {newId}, {berichtid}, 9, {Quote(identification)}, {line}, 0 )", out message);
+                            $"( {actieId}, {berichtid}, 9, {Quote(identification)}, {line}, 0 )", out message);
                     }
                     break;
                 case "bijlagen":
@@ -316,15 +316,15 @@ namespace _ixsaZo.EvalModules
                     // The OUTPUT clause returns the new row id, which links the blob row below to
                     // this data row.
                     var tkformdataid = sqlBase.RetrieveScalar<int>("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, memo) output inserted.tkformdataid values" +
-                        $"( {newId}, {berichtid}, 1, {Quote(identification)}, {line}, {Quote(Path.GetFileName(bestand))} )", out message);
-                    var Params = new List<SqlParameter>() {
+                        $"( {actieId}, {berichtid}, 1, {Quote(identification)}, {line}, {Quote(Path.GetFileName(bestand))} )", out message);
+                    var parameters = new List<SqlParameter>() {
                         new SqlParameter("@tkformdataid", tkformdataid),
-                        new SqlParameter("@actieid", newId),
+                        new SqlParameter("@actieid", actieId),
                         new SqlParameter("@bestandsnaam", bestand),
                         new SqlParameter("@berichtid", berichtid),
                     };
                     sqlBase.ExecuteQuery("insert into tkformulierblob ( tkformdataid, actieid, bestandsnaam, berichtid, contenttype) values " +
-                        $"( @tkformdataid, @actieid, @bestandsnaam, @berichtid, 'applicationpdf' )", Params, out message);
+                        $"( @tkformdataid, @actieid, @bestandsnaam, @berichtid, 'applicationpdf' )", parameters, out message);
                     break;
                 case "bestanden":
                 case "lijst":
@@ -332,7 +332,7 @@ namespace _ixsaZo.EvalModules
                     // The container row stores the repeat count 2, which matches the two passes of
                     // the loop below.
                     sqlBase.ExecuteQuery("insert into tkFormulierData (actieId, berichtId, tiepeId, identificatie, regel, " + DetermineFieldName(dataItem.GetAs<string>("tiepe").ToLower()) + " ) values" +
-                        $"( {newId}, {berichtid}, 6, {Quote(identification)}, {line}, 2 )", out message);
+                        $"( {actieId}, {berichtid}, 6, {Quote(identification)}, {line}, 2 )", out message);
                     // Each child is created twice, with regel 1 and 2, so the child rows of each
                     // repetition are told apart by line number. Nested lists restart their
                     // numbering at 1.
@@ -340,7 +340,7 @@ namespace _ixsaZo.EvalModules
                     {
                         foreach (DataRow child in dt.Rows)
                         {
-                            CreateTestData(newId, berichtid, wusGroepId, child, logics, autoRsm, counter + 1);
+                            CreateTestData(actieId, berichtid, wusGroepId, child, logics, autoRsm, counter + 1);
                         }
                     }
                     break;
@@ -415,10 +415,10 @@ namespace _ixsaZo.EvalModules
         /// 2:"Nee"}. An odd number of parts throws when reading the missing label, and a duplicate
         /// key throws in Add.
         /// </summary>
-        private Dictionary<int, string> ExpandToDictionary(string ControlSetting)
+        private Dictionary<int, string> ExpandToDictionary(string controlSetting)
         {
             var kv = new Dictionary<int, string>();
-            var values = ControlSetting.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            var values = controlSetting.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             for (var i = 0; i < values.Count(); i += 2)
             {
                 kv.Add(int.Parse(values[i]), values[i + 1]);
