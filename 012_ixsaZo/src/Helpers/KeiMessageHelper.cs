@@ -169,8 +169,8 @@ namespace _ixsaZo.Helpers
 
             // A case without a kantonid falls back to kanton 54, so a district row is always
             // looked up.
-            string qKantonQuery = string.Format("select * from a5kantons where kantonid  = {0}", (zaakRow.GetAs<int>("kantonid") == 0 ? 54 : zaakRow.GetAs<int>("kantonid")));
-            Dictionary<string, object> kantonRow = this.sqlBase.RetrieveData(qKantonQuery, "", true)?.FirstOrDefault();
+            string kantonQuery = string.Format("select * from a5kantons where kantonid  = {0}", (zaakRow.GetAs<int>("kantonid") == 0 ? 54 : zaakRow.GetAs<int>("kantonid")));
+            Dictionary<string, object> kantonRow = this.sqlBase.RetrieveData(kantonQuery, "", true)?.FirstOrDefault();
 
             Dictionary<string, object> administratieData = this.sqlBase.RetrieveData("select * from berichthuisstijl where administratieid=" + currentWusTask.GetAs<int>("bedrijfid").ToString(), "", true)?.FirstOrDefault();
             // House-style columns are stored with the "bericht." prefix. For example, a column
@@ -357,7 +357,7 @@ namespace _ixsaZo.Helpers
             return builder.ToString();
         }
 
-        private List<Dictionary<string, object>> collectReportFormData(int v1, int v2, bool v3)
+        private List<Dictionary<string, object>> collectReportFormData(int formId, int sjabloonId, bool includeReadOnly)
         {
             return new List<Dictionary<string, object>>();
 
@@ -377,12 +377,12 @@ namespace _ixsaZo.Helpers
 
             foreach (Dictionary<string, object> item in scripts)
             {
-                var v = Instance.ReplaceVerbs(item.GetAs<string>("script"));
-                returnValue.AddRange(this.ScriptToDictionary(v));
+                var script = Instance.ReplaceVerbs(item.GetAs<string>("script"));
+                returnValue.AddRange(this.ScriptToDictionary(script));
                 // Both the main script and its alternative are merged. Keys from the alternative
                 // are added after those of the main script.
-                v = Instance.ReplaceVerbs(item.GetAs<string>("anders"));
-                returnValue.AddRange(this.ScriptToDictionary(v));
+                script = Instance.ReplaceVerbs(item.GetAs<string>("anders"));
+                returnValue.AddRange(this.ScriptToDictionary(script));
             }
             return returnValue;
 
@@ -722,8 +722,8 @@ namespace _ixsaZo.Helpers
             {
                 var filename = Path.GetFileName(attachRow.GetAs<string>("beschrijving"));
                 // A description without an extension is stored as .pdf.
-                var exten = string.IsNullOrEmpty(Path.GetExtension(filename)) ? ".pdf" : Path.GetExtension(filename);
-                filename = filename.Replace(exten, "");
+                var extension = string.IsNullOrEmpty(Path.GetExtension(filename)) ? ".pdf" : Path.GetExtension(filename);
+                filename = filename.Replace(extension, "");
                 var newFilename = filename;
 
                 var data = Convert.FromBase64String(attachRow.GetAs<string>("bijlage"));
@@ -731,13 +731,13 @@ namespace _ixsaZo.Helpers
                 Directory.CreateDirectory(basePath);
                 // Existing names get a counter suffix. For example, "verslag.pdf" becomes
                 // "verslag_1.pdf", then "verslag_2.pdf".
-                while (File.Exists(Path.Combine(basePath, newFilename + exten)))
+                while (File.Exists(Path.Combine(basePath, newFilename + extension)))
                 {
                     newFilename = filename + string.Format("_{0}", filenameCounter++);
                 }
 
-                File.WriteAllBytes(Path.Combine(basePath, newFilename + exten), data);
-                sqlBase.ExecuteQuery("insert into tkattachment (attachmentid,  berichtid, contenttype, id, naam, encoding, attachment, visual, statusid) values (" + attachmentId + ", " + newLetterId + ", 'file'," + attachOrder++ + " ," + attachRow.GetAs<string>("beschrijving").Quote() + ",''," + Path.Combine(basePath.Replace(Instance.SystemDictionary.GetAs<string>("archief"), "[&archief]"), newFilename + exten).Quote() + ",0,1)", "", true);
+                File.WriteAllBytes(Path.Combine(basePath, newFilename + extension), data);
+                sqlBase.ExecuteQuery("insert into tkattachment (attachmentid,  berichtid, contenttype, id, naam, encoding, attachment, visual, statusid) values (" + attachmentId + ", " + newLetterId + ", 'file'," + attachOrder++ + " ," + attachRow.GetAs<string>("beschrijving").Quote() + ",''," + Path.Combine(basePath.Replace(Instance.SystemDictionary.GetAs<string>("archief"), "[&archief]"), newFilename + extension).Quote() + ",0,1)", "", true);
                 return attachmentId;
             }
             catch (Exception)
