@@ -47,19 +47,19 @@ namespace _ixsaZo.EvalModules
                                        OUTPUT inserted.verslagid VALUES (
                                        {var.GetAs<int>("rootid", 0)}, 2170,{erasepaymentadvicedate.Quote()}, {Instance.WorkDate.Quote()},{Instance.UserId}, 
                                        ' Overmaken t\m {erasepaymentadvicedate}',{(direct ? 1 : 0)},{contracten.Quote()},{(spoed ? 1 : 0)},
-                                       {(spoed ? 1 : 0)})", out string errmess);
+                                       {(spoed ? 1 : 0)})", out _);
 
             // MARKEREN PROGNOSES MET VERSLAG ID BETAALADVIES
             sqlBase.ExecuteQuery($@"update adprognose set betaaladviesid={betaaladviesid}, betalen=0, uitvoering={overmdatum} 
                                         from dbo.adprognose prog
                                         inner join adbetaalprognoses({bedrijfid}) bet on bet.prognoseid=prog.prognoseid
                                         where bet.overmaken <= {erasepaymentadvicedate.Quote()} 
-                                        and bet.bankcontractid in ({IdList(contracten)})", out errmess);
+                                        and bet.bankcontractid in ({IdList(contracten)})", out _);
 
 
             // The advice rows of the company are cleared before rebuilding, so only accounts that
             // have payments in this run remain.
-            sqlBase.ExecuteQuery($@"delete from adzbetaaladvies where bedrijfid={bedrijfid}", out errmess);
+            sqlBase.ExecuteQuery($@"delete from adzbetaaladvies where bedrijfid={bedrijfid}", out _);
 
             // One row per counter account of the payments just marked with this run; counts and
             // totals start at zero and are filled by FillPaymentAdvice.
@@ -67,7 +67,7 @@ namespace _ixsaZo.EvalModules
                                         select distinct prog.tegenrekeningid, prog.van, rek.dossierid, prog.contractbedrijfid, 
                                         0 as gecontroleerd,betaaladviesid, 0 as posten, 0 as totaalposten
                                         from adbetaalprognoses({bedrijfid}) prog inner join rlbankrekening rek on prog.tegenrekeningid=rek.bankrekeningid
-                                        where betaaladviesid = {betaaladviesid}", out errmess);
+                                        where betaaladviesid = {betaaladviesid}", out _);
 
             // The new run id must be stored before filling, because FillPaymentAdvice reads it
             // from here.
@@ -221,23 +221,22 @@ namespace _ixsaZo.EvalModules
                          inner join {Instance.DesignDb}a5bankpakket pkt on pkt.bankpakketid=con.bankpakketid 
                          inner join {Instance.DesignDb}a4combo bic on pkt.bic=bic.cid and bic.comboid='bic' 
                          Where run.bedrijfid = {kennis.GetAs<int>("dossier.bedrijfid", 0)} AND geselecteerd > 0 
-                         group by con.bankcontractid, con.referentie, con.betalingen, pkt.nietondersteundeformaten, pkt.handmatig, pkt.maxrekeningen, pkt.bankpakket, bic.inhoud having sum(geselecteerd)  > 0", out string errmess, 40);
+                         group by con.bankcontractid, con.referentie, con.betalingen, pkt.nietondersteundeformaten, pkt.handmatig, pkt.maxrekeningen, pkt.bankpakket, bic.inhoud having sum(geselecteerd)  > 0", out _, 40);
 
             foreach (DataRow con in contracten.Rows)
             {
                 string bestandsformaat = "painXML";
-                string errmess2;
 
                 // A new key is taken for each contract before its payments are linked and its
                 // entry is inserted.
                 int bestandid = sqlBase.GetPrimaryKey("adbetaalbestand");
 
                 sqlBase.ExecuteQuery($@"update adprognose set betaalbestandid={bestandid} from adprognose p inner join adverplichting v on p.verplichtingid=v.verplichtingid
-                                        inner join rlbankrekening b on v.bankrekeningid = b.bankrekeningid where b.bankcontractid={con.GetAs<int>("bankcontractid", 0)} and betaaladviesid = {betaaladviesid}", out errmess2);
+                                        inner join rlbankrekening b on v.bankrekeningid = b.bankrekeningid where b.bankcontractid={con.GetAs<int>("bankcontractid", 0)} and betaaladviesid = {betaaladviesid}", out _);
 
                 // GENEREEER BETAALBESTANDEN OP BASIS VAN PAKKET CONTRACT
                 sqlBase.ExecuteQuery($@"insert into adbetaalbestand(betaalbestandid, betaaladviesid, bankcontractid, posten, bedrag, formaat) values ({bestandid},{betaaladviesid},{con.GetAs<int>("bankcontractid", 0)},
-                                                        {con.GetAs<int>("posten", 0)},{con.GetAs<decimal>("bedrag", 0).Quote()},{bestandsformaat.Quote()})", out string errmess3);
+                                                        {con.GetAs<int>("posten", 0)},{con.GetAs<decimal>("bedrag", 0).Quote()},{bestandsformaat.Quote()})", out _);
 
             }
         }
