@@ -255,7 +255,6 @@ namespace _ixsaZo.EvalModules
             int administratie = dicSettings.GetAs<int>("administratie",1);
 
             string dbo = dicSettings.GetAs<string>("dbo", "[sql\\negentien].zalrivo.dbo.");
-             string path = dicSettings.GetAs<string>("folder", "d:\\klanten\\zalrivo\\export\\");
 
             string sqlWhere = dicSettings.GetAs<string>("Where","");
             string clientdir = dicSettings.GetAs<string>("clientdir", "d:\\2workxk\\images\\");
@@ -264,15 +263,13 @@ namespace _ixsaZo.EvalModules
             
             int count = 0;
 
-            string message;
-
             DataTable dt = sqlBase.RetrieveDataTable($@"with dos as (select afspraakid, min(referentie) as ds, string_agg(referentie,'<br>') as dossier from {dbo}tkagenda inner join {dbo}dossier on tkagenda.dossierid=dossier.dossierid group by afspraakid) 
                      , met2 as (select b.afspraakid, c.inhoud, string_agg(convert(nvarchar(max), naam),',')  as metregels 
                      from {dbo}tkbetrokken b inner join {dbo}a4combo c on c.cid=b.statusid and c.comboid='afspraakrolstatus' 
                      where afspraakid>0 group by b.afspraakid, c.inhoud) 
                     , met as (select afspraakid, string_agg('<tr><td>' + trim(inhoud) + '</td><td>:&nbsp;</td><td>' +  metregels + '</td></tr>','') as metregels from met2 group by afspraakid) 
                     select tkafspraak.*, met.metregels, dos.dossier, dos.ds from {dbo}tkafspraak left join dos on tkafspraak.afspraakid=dos.afspraakid 
-                    left join met on tkafspraak.afspraakid=met.afspraakid where verslag > '' {sqlWhere} order by tkafspraak.startdatum", out message);
+                    left join met on tkafspraak.afspraakid=met.afspraakid where verslag > '' {sqlWhere} order by tkafspraak.startdatum", out _);
             string stijl = sqlBase.RetrieveScalar<string>($"select stijl from iladministratie where administratieId = {administratie}");
 
             int maximum = dt.Rows.Count;
@@ -339,14 +336,10 @@ namespace _ixsaZo.EvalModules
             StringBuilder sb = new StringBuilder();
             int administratie = dicSettings.GetAs<int>("administratie",1);
             string dbo = dicSettings.GetAs<string>("dbo", "[sql\\negentien].zalrivo.dbo.");
-            string path = dicSettings.GetAs<string>("folder", "d:\\klanten\\zalrivo\\export\\");
 
-            string sqlWhere = dicSettings.GetAs<string>("Where","");
            string clientdir = dicSettings.GetAs<string>("clientdir", "d:\\2workxk\\images\\");
 
             int count = 0;
-
-            string message;
 
 
             DataTable dt = sqlBase.RetrieveDataTable($@"select 'Telefoongesprek #' +  ltrim(telefoonid) as titel, telefoonid, d.referentie as dossier, op, nummer, relatie as met, gebruiker as door
@@ -355,7 +348,7 @@ namespace _ixsaZo.EvalModules
                 inner join {dbo}dossier d on t.dossierid=d.dossierid 
                 inner join {dbo}ilgebruiker g on t.door=g.gebruikerid
                 where isnull(t.verslag,'') > '' 
-                order by op", out message);
+                order by op", out _);
             string stijl = sqlBase.RetrieveScalar<string>($"select stijl from iladministratie where administratieId = {administratie}");
 
             int maximum = dt.Rows.Count;
@@ -681,7 +674,7 @@ namespace _ixsaZo.EvalModules
             Dictionary<string, object> row = sqlBase.RetrieveData($"SELECT * FROM incode WHERE codenaam = {name.Quote()} AND jaar = {year} AND (administratieid={companyId} OR isnull(Administratieid,0)=0)").FirstOrDefault();
             int count = row?.Count ?? 0;
             string code;
-            int number = 0;
+            int number;
             if (count == 0)
             {
                 //  Als er nog geen code voor is, dan moet deze aangemaakt worden.
