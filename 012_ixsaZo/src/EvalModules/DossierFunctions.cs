@@ -43,7 +43,6 @@ namespace _ixsaZo.EvalModules
                 return "Dossier niet gevonden";
 
             int optionid = data.GetAs<int>("onderwerpid");
-            string RefAangemaakt = data.GetAs<string>("Referentie", null);
 
             try
             {
@@ -254,9 +253,9 @@ namespace _ixsaZo.EvalModules
                 // is rebuilt from all matching ids.
                 if (data.Rows.Count > 50)
                 {
-                    string sql2 = sql.Replace(",b.mailuid,b.inuit,b.inberichtid,b.toestand", "");
-                    var data2 = sqlBase.RetrieveDataTable(sql2);
-                    msgIds = (from DataRow r in data2.Rows select r.GetAs<int>("berichtid")).ToList();
+                    string berichtIdSql = sql.Replace(",b.mailuid,b.inuit,b.inberichtid,b.toestand", "");
+                    var berichtIdData = sqlBase.RetrieveDataTable(berichtIdSql);
+                    msgIds = (from DataRow r in berichtIdData.Rows select r.GetAs<int>("berichtid")).ToList();
                 }
 
                 // The state is set to 9 before the delete because BerichtInToestand joins
@@ -331,7 +330,7 @@ namespace _ixsaZo.EvalModules
                 sqlBase.ExecuteQuery(sqlQ, sqlParams);
             }
         }
-        private void HerstelOmdatBerichtNietGestuurd(int v) { Debugger.Break(); }
+        private void HerstelOmdatBerichtNietGestuurd(int berichtId) { Debugger.Break(); }
         /// <summary>
         /// clause is a raw SQL condition on adjournaal. Each matched journal loses its posts and
         /// header, and the journal type's bijverwijderen SQL is run with its placeholders filled
@@ -471,10 +470,10 @@ namespace _ixsaZo.EvalModules
                 bdr[0] = 0;
             }
 
-            var dr2 = sqlBase.RetrieveDataRow("SELECT adverplichting.betaalomschrijving, adverplichting.rekeningid, adverplichting.tekst1, adverplichting.tegenrekening, adverplichting.datum, adverplichting.hek, adverplichting.betaalwijzeid, adverplichting.dossierid, dossier.administratieid, adverplichting.factuurid, adverplichting.eerstekeer, adverplichting.aantal, adverplichting.aantal2, adverplichting.datum2, adverplichting.bedrag, adxgrootboek.MatrixID, adxgrootboek.afschrijvenin "
+            var verplichtingRow = sqlBase.RetrieveDataRow("SELECT adverplichting.betaalomschrijving, adverplichting.rekeningid, adverplichting.tekst1, adverplichting.tegenrekening, adverplichting.datum, adverplichting.hek, adverplichting.betaalwijzeid, adverplichting.dossierid, dossier.administratieid, adverplichting.factuurid, adverplichting.eerstekeer, adverplichting.aantal, adverplichting.aantal2, adverplichting.datum2, adverplichting.bedrag, adxgrootboek.MatrixID, adxgrootboek.afschrijvenin "
                   + " FROM (adverplichting INNER JOIN dossier ON adverplichting.dossierid = dossier.dossierid) LEFT JOIN adxgrootboek ON adverplichting.rekeningid = adxgrootboek.rekeningID "
                   + " where verplichtingid = " + verplichtingId.ToString(), out _);
-            if (dr2 == null)
+            if (verplichtingRow == null)
                 return;
 
             VerwijderJournaliseringWhere("adjournaal.verplichtingid=" + verplichtingId.ToString(), userId, true);
@@ -482,8 +481,8 @@ namespace _ixsaZo.EvalModules
             // created.
             sqlBase.ExecuteQuery("delete from adprognose where verplichtingid = " + verplichtingId.ToString() + " and adprognose.prognoseid not in (" + string.Join(", ", toewijzen.DefaultIfEmpty(0)) + ")");
 
-            int prognoseid = 0;
-            if (dr2.GetAs<int>("factuurid") == 0)
+            int prognoseid;
+            if (verplichtingRow.GetAs<int>("factuurid") == 0)
             {
                 prognoseid = sqlBase.RetrieveScalar<int>("select prognoseid from adprognose where factuurid=" + verplichtingId.ToString());
             }
@@ -491,136 +490,136 @@ namespace _ixsaZo.EvalModules
             {
                 prognoseid = 0;
             }
-            int rekeningid = dr2.GetAs<int>("rekeningid");
+            int rekeningid = verplichtingRow.GetAs<int>("rekeningid");
             // When the amount equals aantal2 and aantal is 0, an obligation without an account
             // gets the dossier's soort-180 ledger account, and this is stored on it.
-            if (rekeningid == 0 && dr2.GetAs<int>("bedrag") == dr2.GetAs<int>("aantal2") && dr2.GetAs<int>("aantal") == 0)
+            if (rekeningid == 0 && verplichtingRow.GetAs<int>("bedrag") == verplichtingRow.GetAs<int>("aantal2") && verplichtingRow.GetAs<int>("aantal") == 0)
             {
-                rekeningid = sqlBase.RetrieveScalar<int>("select rekeningid from adxgrootboek where dossierid=" + dr2.GetAs<int>("dossierid").ToString() + " and soort=180");
+                rekeningid = sqlBase.RetrieveScalar<int>("select rekeningid from adxgrootboek where dossierid=" + verplichtingRow.GetAs<int>("dossierid").ToString() + " and soort=180");
                 sqlBase.ExecuteQuery("update adverplichting set rekeningid=" + rekeningid.ToString() + " where verplichtingid=" + verplichtingId.ToString());
             }
-            int betaalwijzeid = dr2.GetAs<int>("Betaalwijzeid");
+            int betaalwijzeid = verplichtingRow.GetAs<int>("Betaalwijzeid");
 
             string op = "Null";
             // The amount is made non-positive here, for example 250 becomes -250. Credit notes
             // (case 23) flip the sign of the raw amount instead.
-            int bedrag = inversGetal(Math.Abs(dr2.GetAs<int>("bedrag")));
-            int dossiernummer = dr2.GetAs<int>("dossierid");
-            int administratienummer = dr2.GetAs<int>("administratieid");
-            string betaalkenmerk = dr2.GetAs<string>("betaalomschrijving", "").Quote();
-            int balansCode = 0;
-            int rek2 = 0;
+            int bedrag = inversGetal(Math.Abs(verplichtingRow.GetAs<int>("bedrag")));
+            int dossiernummer = verplichtingRow.GetAs<int>("dossierid");
+            int administratienummer = verplichtingRow.GetAs<int>("administratieid");
+            string betaalkenmerk = verplichtingRow.GetAs<string>("betaalomschrijving", "").Quote();
+            int balansCode;
+            int prognoseStatusId;
             int verwerken = 0;
             int start = 1;
-            string datumjournaliseren = dr2.GetAs<DateTime>("eerstekeer").Quote();
-            string omschrijving = string.Empty;
-            switch (dr2.GetAs<int>("Betaalwijzeid"))
+            string datumjournaliseren = verplichtingRow.GetAs<DateTime>("eerstekeer").Quote();
+            string omschrijving;
+            switch (verplichtingRow.GetAs<int>("Betaalwijzeid"))
             {
                 case 1: // factuur
-                    if (dr2.GetAs<int>("factuurid") > 0)
+                    if (verplichtingRow.GetAs<int>("factuurid") > 0)
                     {
-                        rek2 = -1;
+                        prognoseStatusId = -1;
                         balansCode = -160;
-                        omschrijving = "Ontvangen termijnnota " + dr2.GetAs<string>("hek");
+                        omschrijving = "Ontvangen termijnnota " + verplichtingRow.GetAs<string>("hek");
                     }
                     else
                     {
-                        rek2 = 0;
+                        prognoseStatusId = 0;
                         verwerken = 1;
                         start = 0;
                         balansCode = -160;
-                        omschrijving = "Ontvangen factuur " + dr2.GetAs<string>("hek");
-                        datumjournaliseren = dr2.GetAs<DateTime>("datum").Quote();
+                        omschrijving = "Ontvangen factuur " + verplichtingRow.GetAs<string>("hek");
+                        datumjournaliseren = verplichtingRow.GetAs<DateTime>("datum").Quote();
                         if (prognoseid > 0)
                             resetprognose(prognoseid);
                     }
                     break;
                 case 8: // cc
                     balansCode = -220;
-                    omschrijving = "Creditcardbetaling " + dr2.GetAs<string>("hek");
-                    rek2 = 0;
+                    omschrijving = "Creditcardbetaling " + verplichtingRow.GetAs<string>("hek");
+                    prognoseStatusId = 0;
                     verwerken = 0;
                     start = 1;
                     break;
                 case 2: // incasso
-                    if (dr2.GetAs<int>("factuurid") > 0)
+                    if (verplichtingRow.GetAs<int>("factuurid") > 0)
                     {
-                        rek2 = -1;
+                        prognoseStatusId = -1;
                         verwerken = 0;
                         start = 1;
                         balansCode = -160;
-                        omschrijving = "Ontvangen termijnnota " + dr2.GetAs<string>("hek");
-                        sqlBase.ExecuteQuery("update adprognose set betaalomschrijvingkt1=" + betaalkenmerk + ", datum=" + dr2.GetAs<DateTime>("datum").Quote()
-                       + ",betaalbaar=0,overmaken=null,statusid=6, wasstatus1=statusid, wasstatus2=wasstatus1, bedrag=-" + dr2.GetAs<int>("bedrag").ToString() + ",verwerken = 1, factuurid=" + verplichtingId.ToString() + " where adprognose.prognoseid not in (" +
-                      string.Join(", ", toewijzen) + ") and plandatum=" + dr2.GetAs<DateTime>("datum2").Quote() + " and verplichtingid=" + dr2.GetAs<int>("factuurid").ToString());
+                        omschrijving = "Ontvangen termijnnota " + verplichtingRow.GetAs<string>("hek");
+                        sqlBase.ExecuteQuery("update adprognose set betaalomschrijvingkt1=" + betaalkenmerk + ", datum=" + verplichtingRow.GetAs<DateTime>("datum").Quote()
+                       + ",betaalbaar=0,overmaken=null,statusid=6, wasstatus1=statusid, wasstatus2=wasstatus1, bedrag=-" + verplichtingRow.GetAs<int>("bedrag").ToString() + ",verwerken = 1, factuurid=" + verplichtingId.ToString() + " where adprognose.prognoseid not in (" +
+                      string.Join(", ", toewijzen) + ") and plandatum=" + verplichtingRow.GetAs<DateTime>("datum2").Quote() + " and verplichtingid=" + verplichtingRow.GetAs<int>("factuurid").ToString());
                     }
                     else
                     {
-                        rek2 = 0;
+                        prognoseStatusId = 0;
                         verwerken = 0;
                         start = 1;
                         balansCode = -160;
-                        omschrijving = "Ontvangen incassonota " + dr2.GetAs<string>("hek");
-                        datumjournaliseren = dr2.GetAs<DateTime>("datum").Quote();
+                        omschrijving = "Ontvangen incassonota " + verplichtingRow.GetAs<string>("hek");
+                        datumjournaliseren = verplichtingRow.GetAs<DateTime>("datum").Quote();
                         if (prognoseid > 0)
                             resetprognose(prognoseid);
                     }
                     break;
                 case 6: // pin
-                    rek2 = 0;
+                    prognoseStatusId = 0;
                     verwerken = 0;
                     start = 1;
                     balansCode = -220;
-                    omschrijving = "Pinbetaling " + dr2.GetAs<string>("hek");
-                    datumjournaliseren = dr2.GetAs<DateTime>("eerstekeer").Quote();
+                    omschrijving = "Pinbetaling " + verplichtingRow.GetAs<string>("hek");
+                    datumjournaliseren = verplichtingRow.GetAs<DateTime>("eerstekeer").Quote();
                     break;
                 case 7: // betaalregeling
                 case 9: // extern
-                    if (dr2.GetAs<int>("factuurid") > 0)
+                    if (verplichtingRow.GetAs<int>("factuurid") > 0)
                     {
-                        rek2 = -1;
+                        prognoseStatusId = -1;
                         verwerken = 0;
                         start = 1;
                         balansCode = -160;
-                        omschrijving = "Ontvangen termijnnota " + dr2.GetAs<string>("hek");
-                        sqlBase.ExecuteQuery("update adprognose set betaalomschrijvingkt1=" + betaalkenmerk + ", betaalbaar=0, overmaken=null, wasstatus2=wasstatus1, wasstatus1=statusid, statusid=22, bedrag=-" + dr2.GetAs<int>("bedrag").ToString() + ",verwerken = 1, factuurid=" + verplichtingId.ToString() + " where adprognose.prognoseid not in (" +
-                        string.Join(", ", toewijzen) + ") and plandatum=" + dr2.GetAs<DateTime>("datum2").Quote() + " and verplichtingid=" + dr2.GetAs<int>("factuurid").ToString());
+                        omschrijving = "Ontvangen termijnnota " + verplichtingRow.GetAs<string>("hek");
+                        sqlBase.ExecuteQuery("update adprognose set betaalomschrijvingkt1=" + betaalkenmerk + ", betaalbaar=0, overmaken=null, wasstatus2=wasstatus1, wasstatus1=statusid, statusid=22, bedrag=-" + verplichtingRow.GetAs<int>("bedrag").ToString() + ",verwerken = 1, factuurid=" + verplichtingId.ToString() + " where adprognose.prognoseid not in (" +
+                        string.Join(", ", toewijzen) + ") and plandatum=" + verplichtingRow.GetAs<DateTime>("datum2").Quote() + " and verplichtingid=" + verplichtingRow.GetAs<int>("factuurid").ToString());
                     }
                     else
                     {
-                        rek2 = 22;
+                        prognoseStatusId = 22;
                         verwerken = 0;
                         start = 1;
                         balansCode = -160;
-                        omschrijving = "Ontvangen factuur " + dr2.GetAs<string>("hek");
-                        datumjournaliseren = dr2.GetAs<DateTime>("datum", dr2.GetAs<DateTime>("eerstekeer")).Quote();
+                        omschrijving = "Ontvangen factuur " + verplichtingRow.GetAs<string>("hek");
+                        datumjournaliseren = verplichtingRow.GetAs<DateTime>("datum", verplichtingRow.GetAs<DateTime>("eerstekeer")).Quote();
                     }
                     break;
                 case 23: // creditnota
-                    rek2 = 19;
+                    prognoseStatusId = 19;
                     verwerken = 0;
                     start = 1;
                     balansCode = -160;
-                    omschrijving = "Ontvangen creditnota " + dr2.GetAs<string>("hek");
-                    datumjournaliseren = dr2.GetAs<DateTime>("eerstekeer").Quote();
-                    bedrag = inversGetal(dr2.GetAs<int>("bedrag"));
+                    omschrijving = "Ontvangen creditnota " + verplichtingRow.GetAs<string>("hek");
+                    datumjournaliseren = verplichtingRow.GetAs<DateTime>("eerstekeer").Quote();
+                    bedrag = inversGetal(verplichtingRow.GetAs<int>("bedrag"));
                     break;
                 default: // Kas / betaalkas
-                    rek2 = -1;
+                    prognoseStatusId = -1;
                     verwerken = 0;
                     start = 0;
-                    balansCode = Math.Abs(dr2.GetAs<int>("Betaalwijzeid")); // boekstuk
-                    omschrijving = "Kas/Rekening courant " + dr2.GetAs<string>("hek");
-                    datumjournaliseren = dr2.GetAs<DateTime>("eerstekeer").Quote();
+                    balansCode = Math.Abs(verplichtingRow.GetAs<int>("Betaalwijzeid")); // boekstuk
+                    omschrijving = "Kas/Rekening courant " + verplichtingRow.GetAs<string>("hek");
+                    datumjournaliseren = verplichtingRow.GetAs<DateTime>("eerstekeer").Quote();
                     break;
             }
-            // rek2 of -1 means no new forecast is inserted. Otherwise the first row's status
+            // prognoseStatusId of -1 means no new forecast is inserted. Otherwise the first row's status
             // decides whether a settled forecast is reused or a new one is inserted.
-            if (rek2 >= 0)
+            if (prognoseStatusId >= 0)
             {
                 if (status[0] > 22)
                 {
-                    rek2 = status[0];
+                    prognoseStatusId = status[0];
 
                     verwerken = 0;
                     start = 0;
@@ -629,24 +628,24 @@ namespace _ixsaZo.EvalModules
                 {
                     sqlBase.ExecuteQuery("insert into adprognose(verplichtingid, dossierid, eigenaarid, datum, overmaken, plandatum, bedrag, basisbedrag, statusid, oormerk, betaalrunid, foutcode, verklaring, factuurid, betaalbaar, verwerken, betaalkenmerk, "
                     + "betaalwijzeid, prioriteit, tegenrekening,  pgbid, op, door, wasstatus1, wasstatus2, betaalomschrijvingkt1) values (" + verplichtingId.ToString() + "," + dossiernummer.ToString() + "," + administratienummer.ToString()
-                    + "," + datumjournaliseren + "," + op + "," + datumjournaliseren + "," + bedrag.ToString() + "," + bedrag.ToString() + "," + rek2.ToString() + ",''" + ",0,0,'',0," + verwerken.ToString() + ","
-                    + start.ToString() + "," + dr2.GetAs<string>("tekst1").Quote() + "," + dr2.GetAs<int>("Betaalwijzeid").ToString() + ",4," + dr2.GetAs<int>("tegenrekening").ToString() + ",0, " + Instance.WorkDate.Werkmoment(0).Quote(null, 1) + ", " + userId.ToString() + ",0,0," + betaalkenmerk + ")");
+                    + "," + datumjournaliseren + "," + op + "," + datumjournaliseren + "," + bedrag.ToString() + "," + bedrag.ToString() + "," + prognoseStatusId.ToString() + ",''" + ",0,0,'',0," + verwerken.ToString() + ","
+                    + start.ToString() + "," + verplichtingRow.GetAs<string>("tekst1").Quote() + "," + verplichtingRow.GetAs<int>("Betaalwijzeid").ToString() + ",4," + verplichtingRow.GetAs<int>("tegenrekening").ToString() + ",0, " + Instance.WorkDate.Werkmoment(0).Quote(null, 1) + ", " + userId.ToString() + ",0,0," + betaalkenmerk + ")");
                 }
             }
-            int jaar = 0;
+            int jaar;
             if (betaalwijzeid == 23)
-                jaar = journaliseer(omschrijving, dr2.GetAs<DateTime>("eerstekeer"), dossiernummer, 5, 0, 0, verplichtingId, 0, dr2.GetAs<int>("rekeningid"), 0, dr2.GetAs<int>("aantal"), -180, 0, dr2.GetAs<int>("aantal2"), balansCode, bedrag);
-            else if (dr2.GetAs<int>("aantal2") == dr2.GetAs<int>("bedrag") && dr2.GetAs<int>("aantal") == 0)
-                jaar = journaliseer(omschrijving, dr2.GetAs<DateTime>("eerstekeer"), dossiernummer, 5, 0, 0, verplichtingId, 0, -180, dr2.GetAs<int>("aantal2"), 0, balansCode, 0, dr2.GetAs<int>("bedrag"));
+                jaar = journaliseer(omschrijving, verplichtingRow.GetAs<DateTime>("eerstekeer"), dossiernummer, 5, 0, 0, verplichtingId, 0, verplichtingRow.GetAs<int>("rekeningid"), 0, verplichtingRow.GetAs<int>("aantal"), -180, 0, verplichtingRow.GetAs<int>("aantal2"), balansCode, bedrag);
+            else if (verplichtingRow.GetAs<int>("aantal2") == verplichtingRow.GetAs<int>("bedrag") && verplichtingRow.GetAs<int>("aantal") == 0)
+                jaar = journaliseer(omschrijving, verplichtingRow.GetAs<DateTime>("eerstekeer"), dossiernummer, 5, 0, 0, verplichtingId, 0, -180, verplichtingRow.GetAs<int>("aantal2"), 0, balansCode, 0, verplichtingRow.GetAs<int>("bedrag"));
             else
-                jaar = journaliseer(omschrijving, dr2.GetAs<DateTime>("eerstekeer"), dossiernummer, 5, 0, 0, verplichtingId, 0, dr2.GetAs<int>("rekeningid"), dr2.GetAs<int>("aantal"), 0, -180, dr2.GetAs<int>("aantal2"), 0, balansCode, 0, dr2.GetAs<int>("bedrag"));
+                jaar = journaliseer(omschrijving, verplichtingRow.GetAs<DateTime>("eerstekeer"), dossiernummer, 5, 0, 0, verplichtingId, 0, verplichtingRow.GetAs<int>("rekeningid"), verplichtingRow.GetAs<int>("aantal"), 0, -180, verplichtingRow.GetAs<int>("aantal2"), 0, balansCode, 0, verplichtingRow.GetAs<int>("bedrag"));
 
             int wijzegrootboekrekeningid = 0;
-            string journaalissofinwijzing = string.Empty;
+            string journaalissofinwijzing;
             int kostrekeningid = 0;
             if (isexploitatie)
             {
-                kostrekeningid = getgrootboekrekeningid(dr2.GetAs<int>("dossierid"), jaar, -231);
+                kostrekeningid = getgrootboekrekeningid(verplichtingRow.GetAs<int>("dossierid"), jaar, -231);
                 if (kostrekeningid > 0)
                 {
                     wijzegrootboekrekeningid = sqlBase.GetPrimaryKey("adjournaal");
@@ -654,12 +653,12 @@ namespace _ixsaZo.EvalModules
                     // to period 13 of the previous year. A month-9 date in year Y gives "(Y+1)01",
                     // and a month-3 date gives "(Y-1)13". Substring(0, 4) then takes the year,
                     // which assumes a four-digit year.
-                    if (dr2.GetAs<DateTime>("eerstekeer").Month > 6)
-                        journaalissofinwijzing = (dr2.GetAs<DateTime>("eerstekeer").Year + 1).ToString() + "01";
+                    if (verplichtingRow.GetAs<DateTime>("eerstekeer").Month > 6)
+                        journaalissofinwijzing = (verplichtingRow.GetAs<DateTime>("eerstekeer").Year + 1).ToString() + "01";
                     else
-                        journaalissofinwijzing = (dr2.GetAs<DateTime>("eerstekeer").Year - 1).ToString() + "13";
+                        journaalissofinwijzing = (verplichtingRow.GetAs<DateTime>("eerstekeer").Year - 1).ToString() + "13";
                     sqlBase.ExecuteQuery("insert into adjournaal(journaalid, boekjaar, periode, omschrijving, verplichtingid, dossierid, journaalsoortid) values (" + wijzegrootboekrekeningid.ToString() + "," + journaalissofinwijzing.Substring(0, 4)
-                        + "," + journaalissofinwijzing + "," + ("Factuur " + dr2.GetAs<string>("hek")).Quote() + "," + verplichtingId.ToString() + "," + dr2.GetAs<int>("dossierid").ToString() + ",30)");
+                        + "," + journaalissofinwijzing + "," + ("Factuur " + verplichtingRow.GetAs<string>("hek")).Quote() + "," + verplichtingId.ToString() + "," + verplichtingRow.GetAs<int>("dossierid").ToString() + ",30)");
                 }
             }
 
@@ -785,7 +784,7 @@ namespace _ixsaZo.EvalModules
         {
             // This strips "jaar," from m5. For example, m5 "2022,2023," with jaar 2023 becomes
             // "2022,".
-            string pb1 = "replace(isnull(m5,'')," + ((jaar.ToString() + ",").Quote()) + ",'')";
+            string m5WithoutYear = "replace(isnull(m5,'')," + ((jaar.ToString() + ",").Quote()) + ",'')";
             if (schuld > 0 || schuld2 > 0)
             {
                 // Signal '5' is appended only when it is not already present in signaalids, so
@@ -799,7 +798,7 @@ namespace _ixsaZo.EvalModules
                 sqlBase.ExecuteQuery("update mglook set  tosyncsub = 3 from mglook inner join mgcommunicatie on mglook.mgcommunicatieid=mgcommunicatie.mgcommunicatieid where (betreft=3 or betreft=5) and mgcommunicatie.dossierid=" + dossierId.ToString() +
                  " and mglook.tosyncsub=6;\r\n update mgcommunicatie set tosync = 9 from mglook inner join mgcommunicatie on mglook.mgcommunicatieid=mgcommunicatie.mgcommunicatieid where (betreft=3 or betreft=5) and mgcommunicatie.dossierid=" + dossierId.ToString() +
                  " and mglook.tosyncsub<>6");
-            sqlBase.ExecuteQuery("update dodata set m5 = " + pb1 + " where dossierid=" + dossierId.ToString() + " and regel=1;" + sql);
+            sqlBase.ExecuteQuery("update dodata set m5 = " + m5WithoutYear + " where dossierid=" + dossierId.ToString() + " and regel=1;" + sql);
         }
         private void ControleerEigenBoekStatus(int boekregelid, int userId)
         {
