@@ -334,24 +334,24 @@ namespace _ixsaZo.Helpers
             // here. It removes every clip that is neither pinned nor visible, when that clip lives
             // in ClipboardMap, has no Naam, is a fieldclip or paperclip with an empty Map, or is a
             // baseclip.
-            var verios = Instance.Clipboards.Where(c => c.Pinnen == 0 && c.Zichtbaar == 0 && (!(c.Map != Instance.ClipboardMap && (c.Wat != "fieldclip" && c.Wat != "paperclip" || !string.IsNullOrWhiteSpace(c.Map)) && !string.IsNullOrWhiteSpace(c.Naam)) || c.Wat == "baseclip")).ToList();
-            foreach (var ltmClip in verios)
+            var expiredClips = Instance.Clipboards.Where(c => c.Pinnen == 0 && c.Zichtbaar == 0 && (!(c.Map != Instance.ClipboardMap && (c.Wat != "fieldclip" && c.Wat != "paperclip" || !string.IsNullOrWhiteSpace(c.Map)) && !string.IsNullOrWhiteSpace(c.Naam)) || c.Wat == "baseclip")).ToList();
+            foreach (var clip in expiredClips)
             {
                 // The file is first looked for in ClipboardMap by its bare name plus Extensie.
                 // Only when it is not there is Bestand tried as a full path.
-                if (!string.IsNullOrEmpty(ltmClip.Bestand) &&
-                    File.Exists(Instance.ClipboardMap + Path.GetFileNameWithoutExtension(ltmClip.Bestand) + ltmClip.Extensie))
+                if (!string.IsNullOrEmpty(clip.Bestand) &&
+                    File.Exists(Instance.ClipboardMap + Path.GetFileNameWithoutExtension(clip.Bestand) + clip.Extensie))
                 {
-                    File.Delete(Instance.ClipboardMap + Path.GetFileNameWithoutExtension(ltmClip.Bestand) + ltmClip.Extensie);
+                    File.Delete(Instance.ClipboardMap + Path.GetFileNameWithoutExtension(clip.Bestand) + clip.Extensie);
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(ltmClip.Bestand) && File.Exists(ltmClip.Bestand))
+                    if (!string.IsNullOrEmpty(clip.Bestand) && File.Exists(clip.Bestand))
                     {
-                        File.Delete(ltmClip.Bestand);
+                        File.Delete(clip.Bestand);
                     }
                 }
-                Instance.Clipboards.Remove(ltmClip);
+                Instance.Clipboards.Remove(clip);
             }
 
             // An existing clip with the same Bestand, Map and Naam is reused. This keeps its
@@ -621,9 +621,6 @@ namespace _ixsaZo.Helpers
             showArea.Show();
             showArea.TopMost = true;
 
-            var vocalSettings2 = dict.GetAs("x", 0);
-            var vocalSettings3 = dict.GetAs("y", 0);
-            var mouseText = dict.GetAs<string>("mouse");
             var say = dict.GetAs<string>("tekst");
             var fast = dict.GetAs("fast", false);
 
@@ -726,12 +723,12 @@ namespace _ixsaZo.Helpers
                 dict.GetAs<string>("indicator", "").ToLower() == "rightleft")
             {
                 Thread.Sleep(2000);
-                var vocalSettings3 = dict.GetAs<string>("tekst2");
+                var secondText = dict.GetAs<string>("tekst2");
                 x = dict.GetAs("x2", mouse.X);
                 y = dict.GetAs("y2", mouse.Y);
-                if (!string.IsNullOrEmpty(vocalSettings3))
+                if (!string.IsNullOrEmpty(secondText))
                 {
-                    Utility.Speak(vocalSettings3.RemoveHtml(), fast);
+                    Utility.Speak(secondText.RemoveHtml(), fast);
                 }
 
                 var point = new Point(x, y);
@@ -750,8 +747,8 @@ namespace _ixsaZo.Helpers
             // The trace always uses hWnd 0 and an empty panel, whatever the caller passes.
             velraVexHandler.TriggerOntrace(new VelraVexInfo { hWnd = 0, Panel = "" }, "{\"commandLine\"= \"" + commandLine + " \" }");
             var parameters = new Dictionary<string, string>();
-            var valueDictionary = new Dictionary<string, object> { { "done", 0 }, { "wrong", 0 }, { "results", new StringBuilder() }, { "errors", new StringBuilder() } };
-            var result = this.ProcessCommand(hWnd, panel, commandLine, ref parameters, out valueDictionary, null, (DesktopKinds)(-1), senderObject, default, extraParams);
+            Dictionary<string, object> valueDictionary;
+            var result = this.ProcessCommand(hWnd, panel, commandLine, ref parameters, out valueDictionary, null, DesktopKinds.unknown, senderObject, default, extraParams);
             // Errors are read from the "errors" builder of the dictionary that the inner
             // ProcessCommand returns through its out parameter.
             errors = valueDictionary.GetAs<StringBuilder>("errors").ToString();
@@ -759,14 +756,13 @@ namespace _ixsaZo.Helpers
         }
 
         /// <summary>
-        /// Runs a command without returning its error text. It uses the same fresh parameter and
-        /// counter set up as the overload above.
+        /// Runs a command without returning its error text. It uses the same fresh parameter set
+        /// up as the overload above.
         /// </summary>
-        public bool ProcessCommand(int hWnd, string panel, string commandLine, MenuObject menuItem = null, DesktopKinds kindId = (DesktopKinds)(-1), object senderObject = null, params object[] extraParams)
+        public bool ProcessCommand(int hWnd, string panel, string commandLine, MenuObject menuItem = null, DesktopKinds kindId = DesktopKinds.unknown, object senderObject = null, params object[] extraParams)
         {
             var parameters = new Dictionary<string, string>();
-            var valueDictionary = new Dictionary<string, object> { { "done", 0 }, { "wrong", 0 }, { "results", new StringBuilder() }, { "errors", new StringBuilder() } };
-            return this.ProcessCommand(hWnd, panel, commandLine, ref parameters, out valueDictionary, menuItem, kindId, senderObject, default, extraParams);
+            return this.ProcessCommand(hWnd, panel, commandLine, ref parameters, out _, menuItem, kindId, senderObject, default, extraParams);
         }
     }
 }
