@@ -22,11 +22,11 @@ namespace _ixsaZo.Helpers {
         /// Een volledige opdracht wordt verdeeld in losse opdrachten. Daarbij wordt gekeken of het een ondersteunde methode is, zoniet zit er een query in. Sommige opdrachten zijn aan elkaar gekoppeld. Deze worden
         /// in een nieuwe loop gesplitst.
         /// </summary>
-        public bool ProcessCommand(int hWnd, string panel, string commandLine, ref Dictionary<string, string> Tellers, out Dictionary<string, object> Processed, MenuObject menuItem = null, DesktopKinds kindId = (DesktopKinds)(-1), object SenderObject = null, int progressTaskId = 0, params object[] extraParams) {
+        public bool ProcessCommand(int hWnd, string panel, string commandLine, ref Dictionary<string, string> Tellers, out Dictionary<string, object> Processed, MenuObject menuItem = null, DesktopKinds kindId = DesktopKinds.unknown, object SenderObject = null, int progressTaskId = 0, params object[] extraParams) {
             var commands = evalManager.SplitonCrLf(commandLine);
             var done = true;
             string condition = "";
-            string do1 = "";
+            string doBlock = "";
             var lineNumber = 0;
             string reden = string.Empty;
             Processed = new Dictionary<string, object>() { { "done", 0 }, { "wrong", 0 }, { "results", new StringBuilder() }, { "errors", new StringBuilder() } };
@@ -38,7 +38,7 @@ namespace _ixsaZo.Helpers {
                 var command = originalCommand.TrimStart('\n', '\r', ' ');
                 lineNumber++;
                 //if zin waar dan bij tweede if of else  ignoreren
-                if (condition == do1 || command == "resume" || command == "else" || command == "endif") {
+                if (condition == doBlock || command == "resume" || command == "else" || command == "endif") {
                     if (command.StartsWith("//")) {
                         continue;
                     }
@@ -87,12 +87,12 @@ namespace _ixsaZo.Helpers {
                         command = command.Substring(3);
                         command = command.ReplaceVariables(Tellers);
                         condition = "if";
-                        do1 = "if";
-                        // The condition text after "if " is run as a command; when it fails, do1
+                        doBlock = "if";
+                        // The condition text after "if " is run as a command; when it fails, doBlock
                         // becomes "else" so the lines up to "else" are skipped and the lines after
                         // it run until "endif" or "resume".
-                        if (!ProcessSingleCommand(hWnd, panel, command, ref condition, ref do1, out reden, menuItem, kindId, SenderObject)) {
-                            do1 = "else";
+                        if (!ProcessSingleCommand(hWnd, panel, command, ref condition, ref doBlock, out reden, menuItem, kindId, SenderObject)) {
+                            doBlock = "else";
                         }
                     }
                     else if (command.Length > 1 && command.Substring(0, 2) != "--" && command.Substring(0, 2) != "//") {
@@ -105,7 +105,7 @@ namespace _ixsaZo.Helpers {
                             case "resume":
                             case "endif":
                                 condition = "";
-                                do1 = "";
+                                doBlock = "";
                                 break;
                             default:
                                 command = command.ReplaceVariables(Tellers);
@@ -114,7 +114,7 @@ namespace _ixsaZo.Helpers {
                                 // start or after the previous line; once it changes, the remaining
                                 // lines are skipped and still counted as done.
                                 if (!commandLine.Contains("refreshscreen", StringComparison.OrdinalIgnoreCase) || LastUse == Instance.LastUse) {
-                                    done = ProcessSingleCommand(hWnd, panel, command, ref condition, ref do1, out reden, menuItem, kindId, SenderObject, extraParams);
+                                    done = ProcessSingleCommand(hWnd, panel, command, ref condition, ref doBlock, out reden, menuItem, kindId, SenderObject, extraParams);
                                     if (commandLine.Contains("refreshscreen", StringComparison.OrdinalIgnoreCase)) {
                                         LastUse = Instance.LastUse;
                                     }
@@ -177,7 +177,7 @@ namespace _ixsaZo.Helpers {
             }
         }
 
-        public bool ProcessSingleCommand(int hWnd, string panel, string commandLine, ref string isblok, ref string doblok, out string ProcessMessage, MenuObject menuItem = null, DesktopKinds kindId = (DesktopKinds)(-1), object senderObject = null, params object[] extraParams) {
+        public bool ProcessSingleCommand(int hWnd, string panel, string commandLine, ref string isblok, ref string doblok, out string ProcessMessage, MenuObject menuItem = null, DesktopKinds kindId = DesktopKinds.unknown, object senderObject = null, params object[] extraParams) {
             string wherepanel = string.IsNullOrEmpty(panel) ? "" : " for panel {panel}";
             commandLine = commandLine.TrimStart('\n', '\r', ' ');
             ProcessMessage = string.Empty;
@@ -534,15 +534,11 @@ namespace _ixsaZo.Helpers {
         private void InitiateValue(object sender, int hWnd, string vardictname, string uit, string aan) {
             var key = $"var{hWnd}";
             var registeredDictionary = Instance.GetRegisteredDictionary(key);
-            string val = uit;
 
             // An existing value is kept; the default "uit" is written only when the key is
             // missing.
             if (!registeredDictionary.ContainsKey(vardictname)) {
                 registeredDictionary.Set(vardictname, (object)uit);
-            }
-            else {
-                val = registeredDictionary.GetAs<string>(vardictname);
             }
         }
 
