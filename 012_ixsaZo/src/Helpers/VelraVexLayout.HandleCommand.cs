@@ -69,7 +69,7 @@ velraVexInfo.hWnd)).GetAs<int>("tabmenulayoutid", 0);
         private void HandleOnFilterChanged(VelraVexInfo sender, string filterString,
 string findString)
         {
-            BookMark currentopenItem = null;
+            BookMark currentopenItem;
             // Nothing is stored while the window has no parent, no Tag or no bookmark yet. Such
             // filter changes are dropped.
             if (Instance.Parents.ContainsKey(sender.hWnd) &&

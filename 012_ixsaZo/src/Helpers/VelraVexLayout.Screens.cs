@@ -394,12 +394,11 @@ namespace _ixsaZo.Helpers
         /// </summary>
         public void ProcessLayout(VelraVexInfo sender, IsLayout curlayout)
         {
-            string outValue;
             if ((curlayout != null) && DisplayAllowed(curlayout.DisplayIf, sender.hWnd))
             {
 
                 string processContent = Instance.ReplaceVerbs(curlayout.Content, sender.hWnd, false);
-                ProcessCommand(processContent, out outValue, sender.hWnd, sender.Panel);
+                ProcessCommand(processContent, out _, sender.hWnd, sender.Panel);
             }
         }
 
@@ -510,7 +509,6 @@ namespace _ixsaZo.Helpers
         {
 
             int pageDelta = currentLayout.ContentDictionary.GetAs<int>("delta");
-            string busy = string.Empty;
             // Panels whose name ends in "c" switch the ribbon to the menu named by the layout's
             // Formatting, lowercased.
             if (panel.EndsWith("c", StringComparison.OrdinalIgnoreCase))

@@ -47,9 +47,6 @@ namespace _ixsaZo.Helpers
         /// <returns></returns>
         public ScreenDetailsData LoadFormWusDefinitions(int hwnd, string panel, int tableId, Dictionary<string, object> openArgs = null)
         {
-            string errmess = string.Empty;
-            string script = string.Empty;
-
             ScreenDetailsData screenDetails = new ScreenDetailsData
             {
                 LayoutType = FormViewType.FormView,

@@ -111,15 +111,12 @@ namespace _ixsaZo.Helpers
                 var apart = zoomOverzicht.ContentDictionary.GetAs<bool>("apart", true);
                 var defaultApp = zoomOverzicht.ContentDictionary.GetAs<string>("default", "");
 
-                var displayIndex = 0;
-
                 // Only the first mode that applies is kept, because each later block needs
                 // defaultApp to be "" or its own name. For example, with no "default" and zoom,
-                // bureau and apart all true, the result is "zoom" with displayIndex 9. With zoom
-                // false it becomes "bureau" with displayIndex 2.
+                // bureau and apart all true, the result is "zoom". With zoom false it becomes
+                // "bureau".
                 if ((defaultApp == "" || defaultApp == "zoom") & zoom)
                 {
-                    displayIndex = 9;
                     defaultApp = "zoom";
                 }
 
@@ -130,13 +127,11 @@ namespace _ixsaZo.Helpers
 
                 if ((defaultApp == "" && bureau) || defaultApp == "bureau")
                 {
-                    displayIndex = 2;
                     defaultApp = "bureau";
                 }
 
                 if ((defaultApp == "" && apart) || defaultApp == "apart")
                 {
-                    displayIndex = 3;
                     defaultApp = "apart";
                 }
 
@@ -405,7 +400,6 @@ namespace _ixsaZo.Helpers
                     }
                     if (deleteLayout != null)
                     {
-                        var verwijder = "";
                         // More than one comma-separated marked value selects the plural text. Its
                         // action targets the marked list instead of the cursor id.
                         if (Instance.RegisteredDictionaries[$"var{sender.hWnd}"].GetAs<string>($"{ToPanel(sender.Panel)}marked", null).Split(new[] { ',' }).Count() > 1)
