@@ -196,13 +196,13 @@ namespace _ixsaZo.Helpers
                             sb.Append(" • " + d.bedrijf);
                         }
 
-                        var tmpIsLayout = Instance.IsLayouts.FirstOrDefault(l => l.GroupId == LayoutTypes.DossierHeader && l.Formatting.ToLower() == d.modelid.ToString().ToLower());
-                        if (tmpIsLayout != null)
+                        var headerLayout = Instance.IsLayouts.FirstOrDefault(l => l.GroupId == LayoutTypes.DossierHeader && l.Formatting.ToLower() == d.modelid.ToString().ToLower());
+                        if (headerLayout != null)
                         {
-                            LoadPageSource(hwnd, tmpIsLayout.LayoutId, RibbonDestinationGroup.zoomheader);
-                            Instance.Parents[hwnd].SetRibbon(RibbonDestinationGroup.zoomheader, tmpIsLayout.LayoutId, false, d.onderwerp);
-                            var ccmi = GetContextMenuFromIsLayout(tmpIsLayout.LayoutId);
-                            foreach (var contextMenuItem in ccmi)
+                            LoadPageSource(hwnd, headerLayout.LayoutId, RibbonDestinationGroup.zoomheader);
+                            Instance.Parents[hwnd].SetRibbon(RibbonDestinationGroup.zoomheader, headerLayout.LayoutId, false, d.onderwerp);
+                            var headerMenuItems = GetContextMenuFromIsLayout(headerLayout.LayoutId);
+                            foreach (var contextMenuItem in headerMenuItems)
                             {
                                 // Header menu items are tied to this dossier through MenuId.
                                 contextMenuItem.MenuId = d.dossierid;

@@ -22,7 +22,7 @@ namespace _ixsaZo.Helpers
         {
             List<int> TopList = new List<int>();
             List<MenuObject> Menu = new List<MenuObject>();
-            IEnumerable<IsLayout> TempLayout = new List<IsLayout>();
+            IEnumerable<IsLayout> childLayouts = new List<IsLayout>();
             IEnumerable<IsLayout> Layout = new List<IsLayout>();
             string title = string.Empty;
             string subTitle = string.Empty;
@@ -54,8 +54,8 @@ namespace _ixsaZo.Helpers
             }
             else
             {
-                TempLayout = Instance.IsLayouts.Where(x => x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Knoppen || x.GroupId == LayoutTypes.Pagina) && ids.Contains(x.ParentId));
-                TopList = TempLayout.Select(x => x.LayoutId).ToList();
+                childLayouts = Instance.IsLayouts.Where(x => x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Knoppen || x.GroupId == LayoutTypes.Pagina) && ids.Contains(x.ParentId));
+                TopList = childLayouts.Select(x => x.LayoutId).ToList();
                 // Sequencing sets the display order only in this branch; the other branch keeps
                 // the order of IsLayouts.
                 Layout = Instance.IsLayouts.Where(x => x.HeeftHandeling == 1 && (x.GroupId == LayoutTypes.Knoppen || x.GroupId == LayoutTypes.Pagina || x.GroupId == LayoutTypes.Openbaar) && (TopList.Contains(x.LayoutId) || TopList.Contains(x.P2LayoutId) || TopList.Contains(x.P1LayoutId))).OrderBy(x => x.Sequencing);
@@ -214,7 +214,7 @@ namespace _ixsaZo.Helpers
                         ToolTip = itm.Help + " #" + itm.LayoutId.ToString(),
                         Icon = itm.GroupId == LayoutTypes.Knoppen ? "groupby" : string.Empty,
                         LayoutId = itm.LayoutId,
-                        ParentId = (itm.P2groepid != 0 && itm.P1GroupId != 9) ? itm.ParentId : 0,
+                        ParentId = (itm.P2groepid != 0 && itm.P1GroupId != (int)LayoutTypes.Zoom) ? itm.ParentId : 0,
                         GroupId = (int)itm.GroupId,
                         KeyId = 0,
                         Title = title,
