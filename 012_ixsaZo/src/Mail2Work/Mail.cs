@@ -135,7 +135,7 @@ namespace _ixsaZo.Mail2Work
             string idcol = MailInfo.destination == VelravexVersions.Velravex2 ? "bestandid" : "berichtid";
             var check = sqlBase.RetrieveDataTable($@"SELECT TOP 1 {idcol} as id, toestand, case when klaarop is null then 0 else 1 end as klaar, op
                                             FROM {MailInfo.tablePrefix}bericht 
-                                            WHERE inberichtid = 1 AND inuit = 1 and messageid = {EMail.MessageId.Quote()} and datumtijd = {EMail.Date.Quote(null, 1)}", out string errmess);
+                                            WHERE inberichtid = 1 AND inuit = 1 and messageid = {EMail.MessageId.Quote()} and datumtijd = {EMail.Date.Quote(null, 1)}", out _);
             return check.Rows.Count == 0 ? null : check.Rows[0];
 
         }
@@ -275,9 +275,9 @@ namespace _ixsaZo.Mail2Work
             }
             bool RelatieGevonden = false;
             string fromName = SaveIncomingMailFrom(Original.From, out bool isKnownRelation);
-            string toName = SaveIncomingMailRol(1, Original.To, mailUid, ref RelatieGevonden);
-            string ccName = SaveIncomingMailRol(3, Original.Cc, mailUid, ref RelatieGevonden);
-            string bccName = SaveIncomingMailRol(4, Original.Bcc, mailUid, ref RelatieGevonden);
+            string toName = SaveIncomingMailRol((int)MailbaseRol.aan, Original.To, mailUid, ref RelatieGevonden);
+            string ccName = SaveIncomingMailRol((int)MailbaseRol.cc, Original.Cc, mailUid, ref RelatieGevonden);
+            SaveIncomingMailRol((int)MailbaseRol.bcc, Original.Bcc, mailUid, ref RelatieGevonden);
             if (isKnownRelation)
             {
                 EMail.SpamRule = SpamRule.OK;
@@ -305,10 +305,10 @@ namespace _ixsaZo.Mail2Work
                 EncryptBestand = SetEncryptedFile();
                 if (SaveDMBestand(MailInfo.UserId))
                 {
-                    int tmpBerichtId = SaveBericht(BerichtId, (replyToBerichtId > 0 ? (int)Enums.Richting.Uitgaand : (int)Enums.Richting.Inkomend), MailInfo.UserId,
+                    SaveBericht(BerichtId, (replyToBerichtId > 0 ? (int)Enums.Richting.Uitgaand : (int)Enums.Richting.Inkomend), MailInfo.UserId,
                     mailIdentification, replyToBerichtId, EMail.SpamRule, fromName, toName, ccName);
                     Save2WkFile(mailContent);
-                    return EMail.SpamRule == 0 ? 0 : 1;
+                    return EMail.SpamRule == SpamRule.OK ? 0 : 1;
                 }
                 return 0;
             }
@@ -353,7 +353,7 @@ namespace _ixsaZo.Mail2Work
                     BccRollen.Add(new MailBox(CurrentMailBox));
                 }
                 bool RelatieGevonden = false;
-                SaveIncomingMailRol(4, BccRollen, uid, ref RelatieGevonden);
+                SaveIncomingMailRol((int)MailbaseRol.bcc, BccRollen, uid, ref RelatieGevonden);
             }
             else
             {
@@ -542,7 +542,7 @@ namespace _ixsaZo.Mail2Work
                                                 {gebruikerid}, {EMail.MessageId.NullDefaultString("").Quote()},{EMail.ConcatHeaders().Quote()},{(EMail.NonVisuals.Count == 0 ? null : EMail.NonVisuals.Count.ToString()).Quote()},
                                                 {(EMail.IsSignedCorrect ? 4 : EMail.IsSigned ? 1 : 0)}, {(EMail.IsEncrypted ? 6 : EMail.IsPGPEncrypted ? 12 : 0)},
                                                 {(EMail.Priority > 0 ? 11 : 0)}, {(EMail.Original.GetReadReceiptAddresses().Count() > 0 ? 1 : 0)},
-                                                {BestandId},{fromName.Quote()}, {toName.Quote()}, {ccName.Quote()})", out string err);
+                                                {BestandId},{fromName.Quote()}, {toName.Quote()}, {ccName.Quote()})", out _);
             if (effect == 1)
             {
                 return berichtId;
@@ -795,22 +795,22 @@ namespace _ixsaZo.Mail2Work
 
             if (check.Count > 0)
             {
-                foreach (var rrol in check)
+                foreach (var roleRow in check)
                 {
-                    StringBuilder êrRol = new StringBuilder();    // Use for Appes with more information
+                    StringBuilder roleText = new StringBuilder();    // Use for Appes with more information
 
                     // Check if the information doesn't already exist in one of the other rows.
-                    if (!berichtRol.Contains($"{rrol["naam"].NullDefaultString("")};") &&
-                        ((!berichtRol.Contains(rrol["emailadres"].NullDefaultString(""))) || rrol["emailadres"].NullDefaultString("") == ""))
+                    if (!berichtRol.Contains($"{roleRow["naam"].NullDefaultString("")};") &&
+                        ((!berichtRol.Contains(roleRow["emailadres"].NullDefaultString(""))) || roleRow["emailadres"].NullDefaultString("") == ""))
                     {
                         // If status == true and the rol is not afzender and the status is either bestemmeling or besloten
-                        if ((status && rol != (int)MailbaseRol.afzender) && (rrol["statusid"].NullDefaultInt(0) == (int)MailbaseRolStatus.Bestemmeling || rrol["statusid"].NullDefaultInt(0) == (int)MailbaseRolStatus.Besloten))
+                        if ((status && rol != (int)MailbaseRol.afzender) && (roleRow["statusid"].NullDefaultInt(0) == (int)MailbaseRolStatus.Bestemmeling || roleRow["statusid"].NullDefaultInt(0) == (int)MailbaseRolStatus.Besloten))
                         {
                             if (onlyusers)
                             {
-                                if (rrol["gebruikerid"].NullDefaultInt(0) == 0)
+                                if (roleRow["gebruikerid"].NullDefaultInt(0) == 0)
                                 {
-                                    êrRol.Append($"<span class=nh1><b>{rrol["naam"].NullDefaultString("")}</b></span><span class=kh1> ({rrol["inhoud"].NullDefaultString("")})</span>; ");
+                                    roleText.Append($"<span class=nh1><b>{roleRow["naam"].NullDefaultString("")}</b></span><span class=kh1> ({roleRow["inhoud"].NullDefaultString("")})</span>; ");
                                 }
                                 else
                                 {
@@ -819,54 +819,54 @@ namespace _ixsaZo.Mail2Work
                             }
                             else
                             {
-                                if (rrol["nummer"].NullDefaultString("") != "" && !rrol["naam"].NullDefaultString("").Contains(rrol["naam"].NullDefaultString("")) &&
-                                                            rrol["naam"].NullDefaultString("").Substring(1) != "@")
+                                if (roleRow["nummer"].NullDefaultString("") != "" && !roleRow["naam"].NullDefaultString("").Contains(roleRow["naam"].NullDefaultString("")) &&
+                                                            roleRow["naam"].NullDefaultString("").Substring(1) != "@")
                                 {
-                                    êrRol.Append($"{rrol["naam"].NullDefaultString("")} {rrol["nummer"].NullDefaultString("")} ({rrol["inhoud"].NullDefaultString("")}); ");
+                                    roleText.Append($"{roleRow["naam"].NullDefaultString("")} {roleRow["nummer"].NullDefaultString("")} ({roleRow["inhoud"].NullDefaultString("")}); ");
                                 }
                                 else
                                 {
-                                    êrRol.Append($"{rrol["naam"].NullDefaultString("")} ({rrol["inhoud"].NullDefaultString("")}); ");
+                                    roleText.Append($"{roleRow["naam"].NullDefaultString("")} ({roleRow["inhoud"].NullDefaultString("")}); ");
                                 }
                             }
                         }
                         else
                         {
-                            if (!rrol["naam"].NullDefaultString("").Contains("<") && !rrol["naam"].NullDefaultString("").Contains("@"))
+                            if (!roleRow["naam"].NullDefaultString("").Contains("<") && !roleRow["naam"].NullDefaultString("").Contains("@"))
                             {
-                                if (emailadres || (rol == (int)MailbaseRol.afzender && rrol["emailadres"].NullDefaultString("") != ""))
+                                if (emailadres || (rol == (int)MailbaseRol.afzender && roleRow["emailadres"].NullDefaultString("") != ""))
                                 {
-                                    if (rrol["emailadres"].NullDefaultString("") != "")
+                                    if (roleRow["emailadres"].NullDefaultString("") != "")
                                     {
-                                        êrRol.Append($"{rrol["naam"].NullDefaultString("")} {rrol["emailadres"].NullDefaultString("")}; ");
+                                        roleText.Append($"{roleRow["naam"].NullDefaultString("")} {roleRow["emailadres"].NullDefaultString("")}; ");
                                     }
                                     else
                                     {
-                                        êrRol.Append($"{rrol["naam"].NullDefaultString("")}; ");
+                                        roleText.Append($"{roleRow["naam"].NullDefaultString("")}; ");
                                     }
                                 }
                                 else
                                 {
-                                    êrRol.Append($"{rrol["naam"].NullDefaultString(rrol["emailadres"].NullDefaultString("onbekend"))}; ");
+                                    roleText.Append($"{roleRow["naam"].NullDefaultString(roleRow["emailadres"].NullDefaultString("onbekend"))}; ");
                                 }
                             }
                             else
                             {
                                 if (status)
                                 {
-                                    êrRol.Append(rrol["naam"].NullDefaultString("").PartNr(1, "<") ?? "");
-                                    string parseRelation = rrol["naam"].NullDefaultString("").Split(new string[] { "<" }, StringSplitOptions.None)[1].Split('>')[0].Trim();
-                                    if (parseRelation != "") { êrRol.Append($" {parseRelation} "); } else { êrRol.Append("; "); }
+                                    roleText.Append(roleRow["naam"].NullDefaultString("").PartNr(1, "<") ?? "");
+                                    string parseRelation = roleRow["naam"].NullDefaultString("").Split(new string[] { "<" }, StringSplitOptions.None)[1].Split('>')[0].Trim();
+                                    if (parseRelation != "") { roleText.Append($" {parseRelation} "); } else { roleText.Append("; "); }
                                 }
                                 else
                                 {
-                                    if (!rrol["naam"].NullDefaultString("").Contains("<"))
+                                    if (!roleRow["naam"].NullDefaultString("").Contains("<"))
                                     {
-                                        êrRol.Append($"{rrol["naam"].NullDefaultString("")}; ");
+                                        roleText.Append($"{roleRow["naam"].NullDefaultString("")}; ");
                                     }
                                     else
                                     {
-                                        êrRol.Append(rrol["naam"].NullDefaultString("").PartNr(1, "<") + "; ");
+                                        roleText.Append(roleRow["naam"].NullDefaultString("").PartNr(1, "<") + "; ");
                                     }
                                 }
                             }
@@ -876,7 +876,7 @@ namespace _ixsaZo.Mail2Work
                     {
                         unknownHasBeenSet = true;
                     }
-                    berichtRol += êrRol.ToString();
+                    berichtRol += roleText.ToString();
                 }
                 berichtRol = berichtRol.Substring(0, berichtRol.Length - 2); // substring used to remove the trailing separator
             }
