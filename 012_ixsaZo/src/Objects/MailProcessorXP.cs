@@ -52,13 +52,13 @@ namespace _ixsaZo.Objects
 
             // see if this a 2of7book !!
             achiefDatabase = instance.DataBase;
-            var r = sqlBase.RetrieveDataRow("select * from sys.databases where name='" + achiefDatabase + "achief'", out string error, 40, "", true);
+            var r = sqlBase.RetrieveDataRow("select * from sys.databases where name='" + achiefDatabase + "achief'", out _, 40, "", true);
             if (r == null)
             {
                 if (achiefDatabase?.EndsWith("k", StringComparison.OrdinalIgnoreCase) == true)
                 {
                     achiefDatabase = instance.DataBase.Substring(0, instance.DataBase.Length - 1);
-                    r = sqlBase.RetrieveDataRow("select * from sys.databases where name='" + achiefDatabase + "achief'", out error, 40, "", true);
+                    r = sqlBase.RetrieveDataRow("select * from sys.databases where name='" + achiefDatabase + "achief'", out _, 40, "", true);
                     if (r == null)
                     {
                         achiefDatabase = "";
@@ -82,7 +82,7 @@ namespace _ixsaZo.Objects
         public List<MailAccount> GetMailAccounts(out string error, bool automatic = false, string mailaccounts = "")
         {
             string filter;
-            List<MailAccount> accounts = new List<MailAccount>();
+            List<MailAccount> accounts;
             if (string.IsNullOrWhiteSpace(mailaccounts))
             {
                 filter = $" WHERE ophalen = 1 {(automatic ? " and automatisch > 0" : "")}";
@@ -231,7 +231,7 @@ namespace _ixsaZo.Objects
                 sb.AppendLine("  AND datumtijd = " + mail.Date.Quote(null, 1));
             }
 
-            var checkResult = sqlBase.RetrieveData(sb.ToString(), out string error,"", true);
+            var checkResult = sqlBase.RetrieveData(sb.ToString(), out _,"", true);
             return checkResult;
         }
 
@@ -955,7 +955,7 @@ namespace _ixsaZo.Objects
                     string filter = "WHERE isnull(aliassen,'') like '%" + string.Join("%' OR isnull(aliassen,'') like '%", adressenList.Select(a => (a ?? "").Replace("'", "''"))) + "%' AND account=" + postbus.Quote();
                     if (!sqlBase.HasRecords("SELECT mailaccountid from ilmailaccount " + filter))
                     {
-                        spamObject.SpamRule = -1;
+                        spamObject.SpamRule = SpamRule.UNKNOWN;
                         spamObject.IsSpam = true;
                     }
                 }
@@ -964,7 +964,7 @@ namespace _ixsaZo.Objects
             if (!spamObject.IsSpam)
             {
                 spamObject.SpamRule = RecognizedByXpSpamFilter(0, mail);
-                spamObject.IsSpam = spamObject.SpamRule != 0;
+                spamObject.IsSpam = spamObject.SpamRule != SpamRule.OK;
             }
 
             if (isKnownRelation && spamObject.IsSpam)
@@ -1183,7 +1183,7 @@ namespace _ixsaZo.Objects
         {
 
             //write 
-            string savepath = this.WriteAttachment(AttachmentContent, fileName, kenmerk, password, archiveId, location, out string contentData, out string encoding, out string contentType);
+            this.WriteAttachment(AttachmentContent, fileName, kenmerk, password, archiveId, location, out string contentData, out string encoding, out string contentType);
 
             StringBuilder insertUpdateSql = new StringBuilder();
             insertUpdateSql.AppendLine("update tkattachment set ");
@@ -1196,7 +1196,7 @@ namespace _ixsaZo.Objects
                 , encoding.Quote()
                 , contentData.Quote()
                 , attachmentId);
-            sqlBase.ExecuteQuery(sql, out string error,"", true);
+            sqlBase.ExecuteQuery(sql, out _,"", true);
 
         }
 
@@ -2013,14 +2013,14 @@ namespace _ixsaZo.Objects
                     sb.AppendLine(")");
                 }
 
-                if (rolId == 4 && sqlBase.HasRecords($"select * from tkberichtrol where berichtid={berichtId} and rolid = 4 and naam={aName.Quote()} and relatieid={relatieId} and werkzaamid={werkzaamId} and emailid={nummerid}"))
+                if (rolId == (int)Mail2Work.MailbaseRol.bcc && sqlBase.HasRecords($"select * from tkberichtrol where berichtid={berichtId} and rolid = 4 and naam={aName.Quote()} and relatieid={relatieId} and werkzaamid={werkzaamId} and emailid={nummerid}"))
                 {
                     continue;
                 }
 
                 sqlBase.ExecuteQuery(sb.ToString(), "", true);
                 this.UpdatePrimKeyTable("tkberichtrol", "brolid");
-                if (gebruikerid > 0 || rolId == 1 || fromNames.Count == 0)
+                if (gebruikerid > 0 || rolId == (int)Mail2Work.MailbaseRol.aan || fromNames.Count == 0)
                 {
                     fromNames.Add(aName + " " + (aName == aAddress ? "" : "<" + aAddress + ">"));
                 }
@@ -2064,7 +2064,7 @@ namespace _ixsaZo.Objects
 
         private void WriteArchiveRecord(int berichtId, int dossierId = 0, int relatieId = 0)
         {
-            var ocrid = 0;
+            int ocrid;
             StringBuilder sb = new StringBuilder();
             //Ocr inschrijven voor dms terugvinden
             sb.AppendLine("INSERT INTO dmocr(stapelid, dmsoortid, koppelid, koppeltekst, relatieid, dossierid, verwerkstatus, volgnummer, berichtid, attachmentid, persoonlijk, regel)");
