@@ -54,7 +54,6 @@ namespace _ixsaZo.Modules
             catch (Exception ex)
             {
                 Logger.Error(ex, "Problems with creating Razor Report");
-                error = $"Razor#{razorId} : {ex.GetType().Name} {ex.Message}";
                 return false;
             }
             return true;
