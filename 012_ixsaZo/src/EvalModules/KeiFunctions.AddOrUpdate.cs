@@ -71,7 +71,7 @@ namespace _ixsaZo.EvalModules
                 if (existing != -1)
                 {
                     List<string> differences = new List<string>();
-                    Dictionary<string, object> current = ((List<Dictionary<string, object>>)sqlBase.RetrieveData($"select * from {entity} where {primaryKey} = {existing}")).First();
+                    Dictionary<string, object> current = sqlBase.RetrieveData($"select * from {entity} where {primaryKey} = {existing}").First();
 
                     foreach (var field in usefulFields.Where(x => !x.Equals("original", StringComparison.OrdinalIgnoreCase)))
                     {

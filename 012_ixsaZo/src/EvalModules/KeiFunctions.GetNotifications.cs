@@ -205,7 +205,7 @@ namespace _ixsaZo.EvalModules
                                     // The notification must be stored first, because the query
                                     // below reads it back by volgnummer joined with its object and
                                     // combo texts.
-                                    CreateOrUpdateWusObject(reportId, obj.Entity, (Dictionary<string, object>)obj.Data, obj.Data.GetAs<int>("volgnummer"));
+                                    CreateOrUpdateWusObject(reportId, obj.Entity, obj.Data, obj.Data.GetAs<int>("volgnummer"));
                                     Console.Write(".");
                                     var newNotifications = sqlBase.RetrieveData("select n.notificatieid, n.volgnummer, n.datumwijziging, n.gebeurtenis, n.object, a4g.inhoud as gebeurtenistxt, a4t.inhoud as typetxt, o.* " +
                                              " from wusnotificatie n " +

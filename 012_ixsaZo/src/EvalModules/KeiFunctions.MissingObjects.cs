@@ -174,7 +174,7 @@ namespace _ixsaZo.EvalModules
                 else if (fieldDefinition.TypeId >= 700 && fieldDefinition.TypeId < 800)
                 {
                     // Datum en datum tijd
-                    result = ((DateTime)DateTime.Parse(fieldValue.ToString())).Quote(null, fieldDefinition.TypeId == 700 ? 0 : 1);
+                    result = DateTime.Parse(fieldValue.ToString()).Quote(null, fieldDefinition.TypeId == 700 ? 0 : 1);
                 }
                 else if (fieldDefinition.TypeId == 301)
                 {
@@ -230,8 +230,8 @@ namespace _ixsaZo.EvalModules
                 var omgeving = openArgsDict.GetAs("omgeving", "Acceptatie");
                 var testOmgeving = openArgsDict.GetAs("testomgeving", Instance.Within2work == 1);
 
-                var sjablonen = ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
-                    "select sjabloonIdentificatie, max( versiemodel) as modelversie from wussjabloon where formstatusid = 40 and (begindatum is null or begindatum < Getdate()) group by sjabloonidentificatie ")).ToDictionary(k => (string)k.First().Value, v => v.Last().Value);
+                var sjablonen = sqlBase.RetrieveData(
+                    "select sjabloonIdentificatie, max( versiemodel) as modelversie from wussjabloon where formstatusid = 40 and (begindatum is null or begindatum < Getdate()) group by sjabloonidentificatie ").ToDictionary(k => (string)k.First().Value, v => v.Last().Value);
                 var missingObjectRows = sqlBase.RetrieveData("select * from wusontbrekendeobjecten");
                 foreach (var wusData in missingObjectRows)
                 {

@@ -226,7 +226,7 @@ namespace _ixsaZo.EvalModules
 						sqlBase.ExecuteQuery($"update wustaak set actieid = null, statusid = 3 where taakid = {oldTaskId} ");
 					}
 					sqlBase.ExecuteQuery("insert into tkactielog(actielogid, actieid, logmeldingid, toelichting, door, op, navberichtid) values ("
-						 + vgnactielogid.ToString().ToString()
+						 + vgnactielogid.ToString()
 						 + "," + vgnActieId.ToString()
 						 + "," + wusTask.GetAs("wusstatus", 0).ToString()
 						 + ", " + toelichting.Quote() + ","
@@ -314,7 +314,7 @@ namespace _ixsaZo.EvalModules
 					 + "_" + 
 					 GetReportTopic(intaakId) + "_"
 					 + wusTask.GetAs("periodevanaf,peildatum,datumvanaf", new DateTime()).ToString("yyMMdd");
-				var archief = ((Dictionary<string, object>)Instance.SystemDictionary).GetAs("archief", (string)null);
+				var archief = Instance.SystemDictionary.GetAs("archief", (string)null);
 				archief = Path.Combine(archief, "toezicht", DateTime.Now.ToString("yyyyMM"));
 				if (!Directory.Exists(archief)) { Directory.CreateDirectory(archief); }
 				filePath = Path.Combine(archief, filePath);
@@ -333,7 +333,7 @@ namespace _ixsaZo.EvalModules
 				Console.Write(",");
 				// The archive root is stored as the [&archief] placeholder, so the saved path does
 				// not depend on the root's actual location.
-				filePath = filePath.Replace(((Dictionary<string, object>)Instance.SystemDictionary).GetAs("archief", (string)null), "[&archief]");
+				filePath = filePath.Replace(Instance.SystemDictionary.GetAs("archief", (string)null), "[&archief]");
 				sqlBase.ExecuteQuery($"insert into gebestand ( bestandsnaam, toelichting, tabelid, keyid, soortid) values ( {filePath.Quote()}, {sjabloonNaam.Quote()}, 586, {vgnActieId}, 0 )"
 					 );
 				var bijlagen = sqlBase.RetrieveData("select * from wusbijlagen where formulierid = " + formulierId.ToString()

@@ -27,10 +27,10 @@ namespace _ixsaZo.EvalModules
 			var zaakId = currentWusTask.GetAs<int>("zaakid");
 			currentWusTask.Set("datumwijziging", currentWusTask.GetAs("datumwijziging,mutatiedatum,datumtijd", DateTime.Now));
 			currentWusTask.Set("datumwijziging.quote", currentWusTask.GetAs<DateTime>("datumwijziging").Quote(null, 1));
-			var zaaktype = ((List<Dictionary<string, object>>)sqlBase.RetrieveData($"select * from rlzaken where zaakid = {zaakId}", "")).FirstOrDefault();
-			var kanton = ((List<Dictionary<string, object>>)sqlBase.RetrieveData($"select * from a5kantons where kantonid  = {(zaaktype.GetAs<int>("kantonid") == 0 ? 54 : zaaktype.GetAs<int>("kantonid"))}", "")).FirstOrDefault();
-			currentWusTask.AddRange(((List<Dictionary<string, object>>)sqlBase.RetrieveData("select dossierid, dossier.referentie as [dossier.dossier], dossier.beheerder__kh1 as [dossier.beheerder], dossier.kenmerk as [dossier.kenmerk], rlatie.officielenaam as klant,klantid, dossier.administratieid as [dossier.administratieid], adm.administratie aS [dossier.administratie], dossier.onderwerpid as [dossier.onderwerpid], ond.onderwerp as [dossier.onderwerp] from dossier left join rlatie on dossier.klantid=rlatie.relatieid left join inonderwerp ond on dossier.onderwerpid = ond.onderwerpid " +
-															$"join iladministratie adm on dossier.administratieid = adm.administratieid where dossierid= {currentWusTask.GetAs<int>("dossierId")}", "")).FirstOrDefault() ?? new Dictionary<string, object>());
+			var zaaktype = sqlBase.RetrieveData($"select * from rlzaken where zaakid = {zaakId}", "").FirstOrDefault();
+			var kanton = sqlBase.RetrieveData($"select * from a5kantons where kantonid  = {(zaaktype.GetAs<int>("kantonid") == 0 ? 54 : zaaktype.GetAs<int>("kantonid"))}", "").FirstOrDefault();
+			currentWusTask.AddRange(sqlBase.RetrieveData("select dossierid, dossier.referentie as [dossier.dossier], dossier.beheerder__kh1 as [dossier.beheerder], dossier.kenmerk as [dossier.kenmerk], rlatie.officielenaam as klant,klantid, dossier.administratieid as [dossier.administratieid], adm.administratie aS [dossier.administratie], dossier.onderwerpid as [dossier.onderwerpid], ond.onderwerp as [dossier.onderwerp] from dossier left join rlatie on dossier.klantid=rlatie.relatieid left join inonderwerp ond on dossier.onderwerpid = ond.onderwerpid " +
+															$"join iladministratie adm on dossier.administratieid = adm.administratieid where dossierid= {currentWusTask.GetAs<int>("dossierId")}", "").FirstOrDefault() ?? new Dictionary<string, object>());
 			var messageid = sqlBase.RetrieveScalar<int>("insert into tkbericht(kenmerk, hunkenmerk, datumtijd, inuit,inberichtid, berichtwijzeid, onderwerp,reactieop, kopievan, toestand, door, op, stijl, stuurinfo, aan, afzender, mailaccountid, messageid, archiefid) output inserted.berichtid values ('','',"
 				+ $"{currentWusTask.GetAs<DateTime>("datumwijziging").Quote(null, 1)},1,{inberichtId},6,'',0,0,1,-1, "
 				+ $"{currentWusTask.GetAs<DateTime>("datumwijziging").Quote(null, 1)},"
@@ -197,8 +197,8 @@ namespace _ixsaZo.EvalModules
 					if (sqlBase.DBVersion.Substring(0, 2).ToInt() >= 25)
 					{
 						//wus-9086
-						var wusWord = ((List<Dictionary<string, object>>)sqlBase.RetrieveData(sqlBase.RetrieveScalar<string>("select script from isformscript where formid = 95 and scriptsoort = 23").Replace(
-								"[&id]", currentWusTask.GetAs<int>("beslissingid").ToString()), ""))
+						var wusWord = sqlBase.RetrieveData(sqlBase.RetrieveScalar<string>("select script from isformscript where formid = 95 and scriptsoort = 23").Replace(
+								"[&id]", currentWusTask.GetAs<int>("beslissingid").ToString()), "")
 							.FirstOrDefault();
 						currentWusTask.AddRange(wusWord);
 					}
@@ -212,7 +212,7 @@ namespace _ixsaZo.EvalModules
 				case 3503:  // beslissing tot beslissing wus-kei
 				{
 					
-					var intaaktaak = ((List<Dictionary<string, object>>)sqlBase.RetrieveData($"select * from intaak where taakid = {currentWusTask.GetAs<int>("intaakid")}", "")).FirstOrDefault();
+					var intaaktaak = sqlBase.RetrieveData($"select * from intaak where taakid = {currentWusTask.GetAs<int>("intaakid")}", "").FirstOrDefault();
 
 					if (intaaktaak == null || currentWusTask.GetAs<int>("intaakid") == 0)
 					{
@@ -294,8 +294,8 @@ namespace _ixsaZo.EvalModules
 					if (sqlBase.DBVersion.Substring(0, 2).ToInt() >= 25)
 					{
 						
-						var wusWord = ((List<Dictionary<string, object>>)sqlBase.RetrieveData(sqlBase.RetrieveScalar<string>("select script from isformscript where formid = 95 and scriptsoort = 23").Replace(
-								"[&id]", currentWusTask.GetAs<int>("beslissingid").ToString()), ""))
+						var wusWord = sqlBase.RetrieveData(sqlBase.RetrieveScalar<string>("select script from isformscript where formid = 95 and scriptsoort = 23").Replace(
+								"[&id]", currentWusTask.GetAs<int>("beslissingid").ToString()), "")
 							.FirstOrDefault();
 						currentWusTask.AddRange(wusWord);
 					}
@@ -355,10 +355,10 @@ namespace _ixsaZo.EvalModules
 					// we kunnen dit zien aan het feit dat er een behoordbijIdentificatie is
 					if (!string.IsNullOrEmpty(currentWusTask.GetAs<string>("behoordbijIdentificatie", string.Empty)))
 					{
-						var template = ((List<Dictionary<string, object>>)sqlBase.RetrieveData(
+						var template = sqlBase.RetrieveData(
 							"select s.sjabloonid, s.sjabloon, s.sjabloonidentificatie, s.versiemodel from wusformulier f inner join wussjabloon s " +
 							" on f.sjabloonidentificatie = s.sjabloonidentificatie and f.sjabloonversie = s.versiemodel " +
-							" where f.identificatie = " + currentWusTask.GetAs<string>("behoordbijIdentificatie").Quote(), "")).FirstOrDefault();
+							" where f.identificatie = " + currentWusTask.GetAs<string>("behoordbijIdentificatie").Quote(), "").FirstOrDefault();
 
 						bijlage.AppendLine(
 							$"<p>Toezicht verzoekt u de {currentWusTask.GetAs<string>("sjabloon")}<br>" +
@@ -454,7 +454,7 @@ namespace _ixsaZo.EvalModules
 			wusDocument = wusDocument.Replace("[&aanhef]", "Geachte " + zaaktype.GetAs<string>("rol").ToLower() + ",");
 			wusDocument = wusDocument.ReplaceVariables(currentWusTask);
 			wusDocument = wusDocument.ReplaceVariables(currentWusTask);
-			wusDocument = wusDocument.ReplaceVariables((Dictionary<string, object>)kanton.Prefix("kanton."));
+			wusDocument = wusDocument.ReplaceVariables(kanton.Prefix("kanton."));
 			wusDocument = wusDocument.ReplaceVariables(zaaktype);
 			wusDocument = Instance.ReplaceVerbs(wusDocument);
 			wusDocument = wusDocument.Replace("[&toezicht.gif]", "data:image/gif;base64," + Resources.GetImage("toezicht.gif").ToBase64());
@@ -482,10 +482,10 @@ namespace _ixsaZo.EvalModules
 			{
 				var wusFileName = string.Join("_", $"{wusKenmerk.UnQuote()}.brief {currentWusTask.GetAs<string>("sjabloon")}.pdf".Split(Path.GetInvalidFileNameChars()));
 				var htmlconverter = new Html2PdfConverter();
-				Directory.CreateDirectory(Path.Combine(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM")));
-				File.WriteAllBytes(Path.Combine(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM"), wusFileName), htmlconverter.ConvertHtmlToBytes(wusDocument));
+				Directory.CreateDirectory(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM")));
+				File.WriteAllBytes(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM"), wusFileName), htmlconverter.ConvertHtmlToBytes(wusDocument));
 
-				keiMessageHelper.SaveFormAttachments(messageid, currentWusTask.GetAs<string>("identificatie"), currentWusTask.GetAs<string>("sjabloon"), Path.Combine(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM")), wusFileName);
+				keiMessageHelper.SaveFormAttachments(messageid, currentWusTask.GetAs<string>("identificatie"), currentWusTask.GetAs<string>("sjabloon"), Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM")), wusFileName);
 
 
 				var wusDocumentId = sqlBase.RetrieveScalar<int>("insert into dmocr(berichtid,attachmentid,dmsoortid,dossierid, klantid, verwerkstatus, bestandid, docid, koppelid, koppeltekst, volgnummer,regel,verwerkdata, referentie, mailaccountid, bestandsnaam,datum, relatieid, relatie, stapelid, stapel, persoonlijk) output inserted.ocrid values ("

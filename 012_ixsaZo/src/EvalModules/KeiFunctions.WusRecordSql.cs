@@ -145,7 +145,7 @@ namespace _ixsaZo.EvalModules
                             filename = entity.Replace("wus", "");
                         }
 
-                        var path = Path.Combine(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief"), "toezicht", DateTime.Now.ToString("yyyyMM"));
+                        var path = Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht", DateTime.Now.ToString("yyyyMM"));
                         if (!Directory.Exists(path))
                         {
                             Directory.CreateDirectory(path);   
@@ -161,7 +161,7 @@ namespace _ixsaZo.EvalModules
                         while (File.Exists(filename));
 
                         File.WriteAllBytes(filename, bytes);
-                        query.Append(filename.Replace(((Dictionary<string, object>)Instance.SystemDictionary).GetAs<string>("archief"), "[&archief]").Quote() + ", ");
+                        query.Append(filename.Replace(Instance.SystemDictionary.GetAs<string>("archief"), "[&archief]").Quote() + ", ");
                     }
 
                     else
@@ -434,7 +434,7 @@ namespace _ixsaZo.EvalModules
                 }
                 if (fieldDefinition.TypeId == 834)
                 {
-                    return (newValue as object).ToJson(false) == (string)currentValue; 
+                    return newValue.ToJson(false) == (string)currentValue; 
                 }
                 if (fieldDefinition.TypeId is >= 800 and <= 899)
                 {

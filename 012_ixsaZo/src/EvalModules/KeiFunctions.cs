@@ -115,7 +115,7 @@ namespace _ixsaZo.EvalModules
 
                     var kSettings = KeiUtility.GetKeiSettings(dr, is2Show, environment);
 
-                    tracePath = kSettings.LogFolder.ReplaceVariables((Dictionary<string, object>)Instance.SystemDictionary, false, false);
+                    tracePath = kSettings.LogFolder.ReplaceVariables(Instance.SystemDictionary, false, false);
                     if (!tracePath.IsBlank())
                     {
                         if (!Directory.Exists(tracePath))
@@ -204,7 +204,7 @@ namespace _ixsaZo.EvalModules
                 {
                     var kSettings = KeiUtility.GetKeiSettings(dr, is2Show, environment);
 
-                    tracePath = kSettings.LogFolder.ReplaceVariables((Dictionary<string, object>)Instance.SystemDictionary, false, false);
+                    tracePath = kSettings.LogFolder.ReplaceVariables(Instance.SystemDictionary, false, false);
                     if (!tracePath.IsBlank())
                     {
                         if (!Directory.Exists(tracePath))
