@@ -92,11 +92,11 @@ namespace _ixsaZo.Modules {
 
         private void TriggerPropertyChanged([CallerMemberName] string propertyName = "") { }
 
-        private int hulp9;
+        private int nextColumnIndex;
 
         //De methode die het wusformulier teruggeeft
         public string CreateWusForm(string settings) {
-            var elementNm = new DateTime();
+            var elementDatum = new DateTime();
             var boolean = true;
             var optieB = true;
             var tekst = new StringBuilder();
@@ -113,8 +113,8 @@ namespace _ixsaZo.Modules {
             debuggen = settingsDict.GetAs("debug", debuggen);
 
 
-            var s1 = "";
-            var s2 = "";
+            var fillerRow = "";
+            var lijstIdentificatie = "";
             string cFontParent, cFontElement, cFontPage, cFontLabel;
             var tt = "";
             var FirstPageRow = 0;
@@ -230,13 +230,13 @@ namespace _ixsaZo.Modules {
             }
             else {
                 FirstPageRow = settingsDict.GetAs("startkolom", 1);
-                s2 = settingsDict.GetAs<string>("lijstidentificatie", null);
+                lijstIdentificatie = settingsDict.GetAs<string>("lijstidentificatie", null);
                 intLijstAantal = settingsDict.GetAs("lijstaantal", 0);                    //aantal elementen in de lijst
 
-                s1 = $"<tr><td style='border: 1px solid {cFontParent}' colspan={FirstPageRow - 1}></td>\r\n";
+                fillerRow = $"<tr><td style='border: 1px solid {cFontParent}' colspan={FirstPageRow - 1}></td>\r\n";
 
-                if (wusbronnen.ContainsKey(s2)) {
-                    intMaximaalAantal = wusbronnen.GetAs(s2, 0);
+                if (wusbronnen.ContainsKey(lijstIdentificatie)) {
+                    intMaximaalAantal = wusbronnen.GetAs(lijstIdentificatie, 0);
                 }
                 else {
                     intMaximaalAantal = 0;
@@ -329,14 +329,14 @@ namespace _ixsaZo.Modules {
                         if (settingsDict.GetAs("headerkolom", 0) > 0) // dan komt er een header met kolomkoppen
                         {
                             if (SubSubElements.First().WaardeKolom > FirstPageRow) {
-                                result.AppendLine(s1);          // vul de tot de beginkolom door te arceren
-                                tekst.AppendLine(s1);
+                                result.AppendLine(fillerRow);          // vul de tot de beginkolom door te arceren
+                                tekst.AppendLine(fillerRow);
                                 AddRij();
                                 index = FirstPageRow;
                             }
 
                             foreach (var y in SubSubElements) {
-                                var xx = y.Identificatie;
+                                var identificatie = y.Identificatie;
                                 var SpanKolom = y.WaardeSpan == 0 ? 11 - FirstPageRow : y.WaardeSpan;
                                 addStyle = string.Empty;
                                 if (y.Tiepe == "euro") {
@@ -345,14 +345,14 @@ namespace _ixsaZo.Modules {
                                 addStyle = $" class='{cFontLabel}' style='{addStyle}border: 1px solid {cFontParent};' colspan=\"{SpanKolom}\"";
                                 AddLabel(y, y.WaardeKolom, SpanKolom, y.Referentie, y.LabelOpmaak);
                                 if (debuggen) {
-                                    result.AppendLine($"<td {addStyle}><span class=hekje>{xx}</span></br>{y.Referentie}</td>");
+                                    result.AppendLine($"<td {addStyle}><span class=hekje>{identificatie}</span></br>{y.Referentie}</td>");
                                 }
                                 else {
                                     result.AppendLine($"<td {addStyle}>{y.Referentie}</td>");
                                 }
                                 tekst.AppendLine("<td>&nbsp;</td>");
                                 index += SpanKolom;
-                                hulp9 = index + 1;
+                                nextColumnIndex = index + 1;
                             }
 
                             result.AppendLine("</tr>");
@@ -379,7 +379,7 @@ namespace _ixsaZo.Modules {
                         else {
                             if (parentId > 0) {
                                 if (index > SubSubElements.First().WaardeKolom) {   //binnen de lijst een nieuwe regel
-                                    result.AppendLine(s1);
+                                    result.AppendLine(fillerRow);
                                     index = FirstPageRow;
                                     AddRij();
                                 }
@@ -606,7 +606,7 @@ namespace _ixsaZo.Modules {
                                                 case "datum":
                                                     if (string.IsNullOrEmpty(inhoud.ToString())) {
                                                         if (inhoud is DateTime) {
-                                                            elementNm = (DateTime)inhoud;
+                                                            elementDatum = (DateTime)inhoud;
                                                             optieB = true;
                                                         }
                                                         else {
@@ -614,7 +614,7 @@ namespace _ixsaZo.Modules {
                                                         }
 
                                                         if (optieB) {
-                                                            inhoud = elementNm.ToString("d MMMM yyyy");
+                                                            inhoud = elementDatum.ToString("d MMMM yyyy");
                                                         }
                                                     }
 
@@ -667,7 +667,7 @@ namespace _ixsaZo.Modules {
                                 }
                             }
 
-                            if (string.IsNullOrWhiteSpace(s2) && subSubElement.LabelKolom > 0 && !boIsNietRelevant
+                            if (string.IsNullOrWhiteSpace(lijstIdentificatie) && subSubElement.LabelKolom > 0 && !boIsNietRelevant
                                 && (subSubElement.WaardeKolom == 0 || !(subSubElement.WaardeKolom < subSubElement.LabelKolom))) {
 
                                 int intSpanKolom = subSubElement.LabelSpan == 0 ? subSubElement.WaardeKolom - subSubElement.LabelKolom : subSubElement.LabelSpan;
@@ -701,7 +701,7 @@ namespace _ixsaZo.Modules {
                                     $"&astekst={(astekst ? "1" : "0")}" +
                                     $"&inkomend={(inkomend ? "1" : "0")}" + $"&tekencomform={(tekenComform ? "1" : "0")}&headerkolom={subSubElement.WaardeKolom}&lijstaantal={R}&startkolom={index}&{subSubElement.WaardeOpmaak}"
                                     ));
-                                index = hulp9 > 0 ? hulp9 : 11;
+                                index = nextColumnIndex > 0 ? nextColumnIndex : 11;
                                 boolean = true;
                                 if (subSubElement.Tiepe.ToLower() == "lijst") {
                                     AddRij();
@@ -789,8 +789,7 @@ namespace _ixsaZo.Modules {
             else {
                 content.AppendLine("</tr>" + tekst.ToString());
             }
-            string s3 = content.ToString();
-            return s3;
+            return content.ToString();
         }
 
         private void wusformkolomopmaak(string id, string tiepe, string opmaak, int invoer, bool vullen, out string stijl, out string pretag, out string posttag, out string pre, out string klasse) {
