@@ -181,17 +181,16 @@ namespace _ixsaZo {
         DateTime sqlcreationdate;
         DateTime.TryParse(sqlVersion.Creation, out sqlcreationdate);
 
-        string erg;
-        DataTable dt1 = sqlBase.RetrieveDataTable("select top 1 * from a1database where databaseid=1", out erg);
+        DataTable databaseTable = sqlBase.RetrieveDataTable("select top 1 * from a1database where databaseid=1", out _);
         // A null table is taken to mean the a1database table could not be queried, so the database
         // is reported as not belonging to this product.
-        if (dt1 == null) {
+        if (databaseTable == null) {
           errorMessages.AppendLine($"Database {sqlDatabase} is geen zalvitorCEE database");
         } else {
-          DataRow dr1 = dt1.Rows[0];
+          DataRow databaseRow = databaseTable.Rows[0];
           // A zworkid of 0 or null counts as an empty table. The licence check and licence
           // catalogs are then skipped.
-          if (dr1 == null || dr1["zworkid"].NullDefault(0) == 0) {
+          if (databaseRow == null || databaseRow["zworkid"].NullDefault(0) == 0) {
             errorMessages.AppendLine($"Tabel {sqlDatabase}.a1database is leeg");
           } else {
             informProgress?.Invoke("Controleren systeemlicentie");
@@ -203,7 +202,7 @@ namespace _ixsaZo {
             if (String.IsNullOrEmpty(sqllicense) || sqllicense == "?") {
               velravexLicence = $"Ongeldige systeemlicentie voor: {licenceDatabase} op {sqlServer} versie {sqlVersionText} per {sqlcreationdate.ToString("dd-MM-yyyy hh:mm:ss")}";
             } else {
-              VelravexId = Get2workSystemCode(licenceDatabase, sqlcreationdate, sqlversie, dr1["zworkid"].NullDefault(0));
+              VelravexId = Get2workSystemCode(licenceDatabase, sqlcreationdate, sqlversie, databaseRow["zworkid"].NullDefault(0));
             }
 
             Instance.LicenceDb = licenceDatabase + ".dbo.";
@@ -223,8 +222,8 @@ namespace _ixsaZo {
           }
 
           Instance.ConcurrentUsers = 0;
-          Instance.VelravexId = dr1["zworkid"].NullDefault(0);
-          Instance.ServiceServer = dr1["serviceserver"].NullDefault<String>("");
+          Instance.VelravexId = databaseRow["zworkid"].NullDefault(0);
+          Instance.ServiceServer = databaseRow["serviceserver"].NullDefault<String>("");
 
         }
 
@@ -430,12 +429,12 @@ namespace _ixsaZo {
       systemDictionary.Set("quarterstartdate", workDate.NextQuarterStartDate());
       systemDictionary.Set("nextworkday", workDate.GetWorkingDay(1, this.sqlBase));
 
-      DateTime dateTime1 = new DateTime(workDate.Year, workDate.Month, 1);
+      DateTime workMonthStart = new DateTime(workDate.Year, workDate.Month, 1);
       // This is the first of the month three months back, not the start of a calendar quarter.
       // Example: a work date of 17 May gives 1 February.
-      DateTime ct = dateTime1.AddMonths(-3);
-      systemDictionary.Set("thisquarter", ct.ToString("dd-MM-yyyy", DateTimeFormatInfo.InvariantInfo));
-      systemDictionary.Set("thisquarter.quote", ct.Quote());
+      DateTime threeMonthsBack = workMonthStart.AddMonths(-3);
+      systemDictionary.Set("thisquarter", threeMonthsBack.ToString("dd-MM-yyyy", DateTimeFormatInfo.InvariantInfo));
+      systemDictionary.Set("thisquarter.quote", threeMonthsBack.Quote());
 
       // The real-date variables use the clock at call time. They do not follow the work date.
       DateTime now = DateTime.Now;
@@ -466,10 +465,10 @@ namespace _ixsaZo {
       systemDictionary.Set("nextRealwerkday", realdate.GetWorkingDay(1, this.sqlBase));
       systemDictionary.Set("nextRealwerkday.quote", realdate.GetWorkingDay(1, this.sqlBase).Quote());
 
-      DateTime dateTime2 = new DateTime(realdate.Year, realdate.Month, 1);
-      DateTime ct2 = dateTime2.AddMonths(-3);
-      systemDictionary.Set("thiRealquarter", ct2.ToString("dd-MM-yyyy", DateTimeFormatInfo.InvariantInfo));
-      systemDictionary.Set("thisRealquarter.quote", ct2.Quote());
+      DateTime realMonthStart = new DateTime(realdate.Year, realdate.Month, 1);
+      DateTime realThreeMonthsBack = realMonthStart.AddMonths(-3);
+      systemDictionary.Set("thiRealquarter", realThreeMonthsBack.ToString("dd-MM-yyyy", DateTimeFormatInfo.InvariantInfo));
+      systemDictionary.Set("thisRealquarter.quote", realThreeMonthsBack.Quote());
 
       systemDictionary.Set("currentlogfile", Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "logs", $"{DateTime.Now.ToString("yyyy-MM-dd", DateTimeFormatInfo.InvariantInfo)}.log"));
 
