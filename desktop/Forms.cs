@@ -305,7 +305,7 @@ namespace _zalvitor
             if (Operation == 1)
                 values["id"] = Key;
             var tellers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "id", Key } };
-            if (!velraVexLayout.ProcessCommand(HWnd, velraVexInfo?.Panel ?? "", Prepare(script, values), ref tellers, out Dictionary<string, object> processed, null, (DesktopKinds)(-1), this, 0, values))
+            if (!velraVexLayout.ProcessCommand(HWnd, velraVexInfo?.Panel ?? "", Prepare(script, values), ref tellers, out Dictionary<string, object> processed, null, DesktopKinds.unknown, this, 0, values))
             {
                 ErrorText = Convert.ToString(processed.GetAs<object>("errors", null));
                 Utilities.Utility?.AlertShow(ErrorText, Screen?.FormName, "", "error");
