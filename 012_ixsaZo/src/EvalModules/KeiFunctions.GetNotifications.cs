@@ -11,7 +11,6 @@ using _calviTra;
 using _calviTra.Objects.Notification;
 using _calviTra.Services;
 using _calviTra.Utilities;
-using _calviTra.Utilities;
 using _selraLio;
 using _selraLio.Enums;
 using _selraLio.Eval;
@@ -375,7 +374,7 @@ namespace _ixsaZo.EvalModules
         private DataTable GetPkioCerificates(int systemCertificate, int bedrijfId)
         {
             Logger.Trace("haal pkio certificaten op");
-            DataTable pkios = null;
+            DataTable pkios;
             // A positive certificate id selects that single certificate. Otherwise the company's
             // certificates of kind 11 are used.
             if (systemCertificate > 0)
