@@ -273,7 +273,6 @@ namespace _ixsaZo.EvalModules
                         {
                             if (field.Value is Dictionary<string, object>)
                             {
-                                Dictionary<string, object> flattenedDict = ((Dictionary<string, object>)field.Value).FlattenDictionary();
                                 foreach (var keyValues in (Dictionary<string, object>)field.Value)
                                 {
                                     if (keyValues.Value is Dictionary<string, object>)

@@ -20,7 +20,7 @@ namespace _ixsaZo.EvalModules
             // are expanded.
             if (!File.Exists(missingFile.GetAs<string>("bestandsnaam").ReplaceVariables(Instance.SystemDictionary, false, false)))
             {
-                string sjabloonstr = sqlBase.RetrieveScalar<string>("select sjabloon from wusSjabloon where sjabloonid = " + missingFile.GetAs<int>("behoordbij.sjabloonid,sjabloomid", 0), null, "", true);
+                sqlBase.RetrieveScalar<string>("select sjabloon from wusSjabloon where sjabloonid = " + missingFile.GetAs<int>("behoordbij.sjabloonid,sjabloomid", 0), null, "", true);
                 int actieid = missingFile.GetAs<int>("actieid,behoortbijactieid");
                 int intaak = missingFile.GetAs<int>("intaak", 0);
                 // The file name is case reference, action id, report topic and a yyMMdd date, for
@@ -70,7 +70,7 @@ namespace _ixsaZo.EvalModules
 
         private void SaveDocument(string filePath, Dictionary<string, object> attachment)
         {
-            string filename = string.Empty;
+            string filename;
             // A value that starts with "->" already names a stored file, written there by an
             // earlier run, so the base64 decode and write are skipped and only the database links
             // are refreshed.
@@ -183,14 +183,13 @@ namespace _ixsaZo.EvalModules
 
         private void LinkDecisionFile(Dictionary<string, object> openCommand)
         {
-            var data = sqlBase.RetrieveDataRow("select * from wusbeslissing where beschikking = " + openCommand.GetAs<int>("beschikkingid", 0).ToString(), out string command, 40, "", true);
+            sqlBase.RetrieveDataRow("select * from wusbeslissing where beschikking = " + openCommand.GetAs<int>("beschikkingid", 0).ToString(), out _, 40, "", true);
 
             // A decision that arrives with a message is stored as a message attachment and also as
             // a case file record. Without a message, only a file record tied to the form's action
             // is made.
             if (openCommand.ContainsKey("berichtid"))
             {
-                int berichtId = openCommand.GetAs<int>("berichtid", 0);
                 int attachmentId = sqlBase.GetPrimaryKey("tkattachment");
                 object file = openCommand.GetAs<object>("filename");
                 // Binary content is written under archief\toezicht\yyyyMM, and the filename entry
@@ -202,7 +201,6 @@ namespace _ixsaZo.EvalModules
                                                 openCommand.GetAs<DateTime>("beslissingsdatum,datumwijziging").ToString("yyyyMM"),
                                                 documentGenerator.MakeSafeFileName($"{openCommand.GetAs<string>("onderwerp")}_{openCommand.GetAs<DateTime>("beslissingsdatum"):yyyyMMdd}")
                                                 );
-                    string ext = Path.GetExtension(pad);
                     Directory.CreateDirectory(Path.GetDirectoryName(pad));
                     File.WriteAllBytes(pad, binaryData);
                     file = Path.GetFileName(pad);

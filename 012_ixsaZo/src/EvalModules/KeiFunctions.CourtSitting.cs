@@ -25,15 +25,14 @@ namespace _ixsaZo.EvalModules
             string locatieadres = courtData.GetAs<string>("zitting.locatie") + "<br>" +
                                   courtData.GetAs<string>("zitting.adres") + "<br>" + courtData.GetAs<string>("zitting.postcode") + "  " +
                                   courtData.GetAs<string>("zitting.plaats"); 
-            Dictionary<string, object> cd = courtData;
-            cd.Set("streefeind", courtData.GetAs<DateTime>("zitting.datum"));
-            cd.Set("streefeindsort", courtData.GetAs<DateTime>("zitting.datum").ToString("yyyMMdd0000").Quote());
-            cd.Set("streefeindformat", courtData.GetAs<DateTime>("zitting.datum").ToString("dd-MM-yyyy").Quote());
-            cd.Set("telaatdatum", courtData.GetAs<DateTime>("zitting.datum").Quote());
-            cd.Set("actie", courtData.GetAs<string>("zitting.onderwerp") + " " + courtData.GetAs<string>("zitting.locatie"));
+            courtData.Set("streefeind", courtData.GetAs<DateTime>("zitting.datum"));
+            courtData.Set("streefeindsort", courtData.GetAs<DateTime>("zitting.datum").ToString("yyyMMdd0000").Quote());
+            courtData.Set("streefeindformat", courtData.GetAs<DateTime>("zitting.datum").ToString("dd-MM-yyyy").Quote());
+            courtData.Set("telaatdatum", courtData.GetAs<DateTime>("zitting.datum").Quote());
+            courtData.Set("actie", courtData.GetAs<string>("zitting.onderwerp") + " " + courtData.GetAs<string>("zitting.locatie"));
             // the times as moments of the sitting's day, as the appointment's columns take them
-            cd.Set("zitting.tijd", courtData.GetAs<DateTime>("zitting.datum").Add(TimeSpan.Parse(courtData.GetAs<string>("zitting.tijd"))));
-            cd.Set("zitting.eindtijd", courtData.GetAs<DateTime>("zitting.datum").Add(TimeSpan.Parse(courtData.GetAs<string>("zitting.eindtijd"))));
+            courtData.Set("zitting.tijd", courtData.GetAs<DateTime>("zitting.datum").Add(TimeSpan.Parse(courtData.GetAs<string>("zitting.tijd"))));
+            courtData.Set("zitting.eindtijd", courtData.GetAs<DateTime>("zitting.datum").Add(TimeSpan.Parse(courtData.GetAs<string>("zitting.eindtijd"))));
 
             courtData = courtData.Extend2Works();
             var inhoud = courtData.GetAs<string>("inhoud");

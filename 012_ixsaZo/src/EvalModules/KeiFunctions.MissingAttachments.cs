@@ -51,7 +51,7 @@ namespace _ixsaZo.EvalModules
 			bool newReport = reportid == -1;
 			string result = string.Empty;
 			List<Dictionary<string, object>> results = new List<Dictionary<string, object>>();
-			DataTable certificates = null;
+			DataTable certificates;
 			if (certificateId > 0)
 			{
 				certificates = GetPkiosByID(certificateId);
@@ -163,7 +163,6 @@ namespace _ixsaZo.EvalModules
 		[EvalMethod("GetAndProcessKeiNotifications" )]
 		public string GetAndProcessKeiNotifications(int taskId, string server, string settings)
 		{
-			string result = string.Empty;
 			var value = settings.ToValueDictionary(false, true);
 			string returnMessage = string.Empty;
 			if(value.ContainsKey("generate") )

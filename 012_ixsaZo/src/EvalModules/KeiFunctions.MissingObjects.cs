@@ -265,9 +265,7 @@ namespace _ixsaZo.EvalModules
                 }
             }
 
-            string result = "";
-
-            return result;
+            return "";
         }
 
         private string CheckCases(int progressId, KeiSettings wusSettings, int reportid)
@@ -329,7 +327,7 @@ namespace _ixsaZo.EvalModules
                 query += " or betrokkeneidentificatie in (" + refresh + ")";
             }
 
-            DataTable dataTable = sqlBase.RetrieveDataTable(query, out var error);
+            DataTable dataTable = sqlBase.RetrieveDataTable(query, out _);
 
             string result;
             if (dataTable.Rows.Count > 0)

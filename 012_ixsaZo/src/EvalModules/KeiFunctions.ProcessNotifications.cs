@@ -500,12 +500,11 @@ namespace _ixsaZo.EvalModules
             //set statussen
             sqlBase.ExecuteQuery("update z set z.statusid = n.gebeurtenis from wuszaak z inner join wusobject o on z.identificatie = o.identificatie outer apply ( select max( volgnummer) as maxnr from wusnotificatie wn where wn.object = o.objectid ) wnmax inner join wusnotificatie n on o.objectid = n.object and n.volgnummer = wnmax.maxnr");
 
-            string pMessage = null;
-            // The follow-up procedures run after the status updates, in this order, and share one
-            // message variable. Their messages are not added to the summary.
-            sqlBase.ExecuteStoredProcedure("actiesignalen", new List<SqlParameter>(), out pMessage);
-            sqlBase.ExecuteStoredProcedure("setwussettings", new List<SqlParameter>(), out pMessage);
-            sqlBase.ExecuteStoredProcedure("rlzaaksignalen", new List<SqlParameter>(), out pMessage);
+            // The follow-up procedures run after the status updates, in this order. Their messages
+            // are not added to the summary.
+            sqlBase.ExecuteStoredProcedure("actiesignalen", new List<SqlParameter>(), out _);
+            sqlBase.ExecuteStoredProcedure("setwussettings", new List<SqlParameter>(), out _);
+            sqlBase.ExecuteStoredProcedure("rlzaaksignalen", new List<SqlParameter>(), out _);
 
             Instance.InformProgress?.Invoke(taskId, ProgressBarType.FormProgressBar1, 1000, "klaar");
             return trace.ToString();

@@ -35,7 +35,6 @@ namespace _ixsaZo.EvalModules
             var checkIds = string.Empty;
             var signId = string.Empty;
 
-            List<KeiObject> keiObjects = new List<KeiObject>();
             string ids = valueDictionary.GetAs<string>("ids", null);
             List<int> systemCertificateIds = new List<int>();
 

@@ -207,7 +207,7 @@ namespace _ixsaZo.EvalModules
                     else {
                         var keiCase = new Case(CaseService
                                 .GetService(wusSettings.ServiceId, tracePath)
-                                .GetCase(element.GetAs<string>("identificatie"), out var caseRequest))
+                                .GetCase(element.GetAs<string>("identificatie"), out _))
                             .FromService(element.GetAs<string>("typeTxt"), wusSettings.SystemCertificateId,
                                 element.GetAs<string>("identificatie"), tracePath);
                         if (keiCase != null) {
@@ -285,7 +285,7 @@ namespace _ixsaZo.EvalModules
 
                     currentNotification = "Decision:" + element.GetAs<string>("identificatie");
                     var decision = new Decision(DecisionService.GetService(wusSettings.ServiceId, tracePath)
-                        .GetDecision(element.GetAs<string>("Identificatie"), out var decisionRequest)).FromService(
+                        .GetDecision(element.GetAs<string>("Identificatie"), out _)).FromService(
                         element.GetAs<String>("TypeTxt"), wusSettings.SystemCertificateId,
                         element.GetAs<string>("Identificatie"), tracePath);
                     if (decision != null) {
@@ -428,7 +428,7 @@ namespace _ixsaZo.EvalModules
 
                 return result;
             }
-            catch (Exception e) {
+            catch (Exception) {
                 var json = JObject.Parse(source);
                 foreach (var child in json.Properties()) {
                     result.Add(child.Name, child.Value.ToString());

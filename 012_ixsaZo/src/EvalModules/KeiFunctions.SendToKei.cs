@@ -256,7 +256,7 @@ namespace _ixsaZo.EvalModules
          String defaultEnvironment = parameters.GetAs<String>("omgeving", "Acceptatie");
 
          DataRow settings = sqlBase.RetrieveDataRow( $@"select c.systeemcertificaatid, c.werkt, c.nummer, c.administratieid, c.toezicht, c.naam, tznotificatiesvanaf, logfolder 
-from ilsysteemcertificaat c where systeemcertificaatid={id}", out String status);
+from ilsysteemcertificaat c where systeemcertificaatid={id}", out _);
          if (settings == null)
             return $"Geen systeemcertificaat #{id} gekozen/bekend in zalvitor";
 

@@ -159,8 +159,6 @@ namespace _ixsaZo.EvalModules
 
                     var template = sqlBase.RetrieveData($"Select * from wussjabloon where sjabloonid = {sjabloonId}").FirstOrDefault();
 
-                    var wusgroupid = template.GetAs<int>("wusgroupid");
-
                     // If the action data has no template identifier, the identifier and version
                     // model come from the template row.
                     if (string.IsNullOrEmpty(sjabloonIdentificatie))

@@ -395,7 +395,7 @@ namespace _ixsaZo.EvalModules
                         if (zAttachment?.BlobContent == null)
                         {
                             attachmentAllDone++;
-                            var result = this.UpdateAttachmentstatus((int)AttachStatus.Afgekeurd, attachment.GetAs<int>("attachmentid", 0));
+                            this.UpdateAttachmentstatus((int)AttachStatus.Afgekeurd, attachment.GetAs<int>("attachmentid", 0));
                             resultLine.AppendLine($"fout bij {Instance.ReplaceVerbs(attachment.GetAs<string>("attachment", null), 0)} bestand bestaat niet");
                             continue;
                         }
@@ -417,7 +417,7 @@ namespace _ixsaZo.EvalModules
                             // The status is written only after SendAttachments returns. If that
                             // call throws, the attachment is marked Fout instead.
                             zAttachment.IsSend = true;
-                            var result = this.UpdateAttachmentstatus((int)AttachStatus.Verzonden, attachment.GetAs<int>("attachmentid", 0));
+                            this.UpdateAttachmentstatus((int)AttachStatus.Verzonden, attachment.GetAs<int>("attachmentid", 0));
                             resultLine.AppendLine($"{attachment.GetAs<string>("naam,memo", null)} succesvol verstuurd");
                         }
                         catch (KeiException kex)
@@ -425,13 +425,13 @@ namespace _ixsaZo.EvalModules
                             Logger.Info($"fout bij {attachment.GetAs<string>("naam,memo", null)} {kex.Meldingen[0].Omschrijving}");
                             Logger.Error(kex);
                             attachmentAllDone++;
-                            var result = this.UpdateAttachmentstatus((int)AttachStatus.Fout, attachment.GetAs<int>("attachmentid", 0));
+                            this.UpdateAttachmentstatus((int)AttachStatus.Fout, attachment.GetAs<int>("attachmentid", 0));
                             resultLine.AppendLine($"fout bij {attachment.GetAs<string>("memo", null)} {kex.Meldingen[0].Omschrijving}");
                         }
                         catch (Exception ex)
                         {
                             attachmentAllDone++;
-                            var result = this.UpdateAttachmentstatus((int)AttachStatus.Fout, attachment.GetAs<int>("attachmentid", 0));
+                            this.UpdateAttachmentstatus((int)AttachStatus.Fout, attachment.GetAs<int>("attachmentid", 0));
                             Logger.Error(ex, $"fout bij {attachment.GetAs<string>("memo", null)} {ex.Message}");
                             resultLine.AppendLine($"fout bij {attachment.GetAs<string>("memo", null)} {ex.Message}");
                         }
@@ -472,7 +472,7 @@ namespace _ixsaZo.EvalModules
 
         private string UpdateAttachmentstatus(int status, int attachmentId)
         {
-            var error = string.Empty;
+            string error;
             List<SqlParameter> parameters = new List<SqlParameter>()
             {
                 new SqlParameter("@attachmentid", attachmentId),
@@ -514,8 +514,7 @@ namespace _ixsaZo.EvalModules
             // back.
             string forms = SendWusForms(progressId, serverName, settings);
             var parameters = forms.ToValueDictionary(false, true);
-            var result = parameters.GetAs<string>("result");
-            return result;
+            return parameters.GetAs<string>("result");
         }
 
 

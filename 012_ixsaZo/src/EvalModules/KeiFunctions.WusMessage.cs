@@ -221,7 +221,7 @@ namespace _ixsaZo.EvalModules
             int codeid;
             if (code == null)
             {
-                codeid = sqlBase.RetrieveScalar<int>("insert into incode ( [codeid],[codenaam] ,[jaar],[laatste] ,[codeformaat] ,[administratieid] ) output inserted.codeId values " +
+                sqlBase.RetrieveScalar<int>("insert into incode ( [codeid],[codenaam] ,[jaar],[laatste] ,[codeformaat] ,[administratieid] ) output inserted.codeId values " +
                     $"(  (SELECT COALESCE (MAX(codeid), 0) + 1 FROM  incode ), 'Toezicht', {Instance.WorkDate.Year}, 1, '', 0 )", 0, "", true);
                 laatste = 1;
             }

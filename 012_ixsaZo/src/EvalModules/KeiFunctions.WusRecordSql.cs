@@ -80,7 +80,6 @@ namespace _ixsaZo.EvalModules
                         var waarden = entityDetails[element] as Dictionary<string, object>; ;
                         if (waarden != null)
                         {
-                            var test = waarden.FlattenDictionary("", ".");
                             foreach (var waarde in waarden)
                             {
                                 var waardeDic = waarde.Value as Dictionary<string, object>;

@@ -111,8 +111,6 @@ namespace _ixsaZo.EvalModules
                 Instance.SetProgress?.Invoke(taskId, _selraLio.Enums.ProgressBarType.StatusStrip, dtPkio.Rows.Count + 1, "certificaat", true);
                 foreach (DataRow dr in dtPkio.Rows)
                 {
-                    var sb = new StringBuilder();
-
                     var kSettings = KeiUtility.GetKeiSettings(dr, is2Show, environment);
 
                     tracePath = kSettings.LogFolder.ReplaceVariables(Instance.SystemDictionary, false, false);

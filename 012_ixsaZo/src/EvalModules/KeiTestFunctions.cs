@@ -37,7 +37,7 @@ namespace _ixsaZo.EvalModules
         {
             Instance.SetProgress?.Invoke(progressId);
             var dict = setting.ToValueDictionary();
-            string message = null;
+            string message;
             string sjabloonFilter = "";
             string zaakid = dict.GetAs<string>("zaakid");
             var formulierid = dict.GetAs<string>("formulierid");

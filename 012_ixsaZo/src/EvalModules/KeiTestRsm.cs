@@ -56,7 +56,7 @@ namespace _ixsaZo.EvalModules
             var ids = dict.GetAs("ids", "");
             var safeIds = string.Join(",", (ids ?? "").Split(',').Select(id => id.Trim()).Where(id => int.TryParse(id, out _)));
 
-            var volgnnummer = sqlBase.RetrieveScalar<int>("select max( eindvolgnummer) from wustestrange") + 1;
+            sqlBase.RetrieveScalar<int>("select max( eindvolgnummer) from wustestrange");
 
             var data = sqlBase.RetrieveData("select * from wusrsm" + (!string.IsNullOrEmpty(safeIds) ? $" where rsmid in ({safeIds})" : ""));
 
@@ -91,7 +91,7 @@ namespace _ixsaZo.EvalModules
                         messageDict.Set("toelichting", "AutoRSM: " + row.GetAs<string>("waarde"));
                     }
 
-                    int zaakid = sqlBase.RetrieveScalar<int>("select zaakid from rlzaak where zaakid = " + messageDict.GetAs<int>("zaakid"));
+                    sqlBase.RetrieveScalar<int>("select zaakid from rlzaak where zaakid = " + messageDict.GetAs<int>("zaakid"));
 
                     foreach (var val in messageDict.ToList())
                     {
@@ -107,7 +107,7 @@ namespace _ixsaZo.EvalModules
                     messageDict.Set("beheerderreferentie", "ikke");
                     messageDict.Set("Identificatie", "");
 
-                    int messageid = CreateTempMessage(messageDict);
+                    CreateTempMessage(messageDict);
                 }
             }
             return "OK";

@@ -160,7 +160,6 @@ namespace _ixsaZo.Helpers
 
             int newMessageId;
             int teken_wijze = 2;
-            string onderwerp = string.Empty;
             int inMessageId = currentWusTask.GetAs<int>("inberichtid");
             int zaakId = currentWusTask.GetAs<int>("zaakid");
 
@@ -210,15 +209,10 @@ namespace _ixsaZo.Helpers
 
         public string createMessageConcept(int inberichtId, Dictionary<string, object> wusTask)
         {
-            var berichtRow = this.sqlBase.RetrieveData("select * from wusberichten inner join inpapier p on wusberichten.papierbrief =p.papier  where berichtid=" + inberichtId.ToString(), out string query, "", true).FirstOrDefault();
+            var berichtRow = this.sqlBase.RetrieveData("select * from wusberichten inner join inpapier p on wusberichten.papierbrief =p.papier  where berichtid=" + inberichtId.ToString(), out _, "", true).FirstOrDefault();
             wusTask.Set("inbericht", berichtRow.GetAs<string>("bericht"));
             wusTask.Set("bericht.tekenwijze", berichtRow.GetAs<int>("tekenwijze"));
             wusTask.Set("bericht.modelinhoud", berichtRow.GetAs<string>("document"));
-
-            var tekenwijze = berichtRow.GetAs<int>("inuit");
-
-
-            string kenmerk = berichtRow.GetAs<string>("kenmerk", "");
 
             // Subject priority: the incoming message's own subject, then "<message> inzake
             // <client, first letter lowercased>", then empty. A client name of "." counts as no
@@ -431,7 +425,7 @@ namespace _ixsaZo.Helpers
         {
             string klant = "";
             this.AddDossierWordsToDict(screenData);
-            DataRow zaakRow = this.sqlBase.RetrieveDataRow("select kantonnaam,kanton, beheerderreferentie, bedrijf_relatieid, bhrdr_gebruikerid,bhrdr_relatieid, zaakidentificatie, klant, keistatusid, plaats,cbmnummer,  kanton_relatieid, kantonpostlabel, beheerderzoeknaam, beheerderaccount, beheerderreferentie from rlzaken where zaakid=" + screenData.GetAs<int>("zaakid").ToString(), out string query, 40, "", true);
+            DataRow zaakRow = this.sqlBase.RetrieveDataRow("select kantonnaam,kanton, beheerderreferentie, bedrijf_relatieid, bhrdr_gebruikerid,bhrdr_relatieid, zaakidentificatie, klant, keistatusid, plaats,cbmnummer,  kanton_relatieid, kantonpostlabel, beheerderzoeknaam, beheerderaccount, beheerderreferentie from rlzaken where zaakid=" + screenData.GetAs<int>("zaakid").ToString(), out _, 40, "", true);
             if (zaakRow != null)
             {
                 // Cases with keistatusid 1 get "VIA TOEZICHT" in bold under the district address.
@@ -711,7 +705,7 @@ namespace _ixsaZo.Helpers
             int attachOrder = 1;
             foreach (DataRow attachRow in attachmentResults.Rows)
             {
-                attachmentId = SaveAttachment(newLetterId, basePath, ref attachOrder, attachRow);
+                SaveAttachment(newLetterId, basePath, ref attachOrder, attachRow);
             }
         }
 
