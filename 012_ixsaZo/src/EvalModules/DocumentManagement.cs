@@ -194,7 +194,7 @@ namespace _ixsaZo.EvalModules
                 {
                     var klantId = cdVeldenDmDocument.GetAs<int>("klantid");
                     var dossierId = cdVeldenDmDocument.GetAs<int>("dossierid");
-                    string cfkd = string.Empty;
+                    string klantOfDossier = string.Empty;
 
                     if (dossierId > 0 && klantId == 0)
                     {
@@ -204,16 +204,16 @@ namespace _ixsaZo.EvalModules
                             if (dos.klantid > 0)
                                 klantId = dos.klantid;
                             else
-                                cfkd = Instance.Dossiers.FirstOrDefault(d => d.dossierid == dossierId)?.dossier ?? "";
+                                klantOfDossier = Instance.Dossiers.FirstOrDefault(d => d.dossierid == dossierId)?.dossier ?? "";
                         }
                     }                   
                     if(klantId > 0)
                     {
-                        cfkd = Instance.Relations.FirstOrDefault(d => d.relatieid == klantId)?.relatie ?? "";
+                        klantOfDossier = Instance.Relations.FirstOrDefault(d => d.relatieid == klantId)?.relatie ?? "";
                     }
-                    if (!string.IsNullOrWhiteSpace(cfkd))
+                    if (!string.IsNullOrWhiteSpace(klantOfDossier))
                     {
-                        cdVeldenDmDocument.Set("[klant/dossier]",cfkd);
+                        cdVeldenDmDocument.Set("[klant/dossier]",klantOfDossier);
                     }
                 }
 
@@ -454,9 +454,9 @@ namespace _ixsaZo.EvalModules
             {
                 templateCount = sqlBase.RetrieveScalar<int>("select count(*) as templates from " + Instance.DesignDb + "codoctemplate where paperclipclause > ''", 0);
             }
-            if (int.TryParse(paperClipIds, out int pc))
+            if (int.TryParse(paperClipIds, out int paperClipId))
             {
-                qry = $" where paperclipid = {pc}";
+                qry = $" where paperclipid = {paperClipId}";
             }
             else if (paperClipIds != "templates" && paperClipIds != "all")
             {
@@ -510,7 +510,7 @@ namespace _ixsaZo.EvalModules
             Dictionary<string, object> cdVeldenDmDocument = new Dictionary<string, object>(StringComparer.CurrentCultureIgnoreCase);
 
             int klantId = cdWordSleutels.GetAs<int>("relatieid");
-            string rn = string.Empty;
+            string relatieNaam = string.Empty;
             cdVeldenDmBestand.Add("relatieid", klantId);
 
             if (cdWordSleutels.ContainsKey("relatie"))
@@ -519,9 +519,9 @@ namespace _ixsaZo.EvalModules
             }
             else if (klantId > 0)
             {
-                rn = Instance.Relations.FirstOrDefault(r => r.relatieid == klantId)?.relatie??"";
-                if(!string.IsNullOrWhiteSpace(rn))
-                    cdVeldenDmBestand.Add("relatie", rn);
+                relatieNaam = Instance.Relations.FirstOrDefault(r => r.relatieid == klantId)?.relatie??"";
+                if(!string.IsNullOrWhiteSpace(relatieNaam))
+                    cdVeldenDmBestand.Add("relatie", relatieNaam);
             }
             else
             {
@@ -768,24 +768,24 @@ namespace _ixsaZo.EvalModules
                 string sql = (string)codoctemplateRow["querie"] + (deel ? "" : " " + (string)codoctemplateRow["leerclause"]);
 
                 sql = Instance.ReplaceVerbs(sql, parent.hWnd, false, false);
-                DataTable qaf = sqlBase.RetrieveDataTable(sql,out message);
+                DataTable documentRows = sqlBase.RetrieveDataTable(sql,out message);
                 if (!string.IsNullOrEmpty(message)) {
                     errors.Append($"<tr><td>Definitie sql in #{codoctemplateRow["cursusid"]}</td><td>{message}<br><span class=kl>{sql}</span></td></tr>");
                     continue;
                 }
-                if (qaf.Rows.Count > 0)
+                if (documentRows.Rows.Count > 0)
                 {
-                    cancellationToken = Instance.SetProgress?.Invoke(Task.CurrentId, ProgressBarType.Show, qaf.Rows.Count, sOldDesign,true) ?? default(CancellationToken);
+                    cancellationToken = Instance.SetProgress?.Invoke(Task.CurrentId, ProgressBarType.Show, documentRows.Rows.Count, sOldDesign,true) ?? default(CancellationToken);
                     string newDoc = (string)codoctemplateRow["html"];
                     string leervelden = string.Empty;
                     if (leren)
                         leervelden = (string)codoctemplateRow["leervelden"];
                    
-                    bool hasprog = qaf.Columns.Contains("prognoseid") && qaf.Columns.Contains("statusid");
+                    bool hasprog = documentRows.Columns.Contains("prognoseid") && documentRows.Columns.Contains("statusid");
          
                     bool inPrognose = false;
-                    int numu = 0;
-                    foreach (DataRow drQaf in qaf.Rows)
+                    int documentCount = 0;
+                    foreach (DataRow documentRow in documentRows.Rows)
                     {
                         if (cancellationToken.IsCancellationRequested)
                         {
@@ -796,18 +796,18 @@ namespace _ixsaZo.EvalModules
 
                         if (breakAfter > 0)
                         {
-                            if (breakAfter <= numu++)
+                            if (breakAfter <= documentCount++)
                                 break;
                         }
-                        _bestand = drQaf.Table.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => drQaf[c]);
+                        _bestand = documentRow.Table.Columns.Cast<DataColumn>().ToDictionary(c => c.ColumnName, c => documentRow[c]);
 
                         Logger.Trace("start new document " + ((string)codoctemplateRow["referentie"]).ReplaceVariables(_bestand));
                         if (newDoc.Contains("[&randomzin]"))
                             _bestand.Add("randomzin", "ditiseenrandomzin");
 
                         string key = Instance.ReplaceVerbs(newDoc.ReplaceVariables(_bestand), parent.hWnd, false, false);
-                        string bd = (((string)codoctemplateRow["referentie"])).ReplaceVariables(_bestand); ;
-                        string jabd = string.Empty;
+                        string documentReferentie = (((string)codoctemplateRow["referentie"])).ReplaceVariables(_bestand); ;
+                        string documentContent = string.Empty;
                         if (key.Left(6).ToLower() == "razor=")
                         {
                             Razor.ClearCache();
@@ -815,7 +815,7 @@ namespace _ixsaZo.EvalModules
                             Dictionary<string, object> zaakVars = new Dictionary<string, object>();
                             zaakVars = GenericExtensionMethods.ToDictionary(codoctemplateRow,"");
                             zaakVars.AddRange(key.ToValueDictionary());
-                            jabd = reportPlugin.MakeRazorReport(zaakVars.GetAs<int>("razor",0), "zaakid=" + zaakVars.GetAs<string>("zaakid") + "&zaakidentificatie=" + zaakVars.GetAs<string>("zaakidentificatie") + $"&bedrijfid={zaakVars.GetAs<int>("bedrijfid", 0)}&kantonid={zaakVars.GetAs<int>("kantonid", 0)}&briefpapier=-2&wusdocumentid={zaakVars.GetAs<int>("wusdocumentid", 0)}", out _, out   message);
+                            documentContent = reportPlugin.MakeRazorReport(zaakVars.GetAs<int>("razor",0), "zaakid=" + zaakVars.GetAs<string>("zaakid") + "&zaakidentificatie=" + zaakVars.GetAs<string>("zaakidentificatie") + $"&bedrijfid={zaakVars.GetAs<int>("bedrijfid", 0)}&kantonid={zaakVars.GetAs<int>("kantonid", 0)}&briefpapier=-2&wusdocumentid={zaakVars.GetAs<int>("wusdocumentid", 0)}", out _, out   message);
                             if (!string.IsNullOrEmpty(message))
                             {
                                 errors.AppendLine(key + ": " + message);
@@ -826,15 +826,15 @@ namespace _ixsaZo.EvalModules
                         }
                         else
                         {
-                            jabd = key;
-                            inPrognose = hasprog && (int)drQaf["statusid"] < 20;
+                            documentContent = key;
+                            inPrognose = hasprog && (int)documentRow["statusid"] < 20;
                         }
 
                         if (!inPrognose)
                         {
                             Dictionary<string, object> _dmst = new Dictionary<string, object>(StringComparer.CurrentCultureIgnoreCase);
-                            if (qaf.Columns.Contains("certificaat"))
-                                _dmst.Add("certificaat", (DateTime)drQaf["certificaat"]);
+                            if (documentRows.Columns.Contains("certificaat"))
+                                _dmst.Add("certificaat", (DateTime)documentRow["certificaat"]);
                             else
                                 _dmst.Add("certificaat", "Iedereen");
                             _dmst.Add("relatieid", _bestand.GetAs<int>("relatieid", 0));
@@ -866,7 +866,7 @@ namespace _ixsaZo.EvalModules
                             int bestandid;
                             if (string.IsNullOrWhiteSpace(leervelden))
                             {
-                                var bestandTup = SaveAsDmBestand(0, bd, 0, "", _bestand.GetAs<DateTime>("datum"), "", _dmst, _dmdo, out message, utility.Wrap(jabd, 0), $"briefpapier={briefpapierid}", true);
+                                var bestandTup = SaveAsDmBestand(0, documentReferentie, 0, "", _bestand.GetAs<DateTime>("datum"), "", _dmst, _dmdo, out message, utility.Wrap(documentContent, 0), $"briefpapier={briefpapierid}", true);
 
                                 bestandid = bestandTup.Item1;
                             }
