@@ -96,7 +96,7 @@ namespace _ixsaZo.EvalModules
 
             // The per-account payments come from the registered query's table already in memory,
             // not from the prios query below.
-            var priosbase = sqlBase.TableToObjects<PayPrognose>(Instance.RegisteredQueries["overtemakentable"].ComTable.Table).ToList();
+            var overTeMakenPrognoses = sqlBase.TableToObjects<PayPrognose>(Instance.RegisteredQueries["overtemakentable"].ComTable.Table).ToList();
 
             // HAAL DE VEREISTE PROSNOSES
             List<PayPrognose> prios = sqlBase.RetrieveObjects<PayPrognose>(@"select p.prognoseid, p.voorrangid, p.tegenrekeningid, p.datum, p.bedrag, p.betaalbaar, 0 as probleemid, p.oormerk" +
@@ -107,7 +107,7 @@ namespace _ixsaZo.EvalModules
             foreach (PayAccount rek in rekeningen)
             {
                 // FILTER DE PRIOS
-                List<PayPrognose> prognoses = priosbase.Where(b => b.tegenrekeningid == rek.bankrekeningid).OrderBy(p => p.urgentie).ThenBy(d => d.datum).ToList();
+                List<PayPrognose> prognoses = overTeMakenPrognoses.Where(b => b.tegenrekeningid == rek.bankrekeningid).OrderBy(p => p.urgentie).ThenBy(d => d.datum).ToList();
 
                 // The day balance is used when it is non-zero, otherwise the booked balance; a day
                 // balance of exactly zero therefore falls back to the booked balance.
@@ -123,22 +123,22 @@ namespace _ixsaZo.EvalModules
 
 
 
-                foreach (PayPrognose bm in prognoses)
+                foreach (PayPrognose prognose in prognoses)
                 { 
-                    totaalposten += bm.bedrag;
+                    totaalposten += prognose.bedrag;
                     // A payment is selected only while the running balance covers it in full and
                     // is positive, so a zero or negative balance selects nothing; a skipped
                     // payment does not stop later, smaller ones being taken. Example: balance 100
                     // with payments 60, 50, 30 selects 60 and 30 and leaves 10.
-                    if (saldo >= bm.bedrag && saldo > 0)
+                    if (saldo >= prognose.bedrag && saldo > 0)
                     {
-                        betalen.Add(bm.prognoseid);
-                        totaalgeselecteerd += bm.bedrag;
-                        saldo -= bm.bedrag;
+                        betalen.Add(prognose.prognoseid);
+                        totaalgeselecteerd += prognose.bedrag;
+                        saldo -= prognose.bedrag;
                     }
                     else
                     {
-                        nietbetalen.Add(bm.prognoseid);
+                        nietbetalen.Add(prognose.prognoseid);
                     }
                     Instance.IncrementProgress?.Invoke(149, Enums.ProgressBarType.Detail, "");
                 }
