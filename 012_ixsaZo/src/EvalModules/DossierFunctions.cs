@@ -349,15 +349,15 @@ namespace _ixsaZo.EvalModules
                 // Only the [+prognoseid], [+dogid], [+boekregelid], [+inventarisid] and
                 // [+verplichtingid] placeholders are replaced. Any other text in the template is
                 // passed through unchanged.
-                var pb = dr.GetAs<string>("bijverwijderen", "");
-                pb = pb.Replace("[+prognoseid]", dr.GetAs<int>("prognoseid").ToString());
+                var bijVerwijderenSql = dr.GetAs<string>("bijverwijderen", "");
+                bijVerwijderenSql = bijVerwijderenSql.Replace("[+prognoseid]", dr.GetAs<int>("prognoseid").ToString());
                
-                pb = pb.Replace("[+dogid]", dr.GetAs<int>("dogid").ToString());
-                pb = pb.Replace("[+boekregelid]", dr.GetAs<int>("boekregelid").ToString());
-                pb = pb.Replace("[+inventarisid]", dr.GetAs<int>("inventarisid").ToString());
-                pb = pb.Replace("[+verplichtingid]", dr.GetAs<int>("verplichtingid").ToString());
+                bijVerwijderenSql = bijVerwijderenSql.Replace("[+dogid]", dr.GetAs<int>("dogid").ToString());
+                bijVerwijderenSql = bijVerwijderenSql.Replace("[+boekregelid]", dr.GetAs<int>("boekregelid").ToString());
+                bijVerwijderenSql = bijVerwijderenSql.Replace("[+inventarisid]", dr.GetAs<int>("inventarisid").ToString());
+                bijVerwijderenSql = bijVerwijderenSql.Replace("[+verplichtingid]", dr.GetAs<int>("verplichtingid").ToString());
 
-                sqlBase.ExecuteQuery(sql + pb);
+                sqlBase.ExecuteQuery(sql + bijVerwijderenSql);
 
                 // Once the journal is gone, the booking line's processed status is rechecked so it
                 // no longer claims to be booked.
