@@ -815,16 +815,16 @@ namespace _ixsaZo {
       if (userId != 35) Instance.Collaborations.Add(new Collaboration() { id = 35, parentid = -4, naam = "Marloes" });
       if (userId != 38) Instance.Collaborations.Add(new Collaboration() { id = 38, parentid = -4, naam = "Daan" });
 
-      string agg = String.Join(",", Instance.Collaborations.Select(c => c.id.ToString()));
+      string collaborationIds = String.Join(",", Instance.Collaborations.Select(c => c.id.ToString()));
       // Shared accounts (type other than 2) are taken from every listed colleague. Type-2 accounts
       // come only from the current user.
-      string tafns = String.Join(",", sqlBase.RetrieveDataTable("select distinct a.mailaccountid from " +
+      string mailAccountIds = String.Join(",", sqlBase.RetrieveDataTable("select distinct a.mailaccountid from " +
                                                                "ilmail m " +
                                                                "inner join ilmailaccount a on m.mailaccountid = a.mailaccountid" +
-                                                              $" where ((gebruikerid in ({agg}) and soortid<>2) or (gebruikerid={(Instance.UserId)} and soortid=2))").ToList<Int32>("mailaccountid"));
+                                                              $" where ((gebruikerid in ({collaborationIds}) and soortid<>2) or (gebruikerid={(Instance.UserId)} and soortid=2))").ToList<Int32>("mailaccountid"));
 
-      userDictionary.Set("focus.allids", agg);
-      userDictionary.Set("focus.allmailids", tafns);
+      userDictionary.Set("focus.allids", collaborationIds);
+      userDictionary.Set("focus.allmailids", mailAccountIds);
 
       Instance.ReloadRelations(false);
       Instance.ReLoadISlayout();
