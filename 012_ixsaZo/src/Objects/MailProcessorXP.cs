@@ -568,7 +568,7 @@ namespace _ixsaZo.Objects
                         var insertScript = webForm.GetAs<string>("insertscipt");
                        
                         insertScript = insertScript.ReplaceVariables(mailFormData);
-                        sqlBase.ExecuteQuery(insertScript,out string err, "", true);
+                        sqlBase.ExecuteQuery(insertScript,out _, "", true);
                         //koppel de bijlagen indien afgemaakt
                         foreach (var att in mailFormData.Where(x => x.Key.StartsWith("attachment#", StringComparison.OrdinalIgnoreCase)))
                         {
@@ -837,10 +837,10 @@ namespace _ixsaZo.Objects
 
         private static string DetermineAttachmentCount(IMail mail)
         {
-            int attachCountx = mail.NonVisuals.Count + mail.Alternatives.Count;
+            int attachCount = mail.NonVisuals.Count + mail.Alternatives.Count;
             if (mail.Visuals.Count > 0)
-                mail.Visuals.Select(n => { if (n.SafeFileName.EndsWith(".gif", StringComparison.OrdinalIgnoreCase) || n.SafeFileName.EndsWith(".png", StringComparison.OrdinalIgnoreCase)) { return attachCountx--; } return 0; });
-            var formatAttachCount = (attachCountx == 0 ? "null" : attachCountx.ToString());
+                mail.Visuals.Select(n => { if (n.SafeFileName.EndsWith(".gif", StringComparison.OrdinalIgnoreCase) || n.SafeFileName.EndsWith(".png", StringComparison.OrdinalIgnoreCase)) { return attachCount--; } return 0; });
+            var formatAttachCount = (attachCount == 0 ? "null" : attachCount.ToString());
             return formatAttachCount;
         }
 
@@ -1029,10 +1029,10 @@ namespace _ixsaZo.Objects
         public string ExtractOcr(int taskId, string settings, string password, Action<int?, string, int, string> updateQueueStatus)
         {
             var valueParameters = settings.ToValueDictionary(false, true);
-            var wh = valueParameters.GetAs<string>("where");
+            var whereClause = valueParameters.GetAs<string>("where");
             var ocrMails = sqlBase.RetrieveData(
                 "select * from tkBericht b join tkberichtContent c on b.berichtid = c.berichtid " +
-                " where isnull( b.ocr, '') <> '' " + wh,"", true);
+                " where isnull( b.ocr, '') <> '' " + whereClause,"", true);
 
             var maxValue = ocrMails.Count;
             int cntValue = 0;
@@ -1082,9 +1082,9 @@ namespace _ixsaZo.Objects
         {
             var valueParameters = settings.ToValueDictionary(false, true);
             var naarArchiefId = valueParameters.GetAs<int>("naararchief");
-            var wh = valueParameters.GetAs<string>("where");
+            var whereClause = valueParameters.GetAs<string>("where");
             var mails = sqlBase.RetrieveData(
-                "select * from tkBericht b join tkberichtContent c on b.berichtid = c.berichtid " + wh,"", true);
+                "select * from tkBericht b join tkberichtContent c on b.berichtid = c.berichtid " + whereClause,"", true);
             var maxValue = mails.Count;
             int cntValue = 0;
             int cntFouten = 0;
@@ -1378,17 +1378,17 @@ namespace _ixsaZo.Objects
 
         private string ExtractContent(string message, bool remove = false)
         {
-            string mess;
+            string text;
             if (string.IsNullOrWhiteSpace(message))
             {
                 return "";
             }
 
-            mess = RemoveExtendedCharacters(message) + " ";
-            var wrds = sqlBase.RetrieveData("select * from dmSchrijfwijzen", "", true);
-            foreach (var row in wrds)
+            text = RemoveExtendedCharacters(message) + " ";
+            var schrijfwijzen = sqlBase.RetrieveData("select * from dmSchrijfwijzen", "", true);
+            foreach (var row in schrijfwijzen)
             {
-                mess = mess.Replace(" " + row.GetAs<string>("schrijft") + " ", " " + row.GetAs<string>("inhoud") + " ");
+                text = text.Replace(" " + row.GetAs<string>("schrijft") + " ", " " + row.GetAs<string>("inhoud") + " ");
             }
 
             //verwijderd dubbele voorkomens
@@ -1397,16 +1397,16 @@ namespace _ixsaZo.Objects
                 Instance.StopWords = sqlBase.RetrieveDataTable("select stopword from dmxstopwoorden", 40, "", true).ToList<string>("stopword");
             }
 
-            var words = (mess.ToLower().Split(new string[] { "&lt;", "&gt;", " ", "\r", "\n", "\t", "&nbsp;", ", ", ". ", ".\r\n", ";", ": ", "?", "!", "\"", "'" }, StringSplitOptions.RemoveEmptyEntries)
+            var words = (text.ToLower().Split(new string[] { "&lt;", "&gt;", " ", "\r", "\n", "\t", "&nbsp;", ", ", ". ", ".\r\n", ";", ": ", "?", "!", "\"", "'" }, StringSplitOptions.RemoveEmptyEntries)
                .Select(s => s.Trim()).Where(w => !String.IsNullOrWhiteSpace(w) && (!remove || !Instance.StopWords.Contains(w)))).ToList();
 
             var transWords = words.Select(x => Transform(x)).ToList();
             words.AddRange(transWords.Where(x => !String.IsNullOrWhiteSpace(x)));
             //probeer alle getransformeerde data en gewone data toe te voegen
 
-            mess = String.Join(" ", words.DistinctBy(y => y));
+            text = String.Join(" ", words.DistinctBy(y => y));
 
-            return " " + mess + " ";
+            return " " + text + " ";
         }
 
         public string RemoveExtendedCharacters(string input)
@@ -1752,12 +1752,12 @@ namespace _ixsaZo.Objects
                         {
                             //check relaties mbv het email adres
                             var client = result.Recipient;
-                            var results1 = sqlBase.RetrieveDataTable("select relatieid from rlnummer where categorieId = 31 and nummer = " + client.Quote(), 40, "", true).Rows;
-                            if (results1.Count > 0)
+                            var relatieRows = sqlBase.RetrieveDataTable("select relatieid from rlnummer where categorieId = 31 and nummer = " + client.Quote(), 40, "", true).Rows;
+                            if (relatieRows.Count > 0)
                             {
-                                foreach (DataRow row1 in results1)
+                                foreach (DataRow relatieRow in relatieRows)
                                 {
-                                    var orders = sqlBase.RetrieveDataTable($"select * from rlatie where relatieid = {row1.GetAs<int>("relatieid")}", 40, "", true);
+                                    var orders = sqlBase.RetrieveDataTable($"select * from rlatie where relatieid = {relatieRow.GetAs<int>("relatieid")}", 40, "", true);
                                 }
                             }
                         }
@@ -2056,8 +2056,8 @@ namespace _ixsaZo.Objects
             }
             else
             {
-                var newres = sqlBase.RetrieveData($"select waarde from inbasisinstelling where biid={nummer}", "", true);
-                int.TryParse(newres[0]["waarde"].ToString(), out huisstijl);
+                var instellingRows = sqlBase.RetrieveData($"select waarde from inbasisinstelling where biid={nummer}", "", true);
+                int.TryParse(instellingRows[0]["waarde"].ToString(), out huisstijl);
                 return huisstijl == 1;
             }
         }
@@ -2164,7 +2164,7 @@ namespace _ixsaZo.Objects
             var sql = "select distinct ma.mailaccountid from tkbericht b inner join ilmailaccount ma on b.mailaccountid = ma.mailaccountid" +
                 " where b.berichtid in (" + messageIds + ") ";
             List<MailAccount> retval = new List<MailAccount>();
-            var mailAccounts = sqlBase.RetrieveData(sql.ToString(), out string error1, "",true);
+            var mailAccounts = sqlBase.RetrieveData(sql.ToString(), out _, "",true);
             if (mailAccounts.Any())
             {
                 var mAccountIds = String.Join(",", mailAccounts.Select(q => q.GetAs<string>("mailaccountid")));
@@ -2194,7 +2194,7 @@ namespace _ixsaZo.Objects
                 sb.AppendLine("  AND b.berichtid in ("+ messageIds + ")");
             }
 
-            var data = sqlBase.RetrieveData(sb.ToString(), out string error1, "",true);
+            var data = sqlBase.RetrieveData(sb.ToString(), out _, "",true);
             foreach (var m in data)
             {
                 bool error = false;
@@ -2207,7 +2207,7 @@ namespace _ixsaZo.Objects
                 sb.AppendLine("  ON R.emailid = N.nummerid");
                 sb.AppendLine($" WHERE  R.berichtid = {messageId}");
                 sb.AppendLine("  AND r.rolid IN (1,3,4)");
-                var data2 = sqlBase.RetrieveData(sb.ToString(), "", true);
+                var recipientRows = sqlBase.RetrieveData(sb.ToString(), "", true);
                 var eMailMessage = new MailBuilder();
                 eMailMessage.XPriority = 3;
                 eMailMessage.Sensitivity = MimeSensitivity.Personal;
@@ -2216,7 +2216,7 @@ namespace _ixsaZo.Objects
 
                 eMailMessage.AddCustomHeader("x-mimeole", $"Produced By LimiLabs Mail v3.0.22105.1207");
 
-                var isMessageOk = data2 != null;
+                var isMessageOk = recipientRows != null;
                 if (isMessageOk)
                 {
                     try
@@ -2234,19 +2234,19 @@ namespace _ixsaZo.Objects
                         eMailMessage.From.Add(new MailBox(m.GetAs<string>("account"), displayName));
                         eMailMessage.ReplyTo.Add(eMailMessage.From[0]);
 
-                        foreach (var b in data2.Where(x => x.GetAs<int>("rolid") == 1))
+                        foreach (var b in recipientRows.Where(x => x.GetAs<int>("rolid") == 1))
                         {
                             //to
                             eMailMessage.To.Add(this.GetMailBox(b));
                         }
 
-                        foreach (var b in data2.Where(x => x.GetAs<int>("rolid") == 3))
+                        foreach (var b in recipientRows.Where(x => x.GetAs<int>("rolid") == 3))
                         {
                             //cc
                             eMailMessage.Cc.Add(this.GetMailBox(b));
                         }
 
-                        foreach (var b in data2.Where(x => x.GetAs<int>("rolid") == 4))
+                        foreach (var b in recipientRows.Where(x => x.GetAs<int>("rolid") == 4))
                         {
                             //bcc
                             eMailMessage.Bcc.Add(this.GetMailBox(b));
@@ -2335,27 +2335,27 @@ namespace _ixsaZo.Objects
                             sb.AppendLine("inner join tkberichtcontent c on c.berichtid = a.berichtid");
                             sb.AppendLine($"WHERE b.berichtid = {messageId}");
                             sb.AppendLine("ORDER BY volgnummer");
-                            var Attach = sqlBase.RetrieveData(sb.ToString(), out string err, "",true);
+                            var Attach = sqlBase.RetrieveData(sb.ToString(), out _, "",true);
                             int oldArchiveSystem = -1;
                             List<VelravexAttachment> attachmentsData = utilities.CollectAttachments(password, Attach, achiefDatabase, ref oldArchiveSystem);
                             //Voeg bijlages toe!
-                            foreach (var data1 in attachmentsData)
+                            foreach (var attachmentData in attachmentsData)
                             {
-                                if (data1.BlobContent == null)
+                                if (attachmentData.BlobContent == null)
                                 {
-                                    var afzenderror = $"{data1.AttachmentName} voor bericht {messageId} {eMailMessage.Subject}{"niet gevonden"}";
-                                    Logger.Info(afzenderror);
-                                    sqlBase.ExecuteQuery($"Update tkbericht set stuurinfo = {afzenderror.Quote()}, toestand = 4 where berichtid = {messageId}", "",true);
+                                    var missingAttachmentMessage = $"{attachmentData.AttachmentName} voor bericht {messageId} {eMailMessage.Subject}{"niet gevonden"}";
+                                    Logger.Info(missingAttachmentMessage);
+                                    sqlBase.ExecuteQuery($"Update tkbericht set stuurinfo = {missingAttachmentMessage.Quote()}, toestand = 4 where berichtid = {messageId}", "",true);
 
                                     error = true; // dit wil zeggen geen mail terugzetten op wachtend omdat anders door de bijlage de melding gaat switchen
                                     break;
                                 }
 
-                                var vAttachment = eMailMessage.AddAttachment(data1.BlobContent);
-                                vAttachment.ContentType = data1.ContentType;
-                                vAttachment.ContentTransferEncoding = data1.Encoding == "bit7" ? MimeEncoding.Bit7 : MimeEncoding.Base64;
-                                vAttachment.ContentId = data1.ContentId;
-                                vAttachment.FileName = data1.AttachmentName;
+                                var vAttachment = eMailMessage.AddAttachment(attachmentData.BlobContent);
+                                vAttachment.ContentType = attachmentData.ContentType;
+                                vAttachment.ContentTransferEncoding = attachmentData.Encoding == "bit7" ? MimeEncoding.Bit7 : MimeEncoding.Base64;
+                                vAttachment.ContentId = attachmentData.ContentId;
+                                vAttachment.FileName = attachmentData.AttachmentName;
                             }
 
                             if (error)
