@@ -393,12 +393,12 @@ namespace _ixsaZo.Modules {
                             var tekst1 = "";
 
                             if (subSubElement.Dan == 1 && !boIsNietRelevant) {
-                                var dtb = sqlBase.RetrieveDataTable("select vergelijking, testwaarde, testidentificatie, g.identificatie, g.tiepe from wuslogica l " +
+                                var logicaRows = sqlBase.RetrieveDataTable("select vergelijking, testwaarde, testidentificatie, g.identificatie, g.tiepe from wuslogica l " +
                                    $"inner join wusgegeven g on g.identificatie=l.alsidentificatie and g.sjabloonid=l.sjabloonid  where danidentificatie={subSubElement.Identificatie.Quote()} and l.sjabloonid={sjabloonid}", 40);
 
-                                if (dtb.Rows.Count > 0) {
+                                if (logicaRows.Rows.Count > 0) {
                                     int tel = 0;
-                                    foreach (DataRow dr in dtb.Rows) {
+                                    foreach (DataRow dr in logicaRows.Rows) {
                                         var boisrelevant = wusbronnen.GetAs($"{dr.GetAs<string>("identificatie", null)}__isrelevant", true);
                                         object value;
                                         if (!string.IsNullOrWhiteSpace(dr.GetAs<string>("testidentificatie", null))) {
@@ -495,11 +495,11 @@ namespace _ixsaZo.Modules {
                                         }
                                     }
 
-                                    if (invoerId && tel != dtb.Rows.Count) {
+                                    if (invoerId && tel != logicaRows.Rows.Count) {
                                         invoerId = false;
                                     }
 
-                                    boIsNietRelevant = tel != dtb.Rows.Count && !donthide;
+                                    boIsNietRelevant = tel != logicaRows.Rows.Count && !donthide;
                                 }
                             }
 
