@@ -66,11 +66,11 @@ namespace _ixsaZo.Helpers
                     // The double-quoted arguments of the toggle call are read in order: the first
                     // is the register key, the second its initial value. Both must be present or
                     // the indexing below throws.
-                    var reItems = _priviVel.EvalManager.AnalyseCommand(itm.Content).Where(c => c.Key == MethodElements.StringDoubleQuote).Select(x => RemoveQuote(x.Value)).ToList();
+                    var quotedArguments = _priviVel.EvalManager.AnalyseCommand(itm.Content).Where(c => c.Key == MethodElements.StringDoubleQuote).Select(x => RemoveQuote(x.Value)).ToList();
                     // An existing value is kept, so a toggle's current state survives rebuilding
                     // the menu; only the first build seeds it.
-                    if (!reg.ContainsKey(reItems[0]))
-                        reg.Set(reItems[0], reItems[1]);
+                    if (!reg.ContainsKey(quotedArguments[0]))
+                        reg.Set(quotedArguments[0], quotedArguments[1]);
                 }
                 // Disabled and bold apply only when a condition is set; an empty condition means
                 // enabled and normal.

@@ -376,7 +376,7 @@ namespace _ixsaZo.Helpers
             // The key is taken before the blobs are inserted because each gequeueblob row must
             // carry the same queueid as the gequeue row written afterwards.
             int queueId = sqlBase.GetPrimaryKey("gequeue");
-            bool respNoIsOpt = false;
+            bool skipResponse = false;
             string errorReturn = string.Empty;
             string blobError = null;
             Stopwatch myWatch = new Stopwatch();
@@ -387,7 +387,7 @@ namespace _ixsaZo.Helpers
             if (respons >= 10)
             {
                 respons -= 10;
-                respNoIsOpt = true;
+                skipResponse = true;
             }
             // In de tabel gequeueblob staat een bestandsnaam en een binary veld. in onderstaande code worden de blobs gevuld als er meerdere tijdelijke bestanden zijn 
             foreach (string blob in blobs)
@@ -429,7 +429,7 @@ namespace _ixsaZo.Helpers
             sqlBase.ExecuteQuery("insert into gequeue(queueid, moment, gebruikerid, uittevoeren, aanroep, voortgang, voortgang2, op, duur, eenheden, keren, opeen, serverid, wacht,respons,functieid, serviceServer) values ( " +
                 $"{queueId},{Instance.WorkDate.Quote(maxLengthOrTime: 1)},{Instance.UserId},{title.Quote()},{string.Join(",", Aansturing.Select(x => x.Quote())).Quote()}" +
                 $",'','',null,0,0,0,0,1,{wait},{respons},{functionId}, {computer.Quote()})", out string query);
-            if (respNoIsOpt)
+            if (skipResponse)
             {
                 return;
             }

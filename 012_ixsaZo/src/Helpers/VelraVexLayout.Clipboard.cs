@@ -356,31 +356,31 @@ namespace _ixsaZo.Helpers
 
             // An existing clip with the same Bestand, Map and Naam is reused. This keeps its
             // KlembordId, so repeated adds of one file do not create duplicates.
-            var ltc =
+            var existingClip =
                 Instance.Clipboards.FirstOrDefault(
                     cb =>
                         cb.Bestand == (string.IsNullOrEmpty(completeFileName) ? fullfilename : completeFileName) &&
                         cb.Map == filemap && cb.Naam == filename);
 
-            if (ltc != null)
+            if (existingClip != null)
             {
                 // On reuse only the content fields are refreshed. Zichtbaar, Pinnen, Scope,
                 // Viewer, Volume and Sequence keep their earlier values.
-                ltc.Betreft = what;
-                ltc.GebruikerId = Instance.UserId;
-                ltc.Naam = filename;
-                ltc.Wat = what;
-                ltc.Bron = fileName;
-                ltc.Map = filemap;
-                ltc.Bestand = string.IsNullOrEmpty(completeFileName) ? fullfilename : completeFileName;
-                ltc.Extensie = extension;
-                ltc.OpenArgs = settings;
-                ltc.Content = ms;
-                ltc.MemoryFile = memoryFile;
-                var x = Instance.Clipboards.IndexOf(ltc);
+                existingClip.Betreft = what;
+                existingClip.GebruikerId = Instance.UserId;
+                existingClip.Naam = filename;
+                existingClip.Wat = what;
+                existingClip.Bron = fileName;
+                existingClip.Map = filemap;
+                existingClip.Bestand = string.IsNullOrEmpty(completeFileName) ? fullfilename : completeFileName;
+                existingClip.Extensie = extension;
+                existingClip.OpenArgs = settings;
+                existingClip.Content = ms;
+                existingClip.MemoryFile = memoryFile;
+                var x = Instance.Clipboards.IndexOf(existingClip);
                 // The method returns the clip's KlembordId, not a file name, in both branches.
-                fileName = ltc.KlembordId;
-                Instance.Clipboards[x] = ltc;
+                fileName = existingClip.KlembordId;
+                Instance.Clipboards[x] = existingClip;
             }
             else
             {

@@ -378,8 +378,8 @@ namespace _ixsaZo.Helpers {
                     string[] grids = gridcodes.Split(',');
                     for (var i = 0; i < grids.Length; i++) {
                         string griddef = grids[i];
-                        var xxx = (Instance.Parents[hWnd].GetMainControl(griddef) as UserPanelBase);
-                        xxx?.Save();
+                        var userPanel = (Instance.Parents[hWnd].GetMainControl(griddef) as UserPanelBase);
+                        userPanel?.Save();
                     }
                     break;
                 case "createmytables":

@@ -234,8 +234,8 @@ namespace _ixsaZo.Helpers
                 LoadPageSource(hwnd, zoomLayoutId, RibbonDestinationGroup.zoomheader);
                 // First throws when zoomLayoutId has no layout.
                 Instance.Parents[hwnd].SetRibbon(RibbonDestinationGroup.zoomheader, zoomLayoutId, false, Instance.IsLayouts.First(l => l.LayoutId == zoomLayoutId).Text);
-                var cmi = GetContextMenuFromIsLayout(zoomLayoutId);
-                foreach (var contextMenuItem in cmi)
+                var zoomMenuItems = GetContextMenuFromIsLayout(zoomLayoutId);
+                foreach (var contextMenuItem in zoomMenuItems)
                 {
                     Instance.ContextMenuItems.Add(contextMenuItem);
                     repairContextMenu.Push(contextMenuItem);

@@ -318,7 +318,6 @@ namespace _ixsaZo.Helpers
             desktopMenu.Add(new MenuObject { LayoutId = -9, Name = "Zoom", Order = 5, Expanded = true, IsVisible = false, IsSelectable = false });
 
             // restore desktop and parents
-            string upPlan = string.Empty;
             List<KeyValuePair<int, int>> parentToWork = new List<KeyValuePair<int, int>>();
             Instance.BookMarks = new Dictionary<string, BookMark>();
             // The saved desktop is a JSON dictionary of bookmarks per user, keyed by item name.

@@ -543,16 +543,16 @@ namespace _ixsaZo.Helpers
             // Init items are content items under either the screen layout or its tab-menu layout
             // whose Settings "type" is "init". A missing Settings or missing "type" counts as
             // "button", so such items are never run here.
-            var inits = Instance.IsLayouts.Where(x => (x.ParentId == sender.LayoutId || x.ParentId == sender.TabMenuLayoutId) && x.GroupId == LayoutTypes.CONTENTITEM &&
+            var initItems = Instance.IsLayouts.Where(x => (x.ParentId == sender.LayoutId || x.ParentId == sender.TabMenuLayoutId) && x.GroupId == LayoutTypes.CONTENTITEM &&
                 (x.Settings?.ToValueDictionary(false, true).GetAs<string>("type", "button").ToLower() ?? "button") == "init");
-            foreach (var lay in inits)
+            foreach (var initItem in initItems)
             {
                 // DisabledIf is evaluated and cast to bool. An empty DisabledIf means the item
                 // runs, and an expression that yields anything other than a bool throws on the
                 // cast.
-                if (string.IsNullOrEmpty(lay.DisabledIf) || !(bool)evalManager.Execute(sender.hWnd, lay.DisabledIf))
+                if (string.IsNullOrEmpty(initItem.DisabledIf) || !(bool)evalManager.Execute(sender.hWnd, initItem.DisabledIf))
                 {
-                    ProcessCommand(lay.Content, out string _, sender.hWnd);
+                    ProcessCommand(initItem.Content, out string _, sender.hWnd);
                 }
             }
         }

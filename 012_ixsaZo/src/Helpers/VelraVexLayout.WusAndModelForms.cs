@@ -316,7 +316,6 @@ namespace _ixsaZo.Helpers
                     string extraText =  dr.GetAs<string>("tekstna", "");
                     string aansturing = string.Empty;
                     string celbronaansturing = string.Empty;
-                    string celact = string.Empty;
                     string celbrondata = string.Empty; 
                     switch (typeId)
                     {
@@ -422,16 +421,16 @@ namespace _ixsaZo.Helpers
             result.FormLogics.AddRange(sqlBase.RetrieveObjects<FormLogic>($"select * from {Instance.DesignDb}islogica where betreftid=5 and bijid={modelId}"));
             var scripts = result.FormScripts.Where(x => x.BijId == modelId && x.BetreftId == 5);
 
-            string script = string.Empty;
-            string script2 = string.Empty;
-            string script3 = string.Empty;
+            string insertScript = string.Empty;
+            string selectScript = string.Empty;
+            string updateScript = string.Empty;
             for (int i = 1; i <= maxline; i++)
             {
-                script += lines[i].ToString().TrimEnd(new char[] { ',', ' ' }) +
+                insertScript += lines[i].ToString().TrimEnd(new char[] { ',', ' ' }) +
                                 vars[i].ToString().TrimEnd(new char[] { ',', ' ' }) + ");" + Environment.NewLine;
-                script2 += selects[i].ToString() +
+                selectScript += selects[i].ToString() +
                             wheres[i].ToString() + ";" + Environment.NewLine;
-                script3 += updates[i].ToString() +
+                updateScript += updates[i].ToString() +
                             sets[i].ToString() + ";" + Environment.NewLine;
             }        
 
@@ -443,7 +442,7 @@ namespace _ixsaZo.Helpers
                     GridId = gridId,
                     BijId = modelId,
                     BetreftId = type,
-                    Script = script                 
+                    Script = insertScript                 
                 });
             }
 
@@ -455,7 +454,7 @@ namespace _ixsaZo.Helpers
                     GridId = gridId,
                     BijId = modelId,
                     BetreftId = type,
-                    Script = script2
+                    Script = selectScript
                 });
             }
 
@@ -467,7 +466,7 @@ namespace _ixsaZo.Helpers
                     GridId = gridId,
                     BijId = modelId,
                     BetreftId = type,
-                    Script = script3
+                    Script = updateScript
                 });
             }
 
