@@ -45,7 +45,7 @@ namespace _ixsaZo.EvalModules
                 missingFields = missingFields.Where(x => !relatedField.Exists(y => y.TableName.ToLower().Replace("wus", "") == x.ToLower())).ToList();
                 List<string> usefulFields = allFields.Where(x => !linkField.Exists(y => y.FkField.ToLower() == x.ToLower()) && !relatedField.Exists(y => y.TableName.ToLower().Replace("wus", "") == x.ToLower())).ToList();
 
-                string primaryKey = tableFields.Values.FirstOrDefault(x => x.TypeId == 397 || x.TypeId == 398 || x.TypeId == 399)?.Field;
+                string primaryKey = tableFields.Values.FirstOrDefault(x => x.Type == _selraLio.Enums.RubriekEnum.AutoIncrement || x.Type == _selraLio.Enums.RubriekEnum.HiddenKey || x.Type == _selraLio.Enums.RubriekEnum.UniekeSleutel)?.Field;
                 string identification = tableFields.Values.FirstOrDefault(x => x.Type == _selraLio.Enums.RubriekEnum.WusIdentification)?.Field;
 
                 if (entity.Equals("wusnotificatie", StringComparison.OrdinalIgnoreCase))
@@ -288,7 +288,7 @@ namespace _ixsaZo.EvalModules
                                 }
                             }
                         }
-                        else if (tableFields.ContainsKey(field.Key) && (tableFields[field.Key].TypeId != 308 || entityDetails[field.Key] is int) && tableFields[field.Key].TypeId != 831)
+                        else if (tableFields.ContainsKey(field.Key) && (tableFields[field.Key].Type != _selraLio.Enums.RubriekEnum.RadioOptions || entityDetails[field.Key] is int) && tableFields[field.Key].TypeId != 831)
                         {
                             if (field.Value is byte[] blobFound)
                             {

@@ -55,7 +55,7 @@ namespace _ixsaZo.EvalModules
                         if (fieldValue is Dictionary<string, object>)
                         {
                             var dictToTable = Instance.FieldDefinitions.Where(x => x.Table == fieldRelation.ToTable).ToDictionary(k => k.Field);
-                            var identificationField = dictToTable.Values.FirstOrDefault(x => x.TypeId == 832);
+                            var identificationField = dictToTable.Values.FirstOrDefault(x => x.Type == RubriekEnum.WusIdentification);
                             if (identificationField is null)
                             {
                                 foreach (var item in (Dictionary<string, object>)fieldValue)
@@ -112,7 +112,7 @@ namespace _ixsaZo.EvalModules
                     {
                         result = "null";
                     }
-                else if (fieldDefinition.TypeId == 834 || fieldDefinition.TypeId == 807)
+                else if (fieldDefinition.TypeId == 834 || fieldDefinition.Type == RubriekEnum.CelEditor)
                 {
                     // List or Keuzelijst
                     if (fieldValue is Dictionary<string, object> valueDictionary)
@@ -174,13 +174,13 @@ namespace _ixsaZo.EvalModules
                 else if (fieldDefinition.TypeId >= 700 && fieldDefinition.TypeId < 800)
                 {
                     // Datum en datum tijd
-                    result = DateTime.Parse(fieldValue.ToString()).Quote(null, fieldDefinition.TypeId == 700 ? 0 : 1);
+                    result = DateTime.Parse(fieldValue.ToString()).Quote(null, fieldDefinition.Type == RubriekEnum.Datum ? 0 : 1);
                 }
-                else if (fieldDefinition.TypeId == 301)
+                else if (fieldDefinition.Type == RubriekEnum.RadioOption)
                 {
                     result = (bool)fieldValue ? "1" : "0";
                 }
-                else if (fieldDefinition.TypeId == 310)
+                else if (fieldDefinition.Type == RubriekEnum.A4Combo)
                 {
                     // integer
                     result = ((int)fieldValue).ToString();

@@ -201,7 +201,7 @@ namespace _ixsaZo.EvalModules
             }
 
             //voor gebruiker 0 lopen we alle betrokkenen af
-            if (knop == 3 && userId == 0 && id != 1)
+            if (knop == (int)ERnType.Actie && userId == 0 && id != 1)
             {
                 var involvedUsers = sqlBase.RetrieveDataTable("select gebruikerid from tkbetrokken where  gebruikerid > 0 and (rolid='x' or rolid='w') and actieid = " + id, 40, "", true);
                 foreach (DataRow dr in involvedUsers.Rows)

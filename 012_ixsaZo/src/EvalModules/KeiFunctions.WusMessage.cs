@@ -49,7 +49,7 @@ namespace _ixsaZo.EvalModules
                 }
             }
 
-            if (openMsg.GetAs<int>("inuit", 0) == 1)
+            if (openMsg.GetAs<int>("inuit", 0) == (int)_selraLio.Enums.Richting.Inkomend)
             {
                 if (openMsg.GetAs<string>("eigenkvknummer", "") == openMsg.GetAs<string>("kvknummer", ""))
                     openMsg.Set("ontvanger.quote", zaak.GetAs<string>("beheerderreferentie", null).Quote("''"));
@@ -113,7 +113,7 @@ namespace _ixsaZo.EvalModules
 
             if (openMsg.GetAs<string>("eigenkvknummer", "") != openMsg.GetAs<string>("kvknummer", ""))
             {
-                inhoud = $"Op {openMsg.GetAs<DateTime>("datumOntvangen", new DateTime()):dd-MM-yyyy} heeft {WebUtility.HtmlEncode(eigennaam)} het volgende bericht { (openMsg.GetAs<int>("inuit", 0) == 1 ? "ontvangen" : "verstuurd")}.<br><br>" + inhoud;
+                inhoud = $"Op {openMsg.GetAs<DateTime>("datumOntvangen", new DateTime()):dd-MM-yyyy} heeft {WebUtility.HtmlEncode(eigennaam)} het volgende bericht { (openMsg.GetAs<int>("inuit", 0) == (int)_selraLio.Enums.Richting.Inkomend ? "ontvangen" : "verstuurd")}.<br><br>" + inhoud;
             }
             content = content.Replace("[&kenmerk]", openMsg.GetAs<string>("identificatie", null));
             content = content.Replace("[&inhoud]", inhoud);
@@ -132,7 +132,7 @@ namespace _ixsaZo.EvalModules
             sqlBase.ExecuteQuery(contentQuery, "", true);
 
 
-            if (openMsg.GetAs<int>("inuit", 0) == 1)
+            if (openMsg.GetAs<int>("inuit", 0) == (int)_selraLio.Enums.Richting.Inkomend)
             {
                 sqlBase.ExecuteQuery("INSERT INTO tkberichtrol (brolid, berichtid, rolid, naam, relatieid, werkzaamid, gebruikerid, statusid) values (" + sqlBase.GetPrimaryKey("tkberichtrol", 0).ToString() +
                                 "," + berichtid.ToString() + ",1," + zaak.GetAs<string>("beheerderreferentie", null).Quote("''") +

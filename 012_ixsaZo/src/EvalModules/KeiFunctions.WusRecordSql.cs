@@ -264,7 +264,7 @@ namespace _ixsaZo.EvalModules
                 missing = missing.Where(x => !relatedField.Any(y => y.TableName.ToLower().Replace("wus", "") == x.ToLower())); // related komt nog
                 var excess = dictKeys.Where(x => !linkField.Any(y => y.FkField.ToLower() == x.ToLower()) &&
                                                  !relatedField.Any(y => y.TableName.ToLower().Replace("wus", "") == x.ToLower()));
-                var columnName = tableFields.Values.FirstOrDefault(x => x.TypeId == 397 || x.TypeId == 398 || x.TypeId == 399)?.Field;
+                var columnName = tableFields.Values.FirstOrDefault(x => x.Type == _selraLio.Enums.RubriekEnum.AutoIncrement || x.Type == _selraLio.Enums.RubriekEnum.HiddenKey || x.Type == _selraLio.Enums.RubriekEnum.UniekeSleutel)?.Field;
                 var identifier = tableFields.Values.FirstOrDefault(x => x.Type == _selraLio.Enums.RubriekEnum.WusIdentification)?.Field;
                 if (missing.Any())
                 {
@@ -314,7 +314,7 @@ namespace _ixsaZo.EvalModules
                 var fields = dicArray[0].Keys.ToList();
                 fields.Add(keyField);
                 var tableFields = Instance.FieldDefinitions.Where(x => x.Table.ToLower() == (related.TableName.ToLower() ?? "")).ToDictionary(k => k.Field.ToLower());
-                var columnName = tableFields.Values.FirstOrDefault(x => x.TypeId == 397 || x.TypeId == 398 || x.TypeId == 399)?.Field;
+                var columnName = tableFields.Values.FirstOrDefault(x => x.Type == _selraLio.Enums.RubriekEnum.AutoIncrement || x.Type == _selraLio.Enums.RubriekEnum.HiddenKey || x.Type == _selraLio.Enums.RubriekEnum.UniekeSleutel)?.Field;
 
 
                 foreach (var dictValue in dicArray)
@@ -397,7 +397,7 @@ namespace _ixsaZo.EvalModules
                         return (int)currentValue == cid;
 
                     }
-                    else if (fieldDefinition.TypeId == 308 &&
+                    else if (fieldDefinition.Type == _selraLio.Enums.RubriekEnum.RadioOptions &&
                         newValue is Dictionary<string, object> dic)
                     { // value is probably key-value
 
@@ -423,7 +423,7 @@ namespace _ixsaZo.EvalModules
                     }
                 }
 
-                if (fieldDefinition.TypeId == 308)
+                if (fieldDefinition.Type == _selraLio.Enums.RubriekEnum.RadioOptions)
                 {
                     return currentValue.Equals(newValue);
                 }
@@ -443,7 +443,7 @@ namespace _ixsaZo.EvalModules
                 {
                     return DateTime.Parse(newValue.ToString()).Date == ((DateTime)currentValue).Date;
                 }
-                if (fieldDefinition.TypeId == 301)
+                if (fieldDefinition.Type == _selraLio.Enums.RubriekEnum.RadioOption)
                 {
                     return ((bool)newValue ? 1 : 0) == (int)currentValue;
                 }
