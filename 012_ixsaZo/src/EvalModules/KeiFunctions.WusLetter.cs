@@ -196,7 +196,6 @@ namespace _ixsaZo.EvalModules
 					}
 					if (sqlBase.DBVersion.Substring(0, 2).ToInt() >= 25)
 					{
-						//wus-9086
 						var wusWord = sqlBase.RetrieveData(sqlBase.RetrieveScalar<string>("select script from isformscript where formid = 95 and scriptsoort = 23").Replace(
 								"[&id]", currentWusTask.GetAs<int>("beslissingid").ToString()), "")
 							.FirstOrDefault();
@@ -380,7 +379,6 @@ namespace _ixsaZo.EvalModules
 					}
 					else
 					{
-						//wus-9119
 
 						if (sqlBase.RetrieveScalar<string>(
 							    "select sjabloonidentificatie from wussjabloon where sjabloonid = " +
