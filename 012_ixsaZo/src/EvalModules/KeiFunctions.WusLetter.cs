@@ -480,10 +480,11 @@ namespace _ixsaZo.EvalModules
 			{
 				var wusFileName = string.Join("_", $"{wusKenmerk.UnQuote()}.brief {currentWusTask.GetAs<string>("sjabloon")}.pdf".Split(Path.GetInvalidFileNameChars()));
 				var htmlconverter = new Html2PdfConverter();
-				Directory.CreateDirectory(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM")));
-				File.WriteAllBytes(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM"), wusFileName), htmlconverter.ConvertHtmlToBytes(wusDocument));
+				var monthFolder = Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM"));
+				Directory.CreateDirectory(monthFolder);
+				File.WriteAllBytes(Path.Combine(monthFolder, wusFileName), htmlconverter.ConvertHtmlToBytes(wusDocument));
 
-				keiMessageHelper.SaveFormAttachments(messageid, currentWusTask.GetAs<string>("identificatie"), currentWusTask.GetAs<string>("sjabloon"), Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",DateTime.Now.ToString("yyyyMM")), wusFileName);
+				keiMessageHelper.SaveFormAttachments(messageid, currentWusTask.GetAs<string>("identificatie"), currentWusTask.GetAs<string>("sjabloon"), monthFolder, wusFileName);
 
 
 				var wusDocumentId = sqlBase.RetrieveScalar<int>("insert into dmocr(berichtid,attachmentid,dmsoortid,dossierid, klantid, verwerkstatus, bestandid, docid, koppelid, koppeltekst, volgnummer,regel,verwerkdata, referentie, mailaccountid, bestandsnaam,datum, relatieid, relatie, stapelid, stapel, persoonlijk) output inserted.ocrid values ("

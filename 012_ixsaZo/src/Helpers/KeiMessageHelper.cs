@@ -91,14 +91,16 @@ namespace _ixsaZo.Helpers
             // system.
             var fileName = this.documentGenerator.MakeSafeFileName(currentWusTask.GetAs<string>("bericht.onderwerp") + ".pdf");
             Stream pdfStream = null;
+            // The PDF goes to archief\toezicht\<yyyyMM of the current clock>; the attachment rows
+            // are stored relative to the same folder.
+            var archivePath = Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",  DateTime.Now.ToString("yyyyMM"));
 
             try
             {
-                // The PDF goes to archief\toezicht\<yyyyMM of the current clock>. FileMode.Create
-                // overwrites an existing file with the same subject in that month.
-                Directory.CreateDirectory(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",  DateTime.Now.ToString("yyyyMM")));
+                // FileMode.Create overwrites an existing file with the same subject in that month.
+                Directory.CreateDirectory(archivePath);
                 using (Stream docStream = this.keiDocument.GenerateDocument(0, formData, wusLogic, currentWusTask, $"username={Instance.UserName}", out pdfStream, true))
-                using (FileStream outputStream = new FileStream(Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",  DateTime.Now.ToString("yyyyMM"), fileName), FileMode.Create, FileAccess.Write)
+                using (FileStream outputStream = new FileStream(Path.Combine(archivePath, fileName), FileMode.Create, FileAccess.Write)
                 )
                 {
                     // The generator may leave the stream positioned at its end. Without rewinding,
@@ -142,10 +144,6 @@ namespace _ixsaZo.Helpers
             // surrounding quotes here.
             var berichtDossierQuery = "insert into tkberichtDossier (bdid, dossierid, berichtid, onderwerpid, dosid, schuldid, verplichtingid, relatieid, afspraakid, toelichting ) " +
                 string.Format("values ( {0}, [&dossierid], [&berichtid], 0,0,0,0, [&relatieid],0,[&betreft.quote] )", primairyKey);
-
-            // This is the same folder the PDF was written to; the attachment rows are stored
-            // relative to it.
-            var archivePath = Path.Combine(Instance.SystemDictionary.GetAs<string>("archief"), "toezicht",  DateTime.Now.ToString("yyyyMM"));
 
             sqlBase.ExecuteQuery(berichtDossierQuery.ReplaceVariables(currentWusTask, false), "", true);
             // This runs last so that every attachment row points at the already inserted message
