@@ -138,37 +138,9 @@ namespace Tests.calviTra
         [Fact]
         public void TemplateRuleMakesAFieldRelevantByTheValueOfAnother()
         {
-            kei.Templates.Add(new KeiTemplate
-            {
-                Identificatie = new FormulierSjabloonIdentificatie { Identificatie = "TZ-BUDGET", ModelVersie = 1, Titel = "Budget" },
-                Specificatie = new FormulierSjabloonSpecificatie
-                {
-                    Titel = "Budget",
-                    SoortFormulier = "Verantwoording",
-                    Gegevens = new Gegeven1[]
-                    {
-                        new DecimaalGetal1 { Identificatie = "inkomen", IndicatieRelevant = true, Minimum = 0, Maximum = 100000, Precisie = 2 },
-                        new Tekst1 { Identificatie = "toelichting", IndicatieVerplicht = true, MaximaleLengte = 200 }
-                    },
-                    // toelichting is asked for only when inkomen is below 1000
-                    Relevantieregels = new[]
-                    {
-                        new Relevantieregel
-                        {
-                            RelevantGegevenIdentificatie = "toelichting",
-                            LinkerOperand = new GegevenOperand { GegevenIdentificatie = "inkomen" },
-                            Operator = SoortVergelijking.Iskleinerdan,
-                            RechterOperand = new WaardeOperand { Waarde = new DecimaalGetal { Getal = 1000m } }
-                        }
-                    },
-                    Secties = new[]
-                    {
-                        new Sectie { Titel = "Inkomsten", Elementen = new Element[] { new Vraag { GegevenIdentificatie = "inkomen", Tekst = "Inkomen" }, new Vraag { GegevenIdentificatie = "toelichting", Tekst = "Toelichting" } } }
-                    }
-                }
-            });
-
-            var template = FormTemplate.GetTemplate("TZ-BUDGET", 1, null, out _, settings.ServiceId);
+            // toelichting is asked for only when inkomen is below 1000
+            var template = RuleTemplate("TZ-BUDGET", new DecimaalGetal1 { Identificatie = "inkomen", IndicatieRelevant = true, Minimum = 0, Maximum = 100000, Precisie = 2 },
+                SoortVergelijking.Iskleinerdan, new DecimaalGetal { Getal = 1000m });
 
             Assert.True(template.IsRelevant("toelichting", template.ToModelDescriptor(new List<FormValue> { new FormValue("inkomen", FieldType.DecimaalGetal, 500m) })));
             Assert.False(template.IsRelevant("toelichting", template.ToModelDescriptor(new List<FormValue> { new FormValue("inkomen", FieldType.DecimaalGetal, 1500m) })));
@@ -178,33 +150,42 @@ namespace Tests.calviTra
         [Fact]
         public void TemplateRuleOnAnIntegerFieldHoldsUpToItsLimit()
         {
+            // toelichting is asked for up to 3 children
+            var template = RuleTemplate("TZ-KINDEREN", new GeheelGetal1 { Identificatie = "aantal", IndicatieRelevant = true, Maximum = 20 },
+                SoortVergelijking.Iskleinerofgelijkaan, new GeheelGetal { Getal = 3 });
+
+            Assert.True(template.IsRelevant("toelichting", template.ToModelDescriptor(new List<FormValue> { new FormValue("aantal", FieldType.GeheelGetal, 3) })));
+            Assert.False(template.IsRelevant("toelichting", template.ToModelDescriptor(new List<FormValue> { new FormValue("aantal", FieldType.GeheelGetal, 4) })));
+        }
+
+        // a template whose mandatory text field "toelichting" is relevant when the field given compares so with the limit
+        private FormTemplate RuleTemplate(string identification, Gegeven1 field, SoortVergelijking comparison, EnkelvoudigeWaarde limit)
+        {
             kei.Templates.Add(new KeiTemplate
             {
-                Identificatie = new FormulierSjabloonIdentificatie { Identificatie = "TZ-KINDEREN", ModelVersie = 1, Titel = "Kinderen" },
+                Identificatie = new FormulierSjabloonIdentificatie { Identificatie = identification, ModelVersie = 1, Titel = identification },
                 Specificatie = new FormulierSjabloonSpecificatie
                 {
-                    Titel = "Kinderen",
+                    Titel = identification,
                     SoortFormulier = "Verantwoording",
-                    Gegevens = new Gegeven1[] { new GeheelGetal1 { Identificatie = "aantal", IndicatieRelevant = true, Maximum = 20 }, new Tekst1 { Identificatie = "toelichting", IndicatieVerplicht = true } },
-                    // toelichting is asked for up to 3 children
+                    Gegevens = new Gegeven1[] { field, new Tekst1 { Identificatie = "toelichting", IndicatieVerplicht = true, MaximaleLengte = 200 } },
                     Relevantieregels = new[]
                     {
                         new Relevantieregel
                         {
                             RelevantGegevenIdentificatie = "toelichting",
-                            LinkerOperand = new GegevenOperand { GegevenIdentificatie = "aantal" },
-                            Operator = SoortVergelijking.Iskleinerofgelijkaan,
-                            RechterOperand = new WaardeOperand { Waarde = new GeheelGetal { Getal = 3 } }
+                            LinkerOperand = new GegevenOperand { GegevenIdentificatie = field.Identificatie },
+                            Operator = comparison,
+                            RechterOperand = new WaardeOperand { Waarde = limit }
                         }
                     },
-                    Secties = new[] { new Sectie { Titel = "Gezin", Elementen = new Element[] { new Vraag { GegevenIdentificatie = "aantal", Tekst = "Aantal kinderen" } } } }
+                    Secties = new[]
+                    {
+                        new Sectie { Titel = identification, Elementen = new Element[] { new Vraag { GegevenIdentificatie = field.Identificatie, Tekst = field.Identificatie }, new Vraag { GegevenIdentificatie = "toelichting", Tekst = "Toelichting" } } }
+                    }
                 }
             });
-
-            var template = FormTemplate.GetTemplate("TZ-KINDEREN", 1, null, out _, settings.ServiceId);
-
-            Assert.True(template.IsRelevant("toelichting", template.ToModelDescriptor(new List<FormValue> { new FormValue("aantal", FieldType.GeheelGetal, 3) })));
-            Assert.False(template.IsRelevant("toelichting", template.ToModelDescriptor(new List<FormValue> { new FormValue("aantal", FieldType.GeheelGetal, 4) })));
+            return FormTemplate.GetTemplate(identification, 1, null, out _, settings.ServiceId);
         }
 
         private void Notify(int count)
