@@ -71,6 +71,20 @@ namespace Tests.velneRel
         }
 
         [Fact]
+        public void AccountWithOnlyAnOtherIdBecomesAnIbanFromTheBic()
+        {
+            var document = CAMTDocument.Parse(Mt940Tests.Data("camt053.xml"));
+            var account = document.Data.Statements[0].Account;
+            account.ID.IBAN = null;
+            account.ID.Other = new _velneRel.CAMT.SubElements.Othr { ID = "417164300" };
+            account.SVCR.FinancialInstitutionIdentification.BIC = "ABNANL2A";
+
+            var statement = BankStatement.FromCAMT(document).Single();
+            Assert.Equal("417164300", statement.OtherId);
+            Assert.Equal("NL91 ABNA 0417 1643 00", statement.IBAN);
+        }
+
+        [Fact]
         public void Camt052ReportGivesItsInterimBalances()
         {
             var collection = BankStatementCollection.FromCamt052(CAMT052Document.Parse(Mt940Tests.Data("camt052.xml")));

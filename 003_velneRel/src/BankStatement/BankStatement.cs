@@ -101,11 +101,11 @@ namespace _velneRel.BankStatement
             }
             set
             {
-                // Null is rejected, but an empty string is accepted. It is the case that can still
-                // derive an IBAN from OtherId.
+                // Null, as for an account identified by OtherId only, counts as an empty string:
+                // the case that can still derive an IBAN from OtherId.
                 if (value == null)
                 {
-                    throw new ArgumentNullException("IBAN not supplied");
+                    value = "";
                 }
 
                 // The INGB branch only applies when BankName is set before IBAN. In object
