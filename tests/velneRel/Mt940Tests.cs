@@ -68,8 +68,8 @@ namespace Tests.velneRel
             Assert.Equal("NL86SNSB0987654321", post.IBAN);
             Assert.Equal("J. JANSEN", post.Name);
             Assert.Equal("12345", post.Eref);
-            // the second line is dropped, the reference phrase is taken out
-            Assert.Equal("Huur januari", post.Description);
+            // the lines after the first are joined, the reference phrase is taken out
+            Assert.Equal("Europese overboekingHuur januari", post.Description);
 
             var statement = BankStatementCollection.FromMT940(document).Accounts.Single().Statements.Single();
             Assert.Equal(24, statement.SequenceNumber);

@@ -245,9 +245,9 @@ namespace _velneRel.MT940
                 }
                 var newMt86 = string.Empty;
 
-                // Starts at 1 on the already shifted array, so the second original line is also
-                // dropped.
-                for (var i = 1; i < mt86array.Length; i++)
+                // Starts at 0: a parsed first line was already skipped above, and an empty one is
+                // passed over by the check below.
+                for (var i = 0; i < mt86array.Length; i++)
                 {
                     if (!string.IsNullOrEmpty(mt86array[i]))
                     {
