@@ -737,8 +737,9 @@ namespace _taltaTix
 					     MergeAfschriftenEndeleteOne(drs.First().GetAs<int>("afschriftid",0),row.GetAs<int>("afschriftid",0));                                
 					    sqlBase.ExecuteQuery($"update adbank set probleemid=0 where afschriftid = {drs1.First().GetAs<int>("afschriftid",0)}");
                     }
-					else if (drs1.Count() == 0 && drs.Count() == 1)
-					{
+				}
+				else if (drs1.Count() == 0 && drs.Count() == 1)
+				{
 						if (  row.GetAs<int>("sluitaan",0) == 1 && row.GetAs<int>("sluitna",0) == 1)
 						{
 						   	// When the problem-5 statement fits its neighbours on both sides it is
@@ -749,7 +750,6 @@ namespace _taltaTix
 						{
 	                        MergeAfschriftenEndeleteOne(drs.First().GetAs<int>("afschriftid",0),row.GetAs<int>("afschriftid",0));                                
 						}
-					}
 				}
 			}			
 		}
