@@ -316,7 +316,8 @@ namespace _taltaTix
                  Format = sourceData.Format,
                  ID = sourceData.ID
             };
-            Debugger.Break();
+            if (Debugger.IsAttached)
+                Debugger.Break();
             foreach (var sourceRekening in sourceData.Accounts)
             {
                 var targetRekening = new BankAccount()
@@ -478,12 +479,14 @@ namespace _taltaTix
                     }
                     else if (subs[0] == "052")
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached)
+                            System.Diagnostics.Debugger.Break();
                         throw new NotImplementedException("no implementation for camt version " + String.Join(".", subs)  + " yet");
                     }
                     else
                     {
-                        System.Diagnostics.Debugger.Break();
+                        if (System.Diagnostics.Debugger.IsAttached)
+                            System.Diagnostics.Debugger.Break();
                         throw new NotImplementedException("no implementation for " + namespaceValue.Substring(namespaceValue.IndexOf("camt", StringComparison.OrdinalIgnoreCase) + 4) + " yet");
                     }
                 }
