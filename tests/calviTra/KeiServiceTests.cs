@@ -114,6 +114,15 @@ namespace Tests.calviTra
         }
 
         [Fact]
+        public void FormValueOfAnImageFieldKeepsItsFileNameAndContent()
+        {
+            var value = new FormValue("foto", FieldType.Afbeelding, "foto.png", new byte[] { 1, 2 });
+
+            Assert.Equal("foto.png", value.Value);
+            Assert.Equal(new byte[] { 1, 2 }, value.Content);
+        }
+
+        [Fact]
         public void SendFormRefusedReturnsTheValidationMessagesWithoutRetrying()
         {
             CaseWithTemplate();

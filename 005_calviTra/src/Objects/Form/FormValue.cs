@@ -94,6 +94,7 @@ namespace _calviTra.Objects.Form
             Type = type;
             switch (type)
             {
+                case FieldType.Afbeelding:
                 case FieldType.Document:
                     this.Content = Content;
                     Value = setValue?.ToString() ?? "";
