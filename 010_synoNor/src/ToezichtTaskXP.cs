@@ -50,6 +50,8 @@ namespace _synoNor
                 _elmeVik.Logger.Info($"{this.environment}, Ophalen Toezicht taak starten.");
                 bool sleep = false;
                 int retry = 0;
+                // Rounds left per account before its forms are refreshed again.
+                var delays = new System.Collections.Generic.Dictionary<int, int>();
 
                 // Only main progress bar updates are forwarded to the queue status, under this
                 // task's process id.
@@ -65,7 +67,6 @@ namespace _synoNor
 
                 while (!cancellationToken.IsCancellationRequested)
                 {
-                    int delay = 0;
                     WaitIfSingleUser();
 
                     if (!CheckForUpdateProcess())
@@ -81,6 +82,7 @@ namespace _synoNor
                         {
                             var resultTxt = ("klaar");
                             var totalResult = new StringBuilder();
+                            delays.TryGetValue(toProcess.GetAs("systeemcertificaatid", 0), out int delay);
                             try
                             {
                                 var environmentName = "Acceptatie";
@@ -151,7 +153,7 @@ namespace _synoNor
                                     delay = 5;
                                 }
 
-                                delay--;
+                                delays[toProcess.GetAs("systeemcertificaatid", 0)] = delay - 1;
                                 // autosyncd is stamped only after all steps succeed. A failing
                                 // account stays due and is tried again on the next two-second
                                 // cycle.

@@ -4,12 +4,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using _calviTra;
 using _calviTra.Services;
 using _ixsaZo.EvalModules;
 using _ralveTia;
 using _selraLio;
 using _selraLio.General;
+using _synoNor;
 using KeiService;
 using Xunit;
 using Formulier = _calviTra.Kei.FormulierService;
@@ -40,6 +43,7 @@ namespace Tests.ixsaZoKei
         private readonly AppConfig config;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "keitest-" + Guid.NewGuid().ToString("N"));
         private readonly KeiFunctions functions;
+        private readonly VelraVexSession instance;
         private readonly int reportId;
 
         public KeiFunctionsTests()
@@ -55,7 +59,7 @@ namespace Tests.ixsaZoKei
                 Sql($"delete from {table}");
             }
             Sql("delete from rlzaak where zaakidentificatie like 'C/74/%'",
-                "delete from ilsysteemcertificaat where systeemcertificaatid = 7401",
+                "delete from ilsysteemcertificaat where systeemcertificaatid in (7401, 7402)",
                 $"insert into ilsysteemcertificaat (systeemcertificaatid, naam, nummer, administratieid, tznotificatiesvanaf, logfolder, toezicht, werkt, automatisch) values ({Pkio}, 'Bewind BV', '{Kvk}', {Pkio}, 0, '', 1, 11, 5)",
                 "delete from tkbericht where berichtid between 7401 and 7409",
                 "delete from tkberichtrol where berichtid between 7401 and 7409",
@@ -71,7 +75,7 @@ namespace Tests.ixsaZoKei
             // a task's session as 2Serve builds it: detached, in a process without a static session
             typeof(VelraVexSession).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(Utilities).GetField("utility", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            var instance = VelraVexSession.CreateInstance(sqlBase, true);
+            instance = VelraVexSession.CreateInstance(sqlBase, true);
             instance.VelravexId = 4711;
             sqlBase.Instance = instance;
             sqlBase.Owner = Server;
@@ -114,9 +118,9 @@ namespace Tests.ixsaZoKei
 
         private string Settings(string extra = "") => $"{extra}systeemcertificaat={Pkio}&reportid={reportId}";
 
-        private void AddCase(string identification, string person)
+        private void AddCase(string identification, string person, string organisation = Kvk)
         {
-            kei.AddCase(Kvk, identification, new Zaak.BewindsZaakDetail
+            kei.AddCase(organisation, identification, new Zaak.BewindsZaakDetail
             {
                 Rekestnummer = "R-" + identification.Substring(5),
                 BetrokkeneIdentificatie = person,
@@ -275,6 +279,28 @@ namespace Tests.ixsaZoKei
             Assert.Equal(7401, form["actieid"]);
             Assert.Equal("TZ-741", form["sjabloonidentificatie"]);
             Assert.Equal("Jan Jansen", Row($"select waarde from wuswaarden where formulierid = {form["formulierid"]} and identificatie = 'naam'")["waarde"]);
+        }
+
+        [Fact]
+        public void ToezichtTask_RefreshesTheFormsOfEveryAccountDueInTheSameCycle()
+        {
+            AddCase("C/74/1", "P-741");
+            Sql("insert into ilsysteemcertificaat (systeemcertificaatid, naam, nummer, administratieid, tznotificatiesvanaf, logfolder, toezicht, werkt, automatisch) values (7402, 'Bewind Twee BV', '74020001', 7402, 0, '', 1, 11, 5)");
+            AddCase("C/74/2", "P-742", "74020001");
+
+            using (var stop = new CancellationTokenSource())
+            {
+                var run = Task.Run(() => new ToezichtTaskXP(sqlBase, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true)).Start(stop.Token, 0, _selraLio.Enums.VelravexVersions.runtime, Server));
+                for (int i = 0; i < 120 && sqlBase.RetrieveScalar<int>("select count(*) from ilsysteemcertificaat where systeemcertificaatid in (7401, 7402) and autosyncd is not null", 0) < 2; i++)
+                {
+                    Thread.Sleep(500);
+                }
+                stop.Cancel();
+                run.Wait(30000);
+            }
+
+            // RefreshToezichtForms asks KEI for the forms of each account's case
+            Assert.Equal(2, kei.Requests.Count(r => r == "formulier Raadpleeg"));
         }
     }
 }
