@@ -176,10 +176,9 @@ public static class Installation
 
                 Logger.Trace("Database Analyse");
 
-                // The setting is read as a string first; when it is missing this throws, so the
-                // literal value "missing" is needed to fall back to the test2work.txt check in the
-                // working directory.
-                if (initdict.GetAs("within2work", (string)null).Equals("missing", System.StringComparison.OrdinalIgnoreCase))
+                // The setting is read as a string first; when it is missing, or holds the literal
+                // value "missing", the test2work.txt check in the working directory decides.
+                if (initdict.GetAs("within2work", "missing").Equals("missing", System.StringComparison.OrdinalIgnoreCase))
                 {
                     Instance.Within2work = System.IO.File.Exists("test2work.txt") ? 1 : 0;
                 }

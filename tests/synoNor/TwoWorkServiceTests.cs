@@ -97,6 +97,18 @@ namespace Tests.synoNor
         }
 
         [Fact]
+        public void Initialize_WithoutAWithin2workSettingFallsBackToTheFileCheck()
+        {
+            var instance = _selraLio.General.VelraVexSession.CreateInstance(sqlBase, true);
+            instance.GetRegisteredDictionary("init").Set("dbconnection", TestDatabase.ConnectionString);
+
+            string result = Installation.Initialize(new string[0], _selraLio.Enums.VelravexVersions.runtime, instance, Utilities.CreateInstance(sqlBase, instance, true), sqlBase, out _, out _, out _);
+
+            Assert.Equal("", result);
+            Assert.Equal(File.Exists("test2work.txt") ? 1 : 0, instance.Within2work);
+        }
+
+        [Fact]
         public void QueueTask_RunsTheQueuedEvalMethodAndMarksTheJobDone()
         {
             string bank = Directory.CreateDirectory(Path.Combine(folder, "bank")).FullName;
