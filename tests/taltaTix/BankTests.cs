@@ -22,6 +22,7 @@ namespace Tests.taltaTix
         private const string Mt940Iban = "NL81RABO0309876543";
         private const string CamtIban = "NL30ABNA0512345678";
         private const string IngIban = "NL20INGB0001234567";
+        private const string RaboCamtIban = "NL39RABO0300065264";
         private const int Dossier = 990201;
 
         private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
@@ -37,7 +38,7 @@ namespace Tests.taltaTix
             evalManager = new EvalManager(sqlBase, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
             evalManager.AnalyseAllEvalClasses();
 
-            foreach (string iban in new[] { Mt940Iban, CamtIban, IngIban })
+            foreach (string iban in new[] { Mt940Iban, CamtIban, IngIban, RaboCamtIban })
             {
                 sqlBase.ExecuteQuery($"delete from adverwerking where boekregelid in (select boekregelid from adboekregel where afschriftid in (select afschriftid from adbank where rekening = '{iban}'))");
                 sqlBase.ExecuteQuery($"delete from adboekregel where afschriftid in (select afschriftid from adbank where rekening = '{iban}')");
@@ -129,6 +130,17 @@ namespace Tests.taltaTix
             Eval("ImportBankContractDownloads", $"bankcontractids={contract}&procedureid=2210");
             Assert.Equal(2, Statements(CamtIban).Count);
             sqlBase.ExecuteQuery($"delete from adbankcontract where bankcontractid = {contract}");
+        }
+
+        [Fact]
+        public void ImportBankHandler_ReadsTheCamt053OfABankWhoseBicGivesNoBankName()
+        {
+            File.WriteAllText(Path.Combine(folder, "rabo.camt053.xml"), Tests.velneRel.Mt940Tests.Data("camt053.xml"));
+
+            Eval("ImportBankHandler", "files=" + folder + "&procedureid=2210");
+
+            var statement = Statements(RaboCamtIban).Single();
+            Assert.Equal(new[] { 50000, 61225 }, new[] { "beginsaldo", "eindsaldo" }.Select(c => statement.GetAs<int>(c)));
         }
 
         [Fact]

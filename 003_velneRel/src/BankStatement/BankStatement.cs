@@ -74,10 +74,10 @@ namespace _velneRel.BankStatement
         {
             get => _bankname; 
             set {
-                // Requires a value of at least three characters. Null or a shorter string throws
-                // here. Any name starting with "ABN" is normalised to "ABNA" and also fixes the
-                // BIC, bypassing the BIC setter.
-                if(value.Substring(0, 3) == "ABN")
+                // Null, as for a CAMT statement whose BIC names no bank here, is kept as is. Any
+                // name starting with "ABN" is normalised to "ABNA" and also fixes the BIC,
+                // bypassing the BIC setter.
+                if(value?.StartsWith("ABN", StringComparison.Ordinal) == true)
                 {
                     _bankname = "ABNA";
                     _bic = "ABNANL2A";
