@@ -36,14 +36,14 @@ namespace Tests.desktop
 
         /// <summary>
         /// User 6391 (short name DM) with an application "Klantenlijst" (6330) whose page "Lijst"
-        /// (6331) shows the rows of grid 6335 (Smit, Jan, Jansen: the field naam of table 6332's t1)
+        /// (6331) shows the rows of grid 6335 (Smit, Jan, Jansen, D'Ancona: the field naam of table 6332's t1)
         /// and whose instruction (6333) on a double click on naam keeps the name as [&amp;dubbel].
         /// </summary>
         private void MainWindow()
         {
             Sql("alter table dogrid add column if not exists t1 varchar(100)",
                 "delete from dogrid where gridid = 6335",
-                "insert into dogrid (gridid, regel, t1) values (6335, 1, 'Smit'), (6335, 1, 'Jan'), (6335, 1, 'Jansen')",
+                "insert into dogrid (gridid, regel, t1) values (6335, 1, 'Smit'), (6335, 1, 'Jan'), (6335, 1, 'Jansen'), (6335, 1, 'D''Ancona')",
                 "insert into a4tiepe (tiepeid, sqlserver) values (800, 'varchar(100)') on conflict (tiepeid) do nothing",
                 "delete from a8veld where tabelid = 6332",
                 "delete from a8tabel where tabelid = 6332",
@@ -108,6 +108,12 @@ namespace Tests.desktop
             // a double click on a cell runs its field's instruction (OnCelDoubleClick)
             Click(grid.Grid, grid.Grid.GetCellDisplayRectangle(grid.Grid.Columns["naam"].Index, 1, false), false, true);
             Assert.Equal("Jansen", VelraVexSession.Instance.GetRegisteredDictionary("var0").GetAs<string>("dubbel"));
+
+            // a value with an apostrophe filters on itself
+            grid.FilterString = "";
+            Click(grid.Grid, grid.Grid.GetCellDisplayRectangle(grid.Grid.Columns["naam"].Index, 3, false), true);
+            Choose("In filter 'naam'");
+            Assert.Equal(new[] { "D'Ancona" }, Enumerable.Range(0, grid.Count).Select(r => grid.Grid.Rows[r].Cells["naam"].Value));
 
             // "Ruim op" of another item right-clicked removes it, opens none and leaves the item that is open open
             portal.ExecuteRibbonCommand("addtodesktop(2, kindid=61&rootid=31&layoutid=6330)");

@@ -221,7 +221,7 @@ namespace _ixsaZo.Helpers
                         Text = $"In filter '{fieldName}'",
                         MenuId = -1,
                         Id = sender.LayoutId,
-                        Action = $"Filter( {sender.Panel}, \"Contains([{fieldName}], '{Instance.RegisteredDictionaries[$"var{sender.hWnd}"].GetAs<string>("row" + ToPanel(sender.Panel) + "." + fieldName, null)}')\")",
+                        Action = $"Filter( {sender.Panel}, \"Contains([{fieldName}], '{Instance.RegisteredDictionaries[$"var{sender.hWnd}"].GetAs<string>("row" + ToPanel(sender.Panel) + "." + fieldName, null)?.Replace("'", "''")}')\")",
                         Image = "filter",
                         Type = 4,
                         WithInId = 0,
