@@ -300,8 +300,8 @@ namespace _ixsaZo.Helpers
             string attachmentPath = DetermineAttachmentInfo(sender, out string fileName, out _);
             if (!string.IsNullOrEmpty(fileName))
             {
-              string attachmentCommand = "addtoclipboard('" + attachmentPath + "', '" + fileName + "','" + "zichtbaar=0&houdt=1&open=1')";
-              ProcessCommand(attachmentCommand, out _, sender.hWnd);
+              string isblok = string.Empty, doblok = string.Empty, message = string.Empty;
+              ProcessSingleCommand(sender.hWnd, "", "addtoclipboard", new List<object> { attachmentPath, fileName, "zichtbaar=0&houdt=1&open=1" }, ref isblok, ref doblok, ref message);
             }
           }
           else
