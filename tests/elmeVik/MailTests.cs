@@ -7,8 +7,14 @@ using System.Text;
 using System.Threading;
 using _elmeVik;
 using _elmeVik.Mail;
+using Limilabs.Mail;
 using MailKit;
 using MailKit.Search;
+using Org.BouncyCastle.Bcpg;
+using Org.BouncyCastle.Bcpg.OpenPgp;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
 using Xunit;
 
 namespace Tests.elmeVik
@@ -103,6 +109,93 @@ namespace Tests.elmeVik
             Assert.False(mail.IsHtml);
             Assert.Equal("regel 1\r\nregel 2\r\n", mail.Body);
             Assert.Empty(mail.Attachments);
+        }
+
+        [Fact]
+        public void TamperedPgpMailIsNotTakenAsDecrypted()
+        {
+            var encrypted = PgpEncrypt(InnerEml, false, false);
+            // In the body text, well before the integrity packet at the end.
+            encrypted[encrypted.Length - 100] ^= 1;
+
+            var mail = InMail.FromIMail(ExchangePgpMail(encrypted), null, new ProviderMessageIdentifier(), PgpKeyFile());
+
+            Assert.Equal("Versleuteld", mail.Subject);
+        }
+
+        [Fact]
+        public void CompressedPgpMailIsDecrypted()
+        {
+            var compressed = InMail.FromIMail(ExchangePgpMail(PgpEncrypt(InnerEml, false, true)), null, new ProviderMessageIdentifier(), PgpKeyFile());
+
+            Assert.Equal("Geheim", compressed.Subject);
+        }
+
+        private static readonly byte[] InnerEml = Encoding.ASCII.GetBytes(
+            "From: a@example.nl\r\nTo: b@example.nl\r\nSubject: Geheim\r\n\r\n" +
+            string.Concat(Enumerable.Repeat("Saldo rekening NL91 ABNA 0417 1643 00 is 1250,00 euro.\r\n", 6)));
+
+        private static readonly Lazy<PgpSecretKey> PgpKey = new Lazy<PgpSecretKey>(() =>
+        {
+            var generator = GeneratorUtilities.GetKeyPairGenerator("RSA");
+            generator.Init(new RsaKeyGenerationParameters(BigInteger.ValueOf(0x10001), new SecureRandom(), 2048, 12));
+            var pair = new PgpKeyPair(PublicKeyAlgorithmTag.RsaGeneral, generator.GenerateKeyPair(), DateTime.UtcNow);
+            return new PgpSecretKey(PgpSignature.DefaultCertification, pair, "kantoor@example.nl", SymmetricKeyAlgorithmTag.Aes256,
+                "wachtwoord".ToCharArray(), true, null, null, new SecureRandom());
+        });
+
+        private static PgpSecretKey PgpSecretKey => PgpKey.Value;
+
+        private static PGPKey PgpKeyFile()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".gpg");
+            File.WriteAllBytes(file, PgpSecretKey.GetEncoded());
+            return new PGPKey { FileName = file, Password = "wachtwoord" };
+        }
+
+        /// <summary>eml encrypted to the test key (with integrity packet), optionally signed and compressed, unarmoured.</summary>
+        private static byte[] PgpEncrypt(byte[] eml, bool sign, bool compress)
+        {
+            var result = new MemoryStream();
+            var encryptor = new PgpEncryptedDataGenerator(SymmetricKeyAlgorithmTag.Aes256, true, new SecureRandom());
+            encryptor.AddMethod(PgpSecretKey.PublicKey);
+            using (var encrypted = encryptor.Open(result, new byte[4096]))
+            {
+                var compressor = new PgpCompressedDataGenerator(CompressionAlgorithmTag.Zip);
+                var target = compress ? compressor.Open(encrypted) : encrypted;
+                var signer = new PgpSignatureGenerator(PgpSecretKey.PublicKey.Algorithm, HashAlgorithmTag.Sha256);
+                if (sign)
+                {
+                    signer.InitSign(PgpSignature.BinaryDocument, PgpSecretKey.ExtractPrivateKey("wachtwoord".ToCharArray()));
+                    signer.GenerateOnePassVersion(false).Encode(target);
+                }
+                using (var literal = new PgpLiteralDataGenerator().Open(target, PgpLiteralData.Binary, "mail.eml", eml.Length, DateTime.UtcNow))
+                    literal.Write(eml, 0, eml.Length);
+                if (sign)
+                {
+                    signer.Update(eml);
+                    signer.Generate().Encode(target);
+                }
+                if (compress)
+                    compressor.Close();
+            }
+            return result.ToArray();
+        }
+
+        /// <summary>A PGP/MIME mail as Exchange passes it on: multipart/mixed, the encrypted data as the third part.</summary>
+        private static IMail ExchangePgpMail(byte[] encrypted)
+        {
+            var armoured = new MemoryStream();
+            using (var armour = new ArmoredOutputStream(armoured))
+                armour.Write(encrypted, 0, encrypted.Length);
+            var eml =
+                "From: a@example.nl\r\nTo: b@example.nl\r\nSubject: Versleuteld\r\nX-MS-Exchange-Organization-SCL: -1\r\n" +
+                "MIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=\"p\"\r\n\r\n" +
+                "--p\r\nContent-Type: text/plain\r\n\r\n\r\n" +
+                "--p\r\nContent-Type: application/pgp-encrypted\r\nContent-Disposition: attachment\r\n\r\nVersion: 1\r\n" +
+                "--p\r\nContent-Type: application/octet-stream; name=\"encrypted.asc\"\r\nContent-Disposition: attachment; filename=\"encrypted.asc\"\r\n\r\n" +
+                Encoding.ASCII.GetString(armoured.ToArray()) + "\r\n--p--\r\n";
+            return new MailBuilder().CreateFromEml(Encoding.ASCII.GetBytes(eml));
         }
 
         [Fact]

@@ -379,6 +379,8 @@ public class InMail : MailBase
                                 }
                             }
 
+                            if (pbe.IsIntegrityProtected() && !pbe.Verify())
+                                throw new PgpException("message failed integrity check");
                             return new MailBuilder().CreateFromEmlFile(outputFilePath);
                         }
 
@@ -396,6 +398,8 @@ public class InMail : MailBase
                                 Streams.PipeAll(unc, fOut);
                             }
 
+                            if (pbe.IsIntegrityProtected() && !pbe.Verify())
+                                throw new PgpException("message failed integrity check");
                             return new MailBuilder().CreateFromEmlFile(outputFilePath);
                         }
 
