@@ -112,6 +112,20 @@ namespace Tests.elmeVik
         }
 
         [Fact]
+        public void PgpMailIsDecryptedWithoutLeavingTheTextOnDisk()
+        {
+            var leftover = Path.Combine(Path.GetTempPath(), "output.eml");
+            File.Delete(leftover);
+
+            var mail = InMail.FromIMail(ExchangePgpMail(PgpEncrypt(InnerEml, false, false)), null, new ProviderMessageIdentifier(), PgpKeyFile());
+
+            Assert.True(mail.IsPGPEncrypted);
+            Assert.Equal("Geheim", mail.Subject);
+            Assert.Contains("Saldo rekening", mail.Body);
+            Assert.False(File.Exists(leftover));
+        }
+
+        [Fact]
         public void TamperedPgpMailIsNotTakenAsDecrypted()
         {
             var encrypted = PgpEncrypt(InnerEml, false, false);

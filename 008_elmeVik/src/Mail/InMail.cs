@@ -367,21 +367,18 @@ public class InMail : MailBase
                                 message = pgpFact1.NextPgpObject();
                             }
 
-                        var outputFilePath = Path.Combine(Path.GetTempPath(), "output.eml");
+                        var fOut = new MemoryStream();
 
                         if (message is PgpLiteralData)
                         {
-                            using (var fOut = File.Create(outputFilePath))
+                            using (var unc = ((PgpLiteralData)message).GetDataStream())
                             {
-                                using (var unc = ((PgpLiteralData)message).GetDataStream())
-                                {
-                                    Streams.PipeAll(unc, fOut);
-                                }
+                                Streams.PipeAll(unc, fOut);
                             }
 
                             if (pbe.IsIntegrityProtected() && !pbe.Verify())
                                 throw new PgpException("message failed integrity check");
-                            return new MailBuilder().CreateFromEmlFile(outputFilePath);
+                            return new MailBuilder().CreateFromEml(fOut.ToArray());
                         }
 
                         if (message is PgpOnePassSignatureList)
@@ -392,7 +389,6 @@ public class InMail : MailBase
 
                             ld = (PgpLiteralData)message;
 
-                            using (var fOut = File.Create(outputFilePath))
                             using (var unc = ld.GetInputStream())
                             {
                                 Streams.PipeAll(unc, fOut);
@@ -400,7 +396,7 @@ public class InMail : MailBase
 
                             if (pbe.IsIntegrityProtected() && !pbe.Verify())
                                 throw new PgpException("message failed integrity check");
-                            return new MailBuilder().CreateFromEmlFile(outputFilePath);
+                            return new MailBuilder().CreateFromEml(fOut.ToArray());
                         }
 
                         throw new PgpException("message is not a simple encrypted file - type unknown.");
