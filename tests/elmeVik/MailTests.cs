@@ -145,6 +145,17 @@ namespace Tests.elmeVik
             Assert.Equal("Geheim", compressed.Subject);
         }
 
+        [Fact]
+        public void DecryptAndVerifyReadsTheSecretKeyFromItsOwnStream()
+        {
+            var message = new MemoryStream(PgpEncrypt(InnerEml, true, true));
+
+            var mail = InMail.DecryptAndVerify(message, new MemoryStream(PgpSecretKey.PublicKey.GetEncoded()),
+                new MemoryStream(PgpSecretKey.GetEncoded()), "wachtwoord".ToCharArray());
+
+            Assert.Equal("Geheim", mail.Subject);
+        }
+
         private static readonly byte[] InnerEml = Encoding.ASCII.GetBytes(
             "From: a@example.nl\r\nTo: b@example.nl\r\nSubject: Geheim\r\n\r\n" +
             string.Concat(Enumerable.Repeat("Saldo rekening NL91 ABNA 0417 1643 00 is 1250,00 euro.\r\n", 6)));

@@ -421,7 +421,7 @@ public class InMail : MailBase
     /**
     * decrypt the passed in message stream
     */
-    public static IMail DecryptAndVerify(Stream input, Stream publicKeyIn, char[] passwd)
+    public static IMail DecryptAndVerify(Stream input, Stream publicKeyIn, Stream secretKeyIn, char[] passwd)
     {
         input = PgpUtilities.GetDecoderStream(input);
 
@@ -437,10 +437,8 @@ public class InMail : MailBase
 
         PgpPrivateKey sKey = null;
         PgpPublicKeyEncryptedData pbe = null;
-        // The secret key ring is read from the same input stream as the message, after the
-        // encrypted data list.
         var pgpSec = new PgpSecretKeyRingBundle(
-            input);
+            PgpUtilities.GetDecoderStream(secretKeyIn));
 
         //
         // find the secret key
