@@ -141,8 +141,10 @@ namespace Tests.elmeVik
         public void CompressedPgpMailIsDecrypted()
         {
             var compressed = InMail.FromIMail(ExchangePgpMail(PgpEncrypt(InnerEml, false, true)), null, new ProviderMessageIdentifier(), PgpKeyFile());
+            var signed = InMail.FromIMail(ExchangePgpMail(PgpEncrypt(InnerEml, true, true)), null, new ProviderMessageIdentifier(), PgpKeyFile());
 
             Assert.Equal("Geheim", compressed.Subject);
+            Assert.Equal("Geheim", signed.Subject);
         }
 
         [Fact]

@@ -363,8 +363,8 @@ public class InMail : MailBase
                         if (message is PgpCompressedData)
                             using (var stream = ((PgpCompressedData)message).GetDataStream())
                             {
-                                var pgpFact1 = new PgpObjectFactory(stream);
-                                message = pgpFact1.NextPgpObject();
+                                pgpFact = new PgpObjectFactory(stream);
+                                message = pgpFact.NextPgpObject();
                             }
 
                         var fOut = new MemoryStream();
