@@ -82,6 +82,16 @@ namespace Tests.elmeVik
         }
 
         [Fact]
+        public void GroupInCcIsOpenedUp()
+        {
+            var eml = "From: a@example.nl\r\nTo: b@example.nl\r\nCc: Mentoren: m1@example.nl, m2@example.nl;\r\nSubject: x\r\n\r\ntekst\r\n";
+
+            var mail = InMail.ImportFromEml(Encoding.ASCII.GetBytes(eml));
+
+            Assert.Equal(new[] { "m1@example.nl", "m2@example.nl" }, mail.CC.Select(p => p.Mail));
+        }
+
+        [Fact]
         public void HtmlIsDecodedWithTheCharsetItDeclares()
         {
             // The MIME part says windows-1252, the HTML itself iso-8859-1: the HTML's charset wins and the

@@ -99,15 +99,13 @@ public class InMail : MailBase
                     foreach (MailAddress a in iMail.To)
                     foreach (MailBox m in a.GetMailboxes())
                         inMail.To.Add(new MailBase.Person(m.Address, m.Name));
-                    foreach (var c in iMail.Cc)
+                    foreach (var c in iMail.Cc.SelectMany(x => x.GetMailboxes()))
                     {
-                        // Each Cc and Bcc entry is cast to MailBox, so a group address here throws
-                        // InvalidCastException, which none of the catches below handle.
                         var t = (MailBox)c;
                         inMail.CC.Add(new MailBase.Person(t.Address, t.Name));
                     }
 
-                    foreach (var c in iMail.Bcc)
+                    foreach (var c in iMail.Bcc.SelectMany(x => x.GetMailboxes()))
                     {
                         var t = (MailBox)c;
                         inMail.BCC.Add(new MailBase.Person(t.Address, t.Name));
@@ -185,8 +183,8 @@ public class InMail : MailBase
         foreach (MailAddress a in iMail.To)
         foreach (MailBox m in a.GetMailboxes())
             inMail.To.Add(new MailBase.Person(m.Address, m.Name));
-        foreach (MailBox m in iMail.Cc) inMail.CC.Add(new MailBase.Person(m.Address, m.Name));
-        foreach (MailBox m in iMail.Bcc) inMail.BCC.Add(new MailBase.Person(m.Address, m.Name));
+        foreach (MailBox m in iMail.Cc.SelectMany(x => x.GetMailboxes())) inMail.CC.Add(new MailBase.Person(m.Address, m.Name));
+        foreach (MailBox m in iMail.Bcc.SelectMany(x => x.GetMailboxes())) inMail.BCC.Add(new MailBase.Person(m.Address, m.Name));
 
         //estraggo principalmente la parte che è stata interpretata come "messaggio"
         foreach (MimeData o in iMail.Visuals) inMail.Visuals.Add(new MailMimeData(o));
