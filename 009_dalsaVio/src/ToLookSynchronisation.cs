@@ -1230,7 +1230,7 @@ namespace _dalsaVio
 				                     "hashbytes('sha1', '" + row.GetAs<string>("wachtwoord")?.Replace("'", "''") + "'),  " +
 				                     "pincode= hashbytes('sha1','" + row.GetAs<string>("pincode")?.Replace("'", "''") + "'), " +
 				                     "pogingen =0" + " WHERE bewindvoerderid = " + zworkid + "  AND administratieid = " + eigenaar +
-				                     "  AND relatieid = " + relid, out error);
+				                     "  AND relatieid = " + relid + " AND lookerid = 0", out error);
 
 			}
 			else
@@ -1239,7 +1239,7 @@ namespace _dalsaVio
 				var pincodestr = dontEncrypt ? row.GetAs<string>("pincode").Quote() : "hashbytes('sha1','" + row.GetAs<string>("pincode")?.Replace("'", "''") + "')";
 				tolookcn.ExecuteQuery("UPDATE " + prefix + "meekijker SET aanmeldnaam = " +
 				                      CleanEncryptSTR(row.GetAs<string>("aanmeldnaam"), password, true).Quote() + ", wachtwoord = " + passwstr + ",  pincode= " + pincodestr + ", pogingen =0" + " WHERE bewindvoerderid = " + zworkid + "  AND administratieid = " + eigenaar +
-				                      "  AND relatieid = " + relid, out error);
+				                      "  AND relatieid = " + relid + " AND lookerid = 0", out error);
 			}
 		}
 

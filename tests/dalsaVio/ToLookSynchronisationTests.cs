@@ -159,5 +159,19 @@ namespace Tests.dalsaVio
             Assert.Equal(6, sqlBase.RetrieveScalar<int>("select tosync from mgcommunicatie where mgcommunicatieid = 929001"));
             Assert.Equal("Bewind 2look BV", look.RetrieveScalar<string>($"select naam from bewindvoerder where bewindvoerderid = {velravexId} and administratieid = 929"));
         }
+
+        [Fact]
+        public void Sync_WithReset_UpdatesTheClientsLogin_AndLeavesTheOtherViewers()
+        {
+            var sync = new ToLookSynchronisation(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
+            string account = $"bedrijfid=929&velravexId={velravexId}";
+            sync.Sync2LookDossiers(0, Env, account);
+            // a second viewer of Jansen's dossier on the website, and a new password for Jansen
+            Assert.Equal(1, look.ExecuteQuery($"insert into meekijker (bewindvoerderid, administratieid, relatieid, lookerid, aanmeldnaam, wachtwoord, pincode) values ({velravexId}, 929, 929101, 1, 'dochter', 'anders', '9999')"));
+            Sql("update mgcommunicatie set wachtwoord = 'nieuw' where mgcommunicatieid = 929001");
+
+            sync.Sync2LookDossiers(0, Env, account + "&reset=true");
+            Assert.Equal("jansen nieuw 1234,dochter anders 9999", look.RetrieveScalar<string>("select string_agg(aanmeldnaam || ' ' || wachtwoord || ' ' || pincode, ',' order by lookerid, wachtwoord) from meekijker where administratieid = 929"));
+        }
     }
 }
