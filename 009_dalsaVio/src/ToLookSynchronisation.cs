@@ -1850,7 +1850,7 @@ namespace _dalsaVio
 				}
 
 				string consstr = sqlBase.RetrieveScalar<string>("select m2 from  dossier d join  dodata a on d.dossierid = a.dossierid where onderwerpid=200 and administratieid =" + bedrijfId);
-				return consstr.Replace(";;", ";");
+				return (consstr ?? "").Replace(";;", ";");
 			}
 			else if (version.Equals("k", StringComparison.OrdinalIgnoreCase))
 			{
@@ -1868,7 +1868,7 @@ namespace _dalsaVio
 				}
 
 				string consstr = sqlBase.RetrieveScalar<string>("select m2 from gepaneeldata where gridid=22 and regel=" + bedrijfId);
-				return consstr.Replace(";;", ";");
+				return (consstr ?? "").Replace(";;", ";");
 			}
 			encryptStyle = 3;
 			return "";

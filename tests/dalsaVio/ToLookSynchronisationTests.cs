@@ -173,5 +173,14 @@ namespace Tests.dalsaVio
             sync.Sync2LookDossiers(0, Env, account + "&reset=true");
             Assert.Equal("jansen nieuw 1234,dochter anders 9999", look.RetrieveScalar<string>("select string_agg(aanmeldnaam || ' ' || wachtwoord || ' ' || pincode, ',' order by lookerid, wachtwoord) from meekijker where administratieid = 929"));
         }
+
+        [Fact]
+        public void TestConnection_WithoutA2lookDatabase_SaysItIsNotFilled()
+        {
+            var sync = new ToLookSynchronisation(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
+            Sql("update dodata set m2 = null where dossierid = 929000");
+
+            Assert.Contains("2look Database connectie is niet gevuld", sync.Test2lookConnection(0, Env, "bedrijfid=929"));
+        }
     }
 }
