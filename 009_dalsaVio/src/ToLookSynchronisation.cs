@@ -1303,9 +1303,9 @@ namespace _dalsaVio
 
 			if (sync == -1)
 			{
-				sqlBase.ExecuteQuery("delete from " + prefix + "mglook where mgcommunicatieid=" +
+				sqlBase.ExecuteQuery("delete from mglook where mgcommunicatieid=" +
 				                     rs.GetAs<int>("mgcommunicatieid"));
-				sqlBase.ExecuteQuery("delete from " + prefix + "mgcommunicatie where mgcommunicatieid=" +
+				sqlBase.ExecuteQuery("delete from mgcommunicatie where mgcommunicatieid=" +
 				                     rs.GetAs<int>("mgcommunicatieid"));
 			}
 			return sync;
