@@ -54,8 +54,8 @@ namespace _priviVel
       }
       else
       {
-        tableList = Instance.TableDefinitions.Where(t => t.KeyType == 397 ||
-                                                         t.KeyType == 398 && !skipList.Contains(t.TableId)).ToList();
+        tableList = Instance.TableDefinitions.Where(t => (t.KeyType == 397 ||
+                                                         t.KeyType == 398) && !skipList.Contains(t.TableId)).ToList();
       }
 
       if (Instance.DbIs2Show == 1)

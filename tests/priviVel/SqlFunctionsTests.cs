@@ -46,6 +46,20 @@ namespace Tests.priviVel
         }
 
         [Fact]
+        public void ResetTellers_LeavesTheCounterOfASkippedTable()
+        {
+            instance.TableDefinitions.Add(new TableDefinition { TableId = 4704, Table = "pvmutatie", KeyField = "mutatieid", KeyType = 397, DataBase = "data" });
+            sqlBase.ExecuteQuery("create table if not exists pvmutatie (mutatieid int)");
+            sqlBase.ExecuteQuery("insert into pvmutatie (mutatieid) values (12)");
+            sqlBase.ExecuteQuery("delete from a8teller where tabelid = 4704");
+            sqlBase.ExecuteQuery("insert into a8teller (tabelid, laatste, hoogste) values (4704, 3, 3)");
+
+            sqlFunctions.ResetTellers(false, "4704");
+
+            Assert.Equal(3, sqlBase.RetrieveScalar<int>("select laatste from a8teller where tabelid = 4704"));
+        }
+
+        [Fact]
         public void RebuildTable_CreatesAMissingTableFromItsFieldDefinitions()
         {
             instance.TableDefinitions.Add(new TableDefinition { TableId = 4702, Table = "pvrekening", KeyField = "rekeningid", KeyType = 398, DataBase = "data", DbDbo = "" });
