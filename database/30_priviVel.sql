@@ -19,6 +19,8 @@ create or replace view sys.tables as
   from pg_class where relkind in ('r', 'p') and relnamespace = 'public'::regnamespace;
 create or replace view sys.objects as
   select oid::int as object_id, relname::varchar(128) as name from pg_class where relnamespace = 'public'::regnamespace;
+create or replace view sys.views as
+  select oid::int as object_id, relname::varchar(128) as name from pg_class where relkind in ('v', 'm') and relnamespace = 'public'::regnamespace;
 create or replace view sys.schemas as select oid::int as schema_id, nspname::varchar(128) as name from pg_namespace;
 create or replace view sys.indexes as
   select i.indrelid::int as object_id, c.relname::varchar(128) as name, i.indisprimary as is_primary_key, i.indisunique as is_unique

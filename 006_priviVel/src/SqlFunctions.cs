@@ -1147,7 +1147,7 @@ namespace _priviVel
             owner = sqlBase.RetrieveScalar<string>($"select naam from {Instance.DesignDb}a8view where viewid={viewId}");
           }
           DataTable sysi = sqlBase.RetrieveDataTable($"select st.name as viewname, si.name as indexname, is_primary_key  from {catalog}.sys.indexes si " +
-                                                     $"inner  join {catalog}.sys.objects st on si.object_id = st.object_id   where si.name is not null  " + (string.IsNullOrEmpty(owner) ? "" : " and st.name = '" + owner + "'"), 40);
+                                                     $"inner  join {catalog}.sys.views st on si.object_id = st.object_id   where si.name is not null  " + (string.IsNullOrEmpty(owner) ? "" : " and st.name = '" + owner + "'"), 40);
           foreach (DataRow r in sysi.Rows)
           {
             if (cancel.IsCancellationRequested)

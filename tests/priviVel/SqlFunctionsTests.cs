@@ -60,6 +60,28 @@ namespace Tests.priviVel
         }
 
         [Fact]
+        public void ReIndexDatabases_KeepsTheTableIndexesWhenItMakesTheViewIndexes()
+        {
+            instance.TableDefinitions.Add(new TableDefinition { TableId = 4705, Table = "pvpost", DataBase = "data" });
+            sqlBase.ExecuteQuery("drop materialized view if exists pvpostsom");
+            sqlBase.ExecuteQuery("drop table if exists pvpost");
+            sqlBase.ExecuteQuery("create table pvpost (postid int, bedrag int)");
+            // a schema-bound view with an index, as PostgreSQL has it
+            sqlBase.ExecuteQuery("create materialized view pvpostsom as select postid, sum(bedrag) as bedrag from pvpost group by postid");
+            sqlBase.ExecuteQuery("delete from a8tabel where tabelid = 4705");
+            sqlBase.ExecuteQuery("insert into a8tabel (tabelid, tabel, [database]) values (4705, 'pvpost', 'data')");
+            sqlBase.ExecuteQuery("delete from a8view where viewid = 4705");
+            sqlBase.ExecuteQuery("insert into a8view (viewid, naam, [database], sqlserver) values (4705, 'pvpostsom', 'data', 'CREATE VIEW pvpostsom WITH SCHEMABINDING AS SELECT postid FROM pvpost')");
+            sqlBase.ExecuteQuery("delete from a8index where indexid in (4705, 4706)");
+            sqlBase.ExecuteQuery("insert into a8index (indexid, tabelid, viewid, indexnummer, uniek, velden) values (4705, 4705, 0, 1, 0, 'bedrag'), (4706, 0, 4705, 1, 1, 'postid')");
+
+            // every view's indexes (view id 0)
+            sqlFunctions.ReIndexDatabases(4705, 0, "progress=false");
+
+            Assert.Equal("myi4706, ntx01_4705", string.Join(", ", sqlBase.RetrieveData("select indexname from pg_indexes where tablename in ('pvpost', 'pvpostsom') order by indexname").Select(r => r["indexname"])));
+        }
+
+        [Fact]
         public void RebuildTable_CreatesAMissingTableFromItsFieldDefinitions()
         {
             instance.TableDefinitions.Add(new TableDefinition { TableId = 4702, Table = "pvrekening", KeyField = "rekeningid", KeyType = 398, DataBase = "data", DbDbo = "" });
