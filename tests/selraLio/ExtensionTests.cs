@@ -23,6 +23,15 @@ namespace Tests.selraLio
         }
 
         [Fact]
+        public void GetAsReadsAStoredFieldKindAsItsOwnMember()
+        {
+            var field = new Dictionary<string, object> { { "tiepeid", 818 } };
+
+            Assert.Equal("Attachment", field.GetAs<RubriekEnum>("tiepeid").ToString());
+            Assert.NotEqual(RubriekEnum.HtmlColor, field.GetAs<RubriekEnum>("tiepeid"));
+        }
+
+        [Fact]
         public void GetAsGivesTheDefaultForMissingEmptyOrUnconvertibleValues()
         {
             var args = new Dictionary<string, object> { { "leeg", "" }, { "niets", DBNull.Value }, { "tekst", "abc" } };

@@ -78,7 +78,7 @@ public enum RubriekEnum
     Opties2= 817	,
     Attachment	=818,
     Maand = 819,
-    HtmlColor = 818,
+    HtmlColor = 821,
     xmlUnicode = 820,
     JsonLogging=830,
     WusIdentification =832,
