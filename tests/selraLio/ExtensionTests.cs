@@ -32,6 +32,15 @@ namespace Tests.selraLio
         }
 
         [Fact]
+        public void GetAsReadsAStoredLayoutKindAsItsOwnMember()
+        {
+            var layout = new Dictionary<string, object> { { "groepid", 11 } };
+
+            Assert.Equal("Tool", layout.GetAs<LayoutTypes>("groepid").ToString());
+            Assert.NotEqual(LayoutTypes.Gedeeld, layout.GetAs<LayoutTypes>("groepid"));
+        }
+
+        [Fact]
         public void GetAsGivesTheDefaultForMissingEmptyOrUnconvertibleValues()
         {
             var args = new Dictionary<string, object> { { "leeg", "" }, { "niets", DBNull.Value }, { "tekst", "abc" } };

@@ -15,7 +15,7 @@ public enum LayoutTypes
     Tabgroep = 5,
     Tab = 3,
     Subtab = 4,
-    Gedeeld = 11,
+    Gedeeld = 13,
     GedeeldeTab = 15,                                                       
     Script = 6,
     Bewerk = 7,
