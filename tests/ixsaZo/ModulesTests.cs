@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using _ixsaZo;
 using _ixsaZo.EvalModules;
 using _ixsaZo.Modules;
@@ -160,6 +161,35 @@ namespace Tests.ixsaZo
 
             Assert.Equal("Geen dossierid opgegeven", dossierFunctions.DeleteDossier(0, "", "userid=1"));
             Assert.Equal("Dossier niet gevonden", dossierFunctions.DeleteDossier(0, "", "userid=1&dossierid=939999"));
+        }
+
+        [Fact]
+        public void VerwerkEigenBoekstuk_LinksTheBankJournalOfAMatchingPinPartToItsNewForecast()
+        {
+            // a voucher (betaalwijze 24) with a pin part of 50 (adverplgrid l1=2, l3=6); its earlier forecast 930201 is
+            // booked (status 97) by journal 930201 on a bank line of -50
+            Sql("delete from adjournaalpost where journaalid in (select journaalid from adjournaal where verplichtingid = 930201 or journaalid = 930201)",
+                "delete from adjournaal where verplichtingid = 930201 or journaalid = 930201",
+                "delete from adprognose where verplichtingid = 930201",
+                "delete from adverplgrid where verplichtingid = 930201",
+                "delete from adverplichting where verplichtingid = 930201",
+                "delete from adboekregel where boekregelid = 930201",
+                "delete from dossier where dossierid = 930201",
+                "insert into dossier (dossierid, dossier) values (930201, 'Jansen')",
+                "insert into adverplichting (verplichtingid, dossierid, gridid, betaalwijzeid, rekeningid, bedrag, eerstekeer, datum, hek) values (930201, 930201, 2730, 24, 1, 50, '2024-03-01', '2024-03-01', 'bon')",
+                "insert into adverplgrid (verplichtingid, l1, l2, l3) values (930201, 2, 50, 6)",
+                "insert into adprognose (prognoseid, verplichtingid, dossierid, statusid, bedrag) values (930201, 930201, 930201, 97, -50)",
+                "insert into adboekregel (boekregelid, dossierid, bedrag, verwerking) values (930201, 930201, -50, 2)",
+                "insert into adjournaal (journaalid, dossierid, prognoseid, boekregelid, journaalsoortid) values (930201, 930201, 930201, 930201, 110)");
+            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase, true);
+            sqlBase.Instance = instance;
+            var dossierFunctions = new DossierFunctions(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
+
+            typeof(DossierFunctions).GetMethod("VerwerkEigenBoekstuk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dossierFunctions, new object[] { 930201, 1, false });
+
+            var linked = sqlBase.RetrieveData("select p.prognoseid, p.verplichtingid, p.bedrag, p.statusid, p.verwerken from adjournaal j inner join adprognose p on p.prognoseid = j.prognoseid where j.journaalid = 930201").Single();
+            Assert.NotEqual(930201, linked["prognoseid"]);
+            Assert.Equal(new object[] { 930201, -50, 97, 0 }, new[] { linked["verplichtingid"], linked["bedrag"], linked["statusid"], linked["verwerken"] });
         }
 
         [Fact]

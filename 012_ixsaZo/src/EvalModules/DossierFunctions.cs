@@ -729,10 +729,13 @@ namespace _ixsaZo.EvalModules
                         else if (dr.GetAs<int>("l3") == 6)
                         {
                             balansCode = -220; // creditnota
-                            // i is reused from the row loop above. If no open invoice (status 97
-                            // or 98) matches the negated amount, the loop ends with i >
-                            // status.Length and a new forecast is inserted. Every row, including
-                            // the last, is compared.
+                            // A new forecast is inserted for the row. When an open invoice (status
+                            // 97 or 98) matches the negated amount, its journal is linked to the new
+                            // forecast, which takes over its status. Every row, including the last,
+                            // is compared.
+                            nieuwprognoseid = sqlBase.RetrieveScalar<int>("insert into adprognose(verplichtingid, dossierid, eigenaarid, datum, overmaken, plandatum, bedrag, basisbedrag, statusid, oormerk, betaalrunid, foutcode, verklaring, factuurid, betaalbaar, verwerken, betaalkenmerk, betaalwijzeid, prioriteit, tegenrekening,"
+                            + "  pgbid, op, door, wasstatus1, wasstatus2,betaalomschrijvingkt1) output inserted.prognoseid values (" + verplichtingId.ToString() + "," + dossiernummer.ToString() + "," + administratienummer.ToString() + "," + datumjournaliseren + ",null," + datumjournaliseren + "," + (-1 * dr.GetAs<int>("l2")).ToString()
+                                + ", " + (-1 * dr.GetAs<int>("l2")).ToString() + ",0,''" + ",0,0,'',0,0,1,'',6,4,0,0, " + Instance.WorkDate.Werkmoment(0).Quote(null, 1) + ", " + userId.ToString() + ",0,0," + betaalkenmerk + ")");
                             for (i = 1; i <= status.Length; i++)
                             {
                                 if ((status[i - 1] == 97 || status[i - 1] == 98) && bdr[i - 1] == dr.GetAs<int>("l2") * -1)
@@ -745,10 +748,6 @@ namespace _ixsaZo.EvalModules
                                     break;
                                 }
                             }
-                            if (i > status.Length)
-                                sqlBase.ExecuteQuery("insert into adprognose(verplichtingid, dossierid, eigenaarid, datum, overmaken, plandatum, bedrag, basisbedrag, statusid, oormerk, betaalrunid, foutcode, verklaring, factuurid, betaalbaar, verwerken, betaalkenmerk, betaalwijzeid, prioriteit, tegenrekening,"
-                            + "  pgbid, op, door, wasstatus1, wasstatus2,betaalomschrijvingkt1) values (" + verplichtingId.ToString() + "," + dossiernummer.ToString() + "," + administratienummer.ToString() + "," + datumjournaliseren + ",null," + datumjournaliseren + "," + (-1 * dr.GetAs<int>("l2")).ToString()
-                                + ", " + (-1 * dr.GetAs<int>("l2")).ToString() + ",0,''" + ",0,0,'',0,0,1,'',6,4,0,0, " + Instance.WorkDate.Werkmoment(0).Quote(null, 1) + ", " + userId.ToString() + ",0,0," + betaalkenmerk + ")");
                         }
                         if (betaalwijzeid == 23)
                             insertjournaalpost(jaar, balansCode, dr.GetAs<int>("l2"), 0);
