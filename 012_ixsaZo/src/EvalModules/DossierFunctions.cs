@@ -551,7 +551,7 @@ namespace _ixsaZo.EvalModules
                         omschrijving = "Ontvangen termijnnota " + verplichtingRow.GetAs<string>("hek");
                         sqlBase.ExecuteQuery("update adprognose set betaalomschrijvingkt1=" + betaalkenmerk + ", datum=" + verplichtingRow.GetAs<DateTime>("datum").Quote()
                        + ",betaalbaar=0,overmaken=null,statusid=6, wasstatus1=statusid, wasstatus2=wasstatus1, bedrag=-" + verplichtingRow.GetAs<int>("bedrag").ToString() + ",verwerken = 1, factuurid=" + verplichtingId.ToString() + " where adprognose.prognoseid not in (" +
-                      string.Join(", ", toewijzen) + ") and plandatum=" + verplichtingRow.GetAs<DateTime>("datum2").Quote() + " and verplichtingid=" + verplichtingRow.GetAs<int>("factuurid").ToString());
+                      string.Join(", ", toewijzen.DefaultIfEmpty(0)) + ") and plandatum=" + verplichtingRow.GetAs<DateTime>("datum2").Quote() + " and verplichtingid=" + verplichtingRow.GetAs<int>("factuurid").ToString());
                     }
                     else
                     {
@@ -583,7 +583,7 @@ namespace _ixsaZo.EvalModules
                         balansCode = -160;
                         omschrijving = "Ontvangen termijnnota " + verplichtingRow.GetAs<string>("hek");
                         sqlBase.ExecuteQuery("update adprognose set betaalomschrijvingkt1=" + betaalkenmerk + ", betaalbaar=0, overmaken=null, wasstatus2=wasstatus1, wasstatus1=statusid, statusid=22, bedrag=-" + verplichtingRow.GetAs<int>("bedrag").ToString() + ",verwerken = 1, factuurid=" + verplichtingId.ToString() + " where adprognose.prognoseid not in (" +
-                        string.Join(", ", toewijzen) + ") and plandatum=" + verplichtingRow.GetAs<DateTime>("datum2").Quote() + " and verplichtingid=" + verplichtingRow.GetAs<int>("factuurid").ToString());
+                        string.Join(", ", toewijzen.DefaultIfEmpty(0)) + ") and plandatum=" + verplichtingRow.GetAs<DateTime>("datum2").Quote() + " and verplichtingid=" + verplichtingRow.GetAs<int>("factuurid").ToString());
                     }
                     else
                     {
