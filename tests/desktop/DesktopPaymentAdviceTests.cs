@@ -96,6 +96,7 @@ namespace Tests.desktop
             Assert.Equal(new object[] { advice, 1, advice, 1, 0, 0 }, payments.SelectMany(p => new[] { p["betaaladviesid"], p["betalen"] }));
             Assert.Equal(new object[] { 3491, 1, 100m, 3492, 1, 100m },
                 sqlBase.RetrieveData($"select bankcontractid, posten, bedrag from adbetaalbestand where betaaladviesid = {advice} order by bankcontractid").SelectMany(f => new[] { f["bankcontractid"], f["posten"], f["bedrag"] }));
+            Assert.Equal(new object[] { 3491, 3492 }, sqlBase.RetrieveData("select f.bankcontractid from adprognose p inner join adbetaalbestand f on f.betaalbestandid = p.betaalbestandid where p.prognoseid in (3441, 3442) order by p.prognoseid").Select(f => f["bankcontractid"]));
 
             // account 3422's balance drops below its payment: the refill of that account (marked) redoes its advice
             Sql("update rlbankrekening set saldo = 50 where bankrekeningid = 3422");
