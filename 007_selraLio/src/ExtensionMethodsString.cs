@@ -129,7 +129,7 @@ namespace _selraLio
             {
                 if (m.Success && m.Groups != null && m.Groups.Count > 1 && data.ContainsKey(m.Groups[1].Value))
                 {
-                    input = input.Replace(m.Value, data[m.Groups[1].Value.ToLower()]);
+                    input = input.Replace(m.Value, data[m.Groups[1].Value]);
                 }
             }
 

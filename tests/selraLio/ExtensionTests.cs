@@ -213,6 +213,14 @@ namespace Tests.selraLio
         }
 
         [Fact]
+        public void ReplaceVariablesWithTextValuesFindsANameWithCapitals()
+        {
+            var data = new Dictionary<string, string> { { "Naam", "Jan" } };
+
+            Assert.Equal("beste Jan", "beste [&Naam]".ReplaceVariables(data));
+        }
+
+        [Fact]
         public void QuoteDoublesQuotesAndWritesDatesForSql()
         {
             Assert.Equal("'O''Brien'", "O'Brien".Quote());
