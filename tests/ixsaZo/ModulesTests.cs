@@ -195,15 +195,15 @@ namespace Tests.ixsaZo
         [Fact]
         public void VerwerkEigenBoekstuk_LetsATermNoteTakeOverItsPlannedForecast()
         {
-            // a term note (betaalregeling 7) of 80 on arrangement 930203, whose forecast 930203 is planned on its date
+            // a term note (betaalregeling 7) of 80 on arrangement 930200, whose forecast 930203 is planned on its date
             Sql("delete from adjournaalpost where journaalid in (select journaalid from adjournaal where verplichtingid = 930202)",
                 "delete from adjournaal where verplichtingid = 930202",
                 "delete from adprognose where prognoseid = 930203",
                 "delete from adverplichting where verplichtingid = 930202",
                 "delete from dossier where dossierid = 930202",
                 "insert into dossier (dossierid, dossier) values (930202, 'De Vries')",
-                "insert into adverplichting (verplichtingid, dossierid, gridid, betaalwijzeid, factuurid, rekeningid, bedrag, eerstekeer, datum, datum2, hek) values (930202, 930202, 2730, 7, 930203, 1, 80, '2024-03-01', '2024-03-01', '2024-04-01', 'termijn')",
-                "insert into adprognose (prognoseid, verplichtingid, dossierid, statusid, bedrag, plandatum) values (930203, 930203, 930202, 0, -75, '2024-04-01')");
+                "insert into adverplichting (verplichtingid, dossierid, gridid, betaalwijzeid, factuurid, rekeningid, bedrag, eerstekeer, datum, datum2, hek) values (930202, 930202, 2730, 7, 930200, 1, 80, '2024-03-01', '2024-03-01', '2024-04-01', 'termijn')",
+                "insert into adprognose (prognoseid, verplichtingid, dossierid, statusid, bedrag, plandatum) values (930203, 930200, 930202, 0, -75, '2024-04-01')");
             VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase, true);
             sqlBase.Instance = instance;
             var dossierFunctions = new DossierFunctions(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
