@@ -163,6 +163,15 @@ namespace Tests.ixsaZo
             Assert.Equal("Dossier niet gevonden", dossierFunctions.DeleteDossier(0, "", "userid=1&dossierid=939999"));
         }
 
+        /// <summary>DossierFunctions' VerwerkEigenBoekstuk (private; DeleteDossier's journal step) on an obligation.</summary>
+        private void VerwerkEigenBoekstuk(int verplichtingId)
+        {
+            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase, true);
+            sqlBase.Instance = instance;
+            var dossierFunctions = new DossierFunctions(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
+            typeof(DossierFunctions).GetMethod("VerwerkEigenBoekstuk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dossierFunctions, new object[] { verplichtingId, 1, false });
+        }
+
         [Fact]
         public void VerwerkEigenBoekstuk_LinksTheBankJournalOfAMatchingPinPartToItsNewForecast()
         {
@@ -181,11 +190,7 @@ namespace Tests.ixsaZo
                 "insert into adprognose (prognoseid, verplichtingid, dossierid, statusid, bedrag) values (930201, 930201, 930201, 97, -50)",
                 "insert into adboekregel (boekregelid, dossierid, bedrag, verwerking) values (930201, 930201, -50, 2)",
                 "insert into adjournaal (journaalid, dossierid, prognoseid, boekregelid, journaalsoortid) values (930201, 930201, 930201, 930201, 110)");
-            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase, true);
-            sqlBase.Instance = instance;
-            var dossierFunctions = new DossierFunctions(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
-
-            typeof(DossierFunctions).GetMethod("VerwerkEigenBoekstuk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dossierFunctions, new object[] { 930201, 1, false });
+            VerwerkEigenBoekstuk(930201);
 
             var linked = sqlBase.RetrieveData("select p.prognoseid, p.verplichtingid, p.bedrag, p.statusid, p.verwerken from adjournaal j inner join adprognose p on p.prognoseid = j.prognoseid where j.journaalid = 930201").Single();
             Assert.NotEqual(930201, linked["prognoseid"]);
@@ -204,11 +209,7 @@ namespace Tests.ixsaZo
                 "insert into dossier (dossierid, dossier) values (930202, 'De Vries')",
                 "insert into adverplichting (verplichtingid, dossierid, gridid, betaalwijzeid, factuurid, rekeningid, bedrag, eerstekeer, datum, datum2, hek) values (930202, 930202, 2730, 7, 930200, 1, 80, '2024-03-01', '2024-03-01', '2024-04-01', 'termijn')",
                 "insert into adprognose (prognoseid, verplichtingid, dossierid, statusid, bedrag, plandatum) values (930203, 930200, 930202, 0, -75, '2024-04-01')");
-            VelraVexSession instance = VelraVexSession.CreateInstance(sqlBase, true);
-            sqlBase.Instance = instance;
-            var dossierFunctions = new DossierFunctions(sqlBase, null, null, null, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
-
-            typeof(DossierFunctions).GetMethod("VerwerkEigenBoekstuk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dossierFunctions, new object[] { 930202, 1, false });
+            VerwerkEigenBoekstuk(930202);
 
             var forecast = sqlBase.RetrieveData("select statusid, bedrag, factuurid from adprognose where prognoseid = 930203").Single();
             Assert.Equal(new object[] { 22, -80, 930202 }, new[] { forecast["statusid"], forecast["bedrag"], forecast["factuurid"] });
