@@ -54,10 +54,8 @@ namespace _selraLio.Reflection {
                     });
                     CachedMethods.Add(type, infos);
                 }
+                return CachedMethods[type];
             }
-            // This read happens after the lock is released, so it relies on entries never being
-            // removed.
-            return CachedMethods[type];
         }
 
         public static Dictionary<Type, Dictionary<string, PropertyInfo>> CachedProperties { get; } = new Dictionary<Type, Dictionary<string, PropertyInfo>>();
@@ -78,9 +76,8 @@ namespace _selraLio.Reflection {
                     else
                         CachedProperties.Add(type, type.GetProperties(flags).ToDictionary(x => x.Name, x => x));
                 }
-
+                return CachedProperties[type];
             }
-            return CachedProperties[type];
         }
 
         /// <summary>
