@@ -102,7 +102,7 @@ namespace _selraLio
         /// Disposing the last live control disposes the shared spell checker and clears it; the
         /// next control constructed builds a new one.
         /// </summary>
-        public new void Dispose()
+        protected override void Dispose(bool disposing)
         {
             RichEditControl.instanceCount = Math.Max(0, RichEditControl.instanceCount - 1);
             var lastInstance = RichEditControl.instanceCount == 0;
@@ -132,7 +132,7 @@ namespace _selraLio
             {
                 // Errors thrown while the base control disposes are only logged as a warning so
                 // they do not break closing.
-                base.Dispose(); // richeditcontrol.dispose() in base.dispose() has no try catch implemented ..................
+                base.Dispose(disposing); // richeditcontrol.dispose() in base.dispose() has no try catch implemented ..................
             }
             catch (Exception ex)
             {
