@@ -359,11 +359,10 @@ public class InMail : MailBase
                         var pgpFact = new PgpObjectFactory(clear);
                         var message = pgpFact.NextPgpObject();
                         if (message is PgpCompressedData)
-                            using (var stream = ((PgpCompressedData)message).GetDataStream())
-                            {
-                                pgpFact = new PgpObjectFactory(stream);
-                                message = pgpFact.NextPgpObject();
-                            }
+                        {
+                            pgpFact = new PgpObjectFactory(((PgpCompressedData)message).GetDataStream());
+                            message = pgpFact.NextPgpObject();
+                        }
 
                         var fOut = new MemoryStream();
 
