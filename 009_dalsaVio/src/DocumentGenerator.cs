@@ -238,9 +238,10 @@ namespace _dalsaVio
                 formData.Set("reportname", sjabloonName);
             }
             // Strips the file name to get its folder. For example, "C:\out\form.pdf" gives
-            // "C:\out\", which is created if it is missing.
+            // "C:\out\", which is created if it is missing; a bare name is written in the current
+            // folder.
             var fileLocation = fileName.Replace(Path.GetFileName(fileName), "");
-            if (!Directory.Exists(fileLocation))
+            if (fileLocation != "" && !Directory.Exists(fileLocation))
             {
                 Directory.CreateDirectory(fileLocation);
             }
@@ -334,11 +335,11 @@ namespace _dalsaVio
             {
                 Console.WriteLine(ex.Message);
                 Logger.Error(ex);
+                throw;
             }
             finally { stream?.Close(); stream?.Dispose(); }
 
-            // Returns the name that was actually used, which may carry the "_1" suffix. The same
-            // name is returned when the write failed and was only logged.
+            // Returns the name that was actually used, which may carry the "_1" suffix.
             return fileName;
         }
 

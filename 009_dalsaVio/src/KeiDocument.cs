@@ -673,9 +673,9 @@ namespace _dalsaVio
         }
 
         /// <summary>
-        /// Collects every rule whose target is identification, then recurses into the rules for
-        /// each controlling field. A field is therefore shown only if the chain of fields it
-        /// depends on can also pass. Rule chains must not form a cycle, or the recursion never
+        /// Collects every rule whose target is identification; a rule holds only together with
+        /// the rules of its controlling field, recursively. A field is therefore shown only if the
+        /// chain of fields it depends on can also pass. Rule chains must not form a cycle, or the recursion never
         /// ends.
         /// </summary>
         private List<Conditional> GetFieldRules(List<WusLogica> logicalRules, string identification)
@@ -684,6 +684,7 @@ namespace _dalsaVio
 
             foreach (WusLogica lrule in logicalRules.Where(x => x.DanIdentificatie == identification))
             {
+                int added = fieldrules.Count;
                 // Comparison names match case-insensitively. An empty TestIdentificatie compares
                 // against the fixed TestWaarde; otherwise it compares against another field's
                 // value.
@@ -715,7 +716,9 @@ namespace _dalsaVio
                         break;
                 }
 
-                fieldrules.AddRange(GetFieldRules(logicalRules, lrule.AlsIdentificatie));
+                var chain = GetFieldRules(logicalRules, lrule.AlsIdentificatie);
+                if (chain.Count > 0 && fieldrules.Count > added)
+                    fieldrules[fieldrules.Count - 1] = new ConditionalAnd(new List<Conditional> { fieldrules.Last(), new ConditionalOr(chain) });
 
 
             }

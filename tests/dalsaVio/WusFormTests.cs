@@ -38,6 +38,8 @@ namespace Tests.dalsaVio
 
             // partnernaam only when heeftpartner is 'ja'; toelichting only when the postal address is the home address
             Rule("heeftpartner", "partnernaam", "isgelijkaan", "ja", null);
+            // heeftpartner only when naam is filled: partnernaam's own rule must still hold
+            Rule("naam", "heeftpartner", "heeftwaarde", null, null);
             Rule("woonadres", "toelichting", "isgelijkaan", null, "postadres");
 
             formulierId = sqlBase.RetrieveScalar<int>("select coalesce(max(formulierid), 0) + 1 from wuswaarden", 0);
@@ -128,6 +130,24 @@ namespace Tests.dalsaVio
                 // shown by its rule: the postal address equals the home address
                 Assert.Contains("Post gaat naar het woonadres", text);
             }
+        }
+
+        [Fact]
+        public void GenerateWUSFormulier_WritesABareNameInTheCurrentFolder_AndAFailedWriteIsNoSuccess()
+        {
+            var generator = new DocumentGenerator(sqlBase, VelraVexSession.CreateInstance(sqlBase, true));
+            Dictionary<string, object> data = generator.CollectReportScreenData(formulierId, sjabloonId, new string[0], false);
+            string bare = "formulier-" + Guid.NewGuid().ToString("N");
+
+            string pdf = generator.GenerateWUSFormulier(sjabloonId, "RenV", data, "username=tester", bare);
+            Assert.Equal(bare + ".pdf", pdf);
+            Assert.True(File.Exists(pdf));
+            File.Delete(pdf);
+
+            // both the name and its "_1" retry are taken by folders
+            Directory.CreateDirectory(Path.Combine(folder, "bezet.pdf"));
+            Directory.CreateDirectory(Path.Combine(folder, "bezet_1.pdf"));
+            Assert.ThrowsAny<Exception>(() => generator.GenerateWUSFormulier(sjabloonId, "RenV", data, "username=tester", Path.Combine(folder, "bezet")));
         }
     }
 }
