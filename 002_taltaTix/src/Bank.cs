@@ -132,7 +132,7 @@ namespace _taltaTix
                 string origFout = fout;
                 if (fout.Contains("."))
                 {
-                    while (!(fout.LastIndexOf(".") == (fout.Length - 3)))
+                    while (fout.LastIndexOf(".") > (fout.Length - 3))
                     {
                         fout += "0";
                     }
@@ -1068,6 +1068,7 @@ where boekdatum between @firstDate and @lastDate",new List<SqlParameter> {
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
+                    IncreaseParamValue("DoorFoutNietOpgeslagen", 1);
                 }
                 IncreaseParamValue("TotaalAfschriften", 1);
                 IncreaseParamValue("TotaalPosten", importStatus?.AantalPosten ?? 0);
