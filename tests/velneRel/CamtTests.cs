@@ -43,6 +43,15 @@ namespace Tests.velneRel
         }
 
         [Fact]
+        public void AbnExampleReadsAStatementWithAnAlphanumericMessageId()
+        {
+            var parser = new _velneRel.Example.AbnParserExample();
+
+            Assert.True(parser.Parse(Mt940Tests.Data("camt053.xml")));
+            Assert.True(parser.IsRelated());
+        }
+
+        [Fact]
         public void Camt053ExportReadsBackTheSame()
         {
             var document = CAMTDocument.Parse(Mt940Tests.Data("camt053.xml"));

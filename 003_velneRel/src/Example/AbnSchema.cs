@@ -31,11 +31,8 @@ namespace _velneRel.Example
 
     public class GroupHeader
     {
-        /// <summary>
-        /// Typed as int, so a non-numeric MsgId makes deserialization fail.
-        /// </summary>
         [XmlElement("MsgId")]
-        public int MessageId { get; set; }
+        public string MessageId { get; set; }
         [XmlElement("CreDtTm")]
         public DateTime Date { get; set; }
         // Message page
