@@ -862,7 +862,7 @@ namespace _priviVel
           break;
         }
       }
-      if (!breaking && thereisanerror && Action == "create")
+      if (!breaking && !thereisanerror && Action == "create")
       {
         if (string.IsNullOrWhiteSpace(viewIds))
         {
@@ -1406,7 +1406,7 @@ namespace _priviVel
                   case 1:
                     foreach (DataRow rt in result.Rows)
                     {
-                      resultNames.Add(result.Columns[0].ColumnName.ToLower(), rt[result.Columns[1].ColumnName]);
+                      resultNames.Add(rt[result.Columns[0].ColumnName].ToString().ToLower(), rt[result.Columns[1].ColumnName]);
                     }
                     break;
                   case 2:
@@ -1471,7 +1471,7 @@ namespace _priviVel
         case "clients":
 
           i = sqlBase.ExecuteQuery("UPDATE " + Instance.DesignDb + "a8view SET sqlserver='alter view klantkenmerken as (" + customSql + " WHERE d.groepid = 10)' where viewid=811", out errors);
-          if (!string.IsNullOrWhiteSpace(errors))
+          if (string.IsNullOrWhiteSpace(errors))
           {
             MaintainViews("create", "811");
           }

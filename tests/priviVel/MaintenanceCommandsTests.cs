@@ -76,6 +76,22 @@ namespace Tests.priviVel
         }
 
         [Fact]
+        public void Bronnen2Kenmerken_StoresEachRowOfAListSourceUnderItsOwnName()
+        {
+            Sql("delete from dozkenmerk where dossierid = 7305", "delete from dossier where dossierid = 7305",
+                "delete from a9faseringen where faseringid = 7305", "delete from a9model where modelid = 7305", "delete from inkenmerkbron where kenmerkbronid = 7305",
+                "insert into a9model (modelid, groepid) values (7305, 10)",
+                "insert into a9faseringen (faseringid, modelid, groepid) values (7305, 7305, 10)",
+                "insert into dossier (dossierid, dossier, faseringid) values (7305, 'D-7305', 7305)",
+                // form 1: each row is a name and its value
+                "insert into inkenmerkbron (kenmerkbronid, modelid, bron, vormid, prefix) values (7305, 7305, 'select ''huur'' as soort, 2 as aantal union all select ''energie'', 3', 1, 'vast')");
+
+            Command("Bronnen2Kenmerken(klanten)");
+
+            Assert.Equal("vast-energie=3, vast-huur=2", string.Join(", ", sqlBase.RetrieveData("select kenmerk, inhoud from dozkenmerk where dossierid = 7305 order by kenmerk").Select(r => $"{r["kenmerk"]}={r["inhoud"]}")));
+        }
+
+        [Fact]
         public void ExecuteMaintenanceSql_AddsTheMissingColumnOfItsFieldDefinition()
         {
             Sql("drop table if exists mcrekening", "create table mcrekening (rekeningid int not null)", "insert into mcrekening values (1)");
