@@ -295,6 +295,10 @@ namespace _selraLio
                 {
                     lastPosition = pos + search.Length; // used when replacing with more levels e.g. R0 --> reR0aR0nd
                 }
+                else if (replace != null && replace.Contains(search))
+                {
+                    lastPosition = pos + replace.Length; // the replacement holds the search text again: go on after it
+                }
 
                 firstString = firstString.Substring(0, pos) + replace + firstString.Substring(pos + search.Length);
             }
@@ -782,7 +786,7 @@ namespace _selraLio
                 // Align the output string with the format string
                 formatIsDesc = format.Length - output.Length;
                 int pos = 0;
-                while ((format[formatIsDesc] == '#' && output[pos] == '0') || format[formatIsDesc] == output[pos])
+                while (pos < output.Length && ((format[formatIsDesc] == '#' && output[pos] == '0') || format[formatIsDesc] == output[pos]))
                 {
                     if (format[formatIsDesc] == output[pos])
                     {

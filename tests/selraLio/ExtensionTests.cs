@@ -221,6 +221,20 @@ namespace Tests.selraLio
         }
 
         [Fact]
+        public void ReplaceAllGoesOnAfterAReplacementThatHoldsTheSearchText()
+        {
+            Assert.Equal("a--b--c", "a-b-c".ReplaceAll("-", "--"));
+            Assert.Equal("a b", "a    b".ReplaceAll("  ", " "));
+        }
+
+        [Fact]
+        public void FormatDropsTheOptionalDigitsOfAZero()
+        {
+            Assert.Equal("", "0".Format("###"));
+            Assert.Equal("12-34", "1234".Format("##-##"));
+        }
+
+        [Fact]
         public void QuoteDoublesQuotesAndWritesDatesForSql()
         {
             Assert.Equal("'O''Brien'", "O'Brien".Quote());
