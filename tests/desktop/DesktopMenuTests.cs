@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -114,6 +115,15 @@ namespace Tests.desktop
             Click(grid.Grid, grid.Grid.GetCellDisplayRectangle(grid.Grid.Columns["naam"].Index, 3, false), true);
             Choose("In filter 'naam'");
             Assert.Equal(new[] { "D'Ancona" }, Enumerable.Range(0, grid.Count).Select(r => grid.Grid.Rows[r].Cells["naam"].Value));
+
+            // the rows to the clipboard as PDF: its file holds the export's bytes as they are
+            string clips = Path.Combine(Path.GetTempPath(), "desktopmenutests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(clips);
+            VelraVexSession.Instance.ClipboardMap = clips;
+            portal.ExecuteRibbonCommand("Grid2Clipboard(0, 4)");
+            var export = new MemoryStream();
+            grid.ExportToStream(export, _selraLio.Enums.TextFormat.Pdf);
+            Assert.Equal(export.ToArray(), File.ReadAllBytes(Directory.GetFiles(clips, "Grid_*.pdf").Single()));
 
             // "Ruim op" of another item right-clicked removes it, opens none and leaves the item that is open open
             portal.ExecuteRibbonCommand("addtodesktop(2, kindid=61&rootid=31&layoutid=6330)");

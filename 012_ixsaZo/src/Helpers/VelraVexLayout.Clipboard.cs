@@ -158,7 +158,8 @@ namespace _ixsaZo.Helpers
                     fullfilename = $"{filename}{extension}";
                     completeFileName = $"{filemap}{filename}{extension}";
                     viewer = -1;
-                    File.WriteAllText(completeFileName,Utility.Wrap(extratext));
+                    // the PDF's bytes, one character each (Latin-1), as SendToClipboard reads them
+                    File.WriteAllText(completeFileName, extratext, Encoding.GetEncoding(28591));
                     break;
                     case "ashtml": //automatic generated html file
                     extension = ".html";
@@ -550,9 +551,9 @@ namespace _ixsaZo.Helpers
 
             gridControl.ExportToStream(ms, format);
             // The stream is rewound after the export so that ReadToEnd reads the whole export and
-            // not from its end.
+            // not from its end; a PDF is read a byte to a character, so that aspdf writes it back whole.
             ms.Seek(0, SeekOrigin.Begin);
-            var sr = new StreamReader(ms);
+            var sr = destination == 4 ? new StreamReader(ms, Encoding.GetEncoding(28591)) : new StreamReader(ms);
             // The name carries a timestamp to the minute, so two exports in the same minute match
             // the same clip name.
             AddToClipboard(hWnd, what, $"Grid_{DateTime.Now:yyyyMMdd_HHmm}", "zichtbaar=1", sr.ReadToEnd());
