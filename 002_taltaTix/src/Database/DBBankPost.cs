@@ -45,8 +45,8 @@ namespace _taltaTix.Database
 
         public DBBankPost() { }
 
-        private readonly ISqlBase sqlBase;
-        private readonly VelraVexSession velraVexSession;
+        private ISqlBase sqlBase;
+        private VelraVexSession velraVexSession;
 
         public DBBankPost(ISqlBase sqlBase, VelraVexSession velravexSession)
         {
@@ -78,7 +78,7 @@ namespace _taltaTix.Database
         {
             _elmeVik.Logger.Trace("DBBankPost.GetPostbyId({0})", post);
 
-            return sqlBase.RetrieveObjects<DBBankPost>($@"
+            return WithBase(sqlBase.RetrieveObjects<DBBankPost>($@"
                 select p.bankpostid as ID, 
                     p.omschrijving as Summary, 
                     p.rest as Rest, 
@@ -92,7 +92,7 @@ namespace _taltaTix.Database
                     p.endtoendid as EndToEndID
                 from adbankpost p 
                 inner join adbankafschrift a on a.afschriftid=p.afschriftid 
-                where p.bankpostid={post}").FirstOrDefault();
+                where p.bankpostid={post}"), sqlBase).FirstOrDefault();
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace _taltaTix.Database
             if (!notProcessed)
                 sNotProcessed = "";
 
-            return sqlBase.RetrieveObjects<DBBankPost>(
+            return WithBase(sqlBase.RetrieveObjects<DBBankPost>(
                 $@"
                       select p.bankpostid as ID, 
                         p.omschrijving as Summary, 
@@ -127,7 +127,16 @@ namespace _taltaTix.Database
                         p.endtoendid as EndToEndID
                         from adbankpost p 
                         inner join adbankafschrift a on a.afschriftid=p.afschriftid  
-                        where a.bankrekeningid={accountId} {where} {sNotProcessed}");
+                        where a.bankrekeningid={accountId} {where} {sNotProcessed}"), sqlBase);
+        }
+
+        /// <summary>
+        /// The posts that RetrieveObjects built get the database and session that SaveMapping uses.
+        /// </summary>
+        private static List<DBBankPost> WithBase(List<DBBankPost> posts, ISqlBase sqlBase)
+        {
+            posts?.ForEach(p => { p.sqlBase = sqlBase; p.velraVexSession = VelraVexSession.Instance; });
+            return posts;
         }
 
         /// <summary>
