@@ -45,6 +45,20 @@ namespace Tests.taltaTix
             Assert.False(account.IsCorrectSepaControlDigit);
         }
 
+        [Fact]
+        public void ForeignIbanIsCheckedAgainstItsCountrysLengthInTheDatabase()
+        {
+            // the program's session, whose design database holds the lengths
+            VelraVexSession.CreateInstance(sqlBase);
+            sqlBase.ExecuteQuery("delete from a4combo where comboid = 'IntIban' and inhoud = 'BE'");
+            sqlBase.ExecuteQuery("insert into a4combo (comboid, cid, inhoud, volgnummer) values ('IntIban', 32, 'BE', 16)");
+
+            var account = new AccountNumber("BE68 5390 0754 7034", sqlBase);
+
+            Assert.False(account.IsNlIban);
+            Assert.True(account.IsForeignIban);
+        }
+
         [Theory]
         [InlineData("123456789", "", true)]
         [InlineData("123456788", "<li>Voldoet niet aan de 11-proef</li>", false)]

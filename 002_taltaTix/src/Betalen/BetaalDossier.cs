@@ -281,7 +281,7 @@ namespace _taltaTix.Betalen
 				if (receiver != null && receiver.Count > 0)
 				{
 					_eindSaldo = (decimal)receiver["eindsaldo"];
-					_rekening = new AccountNumber(receiver["rekeningnummer"].NullDefaultString(""));
+					_rekening = new AccountNumber(receiver["rekeningnummer"].NullDefaultString(""), sqlBase);
 				}
 				else
 				{
@@ -294,7 +294,7 @@ namespace _taltaTix.Betalen
 					if (account != null)
 					{
 						_eindSaldo = 0;
-						_rekening = new AccountNumber(account["bankrekening"].NullDefaultString(""));
+						_rekening = new AccountNumber(account["bankrekening"].NullDefaultString(""), sqlBase);
 					}
 				}
 				_rekeningCourant = 0;
@@ -314,7 +314,7 @@ namespace _taltaTix.Betalen
 				if (rekening != null)
 				{
 					_eindSaldo = (decimal)rekening["eindsaldo"];
-					_rekening = new AccountNumber(rekening["rekeningnummer"].NullDefaultString(""));
+					_rekening = new AccountNumber(rekening["rekeningnummer"].NullDefaultString(""), sqlBase);
 					// roodstand is stored in cents in this branch, for example 50000 becomes
 					// 500.00. The fallback branch below reads it without dividing by 100.
 					_rekeningCourant = (decimal)rekening["roodstand"] / 100;
@@ -330,7 +330,7 @@ namespace _taltaTix.Betalen
 					_eindSaldo = 0;
 					if (account != null)
 					{
-						_rekening = new AccountNumber(account["rekeningnummer"].NullDefaultString(""));
+						_rekening = new AccountNumber(account["rekeningnummer"].NullDefaultString(""), sqlBase);
 						_rekeningCourant = account["roodstand"].NullDefaultInt(0);
 						_rekeningCourantFiat = account["rcgebruiken"].NullDefaultInt(0);
 					}

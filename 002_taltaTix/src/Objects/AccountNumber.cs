@@ -197,10 +197,12 @@ namespace _taltaTix.Objects
         /// Constructor met initiele inhoud uit rekeningnummer
         /// </summary>
         /// <param name="rekeningNummer"></param>
-        public AccountNumber(string rekeningNummer)
+        /// <param name="sqlBase">the database that a foreign IBAN's length is read from</param>
+        public AccountNumber(string rekeningNummer, ISqlBase sqlBase = null)
         {
             Logger.Trace("AccountNumber.Constructor({0})", rekeningNummer);
 
+            this.sqlBase = sqlBase;
             this.RekeningNummer = rekeningNummer;
         }
 
