@@ -311,9 +311,9 @@ sender.LayoutId, sender.OptionNumber), findString);
                 case CommandEnum.Desktop: // closedesktop
                     IEnumerable<MenuObject> resultSet = Instance.DeskTopMenu.Where(d => d.Name.StartsWith(option));
                     // More than one desktop whose name starts with the option asks the user first.
-                    // Cancelling consumes the command and closes nothing. On confirmation every
-                    // matching desktop is closed, whatever was picked in the grid. With zero or
-                    // one match no dialog appears.
+                    // Cancelling consumes the command and closes nothing. On confirmation the
+                    // desktops picked in the grid are closed. With zero or one match no dialog
+                    // appears.
                     if (resultSet.Count() > 1)
                     {
                         IGridSelector selector = Instance.Parents[0].GetGridSelector;
@@ -328,6 +328,7 @@ sender.LayoutId, sender.OptionNumber), findString);
                                 CleanCommand(objectCommand, option);
                                 return;
                             }
+                            resultSet = resultSet.Where(d => cursor.Item3.Contains(d.LayoutId)).ToList();
                         }
                         finally
                         {
