@@ -37,8 +37,9 @@ namespace Tests.desktop
 
         /// <summary>
         /// User 6391 (short name DM) with an application "Klantenlijst" (6330) whose page "Lijst"
-        /// (6331) shows the rows of grid 6335 (Smit, Jan, Jansen, D'Ancona: the field naam of table 6332's t1)
-        /// and whose instruction (6333) on a double click on naam keeps the name as [&amp;dubbel].
+        /// (6331) shows the rows of grid 6335 (Smit, Jan, Jansen, D'Ancona: the field naam of table 6332's t1),
+        /// whose instruction (6333) on a double click on naam keeps the name as [&amp;dubbel] and whose user
+        /// action (6337) drills down from naam.
         /// </summary>
         private void MainWindow()
         {
@@ -56,7 +57,8 @@ namespace Tests.desktop
                 @"insert into islayout (layoutid, parentid, groepid, volgnummer, tekst, inhoud, specificatie, opmaak) values
                     (6330, 0, 40, 1, 'Klantenlijst', null, 'klantenlijst', ''),
                     (6331, 6330, 56, 1, 'Lijst', 'gridid=6335', null, ''),
-                    (6333, 6331, 49, 1, 'naam', 'setdictionary(dubbel, [&row.naam])', null, 'OnCelDoubleClick')");
+                    (6333, 6331, 49, 1, 'naam', 'setdictionary(dubbel, [&row.naam])', null, 'OnCelDoubleClick'),
+                    (6337, 6331, 51, 2, 'naam', 'kindid=61&layoutid=6330&rootid=[&row.naam]', 'Klant [&row.naam]', '')");
 
             DesktopTests.Open(sqlBase, "desktopmenutests", 6391, "DM", out portal);
         }
@@ -133,6 +135,12 @@ namespace Tests.desktop
             Choose("Ruim op");
             Assert.Equal(2, items.Count);
             Assert.Equal(item.UniqueId, portal.Tag);
+
+            // the drill-down of a cell (its user action 6337) puts the client's list on the desktop
+            grid.FilterString = "";
+            Click(grid.Grid, grid.Grid.GetCellDisplayRectangle(grid.Grid.Columns["naam"].Index, 1, false), true);
+            Choose("Klant Jan");
+            Assert.Contains(portal.GetMainMenuItems(), m => m.Name == "Klantenlijst Jan");
         }
     }
 }

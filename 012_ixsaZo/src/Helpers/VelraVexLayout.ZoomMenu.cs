@@ -166,6 +166,12 @@ namespace _ixsaZo.Helpers
                 }
 
                 var zoomAction = teBehererenForm.Split(new[] { ";\r\n" }, StringSplitOptions.None).Last();
+                // The drill-down entry opens in the mode chosen above: a zoom (the zoom node, 9)
+                // of the last key, or every key on the desktop (2) or apart (3).
+                if (defaultApp != "")
+                {
+                    rightMenu.Add(ContentOption(specification, sender, defaultApp == "zoom" ? 9 : defaultApp == "bureau" ? 2 : 3, defaultApp == "zoom" ? zoomAction : teBehererenForm, icon));
+                }
             }
 
             // "@" marks the attachment column, which gets the paperclip menu instead of the grid
