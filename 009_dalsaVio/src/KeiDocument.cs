@@ -675,8 +675,8 @@ namespace _dalsaVio
         /// <summary>
         /// Collects every rule whose target is identification; a rule holds only together with
         /// the rules of its controlling field, recursively. A field is therefore shown only if the
-        /// chain of fields it depends on can also pass. Rule chains must not form a cycle, or the recursion never
-        /// ends.
+        /// chain of fields it depends on can also pass. Rule chains must not form a cycle, or the
+        /// recursion never ends.
         /// </summary>
         private List<Conditional> GetFieldRules(List<WusLogica> logicalRules, string identification)
         {
@@ -684,7 +684,7 @@ namespace _dalsaVio
 
             foreach (WusLogica lrule in logicalRules.Where(x => x.DanIdentificatie == identification))
             {
-                int added = fieldrules.Count;
+                int rulesBefore = fieldrules.Count;
                 // Comparison names match case-insensitively. An empty TestIdentificatie compares
                 // against the fixed TestWaarde; otherwise it compares against another field's
                 // value.
@@ -717,7 +717,7 @@ namespace _dalsaVio
                 }
 
                 var chain = GetFieldRules(logicalRules, lrule.AlsIdentificatie);
-                if (chain.Count > 0 && fieldrules.Count > added)
+                if (chain.Count > 0 && fieldrules.Count > rulesBefore)
                     fieldrules[fieldrules.Count - 1] = new ConditionalAnd(new List<Conditional> { fieldrules.Last(), new ConditionalOr(chain) });
 
 
