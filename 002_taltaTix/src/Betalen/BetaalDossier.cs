@@ -811,7 +811,7 @@ namespace _taltaTix.Betalen
 						_prognoseFoutcode = -4;
 						_teFiatteren++;
 					}
-					else if (betaling.VSoortID == 2070 && bedrag > Fiateringen.GetAs("FiatEenmPlan", 0) &&
+					else if (betaling.VSoortID == 2070 && bedrag > Fiateringen.GetAs("FiatIntern", 0) &&
 					         Fiateringen.GetAs("FiatIntern", 0) > 0 &&
 					         ((betaling.RekSoortID == 5 || betaling.RekSoortID == 13) && betaling.Bedrag < 0))
 					{
