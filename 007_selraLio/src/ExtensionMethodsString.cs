@@ -480,7 +480,7 @@ namespace _selraLio
                     return val;
                 }
 
-                if (val.GetType().GetCustomAttributes(false).OfType<DescriptionAttribute>().SingleOrDefault()?.Description.ToLower() == input.ToLower())
+                if (typeof(T).GetField(val.ToString()).GetCustomAttributes(false).OfType<DescriptionAttribute>().SingleOrDefault()?.Description.ToLower() == input.ToLower())
                 {
                     return val;
                 }
@@ -979,7 +979,7 @@ namespace _selraLio
             int found = input.ToLower().IndexOf(Start.ToLower());
             int end = input.ToLower().IndexOf(End.ToLower());
 
-            if (found < end)
+            if (found >= 0 && found < end)
             {
                 string text = input.Substring(found + Start.Length, end - found - Start.Length);
                 return text;

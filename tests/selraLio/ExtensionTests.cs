@@ -235,6 +235,19 @@ namespace Tests.selraLio
         }
 
         [Fact]
+        public void ToEnumFindsAMemberByItsDescription()
+        {
+            Assert.Equal(SystemStatusEnum.Searching, "zoeken".ToEnum<SystemStatusEnum>());
+        }
+
+        [Fact]
+        public void BetweenWithoutItsStartMarkerGivesTheInputBack()
+        {
+            Assert.Equal("versie 3 van", "formulier versie 3 van 2024".Between("formulier ", " 2024"));
+            Assert.Equal("formulier 3 van 2024", "formulier 3 van 2024".Between("versie", "van"));
+        }
+
+        [Fact]
         public void QuoteDoublesQuotesAndWritesDatesForSql()
         {
             Assert.Equal("'O''Brien'", "O'Brien".Quote());
