@@ -918,7 +918,7 @@ namespace _priviVel
 
       if (Instance.DesignDb != Instance.DataDb)
       {
-        dt = sqlBase.RetrieveDataTable("select * from " + Instance.DesignDb + "a8function WHERE designdb=1 " + exclude + " order by serie", 40);
+        dt = sqlBase.RetrieveDataTable("select * from " + Instance.DesignDb + "a8function f WHERE designdb=1 " + exclude + " order by serie", 40);
         pruid = sqlBase.GetDatabaseObjects(3, new List<string> { Instance.DesignDb.Replace(".dbo.", "") }, "");
         foreach (DataRow r in dt.Rows)
         {
@@ -1664,9 +1664,9 @@ namespace _priviVel
       string sourcedb = "[SQL\\produktie].kopie2work.dbo.";
       sqlBase.ExecuteQuery("delete from " + sourcedb + "adjournaalpost from " + sourcedb + "adjournaalpost left join " + sourcedb + "adjournaal " +
                           "on adjournaalpost.journaalid = adjournaal.journaalid  where adjournaal.journaalid Is Null", "", true);
-      sqlBase.ExecuteQuery("delete from " + sourcedb + "adjournaal from adjournaal left join " + sourcedb + "adjournaalpost " +
+      sqlBase.ExecuteQuery("delete from " + sourcedb + "adjournaal from " + sourcedb + "adjournaal left join " + sourcedb + "adjournaalpost " +
                          "on adjournaalpost.journaalid = adjournaal.journaalid  where adjournaalpost.journaalpostid Is Null", "", true);
-      DataTable dt = sqlBase.RetrieveDataTable($"select verplichtingid, hek from {sourcedb}" +
+      DataTable dt = sqlBase.RetrieveDataTable($"select verplichtingid, hek from {sourcedb}adverplichting" +
                                                 " where gridid = 2730 " +
                                               $"and adverplichting.dossierid = {dossierid}" +
                                                 $" and eerstekeer>= '{bookyear}0101' and eerstekeer<= '{bookyear}1231' order by datum, verplichtingid", 40);
@@ -1679,8 +1679,8 @@ namespace _priviVel
     {
       DataTable routes = sqlBase.RetrieveDataTable("select statusid, journaalid, pst.boekregelid, pst.verwerking, prog.prognoseid, pst.bedrag as bedr, prog.bedrag " +
                               " from " + sourcedb + "adjournaal jrn inner join " + sourcedb + "adprognose prog on jrn.prognoseid = prog.prognoseid " +
-                              " left join " + sourcedb + "adboekregel on jrn.boekregelid = pst.boekregelid " +
-                              $" where adprognose.factuurid={uitgaveId} or adprognose.verplichtingid={uitgaveId}", 40);
+                              " left join " + sourcedb + "adboekregel pst on jrn.boekregelid = pst.boekregelid " +
+                              $" where prog.factuurid={uitgaveId} or prog.verplichtingid={uitgaveId}", 40);
       List<int> prognoses = new List<int>();
       foreach (DataRow r in routes.Rows)
       {

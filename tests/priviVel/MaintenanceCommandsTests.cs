@@ -126,6 +126,18 @@ namespace Tests.priviVel
         }
 
         [Fact]
+        public void MakeFunctions_AlsoMakesTheDesignFunctionsWhenTheDesignDatabaseIsAnother()
+        {
+            Sql("drop function if exists mcontwerp(int)", "delete from a8function where functionid = 7306",
+                "insert into a8function (functionid, \"function\", sqlserver, datadb, designdb, serie) values (7306, 'mcontwerp', 'create function mcontwerp(n int) returns int as ''select n + 1'' language sql', 0, 1, 1)");
+            instance.DataDb = "";
+
+            Command("MakeFunctions(true, false, 7306)");
+
+            Assert.Equal(5, sqlBase.RetrieveScalar<int>("select mcontwerp(4)"));
+        }
+
+        [Fact]
         public void ExecuteScripts_RunsTheTSqlScriptsThatItsQueryGives()
         {
             Sql("drop table if exists mcscript", "create table mcscript (script text)", "drop table if exists mcteller", "create table mcteller (n int)",
