@@ -260,8 +260,8 @@ namespace _selraLio.Localizers
                 case SchedulerStringId.Dialog_Recurrence_YearItems_MemoReport: return "Memo rapport";
                 case SchedulerStringId.Dialog_Recurrence_MonthCombo_0: break;
                 case SchedulerStringId.Dialog_Recurrence_MonthCombo_Nonspecific: break;
-                case SchedulerStringId.Dialog_Recurrence_MonthCombo_30Days: return "(Geen)";
-                case SchedulerStringId.Dialog_Recurrence_MonthCombo_31Days: return "(Alle)";
+                case SchedulerStringId.Dialog_Recurrence_MonthCombo_30Days: return "30 dagen";
+                case SchedulerStringId.Dialog_Recurrence_MonthCombo_31Days: return "31 dagen";
                 case SchedulerStringId.Dialog_Recurrence_YearCombo_0: break;
                 case SchedulerStringId.Dialog_Recurrence_YearCombo_Nonspecific: break;
                 case SchedulerStringId.Dialog_Recurrence_YearCombo_365Days: break;
