@@ -669,7 +669,7 @@ namespace _taltaTix
                 if (table != null)
                 {
                     var row = table.Rows[0];
-                    betaalAdivies.BankContracten = row["t5"].NullDefaultString("").Split(',').Select(int.Parse).ToList();
+                    betaalAdivies.BankContracten = row["t5"].NullDefaultString("").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
                 }
             }
 
@@ -922,7 +922,7 @@ namespace _taltaTix
             var lastDateSearch = statements.Accounts.Max(ba=>ba.LastDate);
             List<BankStatementInfo> existingStatements = null;
 
-            IEnumerable<string> uniqueBics = statements.Accounts.DistinctBy(x => x.BIC).Select(x => x.BIC);
+            IEnumerable<string> uniqueBics = statements.Accounts.DistinctBy(x => x.BIC).Select(x => x.BIC).Where(bic => !string.IsNullOrEmpty(bic));
             if (uniqueBics == null || uniqueBics.Count() == 0)
             {
                 uniqueBics = statements.Accounts.DistinctBy(x => x.Bank).Select(x => x.Bank);

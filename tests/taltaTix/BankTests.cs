@@ -23,6 +23,7 @@ namespace Tests.taltaTix
         private const string CamtIban = "NL30ABNA0512345678";
         private const string IngIban = "NL20INGB0001234567";
         private const string RaboCamtIban = "NL39RABO0300065264";
+        private const string SnsCamtIban = "NL12SNSB0912345678";
         private const int Dossier = 990201;
 
         private readonly SqlBase sqlBase = new SqlBase(TestDatabase.ConnectionString);
@@ -38,7 +39,7 @@ namespace Tests.taltaTix
             evalManager = new EvalManager(sqlBase, null, instance, Utilities.CreateInstance(sqlBase, instance, true));
             evalManager.AnalyseAllEvalClasses();
 
-            foreach (string iban in new[] { Mt940Iban, CamtIban, IngIban, RaboCamtIban })
+            foreach (string iban in new[] { Mt940Iban, CamtIban, IngIban, RaboCamtIban, SnsCamtIban })
             {
                 sqlBase.ExecuteQuery($"delete from adverwerking where boekregelid in (select boekregelid from adboekregel where afschriftid in (select afschriftid from adbank where rekening = '{iban}'))");
                 sqlBase.ExecuteQuery($"delete from adboekregel where afschriftid in (select afschriftid from adbank where rekening = '{iban}')");
@@ -141,6 +142,20 @@ namespace Tests.taltaTix
 
             var statement = Statements(RaboCamtIban).Single();
             Assert.Equal(new[] { 50000, 61225 }, new[] { "beginsaldo", "eindsaldo" }.Select(c => statement.GetAs<int>(c)));
+        }
+
+        [Fact]
+        public void ImportBankHandler_ReadsTheCamt053OfAnAccountWithoutABicAgainWithoutDoublingItsPosts()
+        {
+            // SNS's statement: its message id names the bank, its account has no BIC, its entries' references start with their date
+            File.WriteAllText(Path.Combine(folder, "sns.camt053.xml"), File.ReadAllText(Data("abna.camt053.xml"))
+                .Replace("CAMT053ABN", "CAMT053SNS").Replace(CamtIban, SnsCamtIban).Replace("<Svcr><FinInstnId><BIC>ABNANL2A</BIC></FinInstnId></Svcr>", "")
+                .Replace("<NtryRef>1<", "<NtryRef>2024031100001<").Replace("<NtryRef>2<", "<NtryRef>2024031200001<"));
+
+            Eval("ImportBankHandler", "files=" + folder + "&procedureid=2210");
+            Eval("ImportBankHandler", "files=" + folder + "&procedureid=2210");
+
+            Assert.Equal(new[] { 25000, -1234 }, sqlBase.RetrieveData($"select p.bedrag from adboekregel p inner join adbank b on p.afschriftid = b.afschriftid where b.rekening = '{SnsCamtIban}' order by p.datum").Select(p => p.GetAs<int>("bedrag")));
         }
 
         [Fact]
