@@ -164,7 +164,7 @@ namespace _dalsaVio
 
                     Label = element.GetAs<string>("referentie"),
                     LabelColumn = element.GetAs("labelkolom", 0),
-                    LabelWidth = element.GetAs("labelkolom", 0) + element.GetAs("labelspan", 0) - 1,
+                    LabelWidth = element.GetAs("labelspan", 0),
                     LabelFormatting = element.GetAs<string>("labelopmaak"),
                     Row = sequenceNumber++,
                     Visibility = 4,
