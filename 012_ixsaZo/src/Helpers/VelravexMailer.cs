@@ -37,12 +37,14 @@ namespace _ixsaZo.Helpers
         public int UserId;
         /// <summary>Prefix of the bericht tables: "dm" for Velravex2, else "tk".</summary>
         public string tablePrefix;
-        /// <summary>Password of the encrypted mail archives; set (with emails and websites) when mail is fetched for Velravex2.</summary>
+        /// <summary>Password of the encrypted mail archives; set (with emails, websites and accountAliases) when mail is fetched for Velravex2.</summary>
         public string velravexPassword;
         /// <summary>The known addresses of relations and users.</summary>
         public List<KnownEmail> emails = new List<KnownEmail>();
         /// <summary>The websites (mail domains) of relations.</summary>
         public List<KnownWebsite> websites = new List<KnownWebsite>();
+        /// <summary>The mail accounts with their aliases.</summary>
+        public List<KnownAccountAlias> accountAliases = new List<KnownAccountAlias>();
 
         public VelravexMailer(ISqlBase sqlBase, VelravexVersions destination, int userId, VelraVexSession instance, IMailProcessor mailProcessor)
         {
@@ -153,6 +155,7 @@ namespace _ixsaZo.Helpers
                 mailProcessor.GetMailKeys();
                 emails = mailProcessor.GetEmail();
                 websites = mailProcessor.GetWebsites();
+                accountAliases = mailProcessor.GetMailAccounts();
             }
 
             var report = new List<string>();

@@ -629,7 +629,7 @@ namespace _ixsaZo.Mail2Work
         {
             List<string> naam = new List<string>();
 
-            foreach (MailBox rol in rollen)
+            foreach (MailBox rol in rollen.SelectMany(x => x.GetMailboxes()))
             {
                 string name = string.IsNullOrEmpty(rol.Name) || rol.Name.Contains(rol.Address, StringComparison.OrdinalIgnoreCase) ? rol.Address : $"{rol.Name}&lt;{rol.Address}&gt;";
                 int relatieId = 0;
@@ -651,7 +651,7 @@ namespace _ixsaZo.Mail2Work
                 }
                 else
                 {
-                    var mailAccountAlias = new KnownAccountAlias();
+                    var mailAccountAlias = MailInfo.accountAliases.FirstOrDefault(a => $"{a.account};{a.aliassen}".ToLower().Split(';', ',', ' ').Contains(rol.Address?.ToLower()));
                     if (mailAccountAlias != null)
                     {
                         relatieId = mailAccountAlias.relatieid.NullDefaultInt(0);
