@@ -1401,7 +1401,7 @@ namespace _ralveTia
             }
             using (SqlCommand cmd = new SqlCommand(query, (SqlConnection)conn))
             {
-                cmd.Parameters.Add(name, SqlDbType.Binary, -1).Value = ConvertStream(stream);
+                cmd.Parameters.Add(name, SqlDbType.VarBinary, -1).Value = ConvertStream(stream);
                 int rows = cmd.ExecuteNonQuery();
             }
         }
